@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using DB.Progress;
+using DB.Boosters;//BoosterId
+
+
+namespace DB.Chest
+{
+	/// <summary>
+	/// Huge chest, tier 3: the collection range is never set, so it keeps whatever value the base
+	/// chest gives it.
+	/// </summary>
+	public class Huge_T3 : Chest
+	{
+		public Huge_T3(int seed) : base(ChestType.huge, seed)
+		{
+			this.chestModel = "huge";
+
+			// General
+			this.content.goldMin = 30;
+			this.content.goldMax = 45;
+
+
+
+			this.content.silverMin = 20000;
+			this.content.silverMax = 35000;
+
+			// Resources
+			this.content.resource_add_min = 125;
+			this.content.resource_add_max = 185;
+			this.content.resource_base_min = 130;
+			this.content.resource_base_max = 235;
+
+			// Booster 
+			this.content.booster_normal_min = 0;
+			this.content.booster_normal_max = 0;
+
+			this.content.booster_special_min = 180;
+			this.content.booster_special_max = 225;
+
+			this.content.booster_legenadry_min = 85;
+			this.content.booster_legenadry_max = 135;
+
+		}
+		public override int GetOpeningTime() { return 3600 * 12; }
+
+		public override List<ResourceWeightData> GetResourcesList()
+		{
+			// Carbon is added here with 4 per pick, and lubricate's last value rises from 25 to
+			// 35.
+			return new List<ResourceWeightData>(10){
+				//Пластик х2	200	100
+				new ResourceWeightData(ResourceID.plastic, 2, 200, 100),
+				//Микрочип х2	200	100
+				new ResourceWeightData(ResourceID.chip, 2, 200, 100),
+				//Лубрикант x2	90	35
+				new ResourceWeightData(ResourceID.lubricate, 2, 90, 35),
+				//Резина x3 в банке	90	35
+				new ResourceWeightData(ResourceID.rubber, 3, 90, 35),
+				//Карбон х4	90	45
+				new ResourceWeightData(ResourceID.carbone, 4, 90, 45),
+				//Вентиль	50	-		
+				new ResourceWeightData(ResourceID.valve, 50),
+				//Карбюраторный болт	75	-		
+				new ResourceWeightData(ResourceID.bolt, 75),
+				//Зубчатые колёса	50	-		(COGS!!)
+				new ResourceWeightData(ResourceID.cogs, 50),
+				//Хомут	70	-		
+				new ResourceWeightData(ResourceID.clamp, 70),
+				//Пружина	60	-		
+				new ResourceWeightData(ResourceID.spring, 60),
+				//Коса	60	-
+				new ResourceWeightData(ResourceID.wire, 60),
+				//Топливопровод	80	25 (from 40 to 25)		
+				new ResourceWeightData(ResourceID.pipe, 1, 80, 25),
+			};
+		}
+
+	}
+}

@@ -1,0 +1,14 @@
+namespace DB.Events
+{
+    /// <summary>
+    /// Event carrying the immovable that was upgraded; the reference is stored without checks.
+    /// </summary>
+    public class Immovable_Upgrade : Event
+    {
+        public readonly Immovables.Immovable immovable;
+        public Immovable_Upgrade(Immovables.Immovable immovable)
+        {
+            this.immovable = immovable;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using DB.GUI.CityMap;
+
+namespace DB.Events
+{
+    /// <summary>
+    /// Carries the opened race window instance so handlers can reach it.
+    /// </summary>
+    public class MapView_RaceWindowOpened : Event
+    {
+        public readonly BeginRaceWindow window;
+        public MapView_RaceWindowOpened(BeginRaceWindow window)
+        {
+            this.window = window;
+        }
+    }
+}

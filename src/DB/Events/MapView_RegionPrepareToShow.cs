@@ -1,0 +1,16 @@
+using DB.Activty;
+
+namespace DB.Events
+{
+    /// <summary>
+    /// Event naming the region the map view is preparing to show.
+    /// </summary>
+    public class MapView_RegionPrepareToShow : Event
+    {
+        public readonly Region region;
+        public MapView_RegionPrepareToShow(Region region)
+        {
+            this.region = region;
+        }
+    }
+}

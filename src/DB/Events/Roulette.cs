@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using DB.Progress;
+using DB.Progress.Rewards;
+using LanteTra.UI;
+using UnityEngine;
+using DB.Roulette;
+
+namespace DB.Events
+{
+	public class Roulette_FreeChanged : Event
+	{
+		public readonly bool opened;
+
+		public Roulette_FreeChanged(bool opened)
+		{
+			this.opened = opened;
+		}
+	}
+
+	/// <summary>
+	/// Carries a reward list whose entries have the same shape as the generated roulette rewards.
+	/// </summary>
+	public class Roulette_SetCustomList : Event
+	{
+		public List<RandomStruct> list;
+
+		public Roulette_SetCustomList(List<RandomStruct> list)
+		{
+			this.list = list;
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace DB.Progress.MetaData
+{
+    /// <summary>
+    /// blocked is 0 and is the default rate state.
+    /// </summary>
+    public enum RateState
+    {
+        blocked,
+        inProgress,
+        rated,
+        no
+    }
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using System.Collections.Generic;
+using DB.Events;
+using System;
+using System.Text;
+
+using LanteTra;
+using LanteTra.Common;
+using LanteTra.Network;
+
+namespace DB.Progress.Statistic
+{
+	/// <summary>
+	/// Chest statistics, saved under the short keys opn and win.
+	/// </summary>
+	public class Chests
+	{
+		
+		public int opened { get; private set; }
+		public int win { get; private set; }
+
+		public void Load(Dictionary<string, object> json)
+		{
+			opened = json.GetInt("opn");
+			win = json.GetInt("win");
+		}
+		/// <summary>
+		/// Writes bare fields without braces; the caller wraps them.
+		/// </summary>
+		public void Save(StringBuilder stream)
+		{
+			stream.Append("\"opn\":").Append(opened);
+			stream.Append(",\"win\":").Append(win);
+		}
+		public void BindEvents()
+		{
+		}
+	}
+}

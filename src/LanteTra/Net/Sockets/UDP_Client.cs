@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using System.Net.Sockets;
+using System.Net;
+using LanteTra.Develop;
+
+namespace LanteTra.Net.Sockets
+{
+    public class UDP_Client
+    {
+        public static UDP_Client currentClient
+        {
+            get;
+            private set;
+        }
+
+        uint secretKey;
+        IPEndPoint localEndPoint, serverEndpoint, receivedEndpoint;
+        Socket socket;
+        Action<byte[], int> datagrammReceived;
+                
+        byte[] currentReceiveBuffer;
+
+        Queue<byte[]> freeBufferQueue;
+        Queue<byte[]> usedBufferQueue;
+
+        public UDP_Client()
+        {
+            currentClient = this;
+        }
+
+        public UDP_Client SetSecretKey(uint secretKey)
+        {
+            this.secretKey = secretKey;
+            return this;
+        }
+
+        public void RegisterDatagrammHandler(Action<byte[], int> datagrammReceived)
+        {
+            this.datagrammReceived = datagrammReceived;
+        }
+
+        public void Connect(IPAddress address, int port)
+        {
+            localEndPoint = new IPEndPoint(IPAddress.Any, 0);
+            serverEndpoint = new IPEndPoint(address, port);
+            
+            if (socket == null)
+            {
+                socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                socket.Bind(localEndPoint);
+                StartReceive();                
+            }            
+        }
+
+        public bool removed
+        {
+            get;
+            private set;
+        }
+        public void Remove()
+        {
+            if (removed)
+                throw new Exception("Remove already removed soket");
+
+            removed = true;
+            socket.Close();
+        }
+
+        public void SendDatagramm(byte[] data, int count)
+        {
+            socket.BeginSendTo(data, 0, count, SocketFlags.None, serverEndpoint, DatagrammSended, null);
+        }
+
+        
+
+        void DatagrammSended(IAsyncResult ar)
+        {
+            int sensedBites = socket.EndSendTo(ar);
+        }
+
+        void StartReceive()
+        {
+            freeBufferQueue = new Queue<byte[]>(50);
+            usedBufferQueue = new Queue<byte[]>(50);
+
+            for (int i = 0; i < 50; i++)
+            {
+                freeBufferQueue.Enqueue(new byte[1024]);
+            }
+
+            SwitchSoketToReceive();
+        }
+
+        void SwitchSoketToReceive()
+        {
+            if (removed)
+                return;
+
+            if (freeBufferQueue.Count > 0)
+            {
+                currentReceiveBuffer = freeBufferQueue.Dequeue();
+            }
+            else
+            {
+                currentReceiveBuffer = new byte[1024];
+            }
+            EndPoint endPoint = (EndPoint)serverEndpoint;
+            socket.BeginReceiveFrom(currentReceiveBuffer, 0, 1024, SocketFlags.None, ref endPoint, DatagrammReceived, null);
+        }
+
+        public void ReleaseAllBuffers()
+        {
+            //освобождение всех буферов
+            while (usedBufferQueue.Count > 0)
+            {
+                freeBufferQueue.Enqueue(usedBufferQueue.Dequeue());
+            }
+
+            //подчистка -  через очередь чищу. для уменьшения аллокаций
+            for (int i = freeBufferQueue.Count; i > 256; i--)
+            {//оставляем 256 буферов - это 256 кб. не вопрос
+                freeBufferQueue.Dequeue();
+            }
+        }
+
+        void DatagrammReceived(IAsyncResult ar)
+        {
+            int size = 0;
+            EndPoint endPoint = (EndPoint)receivedEndpoint;
+            try
+            {
+                size = socket.EndReceiveFrom(ar, ref endPoint);
+
+                if (size > 0)
+                {
+                    if (removed)
+                        return;
+
+                    usedBufferQueue.Enqueue(currentReceiveBuffer);
+
+                    datagrammReceived(currentReceiveBuffer, size);
+                }
+            }
+            catch (SocketException se)
+            {
+                DevTools.Report("Soket error " + se, string.Empty, ReportLevel.error);
+            }
+            finally
+            {
+                SwitchSoketToReceive();
+            }
+        }
+    }
+}

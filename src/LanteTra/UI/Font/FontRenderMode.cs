@@ -1,0 +1,11 @@
+namespace LanteTra.UI.Font
+{
+    /// <summary>
+    /// pixelCorrection is 0 and is the default render mode.
+    /// </summary>
+    public enum FontRenderMode
+    {
+        pixelCorrection,
+        destantionField
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using System.Collections;
+
+public class YandexMetrica : Metrics {
+
+	protected override void _LogEvent(string eventName) {
+		AppMetrica.Instance.ReportEvent(eventName);
+	}
+
+	protected override void _LogEvent(string eventName, params MetricEventParam[] data) {
+		Hashtable parameters = new Hashtable(data.Length);
+
+		for (int i=0; i<data.Length; i++) {
+			MetricEventParam param = data[i];
+			// Hashtable.Add throws on a duplicate or null name, so each parameter name must be
+			// unique within one event.
+			parameters.Add(param.name, param.value);
+		}
+
+		AppMetrica.Instance.ReportEvent(eventName, parameters);
+	}
+
+	protected override void _LogError(string errortext, string stackTrace) {
+		AppMetrica.Instance.ReportError(errortext, stackTrace);
+	}
+}
