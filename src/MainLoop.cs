@@ -3,7 +3,7 @@ using LanteTra;
 
 using Screen = LanteTra.UI.Screen;
 using UI = LanteTra.UI;
-using Resources = LanteTra.Resources;
+using Resources = UnityEngine.Resources;
 
 public class MainLoop : MonoBehaviour {
 

@@ -54,7 +54,7 @@ public abstract class Social_Controller{
 
 	private static Texture2D _localPlayerAvatar;
 
-	protected static void LoadLocalPlayerAvatar(string url){
+	protected static void LoadLocalPlayerAvatar(string url = null){
 		// A fresh texture is created on every call, so references to the previous avatar are not
 		// updated.
 		_localPlayerAvatar = new Texture2D(128,128);

@@ -21,7 +21,7 @@ public class Social_EditorDummy : Social_Controller
     #endregion
 
     #region interface =====================================================================================
-    public override void Authentication(Action<bool> complited)
+    public override void Authentication(bool silent, Action<bool> complited)
     {
         Social_Controller.LoadLocalPlayerAvatar(null);
         Social_Controller.localUser = new DummyLoaclPlayer();

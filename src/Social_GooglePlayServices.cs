@@ -10,6 +10,7 @@ using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.Events;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine.SocialPlatforms;
+using LanteTra;
 
 /// <summary>
 /// Game-services backend for the social layer. Only one cloud save or load runs at a time, gated by

@@ -113,6 +113,15 @@ namespace DB
         {
             get { return _opened; }
         }
+
+        /// <summary>
+        /// Gold it costs to open the recipe before it is found: one gold per started hundred of
+        /// the craft price, at least one.
+        /// </summary>
+        public int blueprintPrice
+        {
+            get { return price <= 100 ? 1 : (price + 99) / 100; }
+        }
         #endregion
 
         /// <summary>
@@ -129,7 +138,7 @@ namespace DB
         /// Receiving any amount of a craftable part also opens its recipe. The change is reported
         /// and saved at once.
         /// </summary>
-        public void AddCount(int count, ResourceSource source)
+        public void AddCount(int count, ResourceSource source = ResourceSource.unknown)
         {
             _count += count;
             if (!_opened)

@@ -152,6 +152,14 @@ namespace LanteTra
 		{
 			UnloadBundle(bundle.name);
 		}
+
+		/// <summary>
+		/// Releases the bundle of that name, as UnloadBundle does.
+		/// </summary>
+		public static void UnloadAsset(string name)
+		{
+			UnloadBundle(name);
+		}
 		public static void UnloadBundle(string name)
 		{
 			if (bundles.ContainsKey(name))

@@ -69,6 +69,15 @@ namespace LanteTra
         }
 
         /// <summary>
+        /// The environment states under the names an older version of the events used.
+        /// </summary>
+        public static class State
+        {
+            public const Environment_State Active = Environment_State.activation;
+            public const Environment_State buildModeOn = Environment_State.buildModeOn;
+        }
+
+        /// <summary>
         /// Swaps the current environment without touching the stack: the old one is removed, not
         /// kept. Runs before the frame's Update, so the new environment is updated here and again
         /// by UpdateCicle in the same frame.

@@ -9,6 +9,10 @@ namespace LanteTra
         deactivation,
         sceneReady,
         sceneRemove,
-        remove
+        remove,
+        /// <summary>The map view entered its build mode.</summary>
+        buildModeOn,
+        /// <summary>Older name of activation.</summary>
+        active = activation
     }
 }

@@ -1,12 +1,12 @@
 using LanteTra.Common;
 using DB.Units;
 using UnityEngine;
-using DB.UI.NetRace;
+// using DB.UI.NetRace; (no such namespace in this version)
 using DB.Cars;
 using DB.Activty.Events;
 using DB.Race;
-using DB.Garage;
-using DB.Network;
+// using DB.Garage; (no such namespace in this version)
+// using DB.Network; (no such namespace in this version)
 
 namespace DB.Activty
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using DB.Cars;
 using DB.Conditions;
-using DB.Garage;
+// using DB.Garage; (no such namespace in this version)
 using DB.Progress;
 using DB.Race;
 using LanteTra.Common;

@@ -1,4 +1,4 @@
-using DB.Garage;
+// using DB.Garage; (no such namespace in this version)
 namespace DB.Activty
 {
 	/// <summary>

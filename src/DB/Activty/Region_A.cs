@@ -117,8 +117,8 @@ namespace DB.Activty
 
                     // Fixed quest payout that replaces the random activity's own win money and
                     // experience.
-                    a.winMoney = 1000f;
-                    a.winExpa = 50f;
+                    a.winMoney = 1000;
+                    a.winExpa = 50;
 
                     DB.Environments.Race race = DB.Environments.Race.Create(questActivity);
                     // Replaces the environment rather than pushing one, unlike the ladder start.

@@ -136,6 +136,16 @@ namespace DB.Activty
 		{
 		  this.onComplited = onComplited;
 	     this.parentElement = parentElement;
+		  Execute(onComplited);
+		}
+
+		/// <summary>
+		/// The form older reward screens override (they keep their parent element from their
+		/// constructor); the two-argument Execute calls it after storing the holder.
+		/// </summary>
+		public virtual void Execute(Action onComplited)
+		{
+		  this.onComplited = onComplited;
 		}
 
 

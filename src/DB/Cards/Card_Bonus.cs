@@ -2,6 +2,7 @@ using UnityEngine;
 
 using LanteTra;
 using LanteTra.UI;
+using LanteTra.UI.Font;
 
 using DB.Cars;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using LanteTra;
 using LanteTra.Common;
 using UnityEngine;
+using Resources = UnityEngine.Resources;
 using Random = UnityEngine.Random;
 
 namespace DB.Cars
@@ -237,7 +238,7 @@ namespace DB.Cars
                 // At most one partition opens per event, even if one change passes several
                 // thresholds.
                 if (partition.collectionCount <= evnt.count) {
-                    Activty.RewardAction.EnqueueRewards(new GUI.Rewards.StylngOpened(openedPartitionIndex));
+                    Activty.RewardAction.EnqueueRewards(new GUI.Race.RaceEnded.StylngOpened(openedPartitionIndex));
                     openedPartitionIndex++;
                 }
             }

@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
+using Resources = UnityEngine.Resources;
 using LanteTra;
 using LanteTra.Tools.Unity;
 using DB.Physic.Car;
-using LanteTra.Drawers;
 
 namespace DB.Cars
 {

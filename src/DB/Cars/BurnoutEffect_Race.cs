@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Resources = UnityEngine.Resources;
 using LanteTra;
 using DB.Physic.Car;
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Resources = UnityEngine.Resources;
 using DB.Progress;
 using System.IO;
 using System.Text;
@@ -7,15 +8,12 @@ using DB.Cars.Animator;
 using DB.GUI;
 using DB.Race;
 using DB.Activty;
-using DB.Common;
 using System.Collections.Generic;
 using DB.Events;
 using DB.Physic.Car;
 using LanteTra;
 using LanteTra.Common;
 using DB.Cars.Cockpit;
-using DB.Effects;
-using DB.Sound;
 using DB.Cars.Aero;
 
 namespace DB.Cars
@@ -127,7 +125,7 @@ namespace DB.Cars
             massCenterTransform.localRotation = rotation;
         }
 
-        public void InitEffectSystem(float valume, bool forcedFullInit = false)
+        public void InitEffectSystem(float valume = 1f, bool forcedFullInit = false)
         {
             if (effectSystem != null)
                 throw new Exception("EffectSystem Already Inited");
@@ -821,6 +819,32 @@ namespace DB.Cars
 
 
         #region Animator Connect
+        CarAnimation _animation;
+        /// <summary>
+        /// Scripted motion played on this car (CarAnimation); null when none. Setting a new one
+        /// detaches the old one first, so wheels are unlocked again.
+        /// </summary>
+        public CarAnimation animation
+        {
+            get
+            {
+                return _animation;
+            }
+            set
+            {
+                if (_animation == value)
+                    return;
+
+                if (_animation != null && physic != null)
+                    _animation.RemoveFromCar();
+
+                _animation = value;
+
+                if (value != null)
+                    value.SetCar(this);
+            }
+        }
+
         DB.Cars.Animator.Animator _animator;
         /// <summary>
         /// Controller for car model visual animating: opeing friches, rotate wheels and other.

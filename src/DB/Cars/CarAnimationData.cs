@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 using System.Text;
 using LanteTra.Common;
+using DB.Physic.Car;
 
 namespace DB.Cars
 {

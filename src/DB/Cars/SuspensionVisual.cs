@@ -1,6 +1,7 @@
 using System;
 using LanteTra;
 using UnityEngine;
+using Resources = UnityEngine.Resources;
 
 namespace DB.Cars
 {

@@ -267,6 +267,21 @@ namespace DB.Cars
 
             throw new System.Exception( "Unknown wheel to unlock " + id );
         }
+
+        /// <summary>
+        /// Opens every wheel of the partition (a reward); Save then keeps them open.
+        /// </summary>
+        public static void UnlockPartition( WheelsPartition partition )
+        {
+            var wheels = wheelsData[ (uint) partition ];
+            if ( wheels == null ) return;
+            for ( int i = 0; i < wheels.Count; i++ )
+            {
+                var wheel = wheels[ i ];
+                wheel.opened = true;
+                wheels[ i ] = wheel;
+            }
+        }
         
         public static List<WheelDescription> GetWheelsByPartition( WheelsPartition partition )
         {

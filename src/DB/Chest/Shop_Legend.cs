@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Data.ZonesCore;
-using Gameplay.Utils;
-using WorldResource;
+// using Gameplay.Utils; (no such namespace in this version)
+// using WorldResource; (no such namespace in this version)
 
 namespace DB.Chest
 {

@@ -1,7 +1,7 @@
 using Data.ZonesCore;
 using DB;
 using System.Collections.Generic;
-using Data.Boosters;
+// using Data.Boosters; (no such namespace in this version)
 
 namespace DB.Chest
 {

@@ -14,8 +14,8 @@ using DB.GUI.Controllers;
 
 using DB.Race.Online;
 using DB.Activty;
-using DB.Activty.Online;
-using LanteTra.Social;
+// using DB.Activty.Online; (no such namespace in this version)
+// using LanteTra.Social; (no such namespace in this version)
 using UnityEngine.SocialPlatforms;
 using UnityEngine.SocialPlatforms.GameCenter;
 using LanteTra.Common;
@@ -23,7 +23,7 @@ using LanteTra;
 using DB.Online.Authorize;
 using LanteTra.Tools.Unity;
 using DB.Race;
-using LanteTra.Debug;
+// using LanteTra.Debug; (no such namespace in this version)
 
 namespace DB.Environments
 {
@@ -259,7 +259,7 @@ namespace DB.Environments
         {
             RaceServerConnection connection = RaceServerConnection.GetLiveConnection();
             DB.Race.Drag.Drag_Online race = new DB.Race.Drag.Drag_Online(raceActivity);
-            race.raceMap = Map.Create(raceActivity.map);
+            race.raceMap = DB.Race.Map.Create(raceActivity.map);
             race.dragScript = new DB.Race.Scripts.Drag.Drag_Online(race,connection);
 
             Race dbRace = Race.Create(race);

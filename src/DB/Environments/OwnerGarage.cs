@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using DB.GUI.Garage;
 using DB.Progress.Quests;
-using DB.UI.Tools;
+// using DB.UI.Tools; (no such namespace in this version)
 
 namespace DB.Environments
 {

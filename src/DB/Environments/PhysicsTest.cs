@@ -1,5 +1,6 @@
 using LanteTra;
 using LanteTra.UI;
+using LanteTra.UI.Font;
 using UnityEngine;
 using DB.Physic;
 using DB.Physic.Car;
@@ -38,10 +39,10 @@ namespace DB.Environments
 			car.InitModel (false);
 			cameraPos = new Vector3 (13f,3f,13f);
 
-			DB.Physic.Car.RotationController.Init ();
+			DB.RotationController.Init ();
 			LanteTra.UI.GUI.active = gui;
 
-			statusLabel = new Label (LanteTra.UI.Font.Get ("MyriadProC"),new Unit(0.03f,SUnit.screenHeight),TextAlign.left,TextVAlign.top)
+			statusLabel = new Label (LanteTra.UI.Font.Font.Get ("MyriadProC"),new Unit(0.03f,SUnit.screenHeight),TextAlign.left,TextVAlign.top)
 				.SetLineHeight(1)
 				.SDF_SetThreshold (0.2f,0.65f)
 				.SetText (string.Empty)
@@ -65,7 +66,7 @@ namespace DB.Environments
 		{
 			base.Update ();
 
-			DB.Physic.Car.RotationController.Update ();
+			DB.RotationController.Update ();
 
 			world.Update (Time.deltaTime);
 
@@ -83,7 +84,7 @@ namespace DB.Environments
 			camera3d.position = position;
 			camera3d.rotation = Quaternion.LookRotation (p - position);
 
-			statusLabel.SetText ("RC:"+(DB.Physic.Car.RotationController.angle + 90)+" Car:"+car.physic.control);
+			statusLabel.SetText ("RC:"+(DB.RotationController.angle + 90)+" Car:"+car.physic.control);
 		}
 	}
 }

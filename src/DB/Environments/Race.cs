@@ -53,7 +53,7 @@ namespace DB.Environments
                 cashProc[i] = i.ToString("00") + '%';
             }
         }
-        protected Map map;
+        protected DB.Race.Map map;
         protected DB.Race.Race race;
 
         public readonly World world;
@@ -307,7 +307,7 @@ namespace DB.Environments
         /// </summary>
         public static Race Create(DB.Race.Race race)
         {
-            if (race is Drag_Online)
+            if (race is DB.Race.Drag.Drag_Online)
                 return new OnlineDrag(race);
 
             return new Races.Drag(race);

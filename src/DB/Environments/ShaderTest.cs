@@ -8,7 +8,7 @@ using DB.GUI.RaceAnimation;
 using DB.GUI.Sprite;
 using DB.Physic;
 using DB.Physic.Car;
-using DB.Physic.Track.Weather;
+// using DB.Physic.Track.Weather; (no such namespace in this version)
 using LanteTra;
 using LanteTra.Common;
 using LanteTra.Tools.Unity;
@@ -16,7 +16,7 @@ using LanteTra.UI;
 using LanteTra.UI.GUIElements.DialoqueRoot;
 using LanteTra.UI.GUIElements.Windows;
 using LanteTra.UI.Sprites;
-using Security.Cryptography;
+// using Security.Cryptography; (no such namespace in this version)
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;

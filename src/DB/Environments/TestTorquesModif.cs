@@ -51,7 +51,7 @@ namespace DB.Environments
             }
         }
 
-        public override void ApplayToCar(CarPhysic targetCar, Race.Race race)
+        public override void ApplayToCar(CarPhysic targetCar, DB.Race.Race race)
         {
             base.ApplayToCar(targetCar, race);
         }

@@ -5,7 +5,7 @@ namespace DB.Events
     /// <summary>
     /// Carries the perk points state object itself, not a copied number.
     /// </summary>
-    public class Character_Perk_PointsChanged : Event
+    public class Character_Perk_PointsChanged : GameEvent
     {
         public readonly PerkPointsState points;
         public Character_Perk_PointsChanged(PerkPointsState points)

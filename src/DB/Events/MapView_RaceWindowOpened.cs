@@ -5,7 +5,7 @@ namespace DB.Events
     /// <summary>
     /// Carries the opened race window instance so handlers can reach it.
     /// </summary>
-    public class MapView_RaceWindowOpened : Event
+    public class MapView_RaceWindowOpened : GameEvent
     {
         public readonly BeginRaceWindow window;
         public MapView_RaceWindowOpened(BeginRaceWindow window)

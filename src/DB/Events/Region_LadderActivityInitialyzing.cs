@@ -5,7 +5,7 @@ namespace DB.Events
     /// <summary>
     /// Carries both the region and its ladder activity, so handlers need no lookup.
     /// </summary>
-    public class Region_LadderActivityInitialyzing : Event
+    public class Region_LadderActivityInitialyzing : GameEvent
     {
         public readonly Region region;
         public readonly Activity_Ladder activity;

@@ -7,7 +7,7 @@ using DB.Roulette;
 
 namespace DB.Events
 {
-	public class Roulette_FreeChanged : Event
+	public class Roulette_FreeChanged : GameEvent
 	{
 		public readonly bool opened;
 
@@ -20,7 +20,7 @@ namespace DB.Events
 	/// <summary>
 	/// Carries a reward list whose entries have the same shape as the generated roulette rewards.
 	/// </summary>
-	public class Roulette_SetCustomList : Event
+	public class Roulette_SetCustomList : GameEvent
 	{
 		public List<RandomStruct> list;
 

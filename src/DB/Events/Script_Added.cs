@@ -5,10 +5,10 @@ namespace DB.Events
     /// <summary>
     /// Event carrying the quest just added; pairs with Script_Remove.
     /// </summary>
-    public class Script_Added : Event
+    public class Script_Added : GameEvent
     {
-        public readonly Quest quest;
-        public Script_Added(Quest quest)
+        public readonly Progress.Quests.Quest quest;
+        public Script_Added(Progress.Quests.Quest quest)
         {
             this.quest = quest;
         }

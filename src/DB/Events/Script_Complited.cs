@@ -5,10 +5,10 @@ namespace DB.Events
     /// <summary>
     /// Event carrying the completed quest; the reference is stored unchecked.
     /// </summary>
-    public class Script_Complited : Event
+    public class Script_Complited : GameEvent
     {
-        public readonly Quest quest;
-        public Script_Complited(Quest quest)
+        public readonly Progress.Quests.Quest quest;
+        public Script_Complited(Progress.Quests.Quest quest)
         {
             this.quest = quest;
         }

@@ -6,6 +6,9 @@ using LanteTra.DataProcess;
 using LanteTra.GameWorlds;
 using LanteTra.UI;
 using LanteTra.UI.Animations;
+using Color = UnityEngine.Color;
+using Animations = LanteTra.UI.Animations;
+using Font = LanteTra.UI.Font;
 
 
 namespace DB.GUI
@@ -74,10 +77,18 @@ namespace DB.GUI
 		}
 
 		/// <summary>
+		/// Disables the button; Disable(false) enables it again.
+		/// </summary>
+		public ButtonShared Disable()
+		{
+			return Disable( true );
+		}
+
+		/// <summary>
 		/// Only the round big types set a sprite here; other values leave empty names and a zero
 		/// border.
 		/// </summary>
-		protected ButtonShared(String title, Action tapAction, TextureSprite textureType) : base( new Unit(0, SUnit.screenHeight) )
+		protected ButtonShared(String title, Action tapAction, TextureSprite textureType = TextureSprite.roundBig) : base( new Unit(0, SUnit.screenHeight) )
 		{
 			this.textureType = textureType;
 
@@ -88,6 +99,8 @@ namespace DB.GUI
 			switch ( textureType )
 			{
 			
+				// The silver button is the plain big one, without a colour tint.
+				case TextureSprite.round_Silver:
 				case TextureSprite.roundBig:
 				texName = "button.big";
 				hightlightTexName = "button.big.highlight";
@@ -131,7 +144,7 @@ namespace DB.GUI
 			if ( title != null )
 			{
 				// Created only when title is not null; subclasses that touch label need a title.
-				this.label = new Label( new Unit( 0.1F, SUnit.screenHeight ), Font.Font.TextAlign.center, Font.Font.TextVAlign.top, null ).
+				this.label = new Label( new Unit( 0.1F, SUnit.screenHeight ), Font.TextAlign.center, Font.TextVAlign.top, null ).
 						SetEmbedProcess( Helpers.DescIconDrow_50 ).
 					SetLineHeight(1f).
 						SDF_SetThreshold( 0.05f, 0.5f ).
@@ -161,6 +174,46 @@ namespace DB.GUI
 		}
 
 		protected virtual void CreateAdditionContent() { }
+
+		/// <summary>
+		/// Swaps the round big texture and its highlight for another colour, e.g. when the button's
+		/// meaning changes with a state; size and border stay as the constructor set them. Other
+		/// texture types leave the sprite as it is.
+		/// </summary>
+		protected void ChangeSprite( TextureSprite textureType )
+		{
+			String texName;
+			switch ( textureType )
+			{
+				case TextureSprite.round_Silver:
+				case TextureSprite.roundBig:
+				texName = "button.big";
+				break;
+
+				case TextureSprite.roundBig_Blue:
+				texName = "button.big.blue";
+				break;
+
+				case TextureSprite.roundBig_Green:
+				texName = "button.big.green";
+				break;
+
+				case TextureSprite.roundBig_Orange:
+				texName = "button.big.orange";
+				break;
+
+				default:
+				return;
+			}
+			this.textureType = textureType;
+
+			if (atlas == null || atlas.unloaded)
+			{
+				atlas = Atlas.Get("shared");
+			}
+			SetSprite( atlas[texName], new Unit( 22f, SUnit.pixel ) );
+			hightlight.SetSprite( atlas[texName + ".highlight"], new Unit( 22f, SUnit.pixel ) );
+		}
 
 		public void SetLabelText( String text )
 		{
@@ -269,10 +322,10 @@ namespace DB.GUI
 			if ( label != null )
 			{
 
-				label.StopAnimation().Animate( 0.07f, new Color( Color.black ) );
+				label.StopAnimation().Animate( 0.07f, new Animations.Color( Color.black ) );
 				if ( label.firstChild != null )
 				{
-					label.firstChild.StopAnimation().Animate( 0.07f, new Color( Color.black ) );
+					label.firstChild.StopAnimation().Animate( 0.07f, new Animations.Color( Color.black ) );
 				}
 			}
 		}
@@ -283,10 +336,10 @@ namespace DB.GUI
 			if ( label != null )
 			{
 
-				label.StopAnimation().Animate( 0.07f, new Color( Color.white ) );
+				label.StopAnimation().Animate( 0.07f, new Animations.Color( Color.white ) );
 				if ( label.firstChild != null )
 				{
-					label.firstChild.StopAnimation().Animate( 0.07f, new Color( Color.white ) );
+					label.firstChild.StopAnimation().Animate( 0.07f, new Animations.Color( Color.white ) );
 				}
 			}
 
@@ -352,7 +405,8 @@ namespace DB.GUI
 			roundBig_Blue,
 			roundBig_Green,
 			roundBig_Orange,
-			flatSmall
+			flatSmall,
+			round_Silver
 		}
 
 		#endregion
@@ -383,7 +437,7 @@ namespace DB.GUI
 
 
 
-			this.label = new Label( new Unit( 0.043f, SUnit.screenHeight ), Font.Font.TextAlign.center, Font.Font.TextVAlign.top, null ).
+			this.label = new Label( new Unit( 0.043f, SUnit.screenHeight ), Font.TextAlign.center, Font.TextVAlign.top, null ).
 					SetEmbedProcess( Helpers.DescIconDrow_StartRace ).
 					SetLineHeight(1f).
 					SDF_SetThreshold( 0.1f, 0.5f ).
@@ -413,10 +467,10 @@ namespace DB.GUI
 			fingerTouch = finger;
 
 			hightlight.StopAnimation().FadeIn( 0.1F );
-			label.StopAnimation().Animate( 0.07f, new Color( Color.black ) );
+			label.StopAnimation().Animate( 0.07f, new Animations.Color( Color.black ) );
 			if ( label.firstChild != null )
 			{
-				label.firstChild.StopAnimation().Animate( 0.07f, new Color( Color.black ) );
+				label.firstChild.StopAnimation().Animate( 0.07f, new Animations.Color( Color.black ) );
 			}
 		}
 
@@ -441,20 +495,20 @@ namespace DB.GUI
 				return;
 			}
 			hightlight.StopAnimation().FadeIn( 0.1F );
-			label.StopAnimation().Animate( 0.07f, new Color( Color.black ) );
+			label.StopAnimation().Animate( 0.07f, new Animations.Color( Color.black ) );
 			if ( label.firstChild != null )
 			{
-				label.firstChild.StopAnimation().Animate( 0.07f, new Color( Color.black ) );
+				label.firstChild.StopAnimation().Animate( 0.07f, new Animations.Color( Color.black ) );
 			}
 		}
 
 		void FingerOut( Element s, Event e )
 		{
 			hightlight.StopAnimation().FadeOut( 0.1F );
-			label.StopAnimation().Animate( 0.07f, new Color( Color.white ) );
+			label.StopAnimation().Animate( 0.07f, new Animations.Color( Color.white ) );
 			if ( label.firstChild != null )
 			{
-				label.firstChild.StopAnimation().Animate( 0.07f, new Color( Color.white ) );
+				label.firstChild.StopAnimation().Animate( 0.07f, new Animations.Color( Color.white ) );
 			}
 		}
 

@@ -7,10 +7,15 @@ using LanteTra.UI;
 using LanteTra.UI.Font;
 using LanteTra.UI.Animations;
 using LanteTra.UI.Controls;
-using DB.Shop;
+// using DB.Shop; (no such namespace in this version)
 using Facebook.Unity;
 using LanteTra;
 using DB.GUI.LevelSelect;
+using Color = UnityEngine.Color;
+using Animations = LanteTra.UI.Animations;
+using Font = LanteTra.UI.Font;
+using Rect = LanteTra.UI.Rect;
+using Application = LanteTra.Application;
 
 namespace DB.GUI
 {
@@ -155,17 +160,17 @@ namespace DB.GUI
 				nameBack = new StretchHorizontal( new Unit( 0.120f, SUnit.screenHeight ) ).
 					SetSprite( atlas["window.dialog.name.back"], new Unit( 31 ) ).
 					Style( "height:0.094sh;left:0.0sh;z-index:17;width:0.5921sh;bottom:0px;color:#fff0;" ).
-					Animate( 0.8f, new Color( Color.white ) ).AppendTo( container ) as StretchHorizontal;
+					Animate( 0.8f, new Animations.Color( Color.white ) ).AppendTo( container ) as StretchHorizontal;
 
 				// splitter
 				new StretchHorizontal( new Unit( 0.12f, SUnit.screenHeight ) ).
 					SetSprite( atlas["window.dialog.name.splitter"], new Unit( 31 ) ).
 					Style( "height:0.0039sh;width:0.5921sh;top:0px;color:#fff0;" ).
-					Animate( 1.1f, new Color( Color.white ) ).AppendTo( nameBack );
+					Animate( 1.1f, new Animations.Color( Color.white ) ).AppendTo( nameBack );
 
 					 characterName = new Label( new Unit( 0.06F, SUnit.screenHeight ),
-						Font.Font.TextAlign.center, Font.Font.TextVAlign.top ).
-						SetColorFilling( UnityEngine.Color.white, new UnityEngine.Color( 0.55f, 0.75f, 0.98f ), Font.Font.FontColorFilling.verticalGradient ).
+						Font.TextAlign.center, Font.TextVAlign.top ).
+						SetColorFilling( UnityEngine.Color.white, new UnityEngine.Color( 0.55f, 0.75f, 0.98f ), Font.FontColorFilling.verticalGradient ).
 						Style( "width:100%;height:0.0592sh;top:0.008sh;" )
 						.AppendTo( nameBack ) as Label;
 
@@ -176,13 +181,13 @@ namespace DB.GUI
 				{
 					characterAvatar = new TexturedRect().
 						Style( "bottom:0px;left:-0.2sh;width:0.5526sh;height:0.5789sh;z-index:15;color:#fff0;" ).
-						Animate( fadeTime, CurvesPrefab.smoothStop, new Color( Color.white ), new Left( -0.05f ) ).
+						Animate( fadeTime, CurvesPrefab.smoothStop, new Animations.Color( Color.white ), new Left( -0.05f ) ).
 						SetOuter( true, this ).
 						AppendTo( container ) as TexturedRect;
 
 					
 
-					replicaText = new Label( new Unit( 0.037F, SUnit.screenHeight ), Font.Font.TextAlign.left, Font.Font.TextVAlign.top ).
+					replicaText = new Label( new Unit( 0.037F, SUnit.screenHeight ), Font.TextAlign.left, Font.TextVAlign.top ).
 						SetAutosize( false, false ).
 						SetTextAreaSize( new Vector2( Screen.height * 0.8f, 20.0f ) ).
 						Style( "width:0.8sh;right:0.02sh;middle:-0.05sh;" )
@@ -194,12 +199,12 @@ namespace DB.GUI
 				{
 					characterAvatar = new TexturedRect().
 						Style( "bottom:0px;left:-0.1sh;width:0.5526sh;height:0.5789sh;z-index:15;color:#fff0;" ).
-						Animate( fadeTime, CurvesPrefab.smoothStop, new Color( Color.white ), new Left( 0.0f ) ).
+						Animate( fadeTime, CurvesPrefab.smoothStop, new Animations.Color( Color.white ), new Left( 0.0f ) ).
 						SetOuter( true, this ).
 						AppendTo( container ) as TexturedRect;
 
 					
-					replicaText = new Label( new Unit( 0.04F, SUnit.screenHeight ), Font.Font.TextAlign.left, Font.Font.TextVAlign.top ).
+					replicaText = new Label( new Unit( 0.04F, SUnit.screenHeight ), Font.TextAlign.left, Font.TextVAlign.top ).
 						SetAutosize( false, false ).
 						SetTextAreaSize( new Vector2( Screen.height * 0.9f, 20.0f ) ).
 						Style( "width:0.9sh;right:0.053sh;middle:0px;" )
@@ -209,7 +214,7 @@ namespace DB.GUI
 				// Right-to-left languages align the replica text to the right.
 				if ( Font.Font.GetTextDirection() == TextDirection.rightToLeft )
 				{
-					replicaText.SetAlign( LanteTra.UI.Font.Font.TextAlign.right );
+					replicaText.SetAlign( LanteTra.UI.Font.TextAlign.right );
 				}
 
 				actionHolder = new Rect().
@@ -222,11 +227,11 @@ namespace DB.GUI
 				{
 					Single speed = (fadeTime * 0.5f);
 					
-					characterAvatar.Animate( speed * 1.0f, new Left( -0.2f ), new Color( new Color( 1, 1, 1, 0f ) ) );
-					nameBack.Animate( speed * 0.8f, new Left( -0.3f ), new Color( new Color( 1, 1, 1, 0f ) ) );
+					characterAvatar.Animate( speed * 1.0f, new Left( -0.2f ), new Animations.Color( new Color( 1, 1, 1, 0f ) ) );
+					nameBack.Animate( speed * 0.8f, new Left( -0.3f ), new Animations.Color( new Color( 1, 1, 1, 0f ) ) );
 					characterName.FadeOut( speed * 1.2f );
 					
-					replicaText.Animate( speed * 1.0f, new Right( -0.5f ), new Color( new Color( 1, 1, 1, 0f ) ) );
+					replicaText.Animate( speed * 1.0f, new Right( -0.5f ), new Animations.Color( new Color( 1, 1, 1, 0f ) ) );
 					actionHolder.FadeOutRecursively( speed * 0.85f );
 				};
 			}

@@ -7,11 +7,12 @@ using DB.IAP;
 using DB.Advertisement;
 using DB.Game;
 using DB.Game.Universal;
-using DB.Game.Controllers;
+// using DB.Game.Controllers; (no such namespace in this version)
 using LanteTra.UI;
 using Localization = LanteTra.Localization;
 using Rect = LanteTra.UI.Rect;
 using Font = LanteTra.UI.Font;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI {
 	public class FuelWindow : WindowSimple {
@@ -170,7 +171,7 @@ namespace DB.GUI {
 		/// At most one fuel window is kept; opening a new one removes the previous one first, which
 		/// also runs its onClose.
 		/// </summary>
-		public static FuelWindow Open(Action onClose) {
+		public static FuelWindow Open(Action onClose = null) {
 			if(current != null) {
 				current.Remove();
 			}

@@ -97,6 +97,12 @@ namespace DB.GUI
             DescIconDrow_Base( embed, 1.69f );
         }
 
+        public static void DescIconDrow_55 ( TextEmbed embed )
+        {
+            // Halfway between the 50 and 60 variants.
+            DescIconDrow_Base( embed, 1.91f );
+        }
+
         public static void DescIconDrow_60 ( TextEmbed embed )
         {
             DescIconDrow_Base( embed, 2.13f );

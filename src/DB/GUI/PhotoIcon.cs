@@ -1,6 +1,7 @@
 using DB.Environments.PhotoStudio;
 using LanteTra;
 using LanteTra.UI;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI
 {

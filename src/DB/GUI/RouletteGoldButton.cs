@@ -2,6 +2,7 @@ using DB.Progress;
 using DB.GUI.Popup;
 using LanteTra;
 using LanteTra.UI;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI {
 	public class RouletteGoldButton : ButtonShared {

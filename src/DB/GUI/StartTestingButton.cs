@@ -11,7 +11,7 @@ using UnityEngine;
 using Rect = LanteTra.UI.Rect;
 
 
-using Coroutine = LanteTra.Coroutine;
+// using Coroutine = LanteTra.Coroutine; (no such type in this version)
 
 using Random = UnityEngine.Random;
 

@@ -5,6 +5,7 @@ using LanteTra.UI;
 using UnityEngine;
 
 using Font = LanteTra.UI.Font;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI {
 	/// <summary>

@@ -80,7 +80,7 @@ namespace DB.GUI {
 						)
 					));
 				// One ticket per watched video, whatever the current count.
-				NetworkPlayer.RestoreTickets(1);
+				NetworkPlayer.RestoreTickets(1, null);
 			}
 			private bool _desabled;
 
@@ -463,7 +463,7 @@ namespace DB.GUI {
 			this.onClose = onClose;
 		}
 
-		public static TicketWindow Open(Action onClose) {
+		public static TicketWindow Open(Action onClose = null) {
 			if (current != null) {
 				current.Remove();
 			}

@@ -36,6 +36,12 @@ namespace DB.IAP
         /// </summary>
         static bool requestBuisy;
 
+        /// <summary>
+        /// A/B test group flag: whether this player is in the group meant for the test product set.
+        /// This version registers a single product set, so the flag is only kept.
+        /// </summary>
+        public static bool useTestProducts;
+
         static IStoreController storeController;
         static IExtensionProvider extensionsProvider;
 

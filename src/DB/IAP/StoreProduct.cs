@@ -55,7 +55,7 @@ namespace DB.IAP
 		public void BuyRequest(Action onTransactionComplited)
 		{
 			this.onTransactionComplited = onTransactionComplited;
-			StoreManager.Buy(this);
+			StoreManager.Buy(this, null);
 		}
 
 		/// <summary>

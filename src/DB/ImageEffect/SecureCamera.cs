@@ -1,5 +1,5 @@
 using UnityEngine;
-using DB.Application.Settings;
+// using DB.Application.Settings; (no such namespace in this version)
 using LanteTra.Images.Filter;
 
 namespace DB.ImageEffect

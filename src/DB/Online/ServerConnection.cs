@@ -52,6 +52,15 @@ namespace DB.Online
                 config.port = 4091;
                 config.serverAddress = new IPAddress(new byte[] { 203, 0, 113, 36 });
                 config.serverAddressV6 = IPAddress.Parse("0:0:0:0:0:ffff:cb00:7124");
+                // The setting GAME_SERVER_ADDRESS ("host:port") points the client at another server.
+                string serverSetting = System.Environment.GetEnvironmentVariable("GAME_SERVER_ADDRESS");
+                if (!string.IsNullOrEmpty(serverSetting))
+                {
+                    string[] hostPort = serverSetting.Split(':');
+                    config.serverAddress = IPAddress.Parse(hostPort[0]);
+                    config.serverAddressV6 = config.serverAddress.MapToIPv6();
+                    config.port = int.Parse(hostPort[1]);
+                }
                 serverApi = new ServerAPI(config);
                 serverApi.onConnectionBroken += ConnectionBroken;
                 Application.onApplicationRestartPreparing += ApplicationRestartPrepare;

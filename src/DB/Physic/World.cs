@@ -18,6 +18,16 @@ namespace DB.Physic
 		{
 			cars = new List<Car.CarPhysic>(10);
 		}
+
+		/// <summary>
+		/// Sub steps per frame of the variable stepping (Update(float)); 7 by default.
+		/// </summary>
+		int stepsPerFrame = 7;
+
+		public World( int stepsPerFrame ) : this()
+		{
+			this.stepsPerFrame = stepsPerFrame > 0 ? stepsPerFrame : 7;
+		}
 		
 		public event System.Action beforeSinc;
 
@@ -74,15 +84,15 @@ namespace DB.Physic
 		}
 		
 		/// <summary>
-		/// Variable stepping: always 7 equal substeps of the given frame time, for example 0.021 s
-		/// gives 0.003 s each.
+		/// Variable stepping: stepsPerFrame (7 unless given) equal substeps of the given frame time,
+		/// for example 0.021 s gives 0.003 s each.
 		/// </summary>
 		public void Update( float deltaTime )
 		{
 			this.deltaTime = deltaTime;
-			timeStep = deltaTime / 7;
+			timeStep = deltaTime / stepsPerFrame;
 
-			int stepCount = 7;
+			int stepCount = stepsPerFrame;
 			
 			for ( int j = 0; j < stepCount; j ++ )
 			{

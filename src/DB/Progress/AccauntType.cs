@@ -9,6 +9,10 @@ namespace DB.Progress
     {
         simple = 0,
         silver = 1,
-        gold = 2
+        gold = 2,
+        // Names other callers use for the base (non-premium) account, which spends fuel.
+        none = simple,
+        free = simple,
+        Cadet = simple
     }
 }

@@ -20,6 +20,7 @@ using System.Collections;
 using DB.GUI.Roulette;
 using LanteTra.Common;
 using DB.Data;
+using DataProcess = LanteTra.DataProcess;
 
 namespace DB.Progress
 {
@@ -329,7 +330,7 @@ namespace DB.Progress
 
                 var vinilsData = PrepareToParseJSON(purchases, "vinyls");
                 
-                Aero.LayerPrefab.Load(vinilsData);
+                DB.Cars.Aero.LayerPrefab.Load(vinilsData);
 
                 Dictionary<string, object> premium = DictionaryExtension.GetJSON(json, "premium", 10);
                 
@@ -342,7 +343,7 @@ namespace DB.Progress
 
                 var chestsData = PrepareToParseJSON(json, "chests");
                 
-                Chest.Load(chestsData);
+                Chest.Chest.Load(chestsData);
 
                 var routuletData = PrepareToParseJSON(json, "roulette");
                 RouletteDataManager.Load(routuletData);
@@ -425,7 +426,7 @@ namespace DB.Progress
                 checkStep = "Wheels.Init";
                 Wheels.Init();
                 checkStep = "Aero.Init";
-                Aero.Aerography.Init();
+                DB.Cars.Aero.Aerography.Init();
                 checkStep = "Resource.Init";
                 Resource.Init();
                 checkStep = "Flags.Check";
@@ -591,7 +592,7 @@ namespace DB.Progress
             }
             PlayerState.Update();
             Statistics.Update();
-            Chest.Update();
+            Chest.Chest.Update();
             ShopAction.UpdateManager();
             ResourceMarket.Update();
             Region.UpdateCycle();
@@ -687,7 +688,7 @@ namespace DB.Progress
                 data.Append("\n,\"wheels\":");
                 Wheels.Save(data);
                 data.Append("\n,\"vinyls\":");
-                Aero.LayerPrefab.Save(data);
+                DB.Cars.Aero.LayerPrefab.Save(data);
                 data.Append("}");
 
                 data.Append("\n,\"premium\":{");
@@ -698,7 +699,7 @@ namespace DB.Progress
                 data.Append("}");
 
                 data.Append("\n,\"chests\":");
-                Chest.Save(data);
+                Chest.Chest.Save(data);
 
                 data.Append("\n,\"roulette\":");
                 RouletteDataManager.Save(data);
@@ -902,6 +903,7 @@ namespace DB.Progress.MetaData
         private static FeatureInfo _featureReference;
         public static Milestones _milestones;
         private static LivetimeValue _liveTimeValue;
+        private static AB_Testing _abTesting;
 
         public static CloudSave cloudSave
         {
@@ -936,6 +938,15 @@ namespace DB.Progress.MetaData
         }
 
         /// <summary>
+        /// The player's A/B test group and the switches it sets. A save without one gets a group
+        /// drawn from 0 to 9, which is saved with it.
+        /// </summary>
+        public static AB_Testing abTesting
+        {
+            get { return _abTesting; }
+        }
+
+        /// <summary>
         /// Every part is built anew from its sub-object, so these properties stay null until Load
         /// runs.
         /// </summary>
@@ -953,6 +964,8 @@ namespace DB.Progress.MetaData
             _milestones.Load(DictionaryExtension.GetJSON(json, "milestones", 10));
             _liveTimeValue = new LivetimeValue();
             _liveTimeValue.Load(DictionaryExtension.GetJSON(json, "ltv", 10));
+            _abTesting = new AB_Testing();
+            _abTesting.SetTestGroup(DictionaryExtension.GetInt(json, "ab", UnityEngine.Random.Range(0, 10)));
         }
 
         public static void Save(StringBuilder stream)
@@ -970,6 +983,7 @@ namespace DB.Progress.MetaData
             _milestones.Save(stream);
             stream.Append(",\"ltv\":");
             _liveTimeValue.Save(stream);
+            stream.Append(",\"ab\":").Append(_abTesting.testGroup);
             stream.Append('}');
         }
     }

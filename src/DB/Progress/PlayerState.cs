@@ -29,7 +29,9 @@ namespace DB.Progress{
 			expa,
 			level,
 			maxFuel,
-			accauntType
+			accauntType,
+			// Silver (the money upgrades are paid with) under the name some callers use.
+			energy = silver
 		};
 
 		static public int level		{ get; private set; }

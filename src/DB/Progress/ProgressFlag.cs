@@ -7,6 +7,7 @@ namespace DB.Progress
     public enum ProgressFlag
     {
         __Legacy__careerStarted = 0,
+        careerStarted = __Legacy__careerStarted,
         __Legacy__partition_available_upgrade_styling_paint = 8,
         __Legacy__partition_available_upgrade_styling_body = 9,
         __Legacy__partition_available_upgrade_styling_aero = 10,

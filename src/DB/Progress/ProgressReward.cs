@@ -44,6 +44,59 @@ namespace DB.Progress
 
         public abstract string hintText { get; }
 
+        /// <summary>
+        /// Shows the reward in a slot: the label gets "x" and the count (the hint alone for a
+        /// single item), the icon the reward's picture: a shared atlas sprite for silver, gold and
+        /// fuel, else its small icon from the "icon_small" bundle (loaded asynchronously; a missing
+        /// picture leaves the icon as it is).
+        /// </summary>
+        public virtual void SetTexture(LanteTra.UI.TexturedRect icon, LanteTra.UI.Label desc)
+        {
+            if (desc != null)
+                desc.SetText(count > 1 ? "x" + count : hintText);
+            if (icon == null)
+                return;
+            switch (type)
+            {
+                case RewardType.silver: icon.SetSprite(LanteTra.UI.Atlas.Get("shared")["icon.silver.70"], LanteTra.UI.SpriteSetMode.textureOnly); return;
+                case RewardType.gold: icon.SetSprite(LanteTra.UI.Atlas.Get("shared")["icon.gold.70"], LanteTra.UI.SpriteSetMode.textureOnly); return;
+                case RewardType.fuel: icon.SetSprite(LanteTra.UI.Atlas.Get("shared")["icon.fuel.large"], LanteTra.UI.SpriteSetMode.textureOnly); return;
+            }
+            string textureName = SmallIconName();
+            if (textureName == null)
+                return;
+            LanteTra.BundleManager.GetBundle("icon_small", (bundle) =>
+            {
+                var texture = bundle.GetObjectOrNull<UnityEngine.Texture2D>(textureName);
+                if (texture != null)
+                    icon.SetTexture(texture).Show();
+            });
+        }
+
+        /// <summary>
+        /// Name of the reward's picture in the "icon_small" bundle, as the reward tiles name them.
+        /// </summary>
+        string SmallIconName()
+        {
+            if (this is Rewards.Resources) return "res_" + (int)((Rewards.Resources)this).resource;
+            if (this is Rewards.Boosters) return "booster_" + (int)((Rewards.Boosters)this).boosterID;
+            if (this is Rewards.Chest)
+            {
+                switch (((Rewards.Chest)this).typeChest)
+                {
+                    case DB.Chest.ChestType.medium: return "chest_medium";
+                    case DB.Chest.ChestType.huge: return "chest_big";
+                    default: return "chest_small";
+                }
+            }
+            switch (type)
+            {
+                case RewardType.chips: return "fishka";
+                case RewardType.skillPoint: return "skill_point";
+            }
+            return null;
+        }
+
         public static ProgressReward Create(RewardInitData reward)
         {
             return Create(reward.type, reward.count, reward.param);

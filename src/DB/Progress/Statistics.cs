@@ -14,7 +14,7 @@ namespace DB.Progress
 		/// <summary>
 		/// Статистика по ресурсам
 		/// </summary>
-		public static Resources resources;
+		public static Statistic.Resources resources;
 		/// <summary>
 		/// Статистика по сундукам
 		/// </summary>
@@ -49,18 +49,18 @@ namespace DB.Progress
 		/// </summary>
 		public static void Load(Dictionary<string, object> json)
 		{
-			var common = json.GetJSON("common");
-			ingameTime = common.GetInt("ingameTime");
+			var common = json.GetJSON("common", 10);
+			ingameTime = common.GetInt("ingameTime", 0);
 
-			var res = json.GetJSON("res");
+			var res = json.GetJSON("res", 10);
 			resources = new Progress.Statistic.Resources();
 			resources.Load(res);
 
-			var chst = json.GetJSON("chst");
+			var chst = json.GetJSON("chst", 10);
 			chest = new Chests();
 			chest.Load(chst);
 
-			var race = json.GetJSON("race");
+			var race = json.GetJSON("race", 10);
 			Statistics.race = new Races();
 			Statistics.race.Load(race);
 		}

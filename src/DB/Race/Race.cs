@@ -14,7 +14,7 @@ using UnityEngineInternal;
 using Random = UnityEngine.Random;
 using DB.Boosters;
 using System;
-using CielaSpike;
+// using CielaSpike; (no such namespace in this version)
 
 namespace DB.Race
 {
@@ -178,7 +178,7 @@ namespace DB.Race
 					}
 				}
 
-				Events.Manager.Race_PlayerPrepare(member, this);
+				DB.Events.Manager.Race_PlayerPrepare(member, this);
 
 				Progress.Perk.ApplayRacePerks(this, member);
 			}
@@ -196,7 +196,7 @@ namespace DB.Race
 				member1.physic.PrepareToRace();
 
 			}
-			Events.Manager.Race_Begin(this);
+			DB.Events.Manager.Race_Begin(this);
 		}
 
 		/// <summary>

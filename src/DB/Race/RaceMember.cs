@@ -4,7 +4,7 @@ using DB.Cars.Replays;
 using DB.Physic.Car;
 using DB.Physic.Car.Modificators;
 using LanteTra;
-using LanteTra.Tools.Unity.Common;
+using LanteTra.Tools.Unity;
 using System;
 using UnityEngine;
 

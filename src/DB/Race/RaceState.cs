@@ -7,6 +7,10 @@ namespace DB.Race
     {
         undefined = -1,
         waitPlayerConnectiong = 0,
+        /// <summary>
+        /// The name the online GUI uses for waitPlayerConnectiong: the race waits for the opponent.
+        /// </summary>
+        wait = waitPlayerConnectiong,
         mapLoading = 1,
         preparing = 2,
         tireHeating = 3,

@@ -5,7 +5,7 @@ using DB.Race;
 using DB.GUI.Cameras;
 using LanteTra.Tools.Unity;
 using DB.Physic.Car;
-using CielaSpike;
+// using CielaSpike; (no such namespace in this version)
 using LanteTra;
 using LanteTra.UI;
 using UnityEngine;

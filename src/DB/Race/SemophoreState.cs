@@ -12,6 +12,10 @@ namespace DB.Race
         ready_2 =4,
         ready_3 = 5,
         go = 6,
-        folstart = 7
+        folstart = 7,
+        /// <summary>
+        /// No lights yet: what the online server reports before the start sequence begins.
+        /// </summary>
+        none = 8
     }
 }

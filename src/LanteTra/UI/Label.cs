@@ -265,7 +265,7 @@ namespace LanteTra.UI {
         }
 
 
-        public Label SDF_Effect_DropShadow(Color color, float width, float smooth, Vector2 offset) {
+        public Label SDF_Effect_DropShadow(Color color, float width = 0.1f, float smooth = 0.33f, Vector2 offset = default(Vector2)) {
             if (activeEffect != LabelEffect.dropShadow) {
                 material.shader = sdfShaderDropShadow;
                 activeEffect = LabelEffect.dropShadow;
@@ -370,7 +370,13 @@ namespace LanteTra.UI {
             sdfShaderOverGlow = Shader.Find("LanteTra/Gui/Font/DistantionFieldOverGlow");
 
             Debug.developerConsoleVisible = true;
+
+            // Labels without a font take the default one: the distance-field font of the character
+            // lists under Resources "fonts/<name>/" (CharacterList.Init runs before).
+            Font.Font.SetDefault(Font.Font.CreateDistanceFeildFont(defaultCharacterSets));
         }
+
+        static readonly string[] defaultCharacterSets = { "latin", "cyrillic" };
 
 
         /// <summary>

@@ -11,6 +11,16 @@ namespace LanteTra.UI
         screenHeight,
         screenWidth,
         auto,
-        invalid
+        invalid,
+
+        /// <summary>
+        /// The default unit: pixels (Border checks a sprite's unit against it).
+        /// </summary>
+        defaultUnit = pixel,
+
+        /// <summary>
+        /// Pixels, as the font's embeds name them.
+        /// </summary>
+        prc = pixel
     }
 }

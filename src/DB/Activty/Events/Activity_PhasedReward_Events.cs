@@ -1,4 +1,4 @@
-using DB.Level;
+// using DB.Level; (no such namespace in this version)
 using DB.Progress;
 using System;
 using UnityEngine;

@@ -27,7 +27,7 @@ namespace DB.Activty.Events
 		{
 			desc.SetText("x" + this.count);
 
-			BundleManager.GetBundle("icon_small", delegate(BundleDescription bundle)
+			BundleManager.GetBundle("icon_small", delegate(BundleDescriptor bundle)
 			{
 				var texture = bundle.GetObjectOrNull<UnityEngine.Texture>("res_" + (int)this.resourceID);
 				// If the bundle has no texture under this key, the target is neither given a

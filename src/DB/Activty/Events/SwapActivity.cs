@@ -4,7 +4,7 @@ using LanteTra.Common;
 using DB.Activty;
 using DB.Cars;
 using DB.Race;
-using DB.UI.Common;
+// using DB.UI.Common; (no such namespace in this version)
 using UnityEngine;
 
 namespace DB.Activty.Events

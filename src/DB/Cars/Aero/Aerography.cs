@@ -26,7 +26,7 @@ namespace DB.Cars.Aero {
 		private Material projector_Colored;
 		private Material projector_Erase;
 
-		private List<Layer> layers;
+		private List<Layer> layers = new List<Layer>(10);
 
 		public bool isShared;
 

@@ -1,6 +1,5 @@
 using DB.Activty;
 using DB.Events;
-using DB.GUI.Game;
 using DB.GUI.Rewards;
 using DB.Progress;
 using DB.Progress.Collections;

@@ -24,6 +24,11 @@ namespace DB.Cars.Aero
         /// <summary>
         /// This must stay the last member, or it stops matching the count of partitions above it.
         /// </summary>
-        _length
+        _length,
+
+        /// <summary>
+        /// No shape chosen; the same value as not_selected.
+        /// </summary>
+        none = not_selected
     }
 }

@@ -6,6 +6,11 @@ namespace DB.Cars.Effects
     public enum BlowoffID
     {
         disabled,
-        standart
+        standart,
+
+        /// <summary>
+        /// No blowoff valve; the same value as disabled.
+        /// </summary>
+        none = disabled
     }
 }

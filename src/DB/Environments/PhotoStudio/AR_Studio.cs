@@ -5,7 +5,7 @@ using UnityEngine.XR.ARFoundation;
 using UnityEngine.Experimental.XR;
 using UnityEngine.SpatialTracking;
 
-using Assets.Scripts.DB.Attributes;
+// using Assets.Scripts.DB.Attributes; (no such namespace in this version)
 using DB.Cars;
 using LanteTra;
 using DB.Physic;
@@ -15,7 +15,7 @@ using LanteTra.Preferences;
 using DB.Physic.Car;
 using DB.GUI.PaintTool;
 using DB.GUI.TechDetainButton;
-using DB.Physic.Car.Events;
+// using DB.Physic.Car.Events; (no such namespace in this version)
 
 namespace DB.Environments.PhotoStudio
 {
@@ -25,6 +25,10 @@ namespace DB.Environments.PhotoStudio
     public enum AR_Studio_State
     {
         initing,
+        /// <summary>
+        /// The studio is preparing (the same value as initing).
+        /// </summary>
+        preparing = initing,
         trackingPlane,
         carPositioning,
         carPlaced

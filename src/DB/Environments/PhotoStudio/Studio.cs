@@ -82,7 +82,7 @@ namespace DB.Environments.PhotoStudio
             RenderTexture.active = screenshotTexture;
             
             Texture2D screenshotTexture2D = new Texture2D(screenshotTexture.width, screenshotTexture.height, TextureFormat.ARGB32, false);
-            screenshotTexture2D.ReadPixels( new Rect(0,0, screenshotTexture2D.width, screenshotTexture2D.height), 0, 0, false);
+            screenshotTexture2D.ReadPixels( new UnityEngine.Rect(0,0, screenshotTexture2D.width, screenshotTexture2D.height), 0, 0, false);
             screenshotTexture2D.Apply();
 
             SharePicture(screenshotTexture2D);

@@ -4,6 +4,7 @@ using LanteTra.UI;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.XR.ARFoundation;
+using Rect = LanteTra.UI.Rect;
 
 namespace DB.Environments.PhotoStudio
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using DebugGUI = UnityEngine.GUI;
 using LanteTra;
-using LanteTra.Camera;
+// using LanteTra.Camera; (no such namespace in this version)
 using LanteTra.UI;
 using DB.GUI;
 using DB.GUI.Popup;

@@ -1,6 +1,7 @@
 using System;
 using LanteTra;
 using LanteTra.UI;
+using Font = LanteTra.UI.Font;
 
 namespace DB.Environments.PhotoStudio
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DB.GUI;
 using LanteTra.UI;
 using UnityEngine;
+using Rect = LanteTra.UI.Rect;
 
 namespace DB.Environments.PhotoStudio
 {

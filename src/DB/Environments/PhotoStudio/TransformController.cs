@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using LanteTra.UI;
 using UnityEngine;
+using Rect = LanteTra.UI.Rect;
 
 namespace DB.Environments.PhotoStudio
 {

@@ -2,6 +2,7 @@ using DB.GUI;
 using LanteTra;
 using LanteTra.UI;
 using UnityEngine;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.Environments.PhotoStudio
 {

@@ -13,7 +13,7 @@ namespace DB.GUI.Autosalon
 		public BuyButton(bool isGold, System.Action onTap) : base(string.Empty, onTap, TextureSprite.roundBig)
 		{
 			this.Style("height:0.095sh;width:0.3026sh;center:0px;");
-			this.label.SetFontSize(0.06f.sScreenHeight()).SetEmbedProcess(Helpers.DescIconDrow_60).Style("top:0.009sh;height:0.1sh;");
+			this.label.SetFontSize(0.06f.ScreenHeight()).SetEmbedProcess(Helpers.DescIconDrow_60).Style("top:0.009sh;height:0.1sh;");
 			this.isGold = isGold;
 		}
 

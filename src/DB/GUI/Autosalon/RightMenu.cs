@@ -112,7 +112,7 @@ namespace DB.GUI.Autosalon
             paramInfo[2].SetValue(scores.speed);
             paramInfo[3].SetValue(scores.grip);
             paramInfo[4].SetValue(scores.transmissionTime);
-            if (instanceData.carPrice.currentSale == SaleSign.none)
+            if (instanceData.carPrice.currentSale == PriceSale.none)
             {
                 expireTimer.Hide();
                 saleSign.Hide();

@@ -1,6 +1,6 @@
 using DB.Physic.Car;
 using LanteTra;
-using LanteTra.Particles;
+// using LanteTra.Particles; (no such namespace in this version)
 using LanteTra.Tools.Unity;
 using UnityEngine;
 

@@ -30,7 +30,7 @@ namespace DB.GUI.Cameras
         public static CarCockpit current;
         #endregion
 
-        public CarCockpit(Race.Race race, CarPhysic carPhysic)
+        public CarCockpit(DB.Race.Race race, CarPhysic carPhysic)
 		{
 			this.carPhysic = carPhysic;
 			state = State.waitStart;

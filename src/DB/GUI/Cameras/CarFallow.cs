@@ -28,7 +28,7 @@ namespace DB.GUI.Cameras
 
         #region Private fields
 
-        private Race.Drag.Drag_Base race;
+        private DB.Race.Drag.Drag_Base race;
 
         private CarPhysic carPhysic;
 

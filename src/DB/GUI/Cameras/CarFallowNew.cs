@@ -63,7 +63,7 @@ namespace DB.GUI.Cameras
         AnimationCurve currentCurve2;
         Vector3 vibrationOffset;
 
-        public CarFallowNew(Race.Race race, CarPhysic carPhysic)
+        public CarFallowNew(DB.Race.Race race, CarPhysic carPhysic)
         {
             this.carPhysic = carPhysic;
             state = State.waitStart;

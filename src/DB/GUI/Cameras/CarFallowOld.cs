@@ -124,7 +124,7 @@ namespace DB.GUI.Cameras
             // the race exists.
             race.onStateChanged += (past, currentState, b) =>
             {
-                if (currentState == Race.RaceState.inProgress)
+                if (currentState == DB.Race.RaceState.inProgress)
                 {
                     state = State.interpolate;
                     progress = 0;

@@ -1,5 +1,4 @@
 using System;
-using DB.Map;
 using LanteTra.UI;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using LanteTra.Particles.Modifers;
+// using LanteTra.Particles.Modifers; (no such namespace in this version)
 using LanteTra.Tools.Unity.Extentions;
 using LanteTra.Tools.Utils;
 using LanteTra.Tweens;
@@ -19,7 +19,7 @@ namespace DB.GUI.Cameras
         public float roll;
         public float pitch;
 
-        public readonly Race.Race race;
+        public readonly DB.Race.Race race;
         public readonly Physic.Car.CarPhysic carPhysic;
         public readonly CarFallow controller;
 
@@ -27,7 +27,7 @@ namespace DB.GUI.Cameras
         /// Nothing here sets this to true, so expired is false unless a subclass changes it.
         /// </summary>
         private bool _expired;
-        public FallowState(Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic,CarFallow controller)
+        public FallowState(DB.Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic,CarFallow controller)
         {
             this.race = race;
             this.carPhysic = carPhysic;
@@ -79,7 +79,7 @@ namespace DB.GUI.Cameras
 
         #region Constructor
 
-        public StandartFallow(Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic, CarFallow controller)
+        public StandartFallow(DB.Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic, CarFallow controller)
             : base(race, carPhysic, controller)
         {
 
@@ -161,7 +161,7 @@ namespace DB.GUI.Cameras
 
         #region Constructors
 
-        public StartingFallow(Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic, CarFallow controller)
+        public StartingFallow(DB.Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic, CarFallow controller)
             : base(race, carPhysic, controller)
         {
             // Uses the x of suspension index 2's base point as the front axle offset.
@@ -247,7 +247,7 @@ namespace DB.GUI.Cameras
 
         #region Constructors
 
-        public FinishFallow(Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic, CarFallow controller)
+        public FinishFallow(DB.Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic, CarFallow controller)
             : base(race, carPhysic, controller)
         {
             // Height is dropped so the camera looks at ground level near the axle.
@@ -300,7 +300,7 @@ namespace DB.GUI.Cameras
         /// Rises or falls by 4 per second, so a fade in or out takes a quarter second.
         /// </summary>
         private float nitroProgress = 0f; //0 - не работает, +1 - работает
-        public NitroEffect(Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic, CarFallow controller)
+        public NitroEffect(DB.Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic, CarFallow controller)
             : base(race, carPhysic, controller)
         {
             carPhysic.engine.onNitroStatusChange += NitroStateChanged;
@@ -372,7 +372,7 @@ namespace DB.GUI.Cameras
 
         #region Constructors
 
-        public Vibration(Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic, CarFallow controller)
+        public Vibration(DB.Race.Drag.Drag_Base race, Physic.Car.CarPhysic carPhysic, CarFallow controller)
             : base(race, carPhysic, controller)
         {
             carPhysic.onSkidChanged += SkidChanged;
@@ -403,7 +403,7 @@ namespace DB.GUI.Cameras
             time += dT*timingByVelocity.Evaluate(velocity);
 
             // The axes come from the camera's current rotation, so the sway stays in screen space.
-            q rotation = controller.camera._rotation;
+            q rotation = controller.camera.rotation;
             var right = rotation*v.right; 
             var up = rotation*v.up;
 

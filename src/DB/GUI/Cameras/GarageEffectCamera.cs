@@ -1,6 +1,6 @@
 using System;
 using DB.Features;
-using DB.Settings;
+// using DB.Settings; (no such namespace in this version)
 using LanteTra.Images.Filter;
 using LanteTra.UI;
 using UnityEngine;

@@ -1,14 +1,14 @@
 using System;
 using DB.Sound;
-using DB.Tutorial;
-using DB.World;
+// using DB.Tutorial; (no such namespace in this version)
+// using DB.World; (no such namespace in this version)
 using LanteTra;
-using LanteTra.Particles;
+// using LanteTra.Particles; (no such namespace in this version)
 using LanteTra.Tweens;
 using LanteTra.Tweens.Curves;
 using LanteTra.UI;
 using LanteTra.UI.Widgets;
-using LanteTra.Unity.UI.Style;
+// using LanteTra.Unity.UI.Style; (no such namespace in this version)
 using UnityEngine;
 
 using Random = UnityEngine.Random;

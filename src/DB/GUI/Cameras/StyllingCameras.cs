@@ -2,7 +2,7 @@ using System;
 using DB.Cars;
 using DB.GUI.Features;
 using DB.Physic.Car;
-using DB.Styling;
+// using DB.Styling; (no such namespace in this version)
 using LanteTra.Math;
 using LanteTra.UI;
 using UnityEngine;
@@ -121,15 +121,15 @@ namespace DB.GUI.Cameras
 
 
 
-            viewportData[(int)Aero.Side.left] = new CameraViewport(new Vector3(-3.2f, 0.5f, -0.1f), Quaternion.Euler(0f, 90f, 0f));
-            viewportData[(int)Aero.Side.right] = new CameraViewport(new Vector3(3.2f, 0.5f, -0.1f), Quaternion.Euler(0f, 270f, 0f));
-            viewportData[(int)Aero.Side.top] = new CameraViewport(new Vector3(-0.07f, 3.6f, -0.1f), Quaternion.Euler(90f, 90f, 0f));
-            viewportData[(int)Aero.Side.front] = new CameraViewport(new Vector3(0f, 0.4f, 3.4f), Quaternion.Euler(0f, 180f, 0f));
-            viewportData[(int)Aero.Side.back] = new CameraViewport(new Vector3(0f, 0.7f, -3.4f), Quaternion.Euler(6f, 0f, 0f));
+            viewportData[(int)DB.Cars.Aero.Side.left] = new CameraViewport(new Vector3(-3.2f, 0.5f, -0.1f), Quaternion.Euler(0f, 90f, 0f));
+            viewportData[(int)DB.Cars.Aero.Side.right] = new CameraViewport(new Vector3(3.2f, 0.5f, -0.1f), Quaternion.Euler(0f, 270f, 0f));
+            viewportData[(int)DB.Cars.Aero.Side.top] = new CameraViewport(new Vector3(-0.07f, 3.6f, -0.1f), Quaternion.Euler(90f, 90f, 0f));
+            viewportData[(int)DB.Cars.Aero.Side.front] = new CameraViewport(new Vector3(0f, 0.4f, 3.4f), Quaternion.Euler(0f, 180f, 0f));
+            viewportData[(int)DB.Cars.Aero.Side.back] = new CameraViewport(new Vector3(0f, 0.7f, -3.4f), Quaternion.Euler(6f, 0f, 0f));
 
         }
 
-        public void SetFocusSide(Aero.Side side)
+        public void SetFocusSide(DB.Cars.Aero.Side side)
         {
             this.currentViewport = viewportData[(int)side];
         }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace DB.GUI.Chests
 {
-    public class CardSmokeParticles : Particles
+    public class CardSmokeParticles : LanteTra.UI.Particles
     {
         private static GameObject prefab;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace DB.GUI.Chests
 {
-    public class CardSparksParticles : Particles
+    public class CardSparksParticles : LanteTra.UI.Particles
     {
         private static GameObject prefab;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace DB.GUI.Chests
 {
-    public class CardSwooshParticles : Particles
+    public class CardSwooshParticles : LanteTra.UI.Particles
     {
         private static GameObject prefab;
 

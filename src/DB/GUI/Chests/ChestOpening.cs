@@ -11,11 +11,13 @@ using LanteTra.UI;
 using UnityEngine;
 using Font = LanteTra.UI.Font;
 using GUI = LanteTra.UI.GUI;
-using Timer = DB.Events.Timer;
+using Timer = LanteTra.Timer;
 using Environment = LanteTra.Environment;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI.Chests
 {
+	using Quests = DB.Progress.Quests;
 	public class ChestOpening
 	{
 		public static ChestOpening current;
@@ -31,7 +33,7 @@ namespace DB.GUI.Chests
 		List<ProgressReward> rewards;
 
 		MainGameCamera environmentCamera;
-		GUI currentGUI;
+		LanteTra.UI.GUI currentGUI;
 		GameObject studioGO;
 		GameObject chestGO;
 
@@ -119,7 +121,7 @@ namespace DB.GUI.Chests
 
 		void CreateCardHolder ()
 		{
-			float width = GUI.screenHeight;
+			float width = LanteTra.UI.GUI.screenHeight;
 
 			Atlas shared = Atlas.Get ("shared");
 			AtlasSprite _as = shared ["screen.shader"];
@@ -236,7 +238,7 @@ namespace DB.GUI.Chests
 		#region animations
 		void PrepareCardGUI ()
 		{
-			float width = GUI.screenHeight;
+			float width = LanteTra.UI.GUI.screenHeight;
 
 			// Left padding 0.05 plus a 0.29 slot per card, in screen heights. Three rewards give
 			// 0.05 + 3 * 0.29 = 0.92.

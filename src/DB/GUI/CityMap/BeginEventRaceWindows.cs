@@ -14,7 +14,7 @@ namespace DB.GUI.CityMap
     public class BeginEventRaceWindows : BeginRaceWindow
     {
 
-        public BeginEventRaceWindows(Region region, EventActivity activity) : base(region)
+        public BeginEventRaceWindows(Region region, EventActivity activity) : base(region, activity)
         {
             Atlas GUIatlas = Atlas.Get("cityMap");
             Atlas SharedAtlas = Atlas.Get("shared");
@@ -44,13 +44,13 @@ namespace DB.GUI.CityMap
             {
                 case EventActivityType.swap:
                     SetTitle(Localization.GetString("activity.mode.event") + " " + Localization.GetString("activity.raceType.swap"));
-                    CreateRawardHolder(__, activity);
-                    CreateBoosterHolder_Legacy(__, Car.selected, activity);
+                    CreateCardHolder(activity);
+                    CreateBoosterHolder_Legacy(Car.selected, activity);
                     break;
                 case EventActivityType.tournament:
                     SetTitle(Localization.GetString("activity.mode.event") + " " + Localization.GetString("activity.raceType.tournament"));
-                    CreateRawardHolder(__, activity);
-                    CreateBoosterHolder_Legacy(__, Car.selected, activity);
+                    CreateCardHolder(activity);
+                    CreateBoosterHolder_Legacy(Car.selected, activity);
                     break;
 			}
 
@@ -88,7 +88,7 @@ namespace DB.GUI.CityMap
             if (amout <= PlayerState.fuel)
             {
                 SoundManager.PlayIntarface("shared.race_start");
-                PlayerState.DecrementFuel(amout);
+                PlayerState.DecrementFuel(amout, eventActivity);
                 // Order matters here: the car booster goes first and the personal booster second.
                 region.StartEventActivity(eventActivity, new Booster [2]
                 {

@@ -166,6 +166,13 @@ namespace DB.GUI.CityMap
 			{
 				return;
 			}
+			// A boss the region keeps locked (too few ladder wins) tells why instead of opening.
+			if (region.IsActivityLocked(bossActivity))
+			{
+				new DB.GUI.Popup.MessageBox(Localization.GetString("popup.boss_locked.title"),
+					Localization.GetFormatetString("popup.boss_locked.text", region.GetBossRequiredLadderLevel()));
+				return;
+			}
 			new BeginBossRaceWindows(region, bossActivity);
 		}
 

@@ -6,7 +6,7 @@ using DB.Activty.Events;
 using DB.Activty;
 using DB.Environments;
 using DB.GUI.CityMap.Special;
-using DB.UI.DB.FlyingRewardSignal;
+// using DB.UI.DB.FlyingRewardSignal; (no such namespace in this version)
 using DB.GUI.Tooltips;
 using DB.GUI.Rewards;
 

@@ -8,7 +8,9 @@ using LanteTra.UI.Animations;
 using LanteTra.UI.Controls;
 using Facebook.Unity;
 
-using DB.Shop;
+// using DB.Shop; (no such namespace in this version)
+using Color = LanteTra.UI.Animations.Color;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.CityMap
 {

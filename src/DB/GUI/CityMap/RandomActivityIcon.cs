@@ -7,6 +7,7 @@ using DB.Database;
 using DB.Environments;
 using DB.Events;
 using MapView = DB.Environments.MapViewNew;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.CityMap
 {

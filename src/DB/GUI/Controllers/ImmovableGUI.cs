@@ -3,8 +3,8 @@ using System.Linq;
 using LanteTra.UI;
 using LanteTra.UI.Misc.SpriteAnimation;
 using LanteTra.UI.Animations;
-using DB.Player;
-using LanteTra.Extension;
+// using DB.Player; (no such namespace in this version)
+// using LanteTra.Extension; (no such namespace in this version)
 using DB.Immovables.Missions;
 
 namespace DB.GUI.Controllers

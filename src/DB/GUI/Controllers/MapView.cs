@@ -4,8 +4,8 @@ using System.Linq;
 using LanteTra.UI;
 using LanteTra.UI.Misc.SpriteAnimation;
 using LanteTra.UI.Animations;
-using DB.Player;
-using LanteTra.Extension;
+// using DB.Player; (no such namespace in this version)
+// using LanteTra.Extension; (no such namespace in this version)
 using UnityEngine;
 namespace DB.GUI.Controllers
 {
@@ -70,7 +70,7 @@ namespace DB.GUI.Controllers
             if (maxRegion < 2) regionSwitcher.Hide();
 
             maxRegionId = maxRegion - 1;
-            Events.Manager.onRegionOpened += RegionOpened;
+            DB.Events.Manager.onRegionOpened += RegionOpened;
         }
 
         private void RegionOpened(DB.Events.Region_Opened evnt)
@@ -114,8 +114,12 @@ namespace DB.GUI.Controllers
                 currentIconList.Add(ladderIcon);
 
                 Activty.Events.EventActivity eventActivity = region.eventActivity;
-                CityMap.EventActivityIcon eventIcon = new CityMap.EventActivityIcon(region, eventActivity).AppendTo(iconHolder) as CityMap.EventActivityIcon;
-                currentIconList.Add(eventIcon);
+                // A region whose definition has no events has no event icon.
+                if (eventActivity != null)
+                {
+                    CityMap.EventActivityIcon eventIcon = new CityMap.EventActivityIcon(region, eventActivity).AppendTo(iconHolder) as CityMap.EventActivityIcon;
+                    currentIconList.Add(eventIcon);
+                }
             }
 
             else
@@ -129,7 +133,7 @@ namespace DB.GUI.Controllers
 
 
             UpdateIconPosition();
-            Events.Manager.Map_RegionPrepareToShow(region);
+            DB.Events.Manager.Map_RegionPrepareToShow(region);
             regionSwitcher.SwitchPage(region.id);
 
         }
@@ -343,7 +347,7 @@ namespace DB.GUI.Controllers
         public override void Remove()
         {
             base.Remove();
-            Events.Manager.onRegionOpened -= RegionOpened;
+            DB.Events.Manager.onRegionOpened -= RegionOpened;
             if (currentReigon != null) LanteTra.BundleManager.UnloadBundle("boss_r_" + currentReigon.id);
         }
     }

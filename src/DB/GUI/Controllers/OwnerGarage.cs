@@ -32,7 +32,7 @@ namespace DB.GUI.Controllers
             allowToolkitChange = true;
 
             environment.PushEscapeAction(DefaulEscapeAction);
-            Events.Manager.Garage_ToolkitChanged(correntToolkit);
+            DB.Events.Manager.Garage_ToolkitChanged(correntToolkit);
 
             new Timer(2.2f, CheckShopAction, "Show Random Offer");
         }
@@ -197,7 +197,7 @@ namespace DB.GUI.Controllers
                 cameraFreez = null;
                 camera3d.ContinueRendering();
             }
-            Events.Manager.Garage_ToolkitChanged(correntToolkit);
+            DB.Events.Manager.Garage_ToolkitChanged(correntToolkit);
         }
 
         public override void Update()

@@ -111,7 +111,7 @@ namespace DB.GUI.Controllers
 
                         preloader = new Preloader(PreloaderType.game);
 
-                        var beginEvent = Events.Manager.BeginGame();
+                        var beginEvent = DB.Events.Manager.BeginGame();
                         if (beginEvent.canceled) return;
 
                         statusLabel.SetText(Localization.GetString("startWindow.garagePrepare"));
@@ -183,7 +183,7 @@ namespace DB.GUI.Controllers
                         preloader = new Preloader(PreloaderType.game);
                         preloader.SetStatusText(Localization.GetString("startWindow.garagePrepare"));
 
-                        var beginEvent = Events.Manager.BeginGame();
+                        var beginEvent = DB.Events.Manager.BeginGame();
                         if (beginEvent.canceled) return;
 
                         statusLabel.SetText(Localization.GetString("startWindow.garagePrepare"));

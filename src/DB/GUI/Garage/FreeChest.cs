@@ -5,7 +5,7 @@ using DB.Events;
 using DB.Progress;
 using DB.Global;
 using DB.GUI.NewIcons;
-using DB.Achievement;
+// using DB.Achievement; (no such namespace in this version)
 using DB.GUI.Controllers;
 using LanteTra.UI.Animations;
 

@@ -22,8 +22,10 @@ using DB.GUI.PurchaseWindow;
 using DB.GUI.Controllers;
 using DB.Initialize;
 using LanteTra.UI.Font;
-using DB.Prefs;
+// using DB.Prefs; (no such namespace in this version)
 using UnityEngine;
+using Packer = LanteTra.UI.Font.Packer;
+using OwnerGarage = DB.GUI.Controllers.OwnerGarage;
 
 namespace DB.GUI.Garage
 {
@@ -238,7 +240,7 @@ namespace DB.GUI.Garage
 
             // The premium icon exists only for free accounts, which is why later calls check it
             // for null.
-            if (PlayerState.accauntType == AccountType.free)
+            if (PlayerState.accauntType == AccauntType.simple)
                 premiumIconHolder = new PremiumActivateIcon(garageGui);
         }
 
@@ -392,7 +394,7 @@ namespace DB.GUI.Garage
             bottomButtonsHolder.Show();
             bottomButtonsHolder.IgnoreEvents(false);
 
-            var sequence = new ActionSequence(5, with2sStep: true);
+            var sequence = new ActionSequence(5, true);
             for (int i = 0; i < buttons.Length; i++)
             {
                 var button = buttons[i];

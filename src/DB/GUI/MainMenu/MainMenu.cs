@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using LanteTra;
 using LanteTra.UI;
+using LanteTra.UI.Font;
 using UnityEngine;
 using DB.Environments;
 using DB.Progress;

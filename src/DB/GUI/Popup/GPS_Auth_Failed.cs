@@ -3,6 +3,7 @@ using LanteTra;
 using LanteTra.UI;
 using UnityEngine;
 using Font = LanteTra.UI.Font;
+using Application = LanteTra.Application;
 
 namespace DB.GUI.Popup
 {

@@ -3,6 +3,7 @@ namespace DB.GUI.Popup
 	using LanteTra;
 	using LanteTra.UI;
 	using LanteTra.UI.Animations;
+	using Font = LanteTra.UI.Font;
 
 	/// <summary>
 	/// Popup for a sign-in failure. Its only button closes the whole application instead of the

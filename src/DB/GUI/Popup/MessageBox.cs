@@ -5,6 +5,7 @@ namespace DB.GUI.Popup
 	using LanteTra.UI;
 	using LanteTra.UI.Animations;
 	using Environment = LanteTra.Environment;
+	using Font = LanteTra.UI.Font;
 
 	public class MessageBox : NotificatorBase
 	{

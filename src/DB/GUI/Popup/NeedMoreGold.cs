@@ -3,6 +3,7 @@ namespace DB.GUI.Popup
 	using LanteTra;
 	using LanteTra.UI;
 	using LanteTra.UI.Animations;
+	using Font = LanteTra.UI.Font;
 
 	public class NeedMoreGold : NotificatorBase
 	{

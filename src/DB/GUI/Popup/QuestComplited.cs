@@ -149,7 +149,7 @@ namespace DB.GUI.Popup
 		/// </summary>
 		void GetQuestReward()
 		{
-			if (this.quest.state == VisibleQuest.questState.active)
+			if (this.quest.state == Progress.Quests.QuestState.complited)
 			{
 				this.quest.Finish();
 

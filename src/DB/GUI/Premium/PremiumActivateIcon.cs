@@ -2,12 +2,13 @@ using System;
 using DB.GUI.Controllers;
 using DB.Progress;
 using DB.GUI.Garage;
-using DB.UI.Holder;
+// using DB.UI.Holder; (no such namespace in this version)
 using LanteTra;
 using LanteTra.UI;
 using LanteTra.UI.Lite;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI.Premium
 {
@@ -56,7 +57,7 @@ namespace DB.GUI.Premium
         private void PlayerStateChanged(PlayerState.State state, int param)
         {
 	        if(state != PlayerState.State.accauntType) return;
-	        if(PlayerState.accauntType != PlayerState.AccauntType.innocent)
+	        if(PlayerState.accauntType != AccauntType.simple)
 	        {
 		        PlayerState.onStateChange -= PlayerStateChanged;
 		        Events.Manager.onProgressChanged -= ProgressFlagChanged;

@@ -2,7 +2,7 @@ using System;
 using DB.IAP;
 using DB.Progress;
 using DB.Progress.Trading;
-using DB.UI.Holder;
+// using DB.UI.Holder; (no such namespace in this version)
 using LanteTra;
 using DB.GUI.Garage;
 using DB.GUI.Controllers;

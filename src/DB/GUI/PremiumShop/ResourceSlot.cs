@@ -7,9 +7,9 @@ using DB.PremiumShop.Resource;
 using DB.Progress;
 using UnityEngine;
 using LanteTra;
-using LanteTra.Mesh;
+// using LanteTra.Mesh; (no such namespace in this version)
 using LanteTra.UI;
-using LanteTra.UI.Events;
+// using LanteTra.UI.Events; (no such namespace in this version)
 using LanteTra.Animation.Components;
 using LanteTra.Tools.Unity;
 using LanteTra.Tools.Data;

@@ -4,13 +4,13 @@ using DB.Progress.Inventory;
 using DB.Progress.Quests;
 using DB.PremiumShop.Actions;
 using DB.PremiumShop.Actions.Sales;
-using DB.Tutorial.Steps;
+// using DB.Tutorial.Steps; (no such namespace in this version)
 
 using UnityEngine;
 
 using LanteTra;
 using LanteTra.UI;
-using LanteTra.UI.Events;
+// using LanteTra.UI.Events; (no such namespace in this version)
 using LanteTra.UI.Shaders;
 using LanteTra.Tools;
 
@@ -42,7 +42,7 @@ namespace DB.GUI.PremiumShop
         /// Loads bundles and a temporary atlas that Remove releases; every load here needs its
         /// matching unload there.
         /// </summary>
-        public Shop(DB.ShopPartition partition)
+        public Shop(ShopPartition partition)
         {
             BundleManager.LoadBundle("textures/gui/bmp_shop", "shop");
             BundleManager.LoadBundle("textures/gui/bmp_icons_big", "icon_big");
@@ -243,16 +243,16 @@ namespace DB.GUI.PremiumShop
         /// Auto opens special offers when the premium collection has any action, otherwise gold. A
         /// shop already open only switches tab.
         /// </summary>
-        public static void OpenShop(DB.ShopPartition partition)
+        public static void OpenShop(ShopPartition partition)
         {
-            if (partition == DB.ShopPartition.auto)
+            if (partition == ShopPartition.auto)
             {
                 var shopActions = ShopAction.GetActionsByCollection(ShopActionCollection.premium_shop);
 
                 if (shopActions.Count > 0)
-                    partition = DB.ShopPartition.specialOffet;
+                    partition = ShopPartition.specialOffet;
                 else
-                    partition = DB.ShopPartition.gold;
+                    partition = ShopPartition.gold;
             }
 
             if (current != null)

@@ -4,7 +4,7 @@ using UnityEngine;
 using LanteTra;
 using LanteTra.UI;
 using LanteTra.UI.Animations;
-using LanteTra.UI.Events;
+// using LanteTra.UI.Events; (no such namespace in this version)
 using Animations = LanteTra.UI.Animations;
 using Color = UnityEngine.Color;
 using Event = LanteTra.UI.Event;

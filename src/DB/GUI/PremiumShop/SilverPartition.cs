@@ -1,6 +1,6 @@
 using LanteTra.UI;
 using DB.PremiumShop.Actions;
-using DB.PremiumShop.Actions.Sales.Silver;
+// using DB.PremiumShop.Actions.Sales.Silver; (no such namespace in this version)
 
 namespace DB.GUI.PremiumShop
 {

@@ -3,11 +3,11 @@ using System;
 using UnityEngine;
 
 using  LanteTra;
-using  LanteTra.Mesh;
-using  LanteTra.Mesh.Utils;
+// using  LanteTra.Mesh; (no such namespace in this version)
+// using  LanteTra.Mesh.Utils; (no such namespace in this version)
 using  LanteTra.UI;
 using  LanteTra.UI.Expanders;
-using  LanteTra.UI.Events;
+// using  LanteTra.UI.Events; (no such namespace in this version)
 using  LanteTra.Animation;
 using  LanteTra.Animation.Components;
 using  LanteTra.Tools.Unity;
@@ -16,7 +16,7 @@ using  LanteTra.Tools.Math;
 using  DB.Progress;
 using  DB.GUI.Popup;
 using  DB.PremiumShop.Actions;
-using  DB.PremiumShop.Actions.Sales.Silver;
+// using  DB.PremiumShop.Actions.Sales.Silver; (no such namespace in this version)
 
 using Font = LanteTra.UI.Font;
 

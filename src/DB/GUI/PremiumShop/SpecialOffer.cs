@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DB.PremiumShop.Actions;
 using LanteTra;
 using LanteTra.UI;
+using LanteTra.UI.Font;
 using DB.GUI.PremiumShop.Offers;
 using DB.Events;
 

@@ -5,6 +5,7 @@ using LanteTra;
 using LanteTra.UI;
 using UnityEngine;
 using Event = LanteTra.UI.Event;
+using Rect = LanteTra.UI.Rect;
 
 namespace DB.GUI.Race
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using DB.Race.Drag;
-using DB.Assets;
+// using DB.Assets; (no such namespace in this version)
 using DB.GUI.Cameras;
 using DB.GUI.Publics;
 

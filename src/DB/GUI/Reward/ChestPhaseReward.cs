@@ -11,7 +11,7 @@ namespace DB.GUI.Reward
 
         public ChestPhaseReward(Activty.Events.EventPhaseState phaseData) : base(phaseData)
         {
-            descLabel.SetText("x" + phaseData.reward.count, forceIndependent: false);
+            descLabel.SetText("x" + phaseData.reward.count, rebuilInmediatly: false);
             // A chest type not listed here gets no SetIcon call, so the icon stays hidden.
             switch (((Progress.Rewards.Chest)phaseData.reward).typeChest)
             {

@@ -8,7 +8,7 @@ namespace DB.GUI.Reward
 
         public CollectionItemPhaseReward(Activty.Events.EventPhaseState phaseData) : base(phaseData)
         {
-            descLabel.SetText("x" + phaseData.reward.count, forceIndependent: false);
+            descLabel.SetText("x" + phaseData.reward.count, rebuilInmediatly: false);
             SetIcon("icon_small", "collection_" + (int)((Progress.Rewards.CollectionItemCardReward)phaseData.reward).item);
         }
     }

@@ -11,7 +11,7 @@ namespace DB.GUI.Reward
 
         public FuelPhaseReward(Activty.Events.EventPhaseState phaseData) : base(phaseData)
         {
-            descLabel.SetText("x" + phaseData.reward.count, forceIndependent: false);
+            descLabel.SetText("x" + phaseData.reward.count, rebuilInmediatly: false);
             SetIcon("icon_small", "fuel");
         }
     }

@@ -12,7 +12,7 @@ namespace DB.GUI.Reward
         public GoldPhaseReward(Activty.Events.EventPhaseState phaseData) : base(phaseData)
         {
             icon.SetSprite(Atlas.Get("shared")["icon.gold.70"], SpriteSetMode.textureAndSize).Show();
-            descLabel.SetText("x" + phaseData.reward.count, forceIndependent: false);
+            descLabel.SetText("x" + phaseData.reward.count, rebuilInmediatly: false);
         }
     }
 }

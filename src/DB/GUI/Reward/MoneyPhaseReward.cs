@@ -13,7 +13,7 @@ namespace DB.GUI.Reward
         public MoneyPhaseReward(Activty.Events.EventPhaseState phaseData) : base(phaseData)
         {
             icon.SetSprite(Atlas.Get("shared")["icon.silver.70"], SpriteSetMode.textureAndSize).Style("center:0px;middle:-.02sh;").Show();
-            descLabel.SetText("x" + phaseData.reward.count, forceIndependent: false);
+            descLabel.SetText("x" + phaseData.reward.count, rebuilInmediatly: false);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace DB.GUI.Reward
 
         public ResourcesPhaseReward(Activty.Events.EventPhaseState phaseData) : base(phaseData)
         {
-            descLabel.SetText("x" + phaseData.reward.count, forceIndependent: false);
+            descLabel.SetText("x" + phaseData.reward.count, rebuilInmediatly: false);
             SetIcon("icon_small", "res_" + (int)((Progress.Rewards.Resources)phaseData.reward).resource);
         }
     }

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using LanteTra;
-using LanteTra.Animations;
 using LanteTra.UI;
 using UnityEngine;
 using Rect = LanteTra.UI.Rect;
 using Font = LanteTra.UI.Font;
 using Event = LanteTra.UI.Event;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI.Reward
 {

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using LanteTra.UI;
 using LanteTra;
 using LanteTra.Tools.Unity;
-using DB.Profile;
+// using DB.Profile; (no such namespace in this version)
 using Facebook.Unity;
-using DB.Quest;
+// using DB.Quest; (no such namespace in this version)
 using DB.Activty;
 using UnityEngine;
 using LanteTra.Model;

@@ -40,7 +40,7 @@ namespace DB.GUI.Roulette
             CollectionItemCardReward.AddToRouletteList(rewardList);
             SkillPoints     .AddToRouletteList(rewardList);
             DB.Progress.Rewards.Chest.AddToRouletteList(rewardList);
-            Boosters        .AddToRouletteList(rewardList);
+            Progress.Rewards.Boosters.AddToRouletteList(rewardList);
             Fuel            .AddToRouletteList(rewardList);
             Events.Manager.Roulette_IsInitializedList(rewardList);
             

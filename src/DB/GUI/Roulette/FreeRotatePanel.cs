@@ -3,6 +3,8 @@ using LanteTra.UI.Lite;
 using LanteTra.Common;
 using LanteTra.UI.Lite.Animation;
 using LanteTra;
+using Animations = LanteTra.UI.Animations;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Roulette
 {

@@ -8,7 +8,7 @@ using LanteTra.UI;
 using DB.Roulette;
 using System.Text;
 using DB.Activty;
-using DB.Analytics;
+// using DB.Analytics; (no such namespace in this version)
 using DB.Progress;
 using DB.Progress.Rewards;
 

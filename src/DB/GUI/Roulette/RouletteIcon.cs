@@ -5,6 +5,7 @@ using LanteTra.UI;
 using UnityEngine;
 using Rect = LanteTra.UI.Rect;
 using Event = LanteTra.UI.Event;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI.Roulette
 {

@@ -5,6 +5,7 @@ using UnityEngine;
 using Rect = LanteTra.UI.Rect;
 using Font = LanteTra.UI.Font;
 using Application = LanteTra.Application;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI.Roulette
 {

@@ -2,6 +2,7 @@ using DB.Cars;
 using DB.Events;
 using LanteTra.UI;
 using LanteTra.UI.Animations;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.TopBar {
 	/// <summary>

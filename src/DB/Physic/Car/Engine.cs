@@ -1,6 +1,5 @@
 using UnityEngine;
 using LanteTra.Tools.Unity;
-using DB.Sound;
 using DB.Cars;
 
 namespace DB.Physic.Car {

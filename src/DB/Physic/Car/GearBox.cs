@@ -3,7 +3,6 @@ using LanteTra;
 using LanteTra.Tools.Unity;
 using UnityEngine;
 using DB.Race;
-using DB.Sound;
 using DB.Cars;
 
 namespace DB.Physic.Car {

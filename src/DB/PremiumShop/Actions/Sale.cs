@@ -6,6 +6,10 @@ namespace DB.PremiumShop.Actions
         /// Each value is the number in its name, e.g. sale_75 is 75; fullPrice is 0.
         /// </summary>
         fullPrice = 0,
+        /// <summary>
+        /// No discount: the same value as fullPrice.
+        /// </summary>
+        none = fullPrice,
         sale_25 = 25,
         sale_50 = 50,
         sale_55=55,

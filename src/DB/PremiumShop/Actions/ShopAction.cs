@@ -81,6 +81,12 @@ namespace DB.PremiumShop.Actions
 
         public virtual bool hasPreview => false;
 
+        /// <summary>
+        /// A silent action gets no garage icon (ActionsHolder skips it): only actions that set an
+        /// icon texture are announced there.
+        /// </summary>
+        public virtual bool silent => _iconTexture == null;
+
 		/// <summary>
 		/// When UI ask for preview, we must replaec it
 		/// </summary>
@@ -490,9 +496,9 @@ namespace DB.PremiumShop.Actions
 			CheckDevelopmentActions();
 			CheckSeasonActions();
 
-			nextOfferCB = data.GetInt("nextCD");
-			lastAdding = data.GetInt("lastAdd");
-			lastLookup = data.GetInt("lastLU");
+			nextOfferCB = data.GetInt("nextCD", 0);
+			lastAdding = data.GetInt("lastAdd", 0);
+			lastLookup = data.GetInt("lastLU", 0);
 		}
 
 		/// <summary>

@@ -15,6 +15,10 @@ namespace DB.Progress.Collections
         skills = 3,
         vinyls = 4,
 
-        _length =5
+        _length =5,
+        // The end of the item ids, for range checks.
+        End = _length,
+        // No item of this version: weight tables name it, and it matches no real item.
+        GoldBunny = unknown
     }
 }

@@ -11,6 +11,8 @@ namespace DB.Progress.MetaData
         tier_1 = 1,
         tier_2 = 2,
         tier_3 = 3,
-        tier_4 = 4
+        tier_4 = 4,
+        // The tier before any threshold is reached.
+        default_type = tier_0
     }
 }

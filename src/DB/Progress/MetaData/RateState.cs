@@ -10,6 +10,8 @@ namespace DB.Progress.MetaData
         blocked,
         inProgress,
         rated,
-        no
+        no,
+        // The state of a save with none: asking for a rating is not available yet.
+        requestIsNotAvailable = blocked
     }
 }

@@ -16,7 +16,7 @@ using UnityEngine;
 using DB.GUI.CityMap;
 using DB.GUI.Controllers;
 using DB.GUI.Divertissement;
-using DB.Race.Scripts.Stock;
+// using DB.Race.Scripts.Stock; (no such namespace in this version)
 using DB.GUI.BattleStock;
 using System.Linq;
 using DB.Environments;
@@ -26,7 +26,7 @@ using DB.GUI.Race.RaceEnded;
 using DB.GUI.Garage.Tool;
 using DB.GUI.Garage.Actions.CraftActionWindows;
 using DB.Cars.Temporary;
-using DB.GUI.BattleStock.Tutorial;
+// using DB.GUI.BattleStock.Tutorial; (no such namespace in this version)
 using DB.Progress;
 using DB.GUI.Garage;
 using DB.Race.Drag;
@@ -36,9 +36,10 @@ using DB.Progress.MetaData;
 using LanteTra.UI;
 using DB.GUI.Izvvestia;
 using System.Text;
-using DB.Garage;
+// using DB.Garage; (no such namespace in this version)
 using DB.GUI.Brodcast;
 using DB.GUI.Promo;
+using OwnerGarage = DB.Environments.OwnerGarage;
 namespace DB.Progress.Quests
 {
 	/// <summary>
@@ -47,7 +48,7 @@ namespace DB.Progress.Quests
 	/// </summary>
 	public class CareerBegin:Quest
 	{
-		public CareerBegin():base(QuestID.career_Begin)
+		public CareerBegin():base(QuestID.career_Begin, QuestType.additional, true)
 		{
 			Manager.onBeginGame += OnGameBegin;
 		}
@@ -70,9 +71,9 @@ namespace DB.Progress.Quests
 				Preloader.current.SetStatusText ("Подготовка к началу карьеры");
 
 				var a = new Activity ();
-				var r = new Drag_Quest (a);
+				var r = new DB.Race.Drag.Drag_Quest (a);
 				r.raceMap = Race.Map.Create (Race.MapID.region_1_Docks);
-				r.script = new Race.Scripts.Drag.Quest_Begin_Career (r);
+				r.dragScript = new Race.Scripts.Drag.Quests.Begin_Career (r);
 				a.onRaceEnded += RaceEnded;
 
 				SoundManager.ReleaseSharedListener ();
@@ -91,9 +92,15 @@ namespace DB.Progress.Quests
 		{
 			// A preload buffer is pushed so the garage loads behind its preloader instead of from
 			// an empty stack.
-			var preEnv = new PreloadBuffer ();
+			var preEnv = new PreloadBuffer (false);
 			LanteTra.Environment.PushEnvironment (preEnv);
-			OwnerGarage.LoadGarage (preEnv.preloader);
+			// As at a normal start: the garage takes over the buffer's preloader and drops it
+			// after a moment.
+			OwnerGarage.LoadGarage ((garage) =>
+			{
+				garage.gui.rootNode.Append (preEnv.preloader);
+				new LanteTra.Timer (1.5f, preEnv.preloader.Remove, "CareerBegin.LoadGarage");
+			});
 
 			Complite ();
 		}
@@ -110,7 +117,7 @@ namespace DB.Progress.Quests
 			// The flag is set and the next quest added only on completion, so an interrupted first
 			// race runs again at next start.
 			GameProgress.SetFlag (ProgressFlag.careerStarted);
-			Quest.AddScript (new Training_FirstRace ());
+			Quest.AddQuest (QuestID.training_FirstRace);
 		}
 
 		protected override void Remove ()

@@ -16,7 +16,7 @@ using UnityEngine;
 using DB.GUI.CityMap;
 using DB.GUI.Controllers;
 using DB.GUI.Divertissement;
-using DB.Race.Scripts.Stock;
+// using DB.Race.Scripts.Stock; (no such namespace in this version)
 using DB.GUI.BattleStock;
 using System.Linq;
 using DB.Environments;
@@ -26,24 +26,24 @@ using DB.GUI.Race.RaceEnded;
 using DB.GUI.Garage.Tool;
 using DB.GUI.Garage.Actions.CraftActionWindows;
 using DB.Cars.Temporary;
-using DB.GUI.BattleStock.Tutorial;
+// using DB.GUI.BattleStock.Tutorial; (no such namespace in this version)
 using DB.Progress;
 using DB.GUI.Garage;
 using DB.Race.Drag;
 using DB.GUI.Raiting;
 using DB.Progress.Analitycs;
 using DB.Progress.MetaData;
-using DB.Race.Scripts.Drag.Quest;
+// using DB.Race.Scripts.Drag.Quest; (no such namespace in this version)
 using DB.GUI.Banner;
 using DB.Cars;
 using DB.Race;
 using LanteTra.UI;
 using DB.Activty.Activity_Event;
 using System.Text;
-using DB.Garage;
+// using DB.Garage; (no such namespace in this version)
 using DB.Race.Scripts;
 using DB.GUI.Brodcast;
-using DB.Progress.Quests.Scripts.Training_FirstRace;
+// using DB.Progress.Quests.Scripts.Training_FirstRace; (no such namespace in this version)
 
 namespace DB.Progress.Quests
 {

@@ -4,6 +4,6 @@ namespace DB.Progress.Quests {
         /// Hidden quests are always additional and pass true to the base, which visible quests
         /// never do.
         /// </summary>
-        public HiddenQuest(QuestID id) : base(id, Quest.QuestType.additional, true) { }
+        public HiddenQuest(QuestID id) : base(id, QuestType.additional, true) { }
     }
 }

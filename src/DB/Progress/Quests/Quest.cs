@@ -8,7 +8,7 @@ using LanteTra.Common;
 using LanteTra.DataProcess;
 using LanteTra.Develop;
 
-using DB.Common;
+// using DB.Common; (no such namespace in this version)
 using DB.GUI;
 using DB.Events;
 using DB.Progress.Quests.Training;
@@ -291,7 +291,7 @@ namespace DB.Progress.Quests
         public static void Load(Dictionary<string, object> root)
         {
             activeQuests = new List<Quest>(10);
-            List<object> list = root.GetArray("list");
+            List<object> list = root.GetArray("list", 10);
             //COLLECT COMPLITED
             complitedMask = new ulong[5];
             for (int i = 0; i < list.Count; i++)
@@ -310,9 +310,9 @@ namespace DB.Progress.Quests
             }
             
 
-            List<object> complited = root.GetArray("compl");
+            List<object> complited = root.GetArray("compl", 5);
             for (int i = 0; i < complitedMask.Length; i++)
-                complitedMask[i] = complited.GetUlong(i);
+                complitedMask[i] = complited.GetUlong(i, 0);
 
             if (GetComplited(QuestID.training_GameBagin) == false &&
                 GetExisting<CareerBegin>() == null)

@@ -14,6 +14,7 @@ namespace DB.Progress.Quests
         /// Training quests take 1 to 17; 7 is unused.
         /// </summary>
         training_GameBagin = 1,
+        career_Begin = training_GameBagin,
         training_FirstRace = 2,
         training_FirstCar = 3,
         training_LevelUp = 4,

@@ -6,7 +6,7 @@ using UnityEngine;
 using LanteTra;
 using LanteTra.Common;
 
-using DB.Player.Car;
+// using DB.Player.Car; (no such namespace in this version)
 using DB.Activty;
 using DB.Race;
 using DB.Race.Drag;

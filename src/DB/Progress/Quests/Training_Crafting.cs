@@ -13,7 +13,7 @@ using UnityEngine;
 using DB.GUI.CityMap;
 using DB.GUI.Controllers;
 using DB.GUI.Divertissement;
-using DB.Race.Scripts.Stock;
+// using DB.Race.Scripts.Stock; (no such namespace in this version)
 using DB.GUI.BattleStock;
 using DB.Environments;
 using DB.Race.Scripts.Drag;
@@ -22,10 +22,10 @@ using DB.GUI.Race.RaceEnded;
 using DB.GUI.Garage.Tool;
 using DB.GUI.Garage.Actions.CraftActionWindows;
 using DB.Cars.Temporary;
-using DB.GUI.BattleStock.Tutorial;
+// using DB.GUI.BattleStock.Tutorial; (no such namespace in this version)
 using DB.GUI.Garage;
-using DB.Race.Scripts.Drag.Quest;
-using DB.Race.Scripts.Stock.Quest;
+// using DB.Race.Scripts.Drag.Quest; (no such namespace in this version)
+// using DB.Race.Scripts.Stock.Quest; (no such namespace in this version)
 using DB.Progress;
 using DB.Progress.Analitycs;
 using DB.Progress.MetaData;

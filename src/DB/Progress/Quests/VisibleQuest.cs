@@ -56,7 +56,7 @@ namespace DB.Progress.Quests {
                 VisibleQuest vq = q as VisibleQuest;
                 if (vq == null)
                     continue;
-                if (vq.state == Quest.QuestState.completed) {
+                if (vq.state == QuestState.complited) {
                     QuestComplited.Open(vq);
                     return;
                 }

@@ -21,6 +21,8 @@ namespace DB.Progress.Rewards
         /// <summary>
         /// The roulette sources take 21 to 23.
         /// </summary>
+        // Untracked skill points from the roulette: they go to the plain pool.
+        roulette = 20,
         rouletteSkillPointFirst= 21,
         rouletteSkillPointSecond = 22,        
         rouletteSkillPointThird = 23,

@@ -5,7 +5,7 @@ using LanteTra;
 using LanteTra.Tools;
 using LanteTra.UI;
 using DB.Cars;
-using DB.Offers;
+// using DB.Offers; (no such namespace in this version)
 
 namespace DB.Progress.Rewards
 {

@@ -8,6 +8,7 @@ using LanteTra.Common;
 
 using DB.Events;
 using LanteTra.Network;
+using ServerApi = LanteTra.Network.ServerApi;
 
 namespace DB.Progress.ServerConenction
 {
@@ -52,8 +53,8 @@ namespace DB.Progress.ServerConenction
 		public static void Load(Dictionary<string, object> root)
 		{
 			if (UTFnoBOM == null) UTFnoBOM = new UTF8Encoding(false);
-			clientID = root.GetInt64("userID");
-			secretKeyString = root.GetString("key");
+			clientID = root.GetInt64("userID", 0);
+			secretKeyString = root.GetString("key", string.Empty);
 			secureKeyData = string.IsNullOrEmpty(secretKeyString) ? null : UTFnoBOM.GetBytes(secretKeyString);
 		}
 

@@ -21,8 +21,8 @@ namespace DB.Progress.Statistic
 
 		public void Load(Dictionary<string, object> json)
 		{
-			opened = json.GetInt("opn");
-			win = json.GetInt("win");
+			opened = json.GetInt("opn", 0);
+			win = json.GetInt("win", 0);
 		}
 		/// <summary>
 		/// Writes bare fields without braces; the caller wraps them.

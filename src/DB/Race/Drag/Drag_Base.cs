@@ -4,6 +4,7 @@ namespace DB.Race.Drag
     using DB.Activty.Events;
     using DB.Cars;
     using DB.Environments;
+    using RaceState = DB.Race.RaceState;
     using DB.GUI.Cameras;
     using DB.GUI.Race.Notification;
     using DB.Physic.Car;

@@ -2,7 +2,7 @@ using UnityEngine;
 using LanteTra.UI;
 using LanteTra.Tools.Unity;
 using DB.Cars;
-using CielaSpike;
+// using CielaSpike; (no such namespace in this version)
 using DB.Physic.Car;
 using DB.Physic;
 using DB.GUI.Cameras;

@@ -3,6 +3,7 @@ using LanteTra.UI;
 using DB.Activty;
 using DB.Activty.Result;
 using DB.Activty.Events;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.CityMap.Special
 {

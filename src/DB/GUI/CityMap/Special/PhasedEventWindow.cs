@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using LanteTra;
-using LanteTra.Animations;
+// using LanteTra.Animations; (no such namespace in this version)
 using LanteTra.UI;
 using UnityEngine;
 using EventManager = LanteTra.Utils.EventManager;
 using Rect = LanteTra.UI.Rect;
 using Font = LanteTra.UI.Font;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI.CityMap.Special
 {
@@ -154,7 +155,7 @@ namespace DB.GUI.CityMap.Special
         {
             var holder = new Rect().Style("width:.4315sh;height:.38sh;top:.02sh;right:.105sh;color:#fff1;").AppendTo(container);
             var complitedLabel = new Label(new ScreenHeight(.05f), Font.TextAlign.center, Font.TextVAlign.top)
-                    .SetText(Localization.GetString("raceWindow.phased.completed"), forceIndependent:false)
+                    .SetText(Localization.GetString("raceWindow.phased.completed"))
                     .SetColorFilling(Color.white, new Color(.55f, .75f, .98f), Font.FontColorFilling.verticalGradient)
                     .Style($"width:100%;height:.05sh;top:.04sh;right:0sh;")
                     .AppendTo(holder) as Label;

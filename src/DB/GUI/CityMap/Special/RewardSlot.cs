@@ -1,6 +1,7 @@
 using DB.Activty.Events;
 using LanteTra;
 using LanteTra.UI;
+using LanteTra.UI.Font;
 using UnityEngine;
 
 namespace DB.GUI.CityMap.Special

@@ -38,7 +38,7 @@ namespace DB.GUI.CityMap.Special
                         booster_pers.currentBooster
                     }
                     );
-                }, playChestRewardAnimation: true);
+                });
         }
     }
 }

@@ -1,19 +1,19 @@
 using System;
-using DB.Activty.Cars;
+// using DB.Activty.Cars; (no such namespace in this version)
 using DB.Activty.Sessions;
 using DB.Activty.Sessions.Paces;
 using DB.Recourses;
-using LanteTra.Animations;
+// using LanteTra.Animations; (no such namespace in this version)
 using LanteTra.OtherWeb;
 using LanteTra.UI;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using EventHandler = LanteTra.UI.EventHandler;
-using Object = LanteTra.Object;
+// using Object = LanteTra.Object; (no such type in this version)
 using DB.Progress;
 using DB.Progress.Rewards;
 using DB.Boosters;
-using DB.Analytics;
+// using DB.Analytics; (no such namespace in this version)
 using LanteTra;
 using DB.Progress.Experience;
 
@@ -59,7 +59,7 @@ namespace DB.GUI.CityMap.Special
                         booster_pers.currentBooster
                            }
                            );
-                       }, playChestRewardAnimation: false);
+                       });
             }
         }
     }

@@ -2,11 +2,13 @@ using UnityEngine;
 using System.Collections.Generic;
 using LanteTra.UI;
 using LanteTra;
-using LanteTra.Localization;
+// using LanteTra.Localization; (a class, not a namespace)
+using Rect = LanteTra.UI.Rect;
 using DB.PremiumShop.Actions;
 using DB.PremiumShop;
-using Color = LanteTra.UI.Color;
+using Color = LanteTra.UI.Animations.Color;
 using DB.Events;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI.Garage.Actions {
 	public class ActionsHolder : Rect {

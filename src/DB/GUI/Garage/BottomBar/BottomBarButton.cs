@@ -4,24 +4,24 @@ using DB;
 using DB.Chest;
 using DB.Events;
 using DB.GUI.StorageMenu;
-using DB.GUI.Shop;
+// using DB.GUI.Shop; (no such namespace in this version)
 using DB.HUD.Pref_Character;
 using DB.Initialize;
-using DB.Prefs;
+// using DB.Prefs; (no such namespace in this version)
 using DB.Progress;
 using DB.Environments;
 using DB.GUI.PremiumShop;
 using DB.Global;
 using LanteTra.UI.Font;
 using DB.Events.Handlers;
-using DB.Achievement;
+// using DB.Achievement; (no such namespace in this version)
 using DB.Logic;
-using DB.GUI.Scene;
+// using DB.GUI.Scene; (no such namespace in this version)
 using DB.GUI.Online;
 using DB.GUI.ModeMenu;
 using DB.GUI.StreetRacing;
 using DB.GUI.Garage.Online;
-using DB.GUI.Garage.BottomBar.Controllers;
+// using DB.GUI.Garage.BottomBar.Controllers; (no such namespace in this version)
 using DB.GUI.Options;
 using DB.GUI.Garage.Cars;
 using DB.Analitycs;

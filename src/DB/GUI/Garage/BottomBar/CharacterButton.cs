@@ -6,15 +6,15 @@ using DB.Events;
 using DB.MenusStatic;
 using DB.GUI.StorageMenu;
 using Pelvera;
-using DB.Logic.Cars;
+// using DB.Logic.Cars; (no such namespace in this version)
 using DB.Initialize;
 using DB.GUI.SpinUpdate;
 using DB.Global;
-using DB.Achievement;
+// using DB.Achievement; (no such namespace in this version)
 using DB.GUI.Controllers;
-using DB.Social.Shop;
-using DB.Automatizator.Controllers;
-using DB.GUI.Garage.Premium.CharacterPerks;
+// using DB.Social.Shop; (no such namespace in this version)
+// using DB.Automatizator.Controllers; (no such namespace in this version)
+// using DB.GUI.Garage.Premium.CharacterPerks; (no such namespace in this version)
 
 namespace DB.GUI.Garage.BottomBar
 {

@@ -5,21 +5,21 @@ using DB.Chest;
 using DB.Events;
 using DB.GUI.StorageMenu;
 using Pelvera;
-using DB.Logic.Cars;
+// using DB.Logic.Cars; (no such namespace in this version)
 using DB.Initialize;
 using DB.GUI.SpinUpdate;
 using DB.Global;
-using DB.Achievement;
+// using DB.Achievement; (no such namespace in this version)
 using DB.GUI.Controllers;
-using DB.Social.Shop;
-using DB.Automatizator.Controllers;
+// using DB.Social.Shop; (no such namespace in this version)
+// using DB.Automatizator.Controllers; (no such namespace in this version)
 using DB.GUI.Garage.Streetrace;
-using DB.GUI.Scene;
+// using DB.GUI.Scene; (no such namespace in this version)
 using UnityEngine;
 using DB.Logic;
 using DB.LEPlayer;
 using DB.Menus;
-using DB.GUI.Garage.BottomBar.Controllers;
+// using DB.GUI.Garage.BottomBar.Controllers; (no such namespace in this version)
 using DB.GUI.Garage.StreetRace.CreateRace;
 using DB.Environments;
 namespace DB.GUI.Garage.BottomBar

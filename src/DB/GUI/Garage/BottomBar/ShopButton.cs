@@ -8,7 +8,7 @@ using DB.Cars;
 using DB.Events;
 using DB.GUI.PremiumShop;
 using DB.Progress;
-using DB.Shop;
+// using DB.Shop; (no such namespace in this version)
 using DB.PremiumShop.Actions;
 using UnityEngine;
 
@@ -103,9 +103,9 @@ namespace DB.GUI.Garage.BottomBar
 
 		private void CreateOfferBuble()
 		{
-			Element holder = new Panel(0.0118f.screenHeight).SetSprite(bottomMenu.atlasShared["hints.background"], 9).Style("center:0px;top:-0.11sh;").IgnoreEvents().AppendTo(this).SetOuter(bottomMenu.garageGui.rootNode);
+			Element holder = new Panel(0.0118f.screenHeight()).SetSprite(bottomMenu.atlasShared["hints.background"], 9).Style("center:0px;top:-0.11sh;").IgnoreEvents().AppendTo(this).SetOuter(bottomMenu.garageGui.rootNode);
 			Element arrow = new TexturedRect().SetSprite(bottomMenu.atlasShared["hints.arrow"], SpriteSetMode.textureAndSize).Style("center:0px;bottom:-0.049sh;").AppendTo(holder).SetOuter(bottomMenu.garageGui.rootNode);
-			Label label = new Label(0.037f.screenHeight).SetAutosize(false, false).SetTextAreaSize(new Vector2(0.7f, 0.060f) * LanteTra.UI.GUI.screenHeight).SetText(Localization.GetString("actions.window.preview"), true).Style("width:10px;height:10px;top:0.008sh;left:0.015sh;").AppendTo(holder) as Label;
+			Label label = new Label(0.037f.screenHeight()).SetAutosize(false, false).SetTextAreaSize(new Vector2(0.7f, 0.060f) * LanteTra.UI.GUI.screenHeight).SetText(Localization.GetString("actions.window.preview"), true).Style("width:10px;height:10px;top:0.008sh;left:0.015sh;").AppendTo(holder) as Label;
 			Vector2 textSize = label.fontParams.calculatedSize;
 			// Pads the measured text by 0.025 screen heights on each axis, e.g. 0.025 * 1080 = 27
 			// px on a 1080 px tall screen.

@@ -3,6 +3,7 @@ using LanteTra.UI;
 using LanteTra.UI.FX;
 using System;
 using System.Collections.Generic;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Burger
 {
@@ -177,7 +178,7 @@ namespace DB.GUI.Garage.Burger
 		public MenuItem(string name, Action tapAction)
 		{
 			Style("width:100%;height:0.080sh;color:#fff0;");
-			new Label(0.05f.screenHeight,Font.TextAlign.left,Font.TextVAlign.top).SetText(name).SDF_SetThreshold(0.1f,0.5f).Style("width:0.3684sh;height:0.05sh;left:0.05sh;top:0.007sh;color:#6dcff6;").AppendTo(this);
+			new Label(0.05f.screenHeight(),Font.TextAlign.left,Font.TextVAlign.top).SetText(name).SDF_SetThreshold(0.1f,0.5f).Style("width:0.3684sh;height:0.05sh;left:0.05sh;top:0.007sh;color:#6dcff6;").AppendTo(this);
 			OnFingerOver((s,e)=>
 			{
 				Highlight();

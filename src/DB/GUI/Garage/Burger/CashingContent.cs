@@ -2,6 +2,7 @@ using LanteTra;
 using LanteTra.UI;
 using DB.Progress;
 using DB.Sound;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Burger
 {
@@ -15,12 +16,12 @@ namespace DB.GUI.Garage.Burger
 			long cashing = UnityEngine.Caching.spaceOccupied;
 			// Bytes to MiB, e.g. 52428800 bytes show as 50.0 MB.
 			float cashinMB = (float)cashing / (1024f * 1024f);
-			new Label(0.045f.screenHeight, Font.TextAlign.center, Font.TextVAlign.top)
+			new Label(0.045f.screenHeight(), Font.TextAlign.center, Font.TextVAlign.top)
 				.SetText(Localization.GetString("garage.burger.cash.used"))
 				.SDF_SetThreshold(0.1f, 0.5f)
 				.Style("width:100%;height:0.05sh;top:0.40sh;color:#ccc;")
 				.AppendTo(this);
-			new Label(0.09f.screenHeight, Font.TextAlign.center, Font.TextVAlign.top)
+			new Label(0.09f.screenHeight(), Font.TextAlign.center, Font.TextVAlign.top)
 				.SDF_SetThreshold(0.04f, 0.5f)
 				.SetText(cashinMB.ToString("0.0")+" MB")
 				.SDF_SetThreshold(0.1f, 0.5f)
@@ -52,7 +53,7 @@ namespace DB.GUI.Garage.Burger
 
 		public ClearNotification() : base(Localization.GetString("garage.burger.cashing.notification.title"), Localization.GetString("garage.burger.cashing.notification.text"), true)
 		{
-			new Label(0.045f.screenHeight, Font.TextAlign.center, Font.TextVAlign.middle)
+			new Label(0.045f.screenHeight(), Font.TextAlign.center, Font.TextVAlign.middle)
 				.SetText(Localization.GetString("painting.notification.buy.or"))
 				.Style("width:0.082sh;height:0.04sh;center:0px;top:0.295sh;color:#ccc;")
 				.AppendTo(_container);

@@ -44,7 +44,7 @@ namespace DB.GUI.Garage.Cars
 
 		private void Tap(Element s, LanteTra.UI.Event e)
 		{
-			LanteTra.Environment.PushEnvironment(new Autosalon());
+			LanteTra.Environment.PushEnvironment(new DB.Environments.Autosalon());
 		}
 	}
 }

@@ -11,6 +11,7 @@ using DB.Online;
 using DB.GUI;
 using DB.GameModes;
 using DB.Environments;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI.Garage.Online {
 	public class OnlineTB : Menu {
@@ -302,7 +303,7 @@ namespace DB.GUI.Garage.Online {
 		public void FadeInMenu () {
 			Show ();
 			CreateSlots ();
-			ActionSequence seq = new ActionSequence (50,add:true);
+			ActionSequence seq = new ActionSequence (50, true);
 			if (onFadeIn != null) onFadeIn(seq);
 			seq.CalculateDeleys();
 		}
@@ -522,7 +523,7 @@ namespace DB.GUI.Garage.Online {
 			EmployeeID state = DB.Online.Employee.GetVacancyState (vacancyId);
 			// An empty slot shows only the plus; a filled one shows that employee's small icon,
 			// with the sprite name built from the enum's integer value.
-			if (state == EmployeeID.no) {
+			if (state == EmployeeID.none) {
 				plus.Show();
 				icon.Hide();
 			} else {

@@ -5,6 +5,8 @@ using LanteTra;
 using LanteTra.UI;
 using LanteTra.UI.Font;
 using NetState = DB.Online.NetworkPlayer;
+using Animations = LanteTra.UI.Animations;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Online
 {

@@ -16,7 +16,7 @@ namespace DB.GUI.Garage.Painting
 	/// </summary>
 	public class PaintTypeSwitched: TexturedRect
 	{
-		public event System.Action<Cars.PaintPartition> onPaintPartitionChanged;
+		public event System.Action<PaintPartition> onPaintPartitionChanged;
 
 		Routine routine;
 
@@ -41,15 +41,15 @@ namespace DB.GUI.Garage.Painting
 			Localization.GetString("painting.anodized")
 		};
 
-		Cars.PaintPartition[] paintPartition = 
+		PaintPartition[] paintPartition = 
 		{
-			Cars.PaintPartition.standart,
-			Cars.PaintPartition.polish,
-			Cars.PaintPartition.mate,
-			Cars.PaintPartition.matallic,
-			Cars.PaintPartition.pearl,
-			Cars.PaintPartition.chamelion,
-			Cars.PaintPartition.anodized
+			PaintPartition.standart,
+			PaintPartition.polish,
+			PaintPartition.mate,
+			PaintPartition.matallic,
+			PaintPartition.pearl,
+			PaintPartition.chamelion,
+			PaintPartition.anodized
 		};
 
 		/// <summary>
@@ -122,7 +122,7 @@ namespace DB.GUI.Garage.Painting
 			RebuildLables();
 		}
 
-		public void ChangePartition(Cars.PaintPartition partition)
+		public void ChangePartition(PaintPartition partition)
 		{
 			// Relies on the enum value being the index into paintNames and paintPartition.
 			currentIndex = (int)partition;

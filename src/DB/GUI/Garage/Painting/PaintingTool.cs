@@ -8,10 +8,11 @@ using LanteTra.Table;
 using DB.Physic.Car.Slots;
 using DB.GUI.Slideable;
 using DB.Progress;
-using DB.Shared.GUI;
+// using DB.Shared.GUI; (no such namespace in this version)
 
 namespace DB.GUI.Garage.Painting
 {
+    using Cars = DB.Cars;
     /// <summary>
     /// Garage paint tool for three parts: 0 body, 1 wheels, 2 second wheels. Changes are previewed
     /// in temporary paint slots until applied.

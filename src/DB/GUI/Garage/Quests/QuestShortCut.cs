@@ -2,7 +2,7 @@ using LanteTra;
 using LanteTra.Develop;
 using LanteTra.UI;
 using DB.Environments;
-using DB.GUI.Animations;
+// using DB.GUI.Animations; (no such namespace in this version)
 using UnityEngine;
 using DB.Progress.Quests;
 
@@ -146,7 +146,7 @@ namespace DB.GUI.Garage.Quests
 			// OwnerGarage.current is dereferenced with no null check.
 			if(env.garageGUI.allowToolkitChange)
 			{
-				env.garageGUI.PushToolkit(new QuestTB(env, quest));
+				env.garageGUI.PushToolkit(new QuestTB(env, quest, true));
 			}
 		}
 

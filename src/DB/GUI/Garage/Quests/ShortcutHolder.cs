@@ -1,6 +1,6 @@
 using LanteTra;
 using LanteTra.UI;
-using DB.GUI.Animations;
+// using DB.GUI.Animations; (no such namespace in this version)
 using System;
 using System.Collections.Generic;
 using DB.Progress.Quests;

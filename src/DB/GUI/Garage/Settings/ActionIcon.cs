@@ -1,6 +1,7 @@
 using LanteTra.UI;
 
 using System;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Settings
 {
@@ -28,7 +29,7 @@ namespace DB.GUI.Garage.Settings
 				Font.TextVAlign.top,
 				null)
 				.SDF_SetThreshold()
-				.SDF_Effect_Stroke()
+				.SDF_Effect_Stroke(UnityEngine.Color.black, 0.5f, 0.4f)
 				.Style("height:0.04sh;width:100%;bottom:0px;")
 				.AppendTo(this) as Label;
 

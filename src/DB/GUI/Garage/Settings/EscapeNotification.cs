@@ -5,6 +5,7 @@ using LanteTra.Tools.Unity;
 using LanteTra.UI;
 
 using System;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Settings
 {

@@ -1,6 +1,7 @@
 using LanteTra.UI;
 using System;
 using DB.Cars;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Settings
 {

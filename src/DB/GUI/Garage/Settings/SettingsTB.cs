@@ -10,9 +10,11 @@ using DB.GUI.Garage.Settings;
 using DB.Environments;
 
 using Font = LanteTra.UI.Font;
+using OwnerGarage = DB.GUI.Controllers.OwnerGarage;
 
 namespace DB.GUI.Garage.Settings
 {
+	using Cars = DB.Cars;
 	/// <summary>
 	/// Car settings screen: starts an edit session on the selected car and offers test drives that
 	/// keep the last run's result.

@@ -27,7 +27,7 @@ namespace DB.GUI.Garage.Settings
 
 		public Slider(float topValue, float bottomValue, int stepCount, float value): base(new Unit(0.0355f, SUnit.screenHeight))
 		{
-			Atlas atlas = SettingsTool.settingAtlas;
+			Atlas atlas = Atlas.Get("carSettings");
 
 			handler = new TexturedRect()
 				.SetSprite(atlas["sliderHandle"], SpriteSetMode.textureAndSize)

@@ -3,6 +3,7 @@ using DB.Cars;
 using LanteTra;
 using LanteTra.UI;
 using DB.GUI.Controlers;
+using Font = LanteTra.UI.Font.Font;
 
 namespace DB.GUI.Garage.Styling
 {

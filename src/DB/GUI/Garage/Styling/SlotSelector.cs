@@ -9,9 +9,11 @@ using UnityEngine;
 using Rect = LanteTra.UI.Rect;
 using Font = LanteTra.UI.Font;
 using Event = LanteTra.UI.Event;
+using Color = UnityEngine.Color;
 
 namespace DB.GUI.Garage.Styling
 {
+	using Cars = DB.Cars;
 	/// <summary>
 	/// Swipe carousel of styling slots that have more than one variant; five label holders show the
 	/// current slot, two neighbours and two hidden ones at the edges.
@@ -130,7 +132,7 @@ namespace DB.GUI.Garage.Styling
 		/// The partition value is used directly as a carousel index, not mapped through
 		/// slotIndexes.
 		/// </summary>
-		public void ChangePartition(Cars.PaintPartition partition)
+		public void ChangePartition(PaintPartition partition)
 		{
 			currentIndex = (int)partition;
 			RebuildLables();

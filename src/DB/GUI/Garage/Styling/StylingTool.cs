@@ -4,6 +4,7 @@ namespace DB.GUI.Garage.Styling
 	using UnityEngine;
 	using LanteTra.UI;
 	using LanteTra;
+	using Tools = LanteTra.Tools;
 	using DB.Cars;
 
 	/// <summary>Styling Toolkit</summary>
@@ -41,6 +42,10 @@ namespace DB.GUI.Garage.Styling
 
 		/// <summary>True if processing</summary>
 		private bool buisy;
+
+		/// <summary>True while a part is being swapped; the tool cannot be left then</summary>
+		public bool locked
+		{ get { return buisy; } }
 
 		#region Initialization -------------------------------------------------
 		/// <summary>Create StylingTool</summary>

@@ -11,6 +11,7 @@ using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Styling
 { 
+    using Cars = DB.Cars;
     /// <summary>
     /// Purchase dialog for a styling variant; only one is tracked in the static current at a time.
     /// </summary>
@@ -48,7 +49,7 @@ namespace DB.GUI.Garage.Styling
                 .AppendTo(_container);
 
             var isOpen = Cars.Styling.GetTierOpenState(variant.tier);
-            int itemsToOpen = Storage.GetItems(CollectionItemID.styling).count;
+            int itemsToOpen = Progress.Collections.Storage.GetItems(CollectionItemID.styling).count;
 
             if (!isOpen.openned)
             {
@@ -116,13 +117,13 @@ namespace DB.GUI.Garage.Styling
     /// </summary>
     public class AttentionNotification:NotificatorBase
     {
-        StylingTB stylingTool;
+        StylingTool stylingTool;
         bool escapeHandleRemoved = false;
-        public AttentionNotification(StylingSlots partition, StylingTB stylingTool)
+        public AttentionNotification(StylingSlots partition, StylingTool stylingTool = null)
             : base(Localization.GetString("bodyStyling.notification.title"),
             string.Empty, true)
         {
-            this.stylingTool = stylingTool;
+            this.stylingTool = stylingTool ?? StylingTool.current;
 
             new NotificationButtonBlue(Localization.GetString("bodyStyling.notification.go_away"), GoAway)
                 .Style("left:0.02sh;" +
@@ -187,7 +188,7 @@ namespace DB.GUI.Garage.Styling
         void GoAway()
         {
 			// While the styling tool is locked the leave button does nothing.
-			if (stylingTool.locked)
+			if (stylingTool != null && stylingTool.locked)
 				return;
 
 			Close();

@@ -10,6 +10,8 @@ using Font = LanteTra.UI.Font;
 using Rect = LanteTra.UI.Rect;
 
 namespace DB.GUI.Garage.Tuning {
+    using Cars = DB.Cars;
+    using Events = DB.Events;
     /// <summary>
     /// Bottom panel of the tuning screen: shows the resources the selected upgrade needs and an
     /// install button, and installs the upgrade by spending those resources and silver.
@@ -84,6 +86,13 @@ namespace DB.GUI.Garage.Tuning {
 
         public ResourceSlot[] resourceHolders {
             get { return _resourceHolders; }
+        }
+
+        /// <summary>
+        /// The tuning menu this bar belongs to; it is told when an upgrade gets installed.
+        /// </summary>
+        public MenuTuningTree tuningTree {
+            get { return parent; }
         }
 
         /// <summary>
@@ -175,7 +184,7 @@ namespace DB.GUI.Garage.Tuning {
 
             // Only slots whose visibility changes are queued, each appearDelay (0.05 s) after the
             // previous, so the slots animate one after another rather than all at once.
-            if (upgrade.resource_0.resource != ResourceType.none) {
+            if (upgrade.resource_0.resource != ResourceID.none) {
                 if (!_resourceHolders[0].slotVisible) {
                     appearingSequence.Add(appearDelay, () => _resourceHolders[0].Appear());
                 }
@@ -185,7 +194,7 @@ namespace DB.GUI.Garage.Tuning {
                     appearingSequence.Add(appearDelay, () => _resourceHolders[0].Desappear());
             }
 
-            if (upgrade.resource_1.resource != ResourceType.none) {
+            if (upgrade.resource_1.resource != ResourceID.none) {
                 if (!_resourceHolders[1].slotVisible) {
                     appearingSequence.Add(appearDelay, () => _resourceHolders[1].Appear());
                 }
@@ -195,7 +204,7 @@ namespace DB.GUI.Garage.Tuning {
                     appearingSequence.Add(appearDelay, () => _resourceHolders[1].Desappear());
             }
 
-            if (upgrade.resource_2.resource != ResourceType.none) {
+            if (upgrade.resource_2.resource != ResourceID.none) {
                 if (!_resourceHolders[2].slotVisible) {
                     appearingSequence.Add(appearDelay, () => _resourceHolders[2].Appear());
                 }
@@ -205,7 +214,7 @@ namespace DB.GUI.Garage.Tuning {
                     appearingSequence.Add(appearDelay, () => _resourceHolders[2].Desappear());
             }
 
-            if (upgrade.resource_3.resource != ResourceType.none) {
+            if (upgrade.resource_3.resource != ResourceID.none) {
                 if (!_resourceHolders[3].slotVisible) {
                     appearingSequence.Add(appearDelay, () => _resourceHolders[3].Appear());
                 }

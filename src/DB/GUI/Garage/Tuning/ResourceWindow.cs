@@ -515,7 +515,7 @@ namespace DB.GUI.Garage.Tuning {
 
             // Without the A/B flag there is no unlock button, and the text grows to fill the
             // space.
-            if (MetaData.GameMetaData.abTesting.enableRecieptOpening)
+            if (Progress.MetaData.GameMetaData.abTesting.enableRecieptOpening)
             {
                 new OpenBlueprintButton(resource, BlueprintOpened).Style("bottom:0.00sh;center:0px;width:0.6sh;").AppendTo(container);
             }

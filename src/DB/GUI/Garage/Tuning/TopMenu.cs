@@ -8,7 +8,7 @@ using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Tuning
 {
-	using Cars;
+	using DB.Cars;
 	using Progress;
 
 	/// <summary>

@@ -56,7 +56,7 @@ namespace DB.GUI.Garage.Tuning
 		const float rotationVel = -20;
 		float currentAngularVelocity = 0;
 
-		public TuningIcon(Element parent, UpgradeDesc upgrade)
+		public TuningIcon(Element parent, DB.Cars.UpgradeDesc upgrade)
 		{
 			AppendTo(parent);
 			

@@ -4,6 +4,7 @@ namespace DB.GUI.Garage.Wheels
 	using UnityEngine;
 	using LanteTra.UI;
 	using LanteTra;
+	using Tools = LanteTra.Tools;
 	using DB.Cars;
 
 	/// <summary>Wheel changer Toolkit</summary>

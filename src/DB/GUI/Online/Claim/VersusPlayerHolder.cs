@@ -6,6 +6,7 @@ using LanteTra.UI.Animations;
 using LanteTra.Utils;
 using UnityEngine;
 using Font = LanteTra.UI.Font;
+using Color = UnityEngine.Color;
 
 namespace DB.GUI.Online.Claim
 {

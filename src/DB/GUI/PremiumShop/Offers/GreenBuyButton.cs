@@ -4,6 +4,7 @@ using LanteTra;
 using LanteTra.UI;
 using LanteTra.UI.Font;
 using UnityEngine;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.PremiumShop.Offers
 {
@@ -21,7 +22,7 @@ namespace DB.GUI.PremiumShop.Offers
             this.sale = sale;
             // noSalePrice is built by the base constructor via CreateAdditionContent, so it
             // already exists here.
-            if(sale == Sale.none) noSalePrice.Hide();
+            if(sale == Sale.fullPrice) noSalePrice.Hide();
             else
             {
                 // Discounted buttons are taller and lift the main label to make room for the old

@@ -5,6 +5,7 @@ using LanteTra;
 using LanteTra.UI;
 using LanteTra.UI.Font;
 using UnityEngine;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.PremiumShop.Offers
 {
@@ -64,7 +65,7 @@ namespace DB.GUI.PremiumShop.Offers
 
             SetAction(action);
 
-            if (sale != Sale.none)
+            if (sale != Sale.fullPrice)
             {
                 CreateSaleBanner();
             }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using DB.Assets;
+// using DB.Assets; (no such namespace in this version)
 using DB.Physic.Car;
 using LanteTra.UI;
 

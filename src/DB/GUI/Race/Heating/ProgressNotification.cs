@@ -7,6 +7,7 @@ using LanteTra.UI;
 
 using Rect = LanteTra.UI.Rect;
 using Font = LanteTra.UI.Font;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI.Race.Heating
 {

@@ -6,8 +6,9 @@ using DB.Race.Drag;
 using LanteTra.UI;
 using DB.GUI.Race.Notification;
 using DB.GUI.Cameras;
-using DB.GUI.Race.Statistic;
+// using DB.GUI.Race.Statistic; (no such namespace in this version)
 using LanteTra;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI.Race.Heating
 {
@@ -60,7 +61,7 @@ namespace DB.GUI.Race.Heating
 			heatState.onComplited += HeatingComplited;
 			throttle = new ThrottleControl(ThrottleChanged, race.environment.gui.rootNode);
 
-			updater = new UpdatableObject(Update).Enable();
+			(updater = new UpdatableObject(Update)).Enable();
 			skipButton = new SkipButton(heatState);
 
 

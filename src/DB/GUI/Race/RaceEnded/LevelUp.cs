@@ -3,6 +3,7 @@ using LanteTra;
 using LanteTra.Math;
 using LanteTra.Tools.Unity;
 using LanteTra.UI;
+using LanteTra.UI.Font;
 using LanteTra.UI.Animations;
 using LanteTra.UI.Animations.Label;
 using DB.Activty;
@@ -11,6 +12,7 @@ using DB.Boosters;
 using UnityEngine;
 using Rect = LanteTra.UI.Rect;
 using Event = LanteTra.UI.Event;
+using Color = UnityEngine.Color;
 
 namespace DB.GUI.Race.RaceEnded
 {
@@ -100,7 +102,7 @@ namespace DB.GUI.Race.RaceEnded
 
             // Pivots are given in pixels, so they are scaled by the current screen height to match
             // the sh-based layout.
-            float screenHeight = parentElement.owner.screenHeight;
+            float screenHeight = LanteTra.UI.GUI.screenHeight;
 
             leftBranch = new TexturedRect().SetSprite(atlas["branch"].FlopU(), SpriteSetMode.textureAndSize).SetPivot(new Vector2(0.371f * screenHeight, 0)).
                 Style("left:-0.02sh;top:0.15sh;").SetOuter().AppendTo(mainHolder) as TexturedRect;
@@ -205,13 +207,13 @@ namespace DB.GUI.Race.RaceEnded
                     break;
             }
 
-            screenHeight = parentElement.owner.screenHeight;
+            screenHeight = LanteTra.UI.GUI.screenHeight;
             float slotWidth = 0.16f * screenHeight;
             // Centres the row of slots: the first slot's left edge sits so that (n-1) slot pitches
             // plus one icon width (0.1092sh, the slot size set in LevelRewardSlot) are centred.
             // Example with a 1920x1080 screen and 4 slots: pitch 172.8, icon 117.9, hOffset =
             // (1920 - 518.4 - 117.9) / 2 ≈ 641.8 px.
-            float hOffset = (parentElement.owner.screenWidth - slotWidth * (revards.Length - 1) - 0.1092f * screenHeight) * 0.5f;
+            float hOffset = (LanteTra.UI.GUI.screenWidth - slotWidth * (revards.Length - 1) - 0.1092f * screenHeight) * 0.5f;
 
             for (int i = 0; i < revards.Length; i++)
             {
@@ -457,7 +459,7 @@ namespace DB.GUI.Race.RaceEnded
 
         public override void CreateIcon()
         {
-            BundleManager.GetBundle("icon_small", (BundleDescription bundle) =>
+            BundleManager.GetBundle("icon_small", (BundleDescriptor bundle) =>
             {
                 // The bundle callback may arrive after the screen has been torn down; setting a
                 // texture on a removed slot is skipped.
@@ -499,7 +501,7 @@ namespace DB.GUI.Race.RaceEnded
 
         public override void CreateIcon()
         {
-            BundleManager.GetBundle("icon_small", (BundleDescription bundle) =>
+            BundleManager.GetBundle("icon_small", (BundleDescriptor bundle) =>
             {
                 if (removed)
                 {

@@ -1,5 +1,5 @@
-using DB.Device;
-using DB.Sound.Menu;
+// using DB.Device; (no such namespace in this version)
+// using DB.Sound.Menu; (no such namespace in this version)
 using LanteTra.UI;
 using UnityEngine;
 

@@ -28,6 +28,14 @@ namespace DB.GUI.Race.RaceEnded {
 		
 		public BigCard[] cardsGUI;
 		public BigCard forcedCard;
+		/// <summary>
+		/// The name the quest scripts use for forcedCard.
+		/// </summary>
+		public BigCard forcedCar
+		{
+			get { return forcedCard; }
+			set { forcedCard = value; }
+		}
 		
 		private Routine currentRoutine;
 		
@@ -424,7 +432,7 @@ namespace DB.GUI.Race.RaceEnded {
 			buttonNext = (ButtonNext)new ButtonNext(Localization.GetString("race.ending.bonuscard.takecards"), Remove)
 				.Style("width:0.4473sh;bottom:0.100sh;right:0.2105sh;")
 				.AppendTo(parentNode)
-				.FadeIn();
+				.FadeIn(0.25f);
 			
 		}
 		

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using LanteTra.UI;
+using LanteTra.UI.Font;
 using LanteTra.Tools.Unity;
 using DB.Cars;
 using LanteTra;
@@ -97,13 +98,13 @@ namespace DB.GUI.Race.RaceEnded
 
             mainHolder = new LanteTra.UI.Rect().Style("center:0px;middle:-0.1sh;z-index:10;").AppendTo(parentElement);
 
-            float scaleFactor = parentElement.owner.screenHeight;
+            float scaleFactor = LanteTra.UI.GUI.screenHeight;
 
             // The icon is a child of mainHolder, so the holder's scale and the recursive fade in
             // ParentFingerTap also apply to it.
             map = new TexturedRect().SetSprite(atlas["wheelIcon"]).Style("center:0px;").SetOuter(true).AppendTo(mainHolder) as TexturedRect;
 
-            float coeffSize = parentElement.owner.screenHeight;
+            float coeffSize = LanteTra.UI.GUI.screenHeight;
 
             float mapSize = 0.16f * scaleFactor;
 

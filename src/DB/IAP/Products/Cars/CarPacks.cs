@@ -4,9 +4,9 @@ using DB.Environments.City;
 using System;
 using DB.Factory;
 using LanteTra.Factory;
-using DB.Progress.Player;
+// using DB.Progress.Player; (no such namespace in this version)
 using DB.Progress;
-using DB.GUI.Player;
+// using DB.GUI.Player; (no such namespace in this version)
 using DB.GUI;
 using LanteTra;
 

@@ -2,7 +2,7 @@ using DB.Utils;
 using DB.Cars;
 using UnityEngine;
 using DB.Online;
-using DB.GUI.Mail.Registry.Package.Assets;
+// using DB.GUI.Mail.Registry.Package.Assets; (no such namespace in this version)
 using DB.Progress;
 
 namespace DB.IAP.Products.Packs

@@ -1,5 +1,4 @@
 using DB.Race;
-using DB.Tutor;
 using LanteTra;
 using UnityEngine;
 

@@ -9,6 +9,7 @@ namespace DB.Physic.Car.Modificators
 	public class ShiftingBonus:Modificator
 	{
 		float bonus;
+		int gripBonusOffset;
 		public ShiftingBonus(float bonus,float time)
 		{
 			this.bonus = bonus;
@@ -21,7 +22,7 @@ namespace DB.Physic.Car.Modificators
 			// Unsubscribe before clearing grip so the engine stops scaling torque once the bonus
 			// is gone.
 			targetCar.engine.onProcessing -= EngineProcessing;
-			targetCar.SetGripBonus (0);
+			targetCar.SetGripBonus (0, gripBonusOffset);
 		}
 
 		void EngineProcessing(EngineDataStream dataStream)
@@ -36,7 +37,9 @@ namespace DB.Physic.Car.Modificators
 			base.ApplayToCar (targetCar,race);
 			this.targetCar.engine.onProcessing += EngineProcessing;
 
-			this.targetCar.SetGripBonus (bonus);
+			// The car sums grip bonuses from slots; this one holds bonus - 1, so 1.2 adds 0.2.
+			gripBonusOffset = this.targetCar.GetGripBonusOffset ();
+			this.targetCar.SetGripBonus (bonus - 1f, gripBonusOffset);
 		}
 	}
 }

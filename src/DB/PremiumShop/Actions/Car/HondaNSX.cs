@@ -5,6 +5,7 @@ using DB.GUI.PremiumShop.Offers;
 
 namespace DB.PremiumShop.Actions.Car
 {
+	using Cars = DB.Cars;
 	public class HondaNSX : StoreProductAction
 	{
 		public HondaNSX() : base(ShopActionID.cars_NSX, "Package.Driver")

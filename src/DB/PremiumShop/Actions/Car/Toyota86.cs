@@ -5,6 +5,7 @@ using DB.GUI.PremiumShop.Offers;
 
 namespace DB.PremiumShop.Actions.Car
 {
+	using Cars = DB.Cars;
 	public class Toyota86 : StoreProductAction
 	{
 		public Toyota86() : base(ShopActionID.cars_gt86, "Package.Beginner")

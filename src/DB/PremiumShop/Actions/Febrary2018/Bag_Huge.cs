@@ -12,6 +12,7 @@ using UnityEngine;
 
 namespace DB.PremiumShop.Actions.Febrary2018
 {
+    using Car = DB.Cars.Car;
     /// <summary>
     /// Huge February bag: gold, 100 boosters, three cars, the gold account tier and an epic chest.
     /// It can be bought only once.

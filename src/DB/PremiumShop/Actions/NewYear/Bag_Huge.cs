@@ -12,6 +12,7 @@ using UnityEngine;
 
 namespace DB.PremiumShop.Actions.NewYear
 {
+    using Car = DB.Cars.Car;
     /// <summary>
     /// Huge New Year bag: 10000 gold, 100 boosters, three cars, the gold account tier and an epic
     /// chest. It can be bought only once.

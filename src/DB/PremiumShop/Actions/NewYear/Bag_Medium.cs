@@ -12,6 +12,7 @@ using UnityEngine;
 
 namespace DB.PremiumShop.Actions.NewYear
 {
+    using Car = DB.Cars.Car;
     /// <summary>
     /// Medium New Year bag: gold, materials, 40 boosters, two cars, the silver account tier and a
     /// legend chest. It can be bought only once.

@@ -43,10 +43,10 @@ namespace DB.PremiumShop.Actions.Pack
 			for(var i = 0; i < (10 - uniqueCount); i++)
 				countList[UnityEngine.Random.Range(0, uniqueCount)]++;
 
-			var chestCards = new List<BonusCard>(50);
+			var chestCards = new List<Progress.ProgressReward>(50);
 
 			for(var i = 0; i < uniqueCount; i++)
-				chestCards.Add(new BoosterCard(boosters[i], countList[i]));
+				chestCards.Add(new Progress.Rewards.Boosters(boosters[i], countList[i]));
 
 			var chest = new CustomCards(chestCards, "_boosters");
 			chest.Open(OpenChestSource.action, () => { });

@@ -4,12 +4,12 @@ using DB.GUI;
 using DB.GUI.Controllers;
 using DB.GUI.Garage;
 using DB.GUI.Garage.Actions.ShopActionWindows;
-using DB.GUI.Garage.Actions.Cars;
-using DB.Security;
+// using DB.GUI.Garage.Actions.Cars; (no such namespace in this version)
+// using DB.Security; (no such namespace in this version)
 using DB.Boosters;
 using UnityEngine;
 using DB.IAP;
-using DB.Garage;
+// using DB.Garage; (no such namespace in this version)
 using DB.GUI.Garage.Tool;
 using DB.GUI.Garage.Actions;
 using DB.Cars.Colors;
@@ -18,9 +18,9 @@ using DB.Cars;
 using LanteTra.UGUI;
 using LanteTra.UI;
 using DB.GUI.Garage.Sell;
-using DB.GUI.Garage.Test;
+// using DB.GUI.Garage.Test; (no such namespace in this version)
 using DB.GUI.Garage.Actions;
-using DB.GUI.Garage.Actions.Actions.ShopWindow.PackageBeginner;
+// using DB.GUI.Garage.Actions.Actions.ShopWindow.PackageBeginner; (no such namespace in this version)
 using DB.IAP.Products;
 
 namespace DB.PremiumShop.Actions.Pakage

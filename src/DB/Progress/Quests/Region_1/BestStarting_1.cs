@@ -2,10 +2,10 @@ using UnityEngine;
 using System;
 using DB.GUI;
 using DB.Activty;
-using DB.Facebook;
+// using DB.Facebook; (no such namespace in this version)
 using DB.Progress.Collections;
 using DB.Progress.Quests.Steps.Race;
-using DB.Activty.Rewards;
+// using DB.Activty.Rewards; (no such namespace in this version)
 
 namespace DB.Progress.Quests.Region_1
 {

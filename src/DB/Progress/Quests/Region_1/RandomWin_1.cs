@@ -9,6 +9,7 @@ using DB.Events;
 using DB.Environments;
 using DB.Physic.Car.Modificators;
 using LanteTra;
+using Environment = LanteTra.Environment;
 
 namespace DB.Progress.Quests.Region_1
 {
@@ -178,8 +179,8 @@ namespace DB.Progress.Quests.Region_1
 				return;
 			}
 			
-			List<CityMap.ActivitiIcon> icons = Controllers.MapView.current.currentIconList;
-			foreach ( CityMap.ActivitiIcon icon in icons )
+			List<GUI.CityMap.ActivitiIcon> icons = GUI.Controllers.MapView.current.currentIconList;
+			foreach ( GUI.CityMap.ActivitiIcon icon in icons )
 			{
 				if (icon.activity is Activity_Random)
 					icon.SetHighlightMark();

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DB.Progress.Quests.Steps.Race;
 using DB.Progress.Rewards;
-using DB.GUI.Menu.Region;
+// using DB.GUI.Menu.Region; (no such namespace in this version: a DB.GUI.Menu namespace would hide LanteTra.UI.Menu)
 
 namespace DB.Progress.Quests.Region_2
 {

@@ -20,7 +20,7 @@ namespace DB.Progress.Quests.Region_2
             SetReward(new ProgressReward[]
                {
                     new Resources(ResourceID.tube,1),
-                    new Boosters(Boosters.BoosterId.economy_card_T2,2)
+                    new Rewards.Boosters(Boosters.BoosterId.economy_card_T2,2)
                });
         }
 

@@ -103,7 +103,7 @@ namespace DB.Progress.Quests.Region_2
 
 		void CityMapActivated(Environment_StateChanged evnt)
 		{
-			if (evnt.state != Environment.State.Active)
+			if (evnt.state != LanteTra.Environment_State.activation)
 				return;
 
 			Environments.MapViewNew map = evnt.environment as Environments.MapViewNew;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DB.Progress.Quests.Steps.Resources;
 using DB.Progress.Quests.Steps.Economic;
 using DB.Progress.Rewards;
-using DB.GUI.Menu.Region;
+// using DB.GUI.Menu.Region; (no such namespace in this version: a DB.GUI.Menu namespace would hide LanteTra.UI.Menu)
 
 namespace DB.Progress.Quests.Region_2
 {
@@ -21,8 +21,8 @@ namespace DB.Progress.Quests.Region_2
             SetReward(new ProgressReward[]
                {
                     new Money(3000),
-                    new Boosters(Boosters.BoosterId.car_nitro_capacity_T1,5),
-                    new Boosters(Boosters.BoosterId.economy_reward_processing_T2,3),
+                    new Rewards.Boosters(Boosters.BoosterId.car_nitro_capacity_T1,5),
+                    new Rewards.Boosters(Boosters.BoosterId.economy_reward_processing_T2,3),
                     new Resources(ResourceID.metall,3)
                });
         }

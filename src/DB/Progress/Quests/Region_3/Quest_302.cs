@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DB.Progress.Quests.Steps.Race;
 using DB.Progress.Rewards;
-using DB.GUI.Menu.Region;
+// using DB.GUI.Menu.Region; (no such namespace in this version: a DB.GUI.Menu namespace would hide LanteTra.UI.Menu)
 
 namespace DB.Progress.Quests.Region_3
 {
@@ -335,8 +335,8 @@ namespace DB.Progress.Quests.Region_3
 
             SetReward(new ProgressReward[]
                {
-                    new Boosters(Boosters.BoosterId.car_sport_fuel_T2,4),
-                    new Boosters(Boosters.BoosterId.economy_card_T2,3)
+                    new Rewards.Boosters(Boosters.BoosterId.car_sport_fuel_T2,4),
+                    new Rewards.Boosters(Boosters.BoosterId.economy_card_T2,3)
                });
         }
 
@@ -559,9 +559,9 @@ namespace DB.Progress.Quests.Region_3
             SetReward(new ProgressReward[]
                {
                     new Money(9800),
-                    new Boosters(Boosters.BoosterId.car_nitro_capacity_T2,3),
-                    new Boosters(Boosters.BoosterId.economy_card_T2,1),
-                    new Boosters(Boosters.BoosterId.economy_reward_processing_T2,3)
+                    new Rewards.Boosters(Boosters.BoosterId.car_nitro_capacity_T2,3),
+                    new Rewards.Boosters(Boosters.BoosterId.economy_card_T2,1),
+                    new Rewards.Boosters(Boosters.BoosterId.economy_reward_processing_T2,3)
                });
         }
 

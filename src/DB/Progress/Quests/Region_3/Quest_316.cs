@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DG.Tweening;
+// using DG.Tweening; (no such namespace in this version)
 using LanteTra.Common;
 using DB.Progress.Rewards;
 using DB.Progress.Quests;
@@ -22,7 +22,7 @@ namespace DB.Progress.Quests.Region_3
             {
                 new DragBestStarting(this,4,true,160)
             });
-            SetReward(new DB.Progress.Rewards.ProgressReward[]
+            SetReward(new DB.Progress.ProgressReward[]
             {
                 new Money(7500),
                 new Resources(ResourceID.aluminium,2),
@@ -84,7 +84,7 @@ namespace DB.Progress.Quests.Region_3
             SetSteps(new DB.Progress.Quests.QuestStep[]{
                 new WinRollon(this,10,220)
             });
-            SetReward(new DB.Progress.Rewards.ProgressReward[]{
+            SetReward(new DB.Progress.ProgressReward[]{
                 new Money(6000),
                 new DB.Progress.Rewards.Boosters(DB.Boosters.BoosterId.car_sport_fuel_T2,2),
                 new DB.Progress.Rewards.Boosters(DB.Boosters.BoosterId.economy_reward_processing_T2,4)
@@ -147,7 +147,7 @@ namespace DB.Progress.Quests.Region_3
                 new DB.Progress.Quests.Steps.Economic.UsingFuel(this,30,80),
                 new DB.Progress.Quests.Steps.Resources.SpendBoosters(this,20,110)
             });
-            SetReward(new DB.Progress.Rewards.ProgressReward[]{
+            SetReward(new DB.Progress.ProgressReward[]{
                 new Money(8000),
                 new DB.Progress.Rewards.Boosters(DB.Boosters.BoosterId.pers_reaction_T3,2),
                 new Resources(ResourceID.plastic,2)
@@ -206,7 +206,7 @@ namespace DB.Progress.Quests.Region_3
             });
 
           
-            SetReward(new DB.Progress.Rewards.ProgressReward[]{
+            SetReward(new DB.Progress.ProgressReward[]{
                 new Money(6000),
                 new Gold(10)
             });
@@ -267,7 +267,7 @@ namespace DB.Progress.Quests.Region_3
                 new NeckAndNeck(this,0.03f,6,190)
             });
 
-            SetReward(new DB.Progress.Rewards.ProgressReward[]{
+            SetReward(new DB.Progress.ProgressReward[]{
                 new Money(9000)
             });
         }
@@ -326,7 +326,7 @@ namespace DB.Progress.Quests.Region_3
                 new DragBestStarting(this,30,false,150),
                 new BestShifting(this,100,QuestStep.RaceTypeFilter.any,false,150)
             });
-            SetReward(new DB.Progress.Rewards.ProgressReward[]{
+            SetReward(new DB.Progress.ProgressReward[]{
                 new Money(25000)
             });
         }
@@ -382,7 +382,7 @@ namespace DB.Progress.Quests.Region_3
                 new DB.Progress.Quests.Steps.Race.WinNoHeating(this,0.25f,6,80),
                 new DB.Progress.Quests.Steps.Race.WithoutShifting(this, 5, DB.Progress.Quests.QuestStep.RaceTypeFilter.any,80)
             });
-            SetReward(new DB.Progress.Rewards.ProgressReward[]{
+            SetReward(new DB.Progress.ProgressReward[]{
                 new Money(8700),
                 new Resources(ResourceID.rubber,1),
                 new DB.Progress.Rewards.Boosters(DB.Boosters.BoosterId.car_nitro_capacity_T2,2)

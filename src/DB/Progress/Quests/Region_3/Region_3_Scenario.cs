@@ -1,23 +1,23 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using DB.Progress.Actions;
+// using DB.Progress.Actions; (no such namespace in this version)
 using DB.Activty;
 using DB.Activty.Cup;
 using DB.Progress.Rewards;
-using DB.Statistic.Circle;
+// using DB.Statistic.Circle; (no such namespace in this version)
 using UnityEngine;
 using LanteTra.Common;
 using DB.Logic;
-using DB.Player;
+// using DB.Player; (no such namespace in this version)
 using LanteTra.UI;
 using DB.Monetization;
 using DB.Combat;
-using LanteTra.Rewards;
+// using LanteTra.Rewards; (no such namespace in this version)
 using DB.Events;
 using DB.PremiumShop.Actions;
 using DB.Environments;
-using DB.GUI.Menu.Region;
+// using DB.GUI.Menu.Region; (no such namespace in this version: a DB.GUI.Menu namespace would hide LanteTra.UI.Menu)
 
 namespace DB.Progress.Quests.Region_3
 {

@@ -15,7 +15,7 @@ namespace DB.Progress.Quests.Region_4
             SetName("quest.name.region_4.quest_418");
             SetSteps(new QuestStep[]
             {
-                new DragWinTime(this, 12, 9.4f, QuestStep.RaceLengthFilter.quarter)
+                new DragWinTime(this, 12, 9.4f, QuestStep.RaceLengthFilter.quarter, 200)
             });
             SetReward(new ProgressReward[]
             {

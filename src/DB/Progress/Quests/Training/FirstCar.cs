@@ -1,10 +1,10 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DB.Progress.Client.UI;
+// using DB.Progress.Client.UI; (no such namespace in this version)
 using DB.Progress.Rewards;
 using DB.Environments;
-using DB.Car.Owned;
+// using DB.Car.Owned; (no such namespace in this version)
 using LanteTra;
 using DB.Textures;
 using DB.Events;
@@ -72,7 +72,7 @@ namespace DB.Progress.Quests.Training
 		{
 			// Leaving a race while this quest is active inserts car selection into the transition.
 			// The false argument differs from the true used at game start.
-			if (evnt.from is Race)
+			if (evnt.from is Environments.Race)
 			{
 				FirstCarSelect env = new FirstCarSelect(false);
 				evnt.InsertEnvironment(env);

@@ -77,7 +77,7 @@ namespace DB.Progress.Quests.Training
      garageEnv = environment;
      // Cleared so the later active event does not push a second tree.
      needShowTuning = false;
-     garageEnv.garageGUI.PushToolkit( new MenuTuningTree( garageEnv ) );
+     garageEnv.garageGUI.PushToolkit( new MenuTuningTree( garageEnv, 0 ) );
     }
    }
   }
@@ -90,7 +90,7 @@ namespace DB.Progress.Quests.Training
     if ( needShowTuning )
     {
      needShowTuning = false;
-     garageEnv.garageGUI.PushToolkit( new MenuTuningTree( garageEnv ) );
+     garageEnv.garageGUI.PushToolkit( new MenuTuningTree( garageEnv, 0 ) );
     }
    }
   }

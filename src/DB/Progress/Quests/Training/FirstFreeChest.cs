@@ -81,9 +81,9 @@ namespace DB.Progress.Quests.Training
 
         private void EnvironmentStateChanged(Events.Environment_StateChanged evnt)
         {
-            if (evnt.environment is Environments.Garage && evnt.state == ProgressState.Preworkflow)
+            if (evnt.environment is Environments.Garage && evnt.state == LanteTra.Environment_State.sceneReady)
             {
-                // The garage can reach Preworkflow more than once, so any earlier hint is removed
+                // The garage can reach sceneReady more than once, so any earlier hint is removed
                 // before a new one is made.
                 if (infoWindow != null)
                 {

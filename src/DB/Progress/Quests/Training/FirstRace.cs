@@ -15,6 +15,8 @@ using DB.GUI.CityMap;
 using DB.GUI.Controllers;
 using DB.Cars;
 using System.Collections.Generic;
+using Animations = LanteTra.UI.Animations;
+using OwnerGarage = DB.Environments.OwnerGarage;
 
 
 namespace DB.Progress.Quests.Training

@@ -6,7 +6,7 @@ using DB.Activty;
 using System.Text;
 using DB.GUI.CityMap;
 using DB.GUI;
-using LanteTra.Analytics.GoogleAnalytics;
+// using LanteTra.Analytics.GoogleAnalytics; (no such namespace in this version)
 using DB.Events;
 using DB.Environments;
 using DB.GUI.Controllers;
@@ -14,6 +14,7 @@ using DB.GUI.Tutorial;
 using DB.GUI.Garage;
 using DB.Progress.MetaData;
 using DB.Cars;
+using OwnerGarage = DB.Environments.OwnerGarage;
 
 namespace DB.Progress.Quests.Training{
 	/// <summary>

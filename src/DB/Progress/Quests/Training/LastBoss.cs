@@ -3,13 +3,12 @@ using DB.Activty;
 using System;
 using DB.Progress.Quests;
 using DB.PremiumShop.Actions;
-using DB.GUI.Events;
 using DB.Events.BossDialogueSystem;
 using DB.Events.Parts;
 using DB.GUI;
-using DB.Localization;
+// using DB.Localization; (no such namespace in this version)
 using DB.View.Parse;
-using DB.GUI.Scripts;
+// using DB.GUI.Scripts; (no such namespace in this version)
 using LanteTra.Common;
 using LanteTra.UI;
 using LanteTra.UI.Animations;
@@ -22,7 +21,7 @@ using DB.GUI.Garage.Cars;
 using DB.Players.Profiles;
 using System.Collections.Generic;
 using DB.GUI.Tutorial;
-using DB.GUI.Configuration.Graphics;
+// using DB.GUI.Configuration.Graphics; (no such namespace in this version)
 using DB.GUI.Startup;
 using DB.GUI.Servers;
 using DB.GUI.Shortcuts;

@@ -3,13 +3,12 @@ using DB.Activty;
 using System;
 using DB.Progress.Quests;
 using DB.PremiumShop.Actions;
-using DB.GUI.Events;
 using DB.Events.BossDialogueSystem;
 using DB.Events.Parts;
 using DB.GUI;
-using DB.Localization;
+// using DB.Localization; (no such namespace in this version)
 using DB.View.Parse;
-using DB.GUI.Scripts;
+// using DB.GUI.Scripts; (no such namespace in this version)
 using LanteTra.Common;
 using LanteTra.UI;
 using LanteTra.UI.Animations;
@@ -23,7 +22,7 @@ using DB.Players.Profiles;
 using System.Collections.Generic;
 using System.Text;
 using DB.GUI.Tutorial;
-using DB.GUI.Configuration.Graphics;
+// using DB.GUI.Configuration.Graphics; (no such namespace in this version)
 using DB.GUI.Startup;
 using DB.GUI.Servers;
 using DB.GUI.Shortcuts;
@@ -173,13 +172,13 @@ namespace DB.Progress.Quests.Training
 			// Screens narrower than 1.4 (4:3 is 1.33) use a different offset and put the arrow at
 			// the start.
 			float centerOffset = LanteTra.UI.GUI.aspectRation < 1.4f ? -0.475f : -0.565f;
-			ArrowPosition arrowPos = LanteTra.UI.GUI.aspectRation < 1.4f ? ArrowPosition.start : ArrowPosition.middle;
+			ArrowPosition arrowPos = LanteTra.UI.GUI.aspectRation < 1.4f ? ArrowPosition.begin : ArrowPosition.middle;
 			// An existing hint is animated to its new place over 0.33 s rather than created again.
 			if(infoWindow != null)
 				infoWindow.Animate(0.33f, new Bottom(0.25f), new Center(centerOffset));
 			else infoWindow = new InfoWindow();
 			infoWindow.SetText(LanteTra.Localization.GetString("training.levelup.tapBottomIcon"), 0.7f);
-			infoWindow.Style("bottom:0.25sh;center:{0}sh;".format(centerOffset));
+			infoWindow.Style(string.Format(System.Globalization.CultureInfo.InvariantCulture, "bottom:0.25sh;center:{0}sh;", centerOffset));
 			infoWindow.SetArrow(ArrowSide.bottom, arrowPos).StartArrawAnimation();
 
 			GUI.Garage.GarageMainMenu.current.EnableButtons(true, false, false, false, false, false, false);
@@ -187,12 +186,12 @@ namespace DB.Progress.Quests.Training
 
 		void ShowSkillMenuHelp() {
 			float centerOffset = LanteTra.UI.GUI.aspectRation < 1.4f ? -0.43f : -0.57f;
-			ArrowPosition arrowPos = LanteTra.UI.GUI.aspectRation < 1.4f ? ArrowPosition.start : ArrowPosition.middle;
+			ArrowPosition arrowPos = LanteTra.UI.GUI.aspectRation < 1.4f ? ArrowPosition.begin : ArrowPosition.middle;
 			if(infoWindow != null)
 				infoWindow.Animate(0.33f, new Top(0.5f), new Center(centerOffset));
 			else {
 				infoWindow = new InfoWindow();
-				infoWindow.Style("top:0.50sh;center:{0}sh;".format(centerOffset));
+				infoWindow.Style(string.Format(System.Globalization.CultureInfo.InvariantCulture, "top:0.50sh;center:{0}sh;", centerOffset));
 			}
 			infoWindow.SetText(LanteTra.Localization.GetString("training.levelup.tapSkillsIcon"), 0.7f);
 			infoWindow.SetArrow(ArrowSide.top, arrowPos).StartArrawAnimation();

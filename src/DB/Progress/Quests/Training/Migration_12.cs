@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DB.Events;
 using DB.Environments;
 using DB.Progress.Quests;
-using DB.Progress.Quests.Actions;
+// using DB.Progress.Quests.Actions; (no such namespace in this version)
 using DB.Progress.Quests.Triggers;
 using DB.GUI.Popup;
 using LanteTra;

@@ -12,6 +12,12 @@ namespace DB.Race.Scripts.Drag
         nitro = 1 << 0b01,
         rpm = 1 << 0b10,
         gear = 1 << 0b11,
-        every = nitro | rpm | gear
+        every = nitro | rpm | gear,
+        /// <summary>
+        /// Position and velocity are always corrected (see ApplayTo); these bits only let a caller
+        /// mark them, they are outside every.
+        /// </summary>
+        position = 1 << 0b100,
+        velocity = 1 << 0b101
     }
 }

@@ -5,7 +5,7 @@ using LanteTra;
 using LanteTra.UI;
 using LanteTra.Tools.Unity;
 using LanteTra.DataProcess;
-using LanteTra.Actions.Unity;
+// using LanteTra.Actions.Unity; (no such namespace in this version)
 using LanteTra.UI.Animations;
 
 using UE = UnityEngine;
@@ -25,9 +25,10 @@ namespace DB.Race.Scripts.Drag
 	using DB.Cars;
 	using DB.Cars.Animator;
 	using DB.Environments;
+	using RaceState = DB.Race.RaceState;
 	using DB.Events;
 	using DB.GUI.Cameras;
-	using DB.GUI.Cameras.Race.Cocpit;
+	// using DB.GUI.Cameras.Race.Cocpit; (no such namespace in this version)
 	using DB.GUI.Race;
 	using DB.GUI.Race.RaceEnded;
 	using DB.Physic;

@@ -4,6 +4,7 @@ using DB.Race.Drag;
 namespace DB.Race.Scripts.Drag
 {
 	using DB.Environments;
+	using RaceState = DB.Race.RaceState;
 
 	/// <summary>
 	/// Boss race: player against the activity's fixed opponent car, with the standard drag win

@@ -4,6 +4,7 @@ using LanteTra.Tools.Unity;
 namespace DB.Race.Scripts.Drag
 {
 	using DB.Environments;
+	using RaceState = DB.Race.RaceState;
 
 	/// <summary>
 	/// Ladder race: player against the activity's opponent, with the standard drag win check.

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Action = System.Action;
 using Debug = UnityEngine.Debug;
+using Font = LanteTra.UI.Font;
 
 #pragma warning disable 414
 
@@ -103,7 +104,7 @@ namespace DB.GUI.Garage.Online.Employee
             // held asks for 180 more.
             if (Progress.PlayerState.gold < goldPrice)
             {
-                new Popup.NeedMoreGold(goldPrice - Progress.PlayerState.gold, needToClosePanel: true);
+                new Popup.NeedMoreGold(goldPrice - Progress.PlayerState.gold, true);
                 return;
             }
            

@@ -3,6 +3,7 @@ using LanteTra;
 using LanteTra.UI;
 using UnityEngine;
 using Rect = UnityEngine.Rect;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Online.Employee
 {

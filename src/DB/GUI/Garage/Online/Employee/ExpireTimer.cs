@@ -3,6 +3,7 @@ using LanteTra;
 using LanteTra.UI;
 using LanteTra.UI.Font;
 using UnityEngine;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Online.Employee
 {

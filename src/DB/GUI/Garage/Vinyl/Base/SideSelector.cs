@@ -71,11 +71,11 @@ namespace DB.GUI.Garage.Vinyl.Base
 			variantLable = new Label[5];
 
 			sideNames = new string[]{
-				Localization.GetString("vinyl.side.right"),
-				Localization.GetString("vinyl.side.front"),
-				Localization.GetString("vinyl.side.left"),
-				Localization.GetString("vinyl.side.back"),
-				Localization.GetString("vinyl.side.top")
+				LanteTra.Localization.GetString("vinyl.side.right"),
+				LanteTra.Localization.GetString("vinyl.side.front"),
+				LanteTra.Localization.GetString("vinyl.side.left"),
+				LanteTra.Localization.GetString("vinyl.side.back"),
+				LanteTra.Localization.GetString("vinyl.side.top")
 			};
 
 			side = new Side[]{

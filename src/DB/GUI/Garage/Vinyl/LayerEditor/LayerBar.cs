@@ -3,7 +3,7 @@ using LanteTra.UI;
 using LanteTra.SceneTree;
 using DB.Spheres.Slides;
 using DB.Cars;
-using DB.Environments.World;
+// using DB.Environments.World; (no such namespace in this version)
 using DB.Environments;
 using DB.Cars.Aero;
 

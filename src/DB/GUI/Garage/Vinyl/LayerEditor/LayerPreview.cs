@@ -46,7 +46,7 @@ namespace DB.GUI.Garage.Vinyl.LayerEditor
 
 			// An empty partition or a negative id means there is no shape to show. The slot then
 			// stays empty with no lock held.
-			if (layer.partition == LayerLayout.Partition.none || layer.id < 0)
+			if (layer.partition == VinylPartition.none || layer.id < 0)
 			{
 				return;
 			}

@@ -1,6 +1,7 @@
 using LanteTra;
 using LanteTra.UI;
 using DB.Cars.Aero;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Vinyl.LayerEditor
 {
@@ -88,7 +89,7 @@ namespace DB.GUI.Garage.Vinyl.LayerEditor
                 TexturedRect lockIcon = new TexturedRect().
                     SetSprite(uiAtlas["partition.lock"]).
                     Style("right:0.0157sh;top:0.0065sh;")
-                    .AppendTo(this);
+                    .AppendTo(this) as TexturedRect;
             }
         }
     }

@@ -1,6 +1,7 @@
 using LanteTra;
 using LanteTra.UI;
 using DB.Cars.Aero;
+using Font = LanteTra.UI.Font;
 
 namespace DB.GUI.Garage.Vinyl.LayerEditor
 {

@@ -5,10 +5,11 @@ using System;
 using UnityEngine;
 using DB.Physic.Car;
 using DB.Race.Drag;
-using DB.Event;
+// using DB.Event; (no such namespace in this version)
 using System.Collections.Generic;
 using DB.Cars;
 using Rect = LanteTra.UI.Rect;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI.Race.RaceEnded.Results
 {

@@ -5,6 +5,7 @@ using DB.Language;
 using DB.Progress;
 
 namespace DB.PremiumShop.Actions.Shop.Car {
+    using Cars = DB.Cars;
     public class Corvette : StoreProductAction {
         /// <summary>
         /// The id here is cars_NSX, the same id HondaNSX passes, while the product name and car

@@ -5,6 +5,7 @@ using DB.Language;
 using DB.Progress;
 
 namespace DB.PremiumShop.Actions.Shop.Car {
+    using Cars = DB.Cars;
     public class HondaNSX : StoreProductAction {
         /// <summary>
         /// The offer starts in waitTimer, so BuyRequest is ignored until the state becomes

@@ -5,6 +5,7 @@ using DB.Language;
 using DB.Progress;
 
 namespace DB.PremiumShop.Actions.Shop.Car {
+    using Cars = DB.Cars;
     public class Toyota86 : StoreProductAction {
         public Toyota86 () : base (
             ShopActionID.cars_gt86, "Package.Beginner",

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using DB.Boosters;
 using DB.Chest;
-using DB.Common;
+// using DB.Common; (no such namespace in this version)
 using DB.GUI.PremiumShop.Offers;
 using DB.Progress;
 using DB.Progress.Rewards;

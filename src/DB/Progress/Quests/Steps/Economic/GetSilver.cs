@@ -3,7 +3,7 @@ using System;
 using DB.Events;
 using LanteTra.Common;
 using DB.UI;
-using DB.Quests;
+// using DB.Quests; (no such namespace in this version: a DB.Quests namespace would hide DB.Progress.Quests for `Quests.X`)
 using DB.Progress.Rewards;
 
 namespace DB.Progress.Quests.Steps.Economic

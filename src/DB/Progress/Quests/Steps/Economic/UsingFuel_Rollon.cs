@@ -4,7 +4,7 @@ using DB.Events;
 using LanteTra;
 using LanteTra.Common;
 using DB.UI;
-using DB.Quests;
+// using DB.Quests; (no such namespace in this version: a DB.Quests namespace would hide DB.Progress.Quests for `Quests.X`)
 using UnityEngine;
 
 namespace DB.Progress.Quests.Steps.Economic

@@ -5,6 +5,7 @@ using DB.Activty.Events;
 namespace DB.Race.Scripts.Drag.Events
 {
 	using DB.Environments;
+	using RaceState = DB.Race.RaceState;
 
 	/// <summary>
 	/// Swap event: both the player's car and the opponent's car come from the activity.

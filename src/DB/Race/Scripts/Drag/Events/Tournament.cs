@@ -7,6 +7,7 @@ using UnityEngine;
 namespace DB.Race.Scripts.Drag.Events
 {
 	using DB.Environments;
+	using RaceState = DB.Race.RaceState;
 
 	/// <summary>
 	/// Tournament race, where the opponent's engine is boosted by event phase and progress within

@@ -17,6 +17,7 @@ using Application = LanteTra.Application;
 using DB.GUI.Cameras;
 using DB.ImageEffect;
 using DB.Progress.MetaData;
+using Animations = LanteTra.UI.Animations;
 
 namespace DB.Race.Scripts.Drag.Quests
 {
@@ -27,7 +28,7 @@ namespace DB.Race.Scripts.Drag.Quests
 	/// </summary>
 	public class Begin_Career:_Base
 	{
-		public Begin_Career (Drag_Quest race) : base (race){
+		public Begin_Career (DB.Race.Drag.Drag_Quest race) : base (race){
 			// The variant is fixed here, so only the Charger branches below and in SetEnvironment
 			// run.
 			this.testingVariant = TestingVariant.Charger;
@@ -181,7 +182,7 @@ namespace DB.Race.Scripts.Drag.Quests
 			// the car back to the bot.
 			enemyAnimation.eventProcessing += SerializedAnimator.RemoveAfterComplite;
 
-			race.bots = new Race.Bots.Bot[] { new Intro (opponentMember, race) };
+			race.bots = new DB.Race.Bots.Bot[] { new Intro (opponentMember, race) };
 
 			var j = Json.Parse (UnityEngine.Resources.Load<TextAsset> ("camera_animation/region_1/script/intro").text) as Dictionary<string,object>;
 			cameraAnimation_1 = CameraAnimation.ParseJSON (j).Prepare (this.environment, race.world).SetCameraController (scriptCamera);

@@ -11,9 +11,9 @@ namespace DB.Race.Scripts.Drag.Quests
 	/// </summary>
 	public class _Base : Drag_Base
 	{
-		protected Race.Drag.Drag_Base quest_race;
+		protected DB.Race.Drag.Drag_Base quest_race;
 
-		public _Base( Drag_Quest race ) : base( race )
+		public _Base( DB.Race.Drag.Drag_Quest race ) : base( race )
 		{
 			this.quest_race = race;
 		}

@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using DB.Cars;
+using DB.Progress;
+using LanteTra;
+using LanteTra.Common;
+using LanteTra.UI;
+using UnityEngine;
+
+namespace DB.Environments
+{
+    /// <summary>
+    /// The car dealer: the cars on sale (Resources "autosalon/cars": a "cars" list of {"model",
+    /// "class", "rating", "car" (instance definition path) and one price, "silver", "gold" or
+    /// "store"}), shown one at a time in the showroom. Buying takes the price from the player's
+    /// silver or gold and adds the car to the player's cars under the name given; store cars are
+    /// bought through the store only. Back returns to the garage.
+    /// </summary>
+    public class Autosalon : LanteTra.Environment
+    {
+        readonly DB.GUI.Controllers.Autosalon salonGUI;
+        readonly List<DealerInstanceData> dealerCars = new List<DealerInstanceData>();
+        readonly Dictionary<DealerInstanceData, string> carPaths = new Dictionary<DealerInstanceData, string>();
+        DealerInstanceData currentData;
+        Car currentCar;
+
+        public Autosalon()
+        {
+            Atlas.LockTemporary("texture/gui/atlas/autosalon/", "autosalon");
+            LoadDealerCars();
+            cameraController = new DB.GUI.Cameras.ShowRoom();
+            gui = salonGUI = new DB.GUI.Controllers.Autosalon(this);
+            PushEscapeAction(() =>
+            {
+                LanteTra.Environment.PopEnvironment();
+                return true;
+            });
+        }
+
+        void LoadDealerCars()
+        {
+            TextAsset asset = UnityEngine.Resources.Load<TextAsset>("autosalon/cars");
+            if (asset == null)
+                return;
+            Dictionary<string, object> root = LanteTra.DataProcess.Json.Parse(asset.text) as Dictionary<string, object>;
+            if (root == null)
+                return;
+            List<object> list = root.GetArray("cars", 0);
+            for (int i = 0; i < list.Count; i++)
+            {
+                Dictionary<string, object> json = list.GetJSON(i, "{}");
+                CarPrice price;
+                if (json.ContainsKey("gold"))
+                    price = CarPrice.Gold(json.GetInt("gold", 0));
+                else if (json.ContainsKey("store"))
+                    price = CarPrice.Store(json.GetString("store", null));
+                else
+                    price = CarPrice.Silver(json.GetInt("silver", 0));
+                DealerInstanceData data = new DealerInstanceData(json.GetInt("model", 0), (CarClass)json.GetInt("class", 0), json.GetInt("rating", 0), price);
+                dealerCars.Add(data);
+                carPaths[data] = json.GetString("car", null);
+            }
+        }
+
+        public override void Activation()
+        {
+            base.Activation();
+            if (currentData == null)
+                salonGUI.ShowClassSwitcher();
+        }
+
+        public List<DealerInstanceData> GetCarList(CarClass filter)
+        {
+            return dealerCars.FindAll(d => d.carClass == filter);
+        }
+
+        public bool HaveSalesForClass(CarClass carClass)
+        {
+            return dealerCars.Exists(d => d.carClass == carClass && d.carPrice.currentSale != PriceSale.none);
+        }
+
+        public void ShowCarList(CarClass filter)
+        {
+            salonGUI.ShowCarList(filter);
+        }
+
+        /// <summary>
+        /// Shows the dealer car in the showroom in place of the one shown before.
+        /// </summary>
+        public Car SetCar(DealerInstanceData data)
+        {
+            if (currentCar != null)
+                currentCar.Remove();
+            currentData = data;
+            currentCar = new Car(CarDefenition.ParceInstanceDefinitionFromResource(carPaths[data], null, -1), this);
+            currentCar.SetPosition(Vector3.zero);
+            currentCar.InitModel(true, false, Car.LoadingType.oneMoment);
+            currentCar.Show();
+            return currentCar;
+        }
+
+        /// <summary>
+        /// Buys the car shown: its silver or gold price is taken and the car joins the player's
+        /// cars named carName. Without enough money, or for a store car, nothing is bought.
+        /// </summary>
+        public void BuyCar(string carName)
+        {
+            if (currentCar == null || currentData == null)
+                return;
+            CarPrice price = currentData.carPrice;
+            switch (price.type)
+            {
+                case PriceType.silver:
+                    if (PlayerState.silver < price.priceValue)
+                        return;
+                    PlayerState.AddSilver(-price.priceValue, CurrencyStream.unknown_Out);
+                    break;
+                case PriceType.gold:
+                    if (PlayerState.gold < price.priceValue)
+                        return;
+                    PlayerState.AddGold(-price.priceValue);
+                    break;
+                default:
+                    return;
+            }
+            if (!string.IsNullOrEmpty(carName))
+                currentCar.name = carName;
+            Car.AddToOwning(currentCar);
+        }
+
+        public override void Remove()
+        {
+            base.Remove();
+            if (currentCar != null)
+            {
+                currentCar.Remove();
+                currentCar = null;
+            }
+            Atlas.UnlockTemporary("autosalon");
+        }
+    }
+}

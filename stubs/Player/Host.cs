@@ -1,0 +1,169 @@
+// Stand-in for the engine's host loop: makes the screen, starts MainLoop as the scene does, runs the frames and feeds input.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+namespace Player
+{
+	public class Host
+	{
+		public const int ScreenWidth = 1280;
+		public const int ScreenHeight = 720;
+		public const float FrameTime = 1f / 30f;
+
+		readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
+		public MainLoop mainLoop { get; private set; }
+
+		/// <summary>The scene's part: a GameObject holding MainLoop, started as the engine starts it.</summary>
+		public void Start()
+		{
+			Screen.SetSize(ScreenWidth, ScreenHeight);
+			var go = new GameObject("MainLoop");
+			mainLoop = go.AddComponent<MainLoop>();
+		}
+
+		/// <summary>One frame: Start for behaviours not yet started, then Update on each, as the engine calls them.</summary>
+		public void Frame()
+		{
+			Time.Advance(FrameTime);
+			foreach (var behaviour in new List<MonoBehaviour>(MonoBehaviour.live))
+			{
+				if (behaviour == null || !behaviour.isActiveAndEnabled)
+					continue;
+				if (started.Add(behaviour))
+					Call(behaviour, "Start");
+				Call(behaviour, "Update");
+			}
+			Input.EndFrame();
+		}
+
+		public void Frames(int count)
+		{
+			for (int i = 0; i < count; i++)
+				Frame();
+		}
+
+		/// <summary>A touch down on one frame and up on the next, at screen pixels (origin bottom-left, as Unity's).</summary>
+		public void Tap(float x, float y)
+		{
+			var position = new Vector2(x, y);
+			Input.HostTouch(0, position, TouchPhase.Began);
+			Frame();
+			Input.HostTouch(0, position, TouchPhase.Ended);
+			Frame();
+		}
+
+		public void Back()
+		{
+			Input.HostKey(KeyCode.Escape, true);
+			Frame();
+			Input.HostKey(KeyCode.Escape, false);
+			Frame();
+		}
+
+		static void Call(MonoBehaviour behaviour, string name)
+		{
+			var method = behaviour.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			if (method == null)
+				return;
+			try
+			{
+				method.Invoke(behaviour, null);
+			}
+			catch (TargetInvocationException e)
+			{
+				// The engine logs an exception of a script and goes on with the next frame.
+				Debug.LogException(e.InnerException);
+			}
+		}
+
+		/// <summary>The active GameObjects as the hierarchy shows them, with their screen rectangles where they have a mesh.</summary>
+		public void PrintTree(TextWriter output)
+		{
+			foreach (var go in GameObject.live)
+			{
+				if (go.transform.parent == null)
+					PrintNode(output, go, 0);
+			}
+		}
+
+		void PrintNode(TextWriter output, GameObject go, int depth)
+		{
+			if (!go.activeSelf)
+				return;
+			string line = new string(' ', depth * 2) + go.name;
+			Rect? rect = ScreenRect(go);
+			if (rect.HasValue)
+				line += string.Format(CultureInfo.InvariantCulture, " [{0:0},{1:0} {2:0}x{3:0}]", rect.Value.x, rect.Value.y, rect.Value.width, rect.Value.height);
+			output.WriteLine(line);
+			for (int i = 0; i < go.transform.childCount; i++)
+				PrintNode(output, go.transform.GetChild(i).gameObject, depth + 1);
+		}
+
+		/// <summary>The mesh's bounds seen through the camera that draws the object's layer, in screen pixels.</summary>
+		public static Rect? ScreenRect(GameObject go)
+		{
+			var filter = go.GetComponent<MeshFilter>();
+			if (filter == null || filter.sharedMesh == null)
+				return null;
+			Vector3[] vertices = filter.sharedMesh.vertices;
+			if (vertices == null || vertices.Length == 0)
+				return null;
+			Camera camera = null;
+			foreach (var c in Camera.allCameras)
+			{
+				if ((c.cullingMask & (1 << go.layer)) != 0 && (camera == null || c.depth > camera.depth))
+					camera = c;
+			}
+			if (camera == null)
+				return null;
+			float xMin = float.MaxValue, yMin = float.MaxValue, xMax = float.MinValue, yMax = float.MinValue;
+			foreach (var v in vertices)
+			{
+				Vector3 p = camera.WorldToScreenPoint(go.transform.TransformPoint(v));
+				xMin = Math.Min(xMin, p.x); xMax = Math.Max(xMax, p.x);
+				yMin = Math.Min(yMin, p.y); yMax = Math.Max(yMax, p.y);
+			}
+			return new Rect(xMin, yMin, xMax - xMin, yMax - yMin);
+		}
+
+		/// <summary>Runs one command of standard input; false ends the program.</summary>
+		public bool Command(string line, TextWriter output)
+		{
+			string[] words = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				return true;
+			switch (words[0])
+			{
+				case "tap":
+					if (words.Length == 3)
+					{
+						Tap(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+						return true;
+					}
+					break;
+				case "back":
+					Back();
+					return true;
+				case "frames":
+					int count;
+					if (words.Length == 2 && int.TryParse(words[1], out count))
+					{
+						Frames(count);
+						return true;
+					}
+					break;
+				case "tree":
+					PrintTree(output);
+					return true;
+				case "quit":
+					return false;
+			}
+			output.WriteLine("commands: tap X Y | back | frames N | tree | quit");
+			return true;
+		}
+	}
+}

@@ -1,0 +1,326 @@
+// Stand-in for Unity's ParticleSystem: holds its settings and the particles emitted into it; Simulate moves them along, nothing is drawn.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class ParticleSystem : Component
+    {
+        internal readonly List<Particle> m_Particles = new List<Particle>();
+        bool m_Playing, m_Paused;
+        internal float m_StartSize = 1f, m_StartSpeed = 5f, m_StartLifetime = 5f, m_EmissionRate = 10f, m_PlaybackSpeed = 1f;
+        internal float m_Duration = 5f, m_GravityModifier, m_StartRotation, m_StartDelay;
+        internal Color m_StartColor = Color.white;
+        internal bool m_Loop = true, m_PlayOnAwake = true, m_EmissionEnabled = true;
+        internal int m_MaxParticles = 1000;
+        internal ParticleSystemSimulationSpace m_SimulationSpace;
+        internal ParticleSystemScalingMode m_ScalingMode = ParticleSystemScalingMode.Local;
+        internal MinMaxCurve m_RateOverTime = new MinMaxCurve(10f), m_RateOverDistance = new MinMaxCurve(0f);
+        internal MinMaxCurve m_ForceX, m_ForceY, m_ForceZ, m_LimitSpeed = new MinMaxCurve(1f);
+        internal bool m_ForceEnabled, m_LimitEnabled;
+        internal float m_LimitDampen = 1f;
+        internal MinMaxGradient m_StartColorGradient = new MinMaxGradient(Color.white);
+        internal MinMaxCurve m_StartSizeCurve = new MinMaxCurve(1f), m_StartSpeedCurve = new MinMaxCurve(5f), m_StartLifetimeCurve = new MinMaxCurve(5f);
+        internal float m_SimulationSpeed = 1f;
+
+        public bool isPlaying { get { return m_Playing && !m_Paused; } }
+        public bool isPaused { get { return m_Paused; } }
+        public bool isStopped { get { return !m_Playing && m_Particles.Count == 0; } }
+        public bool isEmitting { get { return m_Playing && !m_Paused && m_EmissionEnabled; } }
+        public bool IsAlive() { return m_Playing || m_Particles.Count > 0; }
+        public bool IsAlive(bool withChildren) { return IsAlive(); }
+        public int particleCount { get { return m_Particles.Count; } }
+        public float time { get; set; }
+        public uint randomSeed { get; set; }
+        public bool useAutoRandomSeed { get; set; } = true;
+
+        [Obsolete] public float startSize { get { return m_StartSize; } set { m_StartSize = value; m_StartSizeCurve = new MinMaxCurve(value); } }
+        [Obsolete] public float startSpeed { get { return m_StartSpeed; } set { m_StartSpeed = value; m_StartSpeedCurve = new MinMaxCurve(value); } }
+        [Obsolete] public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; m_StartLifetimeCurve = new MinMaxCurve(value); } }
+        [Obsolete] public Color startColor { get { return m_StartColor; } set { m_StartColor = value; m_StartColorGradient = new MinMaxGradient(value); } }
+        [Obsolete] public float startRotation { get { return m_StartRotation; } set { m_StartRotation = value; } }
+        [Obsolete] public float startDelay { get { return m_StartDelay; } set { m_StartDelay = value; } }
+        [Obsolete] public float emissionRate { get { return m_EmissionRate; } set { m_EmissionRate = value; m_RateOverTime = new MinMaxCurve(value); } }
+        [Obsolete] public float playbackSpeed { get { return m_PlaybackSpeed; } set { m_PlaybackSpeed = value; } }
+        [Obsolete] public float gravityModifier { get { return m_GravityModifier; } set { m_GravityModifier = value; } }
+        [Obsolete] public bool loop { get { return m_Loop; } set { m_Loop = value; } }
+        [Obsolete] public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
+        [Obsolete] public bool enableEmission { get { return m_EmissionEnabled; } set { m_EmissionEnabled = value; } }
+        [Obsolete] public int maxParticles { get { return m_MaxParticles; } set { m_MaxParticles = value; } }
+        [Obsolete] public ParticleSystemSimulationSpace simulationSpace { get { return m_SimulationSpace; } set { m_SimulationSpace = value; } }
+        [Obsolete] public ParticleSystemScalingMode scalingMode { get { return m_ScalingMode; } set { m_ScalingMode = value; } }
+        public float duration { get { return m_Duration; } }
+
+        public MainModule main { get { return new MainModule(this); } }
+        public EmissionModule emission { get { return new EmissionModule(this); } }
+        public ForceOverLifetimeModule forceOverLifetime { get { return new ForceOverLifetimeModule(this); } }
+        public LimitVelocityOverLifetimeModule limitVelocityOverLifetime { get { return new LimitVelocityOverLifetimeModule(this); } }
+        public ShapeModule shape { get { return new ShapeModule(this); } }
+
+        public void Play() { Play(true); }
+        public void Play(bool withChildren) { m_Playing = true; m_Paused = false; }
+        public void Stop() { Stop(true, ParticleSystemStopBehavior.StopEmitting); }
+        public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
+        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
+        {
+            m_Playing = false;
+            m_Paused = false;
+            if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) m_Particles.Clear();
+        }
+        public void Pause() { Pause(true); }
+        public void Pause(bool withChildren) { m_Paused = true; }
+        public void Clear() { Clear(true); }
+        public void Clear(bool withChildren) { m_Particles.Clear(); }
+        public void Simulate(float t) { Simulate(t, true, true); }
+        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
+        public void Simulate(float t, bool withChildren, bool restart) { Simulate(t, withChildren, restart, true); }
+        /// <summary>Moves the held particles along their velocity and drops those whose lifetime ran out.</summary>
+        public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep)
+        {
+            if (restart) time = 0f;
+            time += t;
+            for (int i = m_Particles.Count - 1; i >= 0; i--)
+            {
+                Particle p = m_Particles[i];
+                p.remainingLifetime -= t;
+                if (p.remainingLifetime <= 0f) { m_Particles.RemoveAt(i); continue; }
+                p.position += p.velocity * t;
+                m_Particles[i] = p;
+            }
+        }
+
+        /// <summary>Adds count particles with the system's start values at its position.</summary>
+        public void Emit(int count)
+        {
+            Vector3 origin = transform != null && m_SimulationSpace == ParticleSystemSimulationSpace.World ? transform.position : Vector3.zero;
+            for (int i = 0; i < count && m_Particles.Count < m_MaxParticles; i++)
+            {
+                Particle p = new Particle();
+                p.position = origin;
+                p.velocity = Vector3.forward * m_StartSpeedCurve.constant;
+                p.startSize = m_StartSizeCurve.constant;
+                p.startLifetime = m_StartLifetimeCurve.constant;
+                p.remainingLifetime = p.startLifetime;
+                p.startColor = m_StartColorGradient.color;
+                m_Particles.Add(p);
+            }
+        }
+        public void Emit(EmitParams emitParams, int count)
+        {
+            for (int i = 0; i < count && m_Particles.Count < m_MaxParticles; i++)
+            {
+                Particle p = new Particle();
+                p.position = emitParams.m_PositionSet ? emitParams.position : (transform != null ? transform.position : Vector3.zero);
+                p.velocity = emitParams.m_VelocitySet ? emitParams.velocity : Vector3.forward * m_StartSpeedCurve.constant;
+                p.startSize = emitParams.m_SizeSet ? emitParams.startSize : m_StartSizeCurve.constant;
+                p.startLifetime = emitParams.m_LifetimeSet ? emitParams.startLifetime : m_StartLifetimeCurve.constant;
+                p.remainingLifetime = p.startLifetime;
+                p.startColor = emitParams.m_ColorSet ? emitParams.startColor : (Color32)m_StartColorGradient.color;
+                p.rotation = emitParams.rotation;
+                p.randomSeed = emitParams.randomSeed;
+                m_Particles.Add(p);
+            }
+        }
+        [Obsolete] public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color)
+        {
+            Particle p = new Particle { position = position, velocity = velocity, startSize = size, startLifetime = lifetime, remainingLifetime = lifetime, startColor = color };
+            m_Particles.Add(p);
+        }
+        [Obsolete] public void Emit(Particle particle) { m_Particles.Add(particle); }
+
+        public void SetParticles(Particle[] particles, int size)
+        {
+            m_Particles.Clear();
+            for (int i = 0; i < size && i < particles.Length; i++) m_Particles.Add(particles[i]);
+        }
+        public void SetParticles(Particle[] particles) { SetParticles(particles, particles.Length); }
+        public int GetParticles(Particle[] particles)
+        {
+            int n = Math.Min(particles.Length, m_Particles.Count);
+            for (int i = 0; i < n; i++) particles[i] = m_Particles[i];
+            return n;
+        }
+
+        public struct Particle
+        {
+            public Vector3 position { get; set; }
+            public Vector3 velocity { get; set; }
+            public Vector3 angularVelocity3D { get; set; }
+            public float angularVelocity { get; set; }
+            public float rotation { get; set; }
+            public Vector3 rotation3D { get; set; }
+            public float startSize { get; set; }
+            public Vector3 startSize3D { get; set; }
+            public float size { get { return startSize; } set { startSize = value; } }
+            public float startLifetime { get; set; }
+            public float remainingLifetime { get; set; }
+            [Obsolete] public float lifetime { get { return remainingLifetime; } set { remainingLifetime = value; } }
+            public Color32 startColor { get; set; }
+            [Obsolete] public Color32 color { get { return startColor; } set { startColor = value; } }
+            public uint randomSeed { get; set; }
+            [Obsolete] public uint randomValue { get { return randomSeed; } set { randomSeed = value; } }
+            public Vector3 axisOfRotation { get; set; }
+        }
+
+        public struct EmitParams
+        {
+            internal bool m_PositionSet, m_VelocitySet, m_SizeSet, m_LifetimeSet, m_ColorSet;
+            Vector3 m_Position, m_Velocity;
+            float m_Size, m_Lifetime;
+            Color32 m_Color;
+            public Vector3 position { get { return m_Position; } set { m_Position = value; m_PositionSet = true; } }
+            public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; m_VelocitySet = true; } }
+            public float startSize { get { return m_Size; } set { m_Size = value; m_SizeSet = true; } }
+            public float startLifetime { get { return m_Lifetime; } set { m_Lifetime = value; m_LifetimeSet = true; } }
+            public Color32 startColor { get { return m_Color; } set { m_Color = value; m_ColorSet = true; } }
+            public float rotation { get; set; }
+            public Vector3 rotation3D { get; set; }
+            public uint randomSeed { get; set; }
+            public bool applyShapeToPosition { get; set; }
+            public void ResetPosition() { m_PositionSet = false; }
+            public void ResetVelocity() { m_VelocitySet = false; }
+            public void ResetStartSize() { m_SizeSet = false; }
+            public void ResetStartLifetime() { m_LifetimeSet = false; }
+            public void ResetStartColor() { m_ColorSet = false; }
+        }
+
+        public struct MinMaxCurve
+        {
+            public ParticleSystemCurveMode mode { get; set; }
+            public float constant { get; set; }
+            public float constantMin { get; set; }
+            public float constantMax { get; set; }
+            public float curveMultiplier { get; set; }
+            public AnimationCurve curve { get; set; }
+            public AnimationCurve curveMin { get; set; }
+            public AnimationCurve curveMax { get; set; }
+            public MinMaxCurve(float constant) : this()
+            {
+                mode = ParticleSystemCurveMode.Constant;
+                this.constant = constant; constantMin = constant; constantMax = constant; curveMultiplier = 1f;
+            }
+            public MinMaxCurve(float min, float max) : this()
+            {
+                mode = ParticleSystemCurveMode.TwoConstants;
+                constant = max; constantMin = min; constantMax = max; curveMultiplier = 1f;
+            }
+            public MinMaxCurve(float multiplier, AnimationCurve curve) : this()
+            {
+                mode = ParticleSystemCurveMode.Curve;
+                curveMultiplier = multiplier; this.curve = curve; constant = multiplier;
+            }
+            public float Evaluate(float time) { return Evaluate(time, 1f); }
+            public float Evaluate(float time, float lerpFactor)
+            {
+                switch (mode)
+                {
+                    case ParticleSystemCurveMode.TwoConstants: return Mathf.Lerp(constantMin, constantMax, lerpFactor);
+                    case ParticleSystemCurveMode.Curve: return curve != null ? curve.Evaluate(time) * curveMultiplier : 0f;
+                    case ParticleSystemCurveMode.TwoCurves:
+                        return Mathf.Lerp(curveMin != null ? curveMin.Evaluate(time) : 0f, curveMax != null ? curveMax.Evaluate(time) : 0f, lerpFactor) * curveMultiplier;
+                    default: return constant;
+                }
+            }
+            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+        }
+
+        public struct MinMaxGradient
+        {
+            public ParticleSystemGradientMode mode { get; set; }
+            public Color color { get; set; }
+            public Color colorMin { get; set; }
+            public Color colorMax { get; set; }
+            public MinMaxGradient(Color color) : this() { mode = ParticleSystemGradientMode.Color; this.color = color; colorMin = color; colorMax = color; }
+            public MinMaxGradient(Color min, Color max) : this() { mode = ParticleSystemGradientMode.TwoColors; color = max; colorMin = min; colorMax = max; }
+            public Color Evaluate(float time) { return mode == ParticleSystemGradientMode.TwoColors ? Color.Lerp(colorMin, colorMax, time) : color; }
+            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
+        }
+
+        public struct MainModule
+        {
+            readonly ParticleSystem m_PS;
+            internal MainModule(ParticleSystem ps) { m_PS = ps; }
+            public float duration { get { return m_PS.m_Duration; } set { m_PS.m_Duration = value; } }
+            public bool loop { get { return m_PS.m_Loop; } set { m_PS.m_Loop = value; } }
+            public bool playOnAwake { get { return m_PS.m_PlayOnAwake; } set { m_PS.m_PlayOnAwake = value; } }
+            public MinMaxCurve startLifetime { get { return m_PS.m_StartLifetimeCurve; } set { m_PS.m_StartLifetimeCurve = value; m_PS.m_StartLifetime = value.constant; } }
+            public MinMaxCurve startSpeed { get { return m_PS.m_StartSpeedCurve; } set { m_PS.m_StartSpeedCurve = value; m_PS.m_StartSpeed = value.constant; } }
+            public MinMaxCurve startSize { get { return m_PS.m_StartSizeCurve; } set { m_PS.m_StartSizeCurve = value; m_PS.m_StartSize = value.constant; } }
+            public MinMaxGradient startColor { get { return m_PS.m_StartColorGradient; } set { m_PS.m_StartColorGradient = value; m_PS.m_StartColor = value.color; } }
+            public MinMaxCurve startRotation { get { return new MinMaxCurve(m_PS.m_StartRotation); } set { m_PS.m_StartRotation = value.constant; } }
+            public MinMaxCurve startDelay { get { return new MinMaxCurve(m_PS.m_StartDelay); } set { m_PS.m_StartDelay = value.constant; } }
+            public MinMaxCurve gravityModifier { get { return new MinMaxCurve(m_PS.m_GravityModifier); } set { m_PS.m_GravityModifier = value.constant; } }
+            public float startLifetimeMultiplier { get { return m_PS.m_StartLifetimeCurve.constant; } set { startLifetime = new MinMaxCurve(value); } }
+            public float startSpeedMultiplier { get { return m_PS.m_StartSpeedCurve.constant; } set { startSpeed = new MinMaxCurve(value); } }
+            public float startSizeMultiplier { get { return m_PS.m_StartSizeCurve.constant; } set { startSize = new MinMaxCurve(value); } }
+            public float simulationSpeed { get { return m_PS.m_SimulationSpeed; } set { m_PS.m_SimulationSpeed = value; } }
+            public ParticleSystemSimulationSpace simulationSpace { get { return m_PS.m_SimulationSpace; } set { m_PS.m_SimulationSpace = value; } }
+            public ParticleSystemScalingMode scalingMode { get { return m_PS.m_ScalingMode; } set { m_PS.m_ScalingMode = value; } }
+            public int maxParticles { get { return m_PS.m_MaxParticles; } set { m_PS.m_MaxParticles = value; } }
+        }
+
+        public struct EmissionModule
+        {
+            readonly ParticleSystem m_PS;
+            internal EmissionModule(ParticleSystem ps) { m_PS = ps; }
+            public bool enabled { get { return m_PS.m_EmissionEnabled; } set { m_PS.m_EmissionEnabled = value; } }
+            public MinMaxCurve rateOverTime { get { return m_PS.m_RateOverTime; } set { m_PS.m_RateOverTime = value; m_PS.m_EmissionRate = value.constant; } }
+            public float rateOverTimeMultiplier { get { return m_PS.m_RateOverTime.constant; } set { m_PS.m_RateOverTime = new MinMaxCurve(value); } }
+            public MinMaxCurve rateOverDistance { get { return m_PS.m_RateOverDistance; } set { m_PS.m_RateOverDistance = value; } }
+            [Obsolete] public MinMaxCurve rate { get { return rateOverTime; } set { rateOverTime = value; } }
+        }
+
+        public struct ForceOverLifetimeModule
+        {
+            readonly ParticleSystem m_PS;
+            internal ForceOverLifetimeModule(ParticleSystem ps) : this() { m_PS = ps; }
+            public bool enabled { get { return m_PS.m_ForceEnabled; } set { m_PS.m_ForceEnabled = value; } }
+            public MinMaxCurve x { get { return m_PS.m_ForceX; } set { m_PS.m_ForceX = value; } }
+            public MinMaxCurve y { get { return m_PS.m_ForceY; } set { m_PS.m_ForceY = value; } }
+            public MinMaxCurve z { get { return m_PS.m_ForceZ; } set { m_PS.m_ForceZ = value; } }
+            public float xMultiplier { get { return m_PS.m_ForceX.curveMultiplier; } set { MinMaxCurve c = m_PS.m_ForceX; c.curveMultiplier = value; if (c.mode == ParticleSystemCurveMode.Constant) c.constant = value; m_PS.m_ForceX = c; } }
+            public float yMultiplier { get { return m_PS.m_ForceY.curveMultiplier; } set { MinMaxCurve c = m_PS.m_ForceY; c.curveMultiplier = value; if (c.mode == ParticleSystemCurveMode.Constant) c.constant = value; m_PS.m_ForceY = c; } }
+            public float zMultiplier { get { return m_PS.m_ForceZ.curveMultiplier; } set { MinMaxCurve c = m_PS.m_ForceZ; c.curveMultiplier = value; if (c.mode == ParticleSystemCurveMode.Constant) c.constant = value; m_PS.m_ForceZ = c; } }
+            public ParticleSystemSimulationSpace space { get; set; }
+        }
+
+        public struct LimitVelocityOverLifetimeModule
+        {
+            readonly ParticleSystem m_PS;
+            internal LimitVelocityOverLifetimeModule(ParticleSystem ps) { m_PS = ps; }
+            public bool enabled { get { return m_PS.m_LimitEnabled; } set { m_PS.m_LimitEnabled = value; } }
+            public MinMaxCurve limit { get { return m_PS.m_LimitSpeed; } set { m_PS.m_LimitSpeed = value; } }
+            public float limitMultiplier { get { return m_PS.m_LimitSpeed.constant; } set { m_PS.m_LimitSpeed = new MinMaxCurve(value); } }
+            public float dampen { get { return m_PS.m_LimitDampen; } set { m_PS.m_LimitDampen = value; } }
+        }
+
+        public struct ShapeModule
+        {
+            readonly ParticleSystem m_PS;
+            internal ShapeModule(ParticleSystem ps) : this() { m_PS = ps; }
+            public bool enabled { get; set; }
+            public ParticleSystemShapeType shapeType { get; set; }
+            public float radius { get; set; }
+            public float angle { get; set; }
+        }
+
+        internal override Component CloneComponent()
+        {
+            ParticleSystem copy = (ParticleSystem)base.CloneComponent();
+            typeof(ParticleSystem).GetField("m_Particles", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(copy, new List<Particle>());
+            return copy;
+        }
+    }
+
+    public class ParticleSystemRenderer : Renderer
+    {
+        public ParticleSystemRenderMode renderMode { get; set; }
+        public Mesh mesh { get; set; }
+        public float lengthScale { get; set; } = 2f;
+        public float velocityScale { get; set; }
+        public float minParticleSize { get; set; }
+        public float maxParticleSize { get; set; } = 0.5f;
+        public Material trailMaterial { get; set; }
+    }
+}

@@ -1,0 +1,202 @@
+// Stand-in for Unity's device and platform APIs: SystemInfo, AndroidJava* (no Java here), TouchScreenKeyboard, Handheld, Cursor, WebCamTexture.
+using System;
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public static class SystemInfo
+    {
+        static string s_Id;
+        /// <summary>A stable id for this machine and user (hash of machine and user name).</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                if (s_Id == null)
+                {
+                    byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(System.Environment.MachineName + "/" + System.Environment.UserName));
+                    StringBuilder sb = new StringBuilder();
+                    foreach (byte b in hash) sb.Append(b.ToString("x2"));
+                    s_Id = sb.ToString();
+                }
+                return s_Id;
+            }
+        }
+        public const string unsupportedIdentifier = "n/a";
+        public static string deviceModel { get { return "PC"; } }
+        public static string deviceName { get { return System.Environment.MachineName; } }
+        public static DeviceType deviceType { get { return DeviceType.Desktop; } }
+        public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
+        public static OperatingSystemFamily operatingSystemFamily { get { return OperatingSystemFamily.Linux; } }
+        public static int processorCount { get { return System.Environment.ProcessorCount; } }
+        public static string processorType { get { return System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString(); } }
+        public static int processorFrequency { get { return 0; } }
+        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
+        public static int graphicsMemorySize { get { return 1024; } }
+        public static string graphicsDeviceName { get { return "Null Device"; } }
+        public static string graphicsDeviceVendor { get { return ""; } }
+        public static string graphicsDeviceVersion { get { return ""; } }
+        public static int graphicsDeviceID { get { return 0; } }
+        public static GraphicsDeviceType graphicsDeviceType { get { return GraphicsDeviceType.OpenGLCore; } }
+        public static int graphicsShaderLevel { get { return 50; } }
+        public static bool graphicsMultiThreaded { get { return false; } }
+        public static bool supportsAccelerometer { get { return false; } }
+        public static bool supportsGyroscope { get { return false; } }
+        public static bool supportsLocationService { get { return false; } }
+        public static bool supportsVibration { get { return false; } }
+        public static bool supportsAudio { get { return true; } }
+        public static bool supportsImageEffects { get { return true; } }
+        public static bool supportsRenderTextures { get { return true; } }
+        public static bool supportsShadows { get { return true; } }
+        public static bool supportsInstancing { get { return true; } }
+        public static bool supportsComputeShaders { get { return false; } }
+        public static int supportedRenderTargetCount { get { return 8; } }
+        public static int maxTextureSize { get { return 8192; } }
+        public static NPOTSupport npotSupport { get { return NPOTSupport.Full; } }
+        public static BatteryStatus batteryStatus { get { return BatteryStatus.Unknown; } }
+        public static float batteryLevel { get { return -1f; } }
+        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
+        public static bool SupportsTextureFormat(TextureFormat format) { return true; }
+    }
+
+    public enum NPOTSupport { None = 0, Restricted = 1, Full = 2 }
+    public enum BatteryStatus { Unknown = 0, Charging = 1, Discharging = 2, NotCharging = 3, Full = 4 }
+
+    /// <summary>There is no Java VM here: calls do nothing and answer default values.</summary>
+    public class AndroidJavaObject : IDisposable
+    {
+        public string className { get; private set; }
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public void Call(string methodName, params object[] args) { }
+        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+        public void CallStatic(string methodName, params object[] args) { }
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+        public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
+        public void Set<FieldType>(string fieldName, FieldType val) { }
+        public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
+        public void SetStatic<FieldType>(string fieldName, FieldType val) { }
+        public IntPtr GetRawObject() { return IntPtr.Zero; }
+        public IntPtr GetRawClass() { return IntPtr.Zero; }
+        public void Dispose() { }
+    }
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+    public delegate void AndroidJavaRunnable();
+    public class AndroidJavaProxy
+    {
+        public readonly string javaInterface;
+        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+    }
+    public sealed class AndroidJavaException : Exception
+    {
+        public AndroidJavaException(string message) : base(message) { }
+    }
+    public static class AndroidJNI
+    {
+        public static int AttachCurrentThread() { return 0; }
+        public static int DetachCurrentThread() { return 0; }
+    }
+
+    /// <summary>The on-screen keyboard: opens with the given text; the host (or a test) can type, finish or cancel it.</summary>
+    public class TouchScreenKeyboard
+    {
+        internal static TouchScreenKeyboard s_Current;
+        public string text { get; set; }
+        public bool done { get; internal set; }
+        public bool wasCanceled { get; internal set; }
+        public bool active { get; set; } = true;
+        public Status status { get { return wasCanceled ? Status.Canceled : done ? Status.Done : Status.Visible; } }
+        public int characterLimit { get; set; }
+        public static bool hideInput { get; set; }
+        public static bool visible { get { return s_Current != null && !s_Current.done && !s_Current.wasCanceled; } }
+        public static bool isSupported { get { return true; } }
+        public static Rect area { get { return new Rect(0f, 0f, 0f, 0f); } }
+
+        public enum Status { Visible = 0, Done = 1, Canceled = 2, LostFocus = 3 }
+
+        public static TouchScreenKeyboard Open(string text) { return Open(text, TouchScreenKeyboardType.Default); }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) { return Open(text, keyboardType, true, false, false, false, ""); }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection) { return Open(text, keyboardType, autocorrection, false, false, false, ""); }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline) { return Open(text, keyboardType, autocorrection, multiline, false, false, ""); }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure) { return Open(text, keyboardType, autocorrection, multiline, secure, false, ""); }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
+        {
+            s_Current = new TouchScreenKeyboard { text = text ?? "" };
+            return s_Current;
+        }
+
+        /// <summary>Host/tests: the open keyboard's text is set and it is closed with Done (or Cancel).</summary>
+        internal static void HostFinish(string text, bool canceled)
+        {
+            if (s_Current == null) return;
+            if (!canceled) s_Current.text = text;
+            s_Current.done = true;
+            s_Current.wasCanceled = canceled;
+            s_Current.active = false;
+        }
+    }
+
+    public static class Handheld
+    {
+        public static void Vibrate() { }
+        public static bool PlayFullScreenMovie(string path) { return false; }
+        public static void StartActivityIndicator() { }
+        public static void StopActivityIndicator() { }
+        public static void SetActivityIndicatorStyle(int style) { }
+        public static bool use32BitDisplayBuffer { get; set; } = true;
+    }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+        public static CursorLockMode lockState { get; set; }
+        public static Vector2 position { get { return Input.mousePosition; } }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
+    }
+    public enum CursorMode { Auto = 0, ForceSoftware = 1 }
+
+    public struct WebCamDevice
+    {
+        public string name { get; internal set; }
+        public bool isFrontFacing { get; internal set; }
+    }
+
+    /// <summary>There is no camera on this machine: no devices, and Play shows a blank texture.</summary>
+    public sealed class WebCamTexture : Texture
+    {
+        public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
+        public string deviceName { get; set; }
+        public bool isPlaying { get; private set; }
+        public float requestedFPS { get; set; }
+        public int requestedWidth { get; set; }
+        public int requestedHeight { get; set; }
+        public int videoRotationAngle { get { return 0; } }
+        public bool videoVerticallyMirrored { get { return false; } }
+        public bool didUpdateThisFrame { get { return false; } }
+
+        public WebCamTexture() : this("", 16, 16, 30) { }
+        public WebCamTexture(string deviceName) : this(deviceName, 16, 16, 30) { }
+        public WebCamTexture(int requestedWidth, int requestedHeight) : this("", requestedWidth, requestedHeight, 30) { }
+        public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) : this(deviceName, requestedWidth, requestedHeight, 30) { }
+        public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
+        {
+            this.deviceName = deviceName; this.requestedWidth = requestedWidth; this.requestedHeight = requestedHeight; this.requestedFPS = requestedFPS;
+            m_Width = 16; m_Height = 16;
+        }
+        public void Play() { isPlaying = true; }
+        public void Pause() { isPlaying = false; }
+        public void Stop() { isPlaying = false; }
+        public Color[] GetPixels() { return (Color[])EnsurePixels().Clone(); }
+        public Color32[] GetPixels32()
+        {
+            Color[] px = EnsurePixels();
+            Color32[] r = new Color32[px.Length];
+            for (int i = 0; i < px.Length; i++) r[i] = px[i];
+            return r;
+        }
+    }
+}
