@@ -23,13 +23,18 @@ namespace DB.Environments
             Font.Init();
             CharacterList.Init();
             LanteTra.UI.Label.Init();
+            // Paint shaders and the vinyl databases (LayerPrefab's opening sequence) that the
+            // progress's Aero.Init reads.
+            DB.Cars.Car.PreparePaintsAndShaders();
             Metrics.Init();
             // The server's connection is made here, its address from its own setting; the player's
             // online state binds to it, so it comes second.
             Online.ServerConnection.Init();
             Online.NetworkPlayer.Init();
             LocalAndroidNotofications.Init();
-            new Advertisement.UnityAdvertisement();
+            // A restart (Application.PrepareToRestert) runs the start-up again; the ad system stays.
+            if (Advertisement.Advertisement.active == null)
+                new Advertisement.UnityAdvertisement();
 
             LanteTra.Environment.ReplaceEnvironment(new ProfileSelect());
         }
