@@ -96,19 +96,31 @@ namespace LanteTra
             return updatables.Contains(obj);
         }
 
+        /// <summary>
+        /// Safe from any thread: the sockets' callbacks (ServerAPI, ServerConnection) queue work here.
+        /// </summary>
         public static void ExecuteAfterUpdate(Action routine)
         {
-            executeAfterUpdate.Enqueue(routine);
+            lock (executeAfterUpdate)
+            {
+                executeAfterUpdate.Enqueue(routine);
+            }
         }
 
         public static void ExecuteBeforeUpdate(Action routine)
         {
-            executeBeforeUpdate.Enqueue(routine);
+            lock (executeBeforeUpdate)
+            {
+                executeBeforeUpdate.Enqueue(routine);
+            }
         }
 
         public static void UpdateCycle(float deltaTime)
         {
             RunQueue(executeBeforeUpdate, "Application before update routine");
+
+            // The server API connection hands its received answers and events to the game here.
+            LanteTra.Network.ServerApi.ServerAPI.UpdateActive();
 
             var list = GetSnapshot();
             for (int i = 0; i < list.Length; i++)
@@ -173,11 +185,19 @@ namespace LanteTra
         /// </summary>
         static void RunQueue(Queue<Action> queue, string title)
         {
-            int count = queue.Count;
+            int count;
+            lock (queue)
+            {
+                count = queue.Count;
+            }
             while (count > 0)
             {
                 count--;
-                Action routine = queue.Dequeue();
+                Action routine;
+                lock (queue)
+                {
+                    routine = queue.Dequeue();
+                }
                 try
                 {
                     if (routine != null)

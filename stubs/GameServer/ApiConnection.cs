@@ -1,7 +1,6 @@
 // Stands in for the game's server: one client's TCP connection to the server API (framed JSON requests in, responses and events out).
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Net.Sockets;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -10,16 +9,13 @@ using System.Threading;
 
 namespace GameServer
 {
+	/// <summary>
+	/// All queued messages go out in one write, so a read of the client often holds several
+	/// (ServerAPI.MergeDataSlices splits them on their terminators).
+	/// </summary>
 	public sealed class ApiConnection
 	{
 		static readonly JsonSerializerOptions writeOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-
-		/// <summary>
-		/// The client joins whatever it has received when a read ends with the terminator, so two
-		/// messages arriving in one read would not parse. Messages go out one at a time with this
-		/// gap, and events ride on the next message.
-		/// </summary>
-		const long MinGapMs = 40;
 
 		readonly TcpClient client;
 		readonly NetworkStream stream;
@@ -27,8 +23,6 @@ namespace GameServer
 		readonly ApiMessageSplitter splitter = new ApiMessageSplitter();
 		readonly Queue<JsonObject> responses = new Queue<JsonObject>();
 		readonly List<JsonObject> events = new List<JsonObject>();
-		readonly Stopwatch clock = Stopwatch.StartNew();
-		long lastSendMs = -MinGapMs;
 		Thread reader;
 
 		public bool closed { get; private set; }
@@ -85,33 +79,36 @@ namespace GameServer
 			events.Add(serverEvent);
 		}
 
-		/// <summary>Sends at most one message when the gap since the last one has passed (called under the server lock).</summary>
+		/// <summary>Sends every queued response, the events riding on the first message (called under the server lock).</summary>
 		internal void Flush()
 		{
 			if (closed) return;
 			if (responses.Count == 0 && events.Count == 0) return;
-			long now = clock.ElapsedMilliseconds;
-			if (now - lastSendMs < MinGapMs) return;
 
-			JsonObject message;
-			if (responses.Count > 0)
+			List<byte> output = new List<byte>(1024);
+			do
 			{
-				message = responses.Dequeue();
+				JsonObject message;
+				if (responses.Count > 0)
+				{
+					message = responses.Dequeue();
+				}
+				else
+				{
+					message = new JsonObject();
+					message["reqId"] = -1;
+				}
+				JsonArray list = new JsonArray();
+				foreach (JsonObject e in events) list.Add(e);
+				events.Clear();
+				message["events"] = list;
+				output.AddRange(ApiFraming.Frame(message.ToJsonString(writeOptions)));
 			}
-			else
-			{
-				message = new JsonObject();
-				message["reqId"] = -1;
-			}
-			JsonArray list = new JsonArray();
-			foreach (JsonObject e in events) list.Add(e);
-			events.Clear();
-			message["events"] = list;
+			while (responses.Count > 0);
 
-			lastSendMs = now;
 			try
 			{
-				byte[] framed = ApiFraming.Frame(message.ToJsonString(writeOptions));
+				byte[] framed = output.ToArray();
 				stream.Write(framed, 0, framed.Length);
 			}
 			catch (Exception)

@@ -707,6 +707,15 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>Closes every server API connection (players and their sessions are kept), as a restart of the server's front does.</summary>
+		public void CloseConnections()
+		{
+			lock (sync)
+			{
+				foreach (ApiConnection c in connections.ToArray()) c.Close();
+			}
+		}
+
 		public int ActiveRaces { get { lock (sync) return races.Count; } }
 		public int WaitingClaims { get { lock (sync) return lobby.Count; } }
 		#endregion

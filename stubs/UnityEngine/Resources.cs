@@ -104,7 +104,11 @@ namespace UnityEngine
             Object result;
             if (type == typeof(GameObject) || type == typeof(Object))
             {
-                result = GameObject.CreateAsset(n);
+                // A model prefab: a blank mesh and its renderer, as an imported model carries.
+                GameObject go = GameObject.CreateAsset(n);
+                go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = n };
+                go.AddComponent<MeshRenderer>();
+                result = go;
             }
             else if (type == typeof(Texture2D) || type == typeof(Texture))
             {

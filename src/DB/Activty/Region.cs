@@ -547,7 +547,7 @@ namespace DB.Activty
             activity.winMoney = randomRewardMoney.GetRandom();
             activity.randomSeed = UnityEngine.Random.Range(0, int.MaxValue);
             SetupRandomActivity(index, activity);
-            activity.rewards = DrawRandomRewards();
+            activity.rewards = DrawRandomRewards(activity.randomSeed);
 
             DB.Events.Manager.Region_RandomActivityInitialyzing(this, activity);
             return activity;
@@ -564,14 +564,17 @@ namespace DB.Activty
             activity.map = (MapID)json.GetInt("map", (int)GetRandomActivityAvailableMap(activity)[0]);
             activity.winMoney = json.GetInt("money", randomRewardMoney.GetRandom());
             SetupRandomActivity(index, activity);
-            activity.rewards = DrawRandomRewards();
+            activity.rewards = DrawRandomRewards(activity.randomSeed);
             return activity;
         }
 
         void SetupRandomActivity(int index, Activity_Random activity)
         {
             activity.id = index;
+            // Drawn from the activity's saved seed, so a restored activity keeps its driver.
+            LanteTra.Tools.Unity.Common.PushRandomState(activity.randomSeed);
             activity.opponent = new DriverDescription(randomDrivers.Count > 0 ? randomDrivers[UnityEngine.Random.Range(0, randomDrivers.Count)] : null);
+            LanteTra.Tools.Unity.Common.PopRandomSeed();
             activity.winExpa = randomWinExpa;
             activity.looseExpa = randomLooseExpa;
             activity.looseMoney = randomLooseMoney;
@@ -581,28 +584,47 @@ namespace DB.Activty
         }
 
         /// <summary>
-        /// One reward drawn from the region's table by weight, among the entries whose minimum
-        /// ladder level is reached; none when no entry qualifies.
+        /// One reward drawn from the region's table by weight, with the activity's seed (a restored
+        /// activity shows the reward it had), among the entries that are available now; none when
+        /// no entry qualifies.
         /// </summary>
-        ProgressReward[] DrawRandomRewards()
+        ProgressReward[] DrawRandomRewards(int seed)
         {
             int total = 0;
             foreach (RandomRewardsDescription d in randomRewards)
-                if (d.ladderLevel <= currentLadderLevel && d.weight > 0 && d.reward != null)
+                if (RandomRewardAvailable(d))
                     total += d.weight;
             if (total == 0)
                 return new ProgressReward[0];
 
+            LanteTra.Tools.Unity.Common.PushRandomState(seed);
             int pick = UnityEngine.Random.Range(0, total);
+            LanteTra.Tools.Unity.Common.PopRandomSeed();
             foreach (RandomRewardsDescription d in randomRewards)
             {
-                if (d.ladderLevel > currentLadderLevel || d.weight <= 0 || d.reward == null)
+                if (!RandomRewardAvailable(d))
                     continue;
                 if (pick < d.weight)
                     return new ProgressReward[] { d.reward };
                 pick -= d.weight;
             }
             return new ProgressReward[0];
+        }
+
+        /// <summary>
+        /// An entry may be drawn when its minimum ladder level is reached, its condition (if any)
+        /// holds, and, for a random chest, a chest slot is free (ChestRandomReward rerolls the
+        /// rewards when the slots fill up).
+        /// </summary>
+        bool RandomRewardAvailable(RandomRewardsDescription d)
+        {
+            if (d.ladderLevel > currentLadderLevel || d.weight <= 0 || d.reward == null)
+                return false;
+            if (d.condition != null && !d.condition.Check())
+                return false;
+            if (d.reward.type == RewardType.randomChest && !DB.Chest.Chest.AllowRandomLoot())
+                return false;
+            return true;
         }
 
         void RandomRaceEnded(Activity_Random activity, bool win)
@@ -640,7 +662,7 @@ namespace DB.Activty
         public void RerollRandomActivityReward()
         {
             foreach (Activity_Random activity in _randomActivities)
-                activity.rewards = DrawRandomRewards();
+                activity.rewards = DrawRandomRewards(activity.randomSeed);
         }
 
         EventActivity CreateEventActivity()

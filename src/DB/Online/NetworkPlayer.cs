@@ -30,7 +30,13 @@ namespace DB.Online
         {
             // The guard keeps handlers from being registered twice. BindEvents dereferences
             // ServerConnection.serverApi, so ServerConnection.Init must run first.
-            if (inited) return;
+            if (inited)
+            {
+                // A broken connection makes ServerConnection.Init build a new ServerAPI: the
+                // server events are registered on it again.
+                if (boundApi != ServerConnection.serverApi) BindServerEvents();
+                return;
+            }
             inited = true;
             BindEvents();
             // These are local defaults until InitDataReady overwrites them with server values: 4
@@ -43,6 +49,15 @@ namespace DB.Online
         {
             ServerConnection.onSessionDataReady += SessionDataReady;
             ServerConnection.onInitDataReady += InitDataReady;
+            BindServerEvents();
+        }
+
+        /// <summary>The ServerAPI the server events are registered on.</summary>
+        private static ServerAPI boundApi;
+
+        private static void BindServerEvents()
+        {
+            boundApi = ServerConnection.serverApi;
             ServerConnection.serverApi.RegisterEventHandler("player.SyncCommonData", PlayerSyncData);
             ServerConnection.serverApi.RegisterEventHandler("player.ticketsChanged", TicketChanged);
 

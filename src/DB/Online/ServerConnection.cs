@@ -84,10 +84,12 @@ namespace DB.Online
             }
             else
             {
-                serverApi.BindAndConnect();
                 // The handler is added on every connect attempt and never removed here, so
-                // repeated calls can stack OnConnected subscriptions.
+                // repeated calls can stack OnConnected subscriptions. It is added before the
+                // connect starts: a refused connection can report back at once, on the socket's
+                // thread.
                 serverApi.onConnected += OnConnected;
+                serverApi.BindAndConnect();
             }
         }
 

@@ -26,6 +26,9 @@ namespace GooglePlayGames
         private readonly LocalEventsClient eventsClient;
         private bool signedIn;
 
+        /// <summary>Every progress report accepted (achievement id, percent as sent), in order, for tests to read.</summary>
+        internal static readonly List<KeyValuePair<string, double>> reported = new List<KeyValuePair<string, double>>();
+
         private PlayGamesPlatform(PlayGamesClientConfiguration configuration)
         {
             this.configuration = configuration;
@@ -119,6 +122,7 @@ namespace GooglePlayGames
                     callback(false);
                 return;
             }
+            reported.Add(new KeyValuePair<string, double>(achievementID, progress));
             Dictionary<string, string> map = LocalStore.ReadMap(AchievementsFile);
             double current = ParsePercent(map, achievementID);
             double value = Math.Max(current, Math.Max(0.0, Math.Min(100.0, progress)));

@@ -41,7 +41,8 @@ namespace DB.Cars.Effects
 
 		public void GearSwitchStarted(GearBox gbx)
 		{
-			if (clips != null) {
+			// A sound bundle without clips has nothing to play either.
+			if (clips != null && clips.Count > 0) {
 				var toPlay = clips.GetRandom();
 				// Stopping first cuts off a click still playing so rapid shifts restart cleanly.
 				source.Stop();

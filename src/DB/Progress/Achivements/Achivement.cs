@@ -34,6 +34,9 @@ namespace DB.Progress.Achivements
         protected void Reach()
         {
             reached = true;
+            // A reached achievement stops listening, as Init and SincAchivements have it, so it is
+            // unlocked once and not again on every later event.
+            UnbindEvents();
             Social_Controller.active.Achivement_Unlock(GPS_ID, res => { });
         }
 
@@ -72,6 +75,12 @@ namespace DB.Progress.Achivements
         public static void Load(Dictionary<string, object> root)
         {
             DevTools.Report("Load achivements", string.Empty, ReportLevel.log);
+            // The achievements of a profile loaded before stop listening; the new ones replace them.
+            if (achivementsList != null)
+            {
+                foreach (Achivement old in achivementsList)
+                    old.UnbindEvents();
+            }
             achivementsById = new Dictionary<AchivementId, Achivement>(50);
             achivementsBySocialId = new Dictionary<string, Achivement>(50);
             achivementsList = new List<Achivement>(50);

@@ -201,7 +201,11 @@ namespace DB.Race.Online
 
             while (newChank != null)
             {
-                chanksQueue.Enqueue(newChank);
+                // Filled on the socket's thread, drained in the update: both sides lock it.
+                lock (chanksQueue)
+                {
+                    chanksQueue.Enqueue(newChank);
+                }
                 newChank = GetNextChank(); // Пытаемся считать еще чанк
             }
         }
@@ -256,6 +260,10 @@ namespace DB.Race.Online
 
         void ProcessAllChanks(float dT)
         {
+            // The queue is filled on the socket's thread. It stays locked until the buffers are
+            // released, so no datagram's chunks come in between and lose their buffer unhandled.
+            lock (chanksQueue)
+            {
             while (chanksQueue.Count > 0)
             {
                 var chank = chanksQueue.Dequeue(); // Вычитываем очередь чанков и обрабатываем каждый
@@ -277,6 +285,7 @@ namespace DB.Race.Online
             // Chunks may point into the receive buffers, so they are released only after the whole
             // queue has been handled.
             udpClient.ReleaseAllBuffers();
+            }
         }
 
         void ProcessChank(Chank chank)

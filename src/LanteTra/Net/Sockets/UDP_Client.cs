@@ -46,6 +46,8 @@ namespace LanteTra.Net.Sockets
         {
             localEndPoint = new IPEndPoint(IPAddress.Any, 0);
             serverEndpoint = new IPEndPoint(address, port);
+            // Filled with the sender of each received datagram (EndReceiveFrom needs one to fill).
+            receivedEndpoint = new IPEndPoint(IPAddress.Any, 0);
             
             if (socket == null)
             {
@@ -99,13 +101,17 @@ namespace LanteTra.Net.Sockets
             if (removed)
                 return;
 
-            if (freeBufferQueue.Count > 0)
+            // The buffer queues are shared by the socket's thread and the game's update (ReleaseAllBuffers).
+            lock (freeBufferQueue)
             {
-                currentReceiveBuffer = freeBufferQueue.Dequeue();
-            }
-            else
-            {
-                currentReceiveBuffer = new byte[1024];
+                if (freeBufferQueue.Count > 0)
+                {
+                    currentReceiveBuffer = freeBufferQueue.Dequeue();
+                }
+                else
+                {
+                    currentReceiveBuffer = new byte[1024];
+                }
             }
             EndPoint endPoint = (EndPoint)serverEndpoint;
             socket.BeginReceiveFrom(currentReceiveBuffer, 0, 1024, SocketFlags.None, ref endPoint, DatagrammReceived, null);
@@ -113,22 +119,28 @@ namespace LanteTra.Net.Sockets
 
         public void ReleaseAllBuffers()
         {
-            //освобождение всех буферов
-            while (usedBufferQueue.Count > 0)
+            lock (freeBufferQueue)
             {
-                freeBufferQueue.Enqueue(usedBufferQueue.Dequeue());
-            }
+                //освобождение всех буферов
+                while (usedBufferQueue.Count > 0)
+                {
+                    freeBufferQueue.Enqueue(usedBufferQueue.Dequeue());
+                }
 
-            //подчистка -  через очередь чищу. для уменьшения аллокаций
-            for (int i = freeBufferQueue.Count; i > 256; i--)
-            {//оставляем 256 буферов - это 256 кб. не вопрос
-                freeBufferQueue.Dequeue();
+                //подчистка -  через очередь чищу. для уменьшения аллокаций
+                for (int i = freeBufferQueue.Count; i > 256; i--)
+                {//оставляем 256 буферов - это 256 кб. не вопрос
+                    freeBufferQueue.Dequeue();
+                }
             }
         }
 
         void DatagrammReceived(IAsyncResult ar)
         {
             int size = 0;
+            // After Remove the socket is closed and its pending receive ends here: nothing to read.
+            if (removed)
+                return;
             EndPoint endPoint = (EndPoint)receivedEndpoint;
             try
             {
@@ -139,9 +151,14 @@ namespace LanteTra.Net.Sockets
                     if (removed)
                         return;
 
-                    usedBufferQueue.Enqueue(currentReceiveBuffer);
-
                     datagrammReceived(currentReceiveBuffer, size);
+
+                    // Marked used only once the handler has taken its data, so a ReleaseAllBuffers
+                    // that runs meanwhile cannot free it before the data read from it is handled.
+                    lock (freeBufferQueue)
+                    {
+                        usedBufferQueue.Enqueue(currentReceiveBuffer);
+                    }
                 }
             }
             catch (SocketException se)

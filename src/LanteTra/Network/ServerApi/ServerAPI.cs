@@ -497,11 +497,12 @@ namespace LanteTra.Network.ServerApi
 
 
 		/// <summary>
-		/// Returns without re-arming once removed is set, which stops the receive loop.
+		/// Returns without re-arming once removed is set or the connection is broken, which stops
+		/// the receive loop.
 		/// </summary>
 		void StartReceive()
 		{
-            if (removed) { return; }
+            if (removed || !isConnected) { return; }
 
 			socket.BeginReceive(receiveBuffer, 0, receiveBuffer.Length, SocketFlags.None, ReceiveEnd, null);
 		}
@@ -514,15 +515,15 @@ namespace LanteTra.Network.ServerApi
 			{
 				int bytesRead =  socket.EndReceive(result);
 				
-				// A zero-byte read does not close the connection here. The finally block re-arms
-				// the receive either way.
 				if (bytesRead > 0)
 				{
 					MergeDataSlices(receiveBuffer, bytesRead);
 				}
 				else
 				{
-                    
+					// A zero-byte read is the server closing the connection: it is broken, and
+					// the receive is not re-armed.
+					ConectionBroked();
 				}
 			}
 			catch(SocketException ex)
@@ -584,29 +585,37 @@ namespace LanteTra.Network.ServerApi
 				dataBuffer.Add(receiveBuffer[i]);
 			}
 
-			// A message is complete only when the accumulated bytes end with two zeros. The zeros
-			// are stripped before decoding. If two messages arrive in one read, they are decoded
-			// together as one string.
-			if (dataBuffer.Count >= 2 && dataBuffer[dataBuffer.Count - 1] == 0 && dataBuffer[dataBuffer.Count - 2] == 0)
+			// Each message ends with two zero bytes (the JSON text holds no zero byte). One read
+			// may bring several messages, or the end of one and the start of the next: every
+			// complete message is decoded on its own, and the unfinished rest stays in dataBuffer.
+			int messageStart = 0;
+			for (int i = 1; i < dataBuffer.Count; i++)
 			{
-                dataBuffer.RemoveRange(dataBuffer.Count - 2, 2);
+				if (i - 1 < messageStart || dataBuffer[i] != 0 || dataBuffer[i - 1] != 0)
+				{
+					continue;
+				}
 
-				byte[] rawResponce = dataBuffer.ToArray();
+				int length = i - 1 - messageStart;
+				if (length > 0)
+				{
+					byte[] rawResponce = dataBuffer.GetRange(messageStart, length).ToArray();
 
-				string strResponce = UTFnoBOM.GetString(rawResponce);
-			
-                dataBuffer.Clear();
+					string strResponce = UTFnoBOM.GetString(rawResponce);
 
-                // The queue is filled on the socket thread and drained in Update on the main
-                // thread, so both sides lock it.
-                lock (responceQueue)
-                {
-                    responceQueue.Enqueue(strResponce);
-                }
-                                						
+					// The queue is filled on the socket thread and drained in Update on the main
+					// thread, so both sides lock it.
+					lock (responceQueue)
+					{
+						responceQueue.Enqueue(strResponce);
+					}
+				}
+				messageStart = i + 1;
 			}
-			else
+
+			if (messageStart > 0)
 			{
+				dataBuffer.RemoveRange(0, messageStart);
 			}
 
 
@@ -730,8 +739,7 @@ namespace LanteTra.Network.ServerApi
         bool removed = false;
 
 		/// <summary>
-		/// Throws on a second call. The removed flag is never set here, so the connection callbacks
-		/// keep running.
+		/// Throws on a second call. Sets the removed flag, so the connection callbacks stop.
 		/// </summary>
 		internal void Remove()
 		{
@@ -739,6 +747,7 @@ namespace LanteTra.Network.ServerApi
 			{
 				throw new Exception("ApiConnection already removed");
 			}
+			removed = true;
 
 			if (instance == this)
 			{

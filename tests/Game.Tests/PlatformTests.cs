@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DB;
+using DB.Progress;
+using DB.Progress.Achivements;
+using DB.Progress.MetaData;
+using GooglePlayGames;
+using LanteTra;
+using Xunit;
+using Ads = UnityEngine.Advertisements;
+
+namespace Game.Tests
+{
+	public class PlatformTests
+	{
+		/// <summary>Signs in with Google Play as profile select does; the controller it picks becomes the active one.</summary>
+		static Social_Controller SignInWithGooglePlay()
+		{
+			AuthResult auth = new AuthResult(AuthType.none);
+			AuthenticationManager.GooglePlay_Auth(result => auth = result);
+			Assert.Equal(AuthType.playService, auth.method);
+			Assert.IsType<Social_GooglePlayServices>(Social_Controller.active);
+			return Social_Controller.active;
+		}
+
+		static bool Save(Social_Controller social, int ingameTime, int revision, byte[] data)
+		{
+			bool? saved = null;
+			social.CloudSaveRequest(ingameTime, revision, data, ok => saved = ok);
+			Assert.Equal(CloudSaveRoutine.idle, social.cloudSaveRoutine);
+			return saved == true;
+		}
+
+		static CloudSaveMetaData Load(Social_Controller social)
+		{
+			CloudSaveRequestResult? result = null;
+			CloudSaveMetaData loaded = null;
+			social.CloudLoadRequest((res, meta) => { result = res; loaded = meta; });
+			Assert.Equal(CloudSaveRequestResult.success, result);
+			Assert.Equal(CloudSaveRoutine.idle, social.cloudSaveRoutine);
+			return loaded;
+		}
+
+		[Fact]
+		public void CloudSaveIsLoadedBackWithItsRevisionAndPlayTime()
+		{
+			Social_Controller social = SignInWithGooglePlay();
+			byte[] progress = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 };
+
+			Assert.True(Save(social, 3600, 12, progress));
+			CloudSaveMetaData loaded = Load(social);
+
+			Assert.Equal(progress, loaded.gameData);
+			Assert.Equal(12, loaded.revision);
+			Assert.Equal(3600, loaded.inGameTime);
+		}
+
+		[Fact]
+		public void LoadConflictKeepsTheCopyWithTheHigherRevision()
+		{
+			Social_Controller social = SignInWithGooglePlay();
+			Assert.True(Save(social, 100, 5, new byte[] { 5, 5, 5 }));
+			// Another device saved revision 7 from an older snapshot: the service holds two heads.
+			LocalSavedGameClient.CommitFromAnotherDevice("progress.sav", new byte[] { 7, 7, 7 }, "7:90", TimeSpan.FromSeconds(90));
+
+			CloudSaveMetaData loaded = Load(social);
+
+			Assert.Equal(new byte[] { 7, 7, 7 }, loaded.gameData);
+			Assert.Equal(7, loaded.revision);
+			Assert.Equal(90, loaded.inGameTime);
+		}
+
+		[Fact]
+		public void SkippedRewardedVideoGrantsNoFuelAndAWatchedOneDoes()
+		{
+			// The game started as the Player starts it: fonts, analytics and the ad system are up.
+			var host = new Player.Host();
+			host.Start();
+			host.Frames(4);
+			PlayerState.Load(new Dictionary<string, object> { { "fuel", 3 } });
+			PlayerState.UpdateMaxFuel();
+			var button = new DB.GUI.FuelWindow.FreeFuel();
+			try
+			{
+				Ads.Advertisement.nextResult = Ads.ShowResult.Skipped;
+				button.tapAction();
+				host.Frame();
+				Assert.Equal(3, PlayerState.fuel);
+
+				Ads.Advertisement.nextResult = Ads.ShowResult.Finished;
+				button.tapAction();
+				host.Frame();
+				Assert.Equal(4, PlayerState.fuel);
+			}
+			finally
+			{
+				Ads.Advertisement.nextResult = Ads.ShowResult.Finished;
+			}
+		}
+
+		[Fact]
+		public void WinnerAchievementIsUnlockedOnceAtTheHundredthWin()
+		{
+			SignInWithGooglePlay();
+			DB.Events.Manager.Unlock();
+			Achivement.Load(new Dictionary<string, object>());
+			Achivement.Init();
+			PlayGamesPlatform.reported.Clear();
+			var win = new DB.Race.ProgressState { winner = true };
+
+			for (int i = 0; i < 101; i++)
+				DB.Events.Manager.Race_Ended(null, win);
+
+			var winner = PlayGamesPlatform.reported.Where(r => r.Key == "ACHIEVEMENT_ID_WINNER").ToList();
+			Assert.Equal(100, winner.Count);
+			Assert.Equal(99.0, winner[98].Value);
+			Assert.Equal(100.0, winner[99].Value);
+		}
+
+		[Fact]
+		public void RaceEndMilestoneIsRecordedByAnalyticsAndPlayGamesOnce()
+		{
+			SignInWithGooglePlay();
+			Metrics.Init();
+			// A new profile's metadata: no milestone reached yet.
+			GameMetaData.Load(new Dictionary<string, object>());
+			int recordedBefore = AppMetrica.recorded.Count;
+			var events = (LocalEventsClient)PlayGamesPlatform.Instance.Events;
+			ulong countBefore;
+			events.counts.TryGetValue("YOUR_EVENT_ID_TRAIN_RACE_RACE_ENDED", out countBefore);
+
+			GameMetaData.milestones.Reach("TrainRace.RaceEnded");
+			GameMetaData.milestones.Reach("TrainRace.RaceEnded");
+
+			var milestones = AppMetrica.recorded.Skip(recordedBefore)
+				.Where(r => r.Key == "event")
+				.Select(r => (KeyValuePair<string, IDictionary<string, object>>)r.Value)
+				.Where(e => e.Key == "milestone").ToList();
+			Assert.Single(milestones);
+			Assert.True(milestones[0].Value.ContainsKey("TrainRace.RaceEnded"));
+			Assert.Equal("TrainRace.RaceEnded", AppMetrica.profileAttributes["LastMilestone"]);
+			Assert.Equal(countBefore + 1, events.counts["YOUR_EVENT_ID_TRAIN_RACE_RACE_ENDED"]);
+		}
+	}
+}
