@@ -31,6 +31,8 @@ namespace GameServer
 		public int DaySeconds = 24 * 3600, WeekSeconds = 7 * 24 * 3600;
 		/// <summary>Delay between the second claim and lobby.claimAccepted, and then race.raceBeginned.</summary>
 		public double ClaimAcceptDelay = 1.0, RaceBeginDelay = 1.0;
+		/// <summary>How fast the lobby and the races run against real time (tests run a whole race in a few seconds with 10); set before Start.</summary>
+		public double TimeScale = 1.0;
 
 		readonly object sync = new object();
 		readonly int requestedTcpPort, requestedUdpPort;
@@ -86,7 +88,7 @@ namespace GameServer
 
 		/// <summary>Server clock in whole seconds (Unix time), as serverInfo.serverTime and the expiry times use it.</summary>
 		public int ServerTime { get { return (int)(serverTimeBase + clock.ElapsedMilliseconds / 1000); } }
-		double Now { get { return clock.Elapsed.TotalSeconds; } }
+		double Now { get { return clock.Elapsed.TotalSeconds * TimeScale; } }
 
 		public void Start()
 		{

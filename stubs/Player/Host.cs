@@ -14,7 +14,8 @@ namespace Player
 		public const int ScreenHeight = 720;
 		public const float FrameTime = 1f / 30f;
 
-		readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
+		// The engine starts each script once, whichever host runs its frame.
+		static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
 		public MainLoop mainLoop { get; private set; }
 
 		/// <summary>The scene's part: a GameObject holding MainLoop, started as the engine starts it.</summary>
@@ -52,6 +53,16 @@ namespace Player
 			var position = new Vector2(x, y);
 			Input.HostTouch(0, position, TouchPhase.Began);
 			Frame();
+			Input.HostTouch(0, position, TouchPhase.Ended);
+			Frame();
+		}
+
+		/// <summary>A finger held at screen pixels X,Y for N frames, then lifted (a pedal, a long press).</summary>
+		public void Hold(float x, float y, int frames)
+		{
+			var position = new Vector2(x, y);
+			Input.HostTouch(0, position, TouchPhase.Began);
+			Frames(Math.Max(1, frames));
 			Input.HostTouch(0, position, TouchPhase.Ended);
 			Frame();
 		}
@@ -145,6 +156,14 @@ namespace Player
 						return true;
 					}
 					break;
+				case "hold":
+					int held;
+					if (words.Length == 4 && int.TryParse(words[3], out held))
+					{
+						Hold(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), held);
+						return true;
+					}
+					break;
 				case "back":
 					Back();
 					return true;
@@ -162,7 +181,7 @@ namespace Player
 				case "quit":
 					return false;
 			}
-			output.WriteLine("commands: tap X Y | back | frames N | tree | quit");
+			output.WriteLine("commands: tap X Y | hold X Y N | back | frames N | tree | quit");
 			return true;
 		}
 	}

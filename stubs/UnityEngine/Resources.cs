@@ -104,10 +104,24 @@ namespace UnityEngine
             Object result;
             if (type == typeof(GameObject) || type == typeof(Object))
             {
-                // A model prefab: a blank mesh and its renderer, as an imported model carries.
                 GameObject go = GameObject.CreateAsset(n);
-                go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = n };
-                go.AddComponent<MeshRenderer>();
+                // A prefab of other components (a particle effect) lists them in <path>.prefab.txt, one
+                // engine type name a line; otherwise it is a model: a blank mesh and its renderer.
+                string components = FindFile(path, ".prefab.txt");
+                if (components != null)
+                {
+                    foreach (string line in File.ReadAllLines(components))
+                        if (line.Trim().Length > 0)
+                            go.AddComponent(typeof(GameObject).Assembly.GetType("UnityEngine." + line.Trim(), true));
+                }
+                else
+                {
+                    go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = n };
+                    go.AddComponent<MeshRenderer>();
+                }
+                // Its renderers draw with the prefab's material, a blank one here.
+                foreach (Renderer renderer in go.GetComponents<Renderer>())
+                    renderer.sharedMaterial = new Material(Shader.Find("Standard")) { name = n };
                 result = go;
             }
             else if (type == typeof(Texture2D) || type == typeof(Texture))

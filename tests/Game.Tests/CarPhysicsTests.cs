@@ -18,8 +18,8 @@ namespace Game.Tests
 
 		/// <summary>
 		/// What the start does before any car exists: Initialization opens the bundle registry and
-		/// prepares paints and shaders, the profile is activated as ProfileMeneger does (its save is read, here a new one), and
-		/// the progress load reads the car prefabs.
+		/// prepares paints and shaders, the profile is activated as ProfileMeneger does (its save
+		/// is read, here none yet), and the progress load reads the car prefabs.
 		/// </summary>
 		static void PrepareGame()
 		{
@@ -101,9 +101,9 @@ namespace Game.Tests
 		[Fact]
 		public void CarFromDefinitionIsBuiltAndAcceleratesFromStandstill()
 		{
-			// The scene the car stands in, as a race environment holds it.
-			var scene = new LanteTra.Environment();
-			LanteTra.Environment.PushEnvironment(scene);
+			// The scene the car stands in, as a race environment holds it, in place of whatever
+			// screen was current.
+			LanteTra.Environment.ReplaceEnvironment(new LanteTra.Environment());
 			LanteTra.Environment.UpdateCicle();
 			var car = LoadCar(Toyota);
 			var world = new World();
@@ -150,9 +150,6 @@ namespace Game.Tests
 
 			Assert.True(v1 > 3f && v2 > v1 && v3 > v2, "speeds " + v1 + ", " + v2 + ", " + v3);
 			Assert.True(d1 > 1f && d2 > d1 && d3 > d2 / 2.5f, "distances " + d1 + ", " + d2 + ", " + d3);
-
-			LanteTra.Environment.PopEnvironment();
-			LanteTra.Environment.UpdateCicle();
 		}
 
 		[Fact]
@@ -220,23 +217,32 @@ namespace Game.Tests
 		[Fact]
 		public void StylingIsSavedAndLoaded()
 		{
+			// As the garage's paint and vinyl tools do: a temporary paint and layer, then applied.
 			var car = LoadCar(Toyota);
 			car.paint_Body_Temporary = Paint.GetSample(203).Clone();
 			car.ApplayPaintBody();
-			car.GetTemporaryAerography().CreateLayer(DB.Cars.Aero.Side.left).SetParams(DB.Cars.Aero.VinylPartition.primitives, 1);
+			car.GetTemporaryAerography().CreateLayer(DB.Cars.Aero.Side.left)
+				.SetParams(DB.Cars.Aero.VinylPartition.primitives, 1)
+				.SetPosition(new UnityEngine.Vector2(0.25f, 0.5f))
+				.SetMainColor(new UnityEngine.Color32(200, 30, 40, 255));
 			car.ApplayAerograophy();
 
+			// The progress saves each owned car with ToJSON and loads it back through Parce.
 			var json = new StringBuilder();
 			car.ToJSON(json);
-			var loaded = CarDefenition.Parce(json.ToString());
+			var loaded = CarDefenition.Parce(LanteTra.DataProcess.Json.Parse(json.ToString()) as System.Collections.Generic.Dictionary<string, object>);
 			Assert.Equal(car.prefab.model, loaded.model);
 			Assert.Equal("Toyota GT86", loaded.name);
-			Assert.Equal(203, loaded.styling.paintBody);
-			Assert.Single(loaded.styling.aerography.GetLayers());
 
 			var clone = new Car(loaded, null);
 			Assert.Equal(203, clone.paint_Body.sample);
 			Assert.Equal(DB.PaintPartition.mate, clone.paint_Body.paintPartition);
+			var layer = Assert.Single(clone.GetTemporaryAerography().GetLayers());
+			Assert.Equal(DB.Cars.Aero.Side.left, layer.side);
+			Assert.Equal(DB.Cars.Aero.VinylPartition.primitives, layer.partition);
+			Assert.Equal(1, layer.id);
+			Assert.Equal(0.25f, layer.position.x, 3);
+			Assert.Equal(200, layer.mainColor.r);
 		}
 	}
 }

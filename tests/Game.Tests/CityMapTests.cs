@@ -13,33 +13,18 @@ namespace Game.Tests
 
 		/// <summary>
 		/// A new game as the program begins one: the start-up runs to the profile screen, the player
-		/// signs in locally, and a profile with no save is activated (ProfileMeneger parses an empty
-		/// progress). A profile folder of its own each call, so every test begins fresh.
+		/// signs in locally (the social stand-in the garage reads comes up there) and a profile with
+		/// no save is activated (ProfileMeneger parses an empty progress). A profile folder of its
+		/// own each time, unless a test reloads one.
 		/// </summary>
 		static Region NewGame(string profile = null)
 		{
-			if (host == null)
-			{
-				host = new Player.Host();
-				host.Start();
-				for (int i = 0; i < 30 && !(Environment.current is DB.Environments.ProfileSelect); i++)
-					host.Frame();
-			}
-			// The local sign-in of the profile screen, with a profile folder of the test's own.
-			DB.AuthResult? signedIn = null;
-			DB.AuthenticationManager.Local_Auth(result => signedIn = result);
-			for (int i = 0; i < 30 && signedIn == null; i++)
-				host.Frame();
-			Assert.True(signedIn.HasValue);
-			DB.AuthResult auth = signedIn.Value;
-			auth.profilePath = "citymap/" + (profile ?? System.Guid.NewGuid().ToString("N")) + "/";
-			string loaded = null;
-			ProfileMeneger.ActivateProfile(auth, (message, param) =>
-			{
-				if (message == "loaded")
-					loaded = param.ToString();
-			});
-			Assert.Equal("success", loaded);
+			// Screens another test left are taken down there, and the start-up runs again.
+			host = GameRun.AtProfileSelect();
+			bool signedIn = false;
+			DB.AuthenticationManager.Local_Auth(result => signedIn = true);
+			Assert.True(GameRun.FramesUntil(() => signedIn, 30));
+			GameRun.ActivateProfile(profile ?? System.Guid.NewGuid().ToString("N"));
 			return Region.Get(0);
 		}
 
@@ -108,10 +93,11 @@ namespace Game.Tests
 		public void LockedBossDoesNotStartARace()
 		{
 			Region region = NewGame();
-			Environment before = Environment.current;
+			DB.Race.Race lastRace = DB.Race.Race.currentRace;
 			region.StartBossActivity(region.bossActivity, new DB.Boosters.Booster[0]);
-			Environment.UpdateCicle();
-			Assert.Same(before, Environment.current);
+			host.Frame();
+			Assert.Same(lastRace, DB.Race.Race.currentRace);
+			Assert.IsType<DB.Environments.ProfileSelect>(Environment.current);
 		}
 
 		[Fact]
@@ -165,32 +151,119 @@ namespace Game.Tests
 			return text.ToString();
 		}
 
-		[Fact]
-		public void Scratch()
+		/// <summary>
+		/// A new game with a first car in the garage and the race button open (as the first-race quest
+		/// leaves it), then the race button tapped: the city map over the garage.
+		/// </summary>
+		static Region OpenMap()
 		{
-			NewGame();
+			Region region = NewGame();
+			var car = new DB.Cars.Car(DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.nissan240", null, -1), Environment.current);
+			DB.Cars.Car.AddToOwning(car);
+			car.Remove();
 			GameProgress.SetFlag(ProgressFlag.partition_available_race);
 			DB.Environments.OwnerGarage.LoadGarage(null);
-			for (int i = 0; i < 60 && !(Environment.current is DB.Environments.OwnerGarage); i++)
-				host.Frame();
-			host.Frames(150);
-			TapObject("RaceButton");
-			host.Frames(90);
-			System.Console.WriteLine("CURRENT " + Environment.current);
-			var w = new System.IO.StringWriter();
-			host.PrintTree(w);
-			System.IO.File.WriteAllText("/tmp/r7-garage.txt", w.ToString());
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage, 60), "current: " + Environment.current);
+			// The garage's bottom bar slides in before its buttons take taps.
+			GameRun.FramesUntil(() => false, 150);
+			GameRun.Tap(GameRun.Find("RaceButton"));
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.MapViewNew && DB.GUI.Controllers.MapView.current.currentIconList.Count > 0, 90));
+			GameRun.FramesUntil(() => false, 30);
+			return region;
 		}
 
-		/// <summary>Taps the middle of the active GameObject of that name, as a player taps what the screen shows.</summary>
-		static void TapObject(string name)
+		/// <summary>Taps the middle of the map's icon of that kind (icons are laid out boxes, their art may be blank).</summary>
+		static void TapIcon<T>() where T : DB.GUI.CityMap.ActivitiIcon
 		{
-			UnityEngine.Rect? rect = null;
-			foreach (var go in UnityEngine.GameObject.live)
-				if (go.name == name && go.activeInHierarchy && (rect = Player.Host.ScreenRect(go)).HasValue)
-					break;
-			Assert.True(rect.HasValue, name + " is not on the screen");
-			host.Tap(rect.Value.center.x, rect.Value.center.y);
+			var icon = DB.GUI.Controllers.MapView.current.currentIconList.Find(i => i is T);
+			host.Tap(icon.v2Position.x + icon.v2Size.x / 2, Player.Host.ScreenHeight - (icon.v2Position.y + icon.v2Size.y / 2));
+			GameRun.FramesUntil(() => false, 30);
+		}
+
+		static List<string> VisibleLabels(LanteTra.UI.Element root)
+		{
+			var texts = new List<string>();
+			root.EachChildren(e => { if (e is LanteTra.UI.Label label && e.realVisible) texts.Add(label.text); }, true);
+			return texts;
+		}
+
+		[Fact]
+		public void RaceButtonOpensTheMapWithTheRegionsActivitiesAndBackReturns()
+		{
+			OpenMap();
+			var names = new List<string>();
+			ForEachInMap(go => { if (go.name.EndsWith("ActivityIcon")) names.Add(go.name); });
+			names.Sort();
+			Assert.Equal(new[] { "BossActivityIcon", "EventActivityIcon", "LadderActivityIcon", "RandomActivityIcon", "RandomActivityIcon" }, names);
+
+			host.Back();
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage, 30));
+		}
+
+		[Fact]
+		public void LadderIconOpensItsRaceWindowWithRewardAndFuelCost()
+		{
+			OpenMap();
+			TapIcon<DB.GUI.CityMap.LadderActivityIcon>();
+			GameObjectShown("BeginLadderRaceWindow");
+			// The window's content comes in after its opening animation.
+			Assert.True(GameRun.FramesUntil(() => InMap("BeginRaceButton startButton") != null, 60));
+			LanteTra.UI.Element window = null, startButton = null;
+			DB.GUI.Controllers.MapView.current.rootNode.EachChildren(e =>
+			{
+				if (e is DB.GUI.CityMap.BeginLadderRaceWindow) window = e;
+				if (e is DB.GUI.CityMap.BeginRaceButton) startButton = e;
+			}, true);
+			List<string> labels = VisibleLabels(window);
+			Assert.Contains("x500", labels);	// the step's reward card (500 silver)
+			Assert.Contains("800", labels);		// win money
+			Assert.Contains("40", labels);		// win experience
+			Assert.Contains("1", VisibleLabels(startButton));	// fuel cost
+		}
+
+		[Fact]
+		public void LockedBossTellsWhyAndOpensAfterTheLadderWins()
+		{
+			Region region = OpenMap();
+			TapIcon<DB.GUI.CityMap.BossActivityIcon>();
+			GameObjectShown("MessageBox");
+			Assert.Null(InMap("BeginBossRaceWindows"));
+			GameRun.Tap(InMap("NotificationButtonBlue"));	// OK
+			Assert.True(GameRun.FramesUntil(() => InMap("MessageBox") == null, 60));
+			Assert.IsType<DB.Environments.MapViewNew>(Environment.current);
+
+			region.ladderActivity.RaceEnded(true);
+			region.ladderActivity.RaceEnded(true);
+			TapIcon<DB.GUI.CityMap.BossActivityIcon>();
+			GameObjectShown("BeginBossRaceWindows");
+		}
+
+		static void GameObjectShown(string name)
+		{
+			Assert.True(InMap(name) != null, name + " is not shown on the map");
+		}
+
+		/// <summary>The active GameObjects of the map's GUI (what `tree` prints under MapView).</summary>
+		static void ForEachInMap(System.Action<UnityEngine.GameObject> action)
+		{
+			var stack = new Stack<UnityEngine.Transform>();
+			stack.Push(DB.GUI.Controllers.MapView.current.gameObject.transform);
+			while (stack.Count > 0)
+			{
+				UnityEngine.Transform t = stack.Pop();
+				if (!t.gameObject.activeSelf)
+					continue;
+				action(t.gameObject);
+				for (int i = 0; i < t.childCount; i++)
+					stack.Push(t.GetChild(i));
+			}
+		}
+
+		static UnityEngine.GameObject InMap(string name)
+		{
+			UnityEngine.GameObject found = null;
+			ForEachInMap(go => { if (found == null && go.name == name) found = go; });
+			return found;
 		}
 	}
 }

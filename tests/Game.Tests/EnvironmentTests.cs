@@ -19,6 +19,7 @@ namespace Game.Tests
 		[Fact]
 		public void PushPopAndReplaceKeepTheStackOrder()
 		{
+			GameRun.ClearScreens();
 			var log = new List<string>();
 			var a = new Recorded("a", log);
 			var b = new Recorded("b", log);

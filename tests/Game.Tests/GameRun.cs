@@ -15,18 +15,58 @@ namespace Game.Tests
 	{
 		static Player.Host host;
 
-		/// <summary>The Player's host with the profile select screen current.</summary>
+		/// <summary>
+		/// The Player's host with the profile select screen current: the first call starts the game,
+		/// a later one runs the start-up again (as a restart does) when another screen is current.
+		/// </summary>
 		public static Player.Host AtProfileSelect()
 		{
+			// A host runs every live script's frame: the game's MainLoop is made once, unless another
+			// test's host made one already.
 			if (host == null)
-			{
 				host = new Player.Host();
+			bool mainLoopLive = false;
+			foreach (var behaviour in MonoBehaviour.live)
+				mainLoopLive |= behaviour is MainLoop && behaviour.isActiveAndEnabled;
+			if (!mainLoopLive)
+			{
 				host.Start();
+				host.Frame();
 			}
-			else if (!(Environment.current is DB.Environments.ProfileSelect))
-				Environment.ReplaceEnvironment(new DB.Environments.ProfileSelect());
-			FramesUntil(() => Environment.current is DB.Environments.ProfileSelect, 30);
+			else if (!(Environment.current is DB.Environments.ProfileSelect) && !(Environment.current is DB.Environments.Initialization))
+			{
+				// The screens another test left are taken down, and the start-up runs again.
+				if (Environment.current != null)
+					Environment.RemoveManager();
+				Environment.PushEnvironment(new DB.Environments.Initialization());
+			}
+			Assert.True(FramesUntil(() => Environment.current is DB.Environments.ProfileSelect, 30));
 			return host;
+		}
+
+		/// <summary>
+		/// The engine as a new Player finds it: no game script and no screen left by an earlier test.
+		/// </summary>
+		public static void ClearEngine()
+		{
+			foreach (var behaviour in new System.Collections.Generic.List<MonoBehaviour>(MonoBehaviour.live))
+				if (behaviour is MainLoop)
+					UnityEngine.Object.Destroy(behaviour.gameObject);
+			ClearScreens();
+		}
+
+		/// <summary>Takes down every environment an earlier test left, as a restart does.</summary>
+		public static void ClearScreens()
+		{
+			if (Environment.current != null)
+				Environment.RemoveManager();
+		}
+
+		/// <summary>The game started once, its start-up's loaders ready, whatever screen is current.</summary>
+		static void Started()
+		{
+			if (host == null)
+				AtProfileSelect();
 		}
 
 		public static bool FramesUntil(Func<bool> done, int most)
@@ -58,7 +98,11 @@ namespace Game.Tests
 		/// </summary>
 		public static void ActivateProfile(string profile)
 		{
-			AtProfileSelect();
+			Started();
+			// Signed in on this device first, as the profile select does before it activates a profile.
+			bool signedIn = false;
+			DB.AuthenticationManager.Local_Auth(result => signedIn = true);
+			Assert.True(FramesUntil(() => signedIn, 30));
 			var auth = new DB.AuthResult(DB.AuthType.local, "gamestate/" + profile + "/", "gamestate-key", "local_player");
 			string loaded = null;
 			ProfileMeneger.ActivateProfile(auth, (message, param) =>

@@ -26,6 +26,12 @@ namespace Game.Tests
 			Assert.Equal(0, PlayerState.gold);
 			Assert.NotNull(Quest.GetExisting<CareerBegin>());
 			Assert.False(GameProgress.GetFlag(ProgressFlag.careerStarted));
+
+			// The race loads and its intro reaches the first dialog; then it is closed, leaving the
+			// screens as they were before the start.
+			Assert.True(GameRun.FramesUntil(() => GameRun.Find("DialogWindow") != null, 900));
+			Environment.PopEnvironment();
+			host.Frame();
 		}
 
 		[Fact]

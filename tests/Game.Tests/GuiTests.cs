@@ -27,6 +27,7 @@ namespace Game.Tests
 		/// <summary>An environment with a GUI of its own, made current.</summary>
 		static Environment PushScreen()
 		{
+			GameRun.ClearScreens();
 			var env = new Environment();
 			env.gui = new GUI(env);
 			Environment.PushEnvironment(env);

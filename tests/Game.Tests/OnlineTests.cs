@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using DB;
 using DB.Online;
@@ -18,9 +17,9 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The game's own online client (ServerConnection, ServerAPI, NetworkPlayer) against the server
-	/// stand-in, started in this process on the port of GAME_SERVER_ADDRESS (127.0.0.1:4091, set by
-	/// the ModuleInitializer; ServerConnection.Init reads it). The client runs on the game's update
-	/// cycle, pumped here as the engine would, a frame every few milliseconds, within a time limit.
+	/// stand-in, started in this process on a free port that GAME_SERVER_ADDRESS names
+	/// (ServerConnection.Init reads it). The client runs on the game's update cycle, pumped here as
+	/// the engine would, a frame every few milliseconds, within a time limit.
 	/// </summary>
 	public class OnlineTests
 	{
@@ -67,21 +66,51 @@ namespace Game.Tests
 			ServerConnection.PrepareConenction();
 		}
 
+		/// <summary>
+		/// A server on a free port (other test runs on this machine may hold the usual one), and
+		/// the setting pointed at it. ServerConnection.Init reads the setting when it builds its
+		/// ServerAPI; one built earlier (by the start) and never connected is let go, as a broken
+		/// connection lets it go, so Init builds the next one for this address.
+		/// </summary>
+		static OnlineServer StartServer(double timeScale = 1)
+		{
+			OnlineServer server = new OnlineServer();
+			server.TimeScale = timeScale;
+			server.Start();
+			PointClientAt(server.Address);
+			return server;
+		}
+
+		static void PointClientAt(string address)
+		{
+			System.Environment.SetEnvironmentVariable(OnlineServer.AddressVariable, address);
+			if (ServerConnection.serverApi != null && !ServerConnection.serverApi.isConnected)
+				ServerConnection.serverApi = null;
+		}
+
 		static void Disconnect(OnlineServer server)
 		{
 			server.Stop();
 			Assert.True(Pump(() => ServerConnection.serverApi == null, 3), "the client sees the server go");
+			AfterBreak();
+			System.Environment.SetEnvironmentVariable(OnlineServer.AddressVariable, "127.0.0.1:4091");
+		}
+
+		/// <summary>A broken connection shows its error popup after the next update: that update runs within the test.</summary>
+		static void AfterBreak()
+		{
+			LanteTra.Application.UpdateCycle(FrameTime);
+			LanteTra.Application.UpdateCycle(FrameTime);
 		}
 
 		[Fact]
 		public void GameClientBeginsSessionAndGetsInitData()
 		{
 			ActivateNewLocalProfile();
-			using (OnlineServer server = OnlineServer.FromSetting())
+			using (OnlineServer server = StartServer())
 			{
 				server.MaxTickets = 6;
 				server.TicketRestoreInterval = 300;
-				server.Start();
 
 				var sessions = new List<SessionRequestResult>();
 				Dictionary<string, object> initData = null;
@@ -122,9 +151,8 @@ namespace Game.Tests
 		public void SessionIsContinuedWithTheStoredKeyAfterTheConnectionBreaks()
 		{
 			ActivateNewLocalProfile();
-			using (OnlineServer server = OnlineServer.FromSetting())
+			using (OnlineServer server = StartServer())
 			{
-				server.Start();
 				int ready = 0;
 				Action<Dictionary<string, object>> onInit = data => ready++;
 				var sessions = new List<SessionRequestResult>();
@@ -139,11 +167,20 @@ namespace Game.Tests
 
 					server.CloseConnections();
 					Assert.True(Pump(() => ServerConnection.serverApi == null, 3), "the broken connection is dropped");
+					AfterBreak();
 
 					Connect();
 					Assert.True(Pump(() => ready == 2), "init data again");
 					// the stored key signs the server's check code: the same player, no new one
 					Assert.Equal(new[] { SessionRequestResult.ok, SessionRequestResult.updated }, sessions);
+					Assert.Equal(firstId, NetworkPlayer.playerId);
+
+					// a restart of the game releases the connection; the restarted game connects anew
+					ServerConnection.Release();
+					Assert.Null(ServerConnection.serverApi);
+					Connect();
+					Assert.True(Pump(() => ready == 3), "init data after the restart");
+					Assert.Equal(SessionRequestResult.updated, sessions[2]);
 					Assert.Equal(firstId, NetworkPlayer.playerId);
 				}
 				finally
@@ -162,15 +199,22 @@ namespace Game.Tests
 			var states = new List<ConnectionState>();
 			Action<ConnectionState> onState = state => { lock (states) states.Add(state); };
 			ServerConnection.onConenctionStateChanged += onState;
+			// a port nothing listens on
+			TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+			closed.Start();
+			int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+			closed.Stop();
+			PointClientAt("127.0.0.1:" + port);
 			try
 			{
-				// nothing listens on the port of the setting
 				Connect();
 				Assert.True(Pump(() => ServerConnection.serverApi == null, 3), "a refused connection is dropped");
+				AfterBreak();
 			}
 			finally
 			{
 				ServerConnection.onConenctionStateChanged -= onState;
+				System.Environment.SetEnvironmentVariable(OnlineServer.AddressVariable, "127.0.0.1:4091");
 			}
 			Assert.Equal(ConnectionState.notConencted, ServerConnection.connectionState);
 			Assert.DoesNotContain(ConnectionState.connected, states);
@@ -291,8 +335,15 @@ namespace Game.Tests
 				key = ApiFraming.Utf8NoBom.GetBytes((string)data["secureCode"]);
 			}
 
-			/// <summary>The parameters of the first server event of this name, null while none came.</summary>
+			/// <summary>The parameters of the first server event of this name, waited for up to 3 s.</summary>
 			public System.Text.Json.Nodes.JsonNode Event(string name)
+			{
+				System.Text.Json.Nodes.JsonNode found = null;
+				Assert.True(SpinWait.SpinUntil(() => (found = FindEvent(name)) != null, 3000), name + " came");
+				return found;
+			}
+
+			System.Text.Json.Nodes.JsonNode FindEvent(string name)
 			{
 				lock (messages)
 					foreach (var m in messages)
@@ -309,26 +360,62 @@ namespace Game.Tests
 				return null;
 			}
 
+			public ulong UserID { get { return userID; } }
+
 			public void Dispose() { client.Close(); }
 		}
 
+		/// <summary>The winner flags of both members in an ended-stage snapshot, read after its stage byte.</summary>
+		static int[] ReadWinners(DB.Race.Online.Chank chunk)
+		{
+			chunk.ReadInt24();	// time in the stage
+			int[] winners = new int[2];
+			for (int i = 0; i < 2; i++)
+			{
+				chunk.ReadByte();	// a result record follows
+				chunk.ReadByte();	// finished
+				winners[i] = chunk.ReadByte();
+				for (int k = 0; k < 3 + 6 * 3; k++) chunk.ReadByte();	// shifting, start tier, six times and speeds
+			}
+			return winners;
+		}
+
+		/// <summary>
+		/// The control state a driver sends each frame, as Drag_Online writes it: ready flags,
+		/// heating in thousandths, gear, throttle 0..255, nitro flags. The driver follows the stage
+		/// the snapshots show; in the race it shifts up once a (server) second.
+		/// </summary>
+		static void WriteControls(DB.Race.Online.RequestBufferWriter writer, int stage, double raceSeconds)
+		{
+			int ready = stage >= (int)DB.Race.RaceState.startPrepare ? 3 : stage >= (int)DB.Race.RaceState.tireHeating ? 2 : 1;
+			bool racing = stage == (int)DB.Race.RaceState.inProgress;
+			writer.Clear();
+			writer.WriteByte((byte)ready);
+			writer.WriteShort((short)(ready >= 2 ? 1000 : -1000));
+			writer.WriteByte((byte)(racing ? Math.Min(5, 1 + (int)raceSeconds) : 0));
+			writer.WriteByte((byte)(racing ? 255 : 0));
+			writer.WriteByte(0);
+		}
+
 		[Fact]
-		public void TwoPlayersAreMatchedAndTheRaceBegins()
+		public void TwoPlayersAreMatchedAndRaceToTheSameResult()
 		{
 			ActivateNewLocalProfile();
 			var definition = DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.toyota");
+			DB.Cars.Car selectedBefore = DB.Cars.Car.selected;
 			DB.Cars.Car.selected = new DB.Cars.Car(definition, null);
-			using (OnlineServer server = OnlineServer.FromSetting())
+			// the server's clock runs ten times as fast: the race takes a few seconds
+			using (OnlineServer server = StartServer(10))
 			{
-				server.ClaimAcceptDelay = 0.1;
-				server.RaceBeginDelay = 0.1;
-				server.Start();
+				server.ClaimAcceptDelay = 1;
+				server.RaceBeginDelay = 1;
 
 				bool? claimCreated = null;
 				ClimeAcceptData? accepted = null;
 				RaceBeginData? begun = null;
 				bool? raceServerConnected = null;
-				var chunkTypes = new List<int>();
+				var stages = new List<int>();
+				int[] gameWinners = null;
 				Action<bool> onClaim = ok => claimCreated = ok;
 				Action<ClimeAcceptData> onAccepted = data => accepted = data;
 				Action<RaceBeginData> onBegun = data =>
@@ -336,7 +423,13 @@ namespace Game.Tests
 					begun = data;
 					// hooked before the connect, which starts after this update, as OnlineLobby does
 					data.liveConnection.onConnected += ok => raceServerConnected = ok;
-					data.liveConnection.onCustomChankReceived += chunk => chunkTypes.Add(chunk.chankType);
+					// the race's state snapshots (chunk 101) begin with the stage
+					data.liveConnection.onCustomChankReceived += chunk =>
+					{
+						if (chunk.chankType != 101) return;
+						stages.Add(chunk.ReadByte());
+						if (stages[stages.Count - 1] == (int)DB.Race.RaceState.ended) gameWinners = ReadWinners(chunk);
+					};
 				};
 				NetworkPlayer.onClimeCreated += onClaim;
 				NetworkPlayer.onClimeAccepted += onAccepted;
@@ -351,9 +444,11 @@ namespace Game.Tests
 					Assert.Equal(1, server.WaitingClaims);
 
 					using (Peer peer = new Peer(server.TcpPort))
+					using (UdpClient peerUdp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
 					{
 						peer.BeginSession();
-						var join = peer.Call("lobby.join", "{\"carDef\":{\"model\":1,\"stats\":{\"drag\":[12.5]}},\"player\":{\"name\":\"Rival\"}}");
+						// the rival's car: a best time of 20 s (the game's car has no times yet: the server takes 14 s)
+						var join = peer.Call("lobby.join", "{\"carDef\":{\"model\":1,\"stats\":{\"drag\":[20]}},\"player\":{\"name\":\"Rival\"}}");
 						Assert.Equal(0, (int)join["status"]["code"]);
 
 						Assert.True(Pump(() => begun != null), "race begun");
@@ -368,7 +463,56 @@ namespace Game.Tests
 						// the race server knows the player by the session's user id and gives it a client id
 						Assert.True(Pump(() => raceServerConnected != null), "race server answered");
 						Assert.True(raceServerConnected);
-						Assert.True(Pump(() => chunkTypes.Contains(101)), "the race's state snapshots arrive");
+						Assert.True(Pump(() => stages.Count > 0), "the race's state snapshots arrive");
+						Assert.Equal((int)DB.Race.RaceState.waitPlayerConnectiong, stages[0]);
+
+						// the rival joins the race server and reads its snapshots
+						var serverInfo = peer.Event("race.raceBeginned")["serverInfo"];
+						var raceServer = new IPEndPoint(IPAddress.Parse((string)serverInfo["address"]), (int)serverInfo["listenPort"]);
+						byte[] authorization = new byte[8];
+						BitConverter.GetBytes(begun.Value.raceData.raceID).CopyTo(authorization, 0);
+						BitConverter.GetBytes((int)peer.UserID).CopyTo(authorization, 4);
+						peerUdp.Client.ReceiveTimeout = 3000;
+						IPEndPoint from = null;
+						peerUdp.Send(RaceRequest.Build(RaceRequestCode.autorization, 0, authorization), raceServer);
+						byte[] credentials = peerUdp.Receive(ref from);
+						Assert.Equal((byte)RaceChunkType.credentials, credentials[0]);
+						int peerClientID = credentials[3] | (credentials[4] << 8);
+						int[] peerWinners = null;
+						Thread reader = new Thread(() =>
+						{
+							try
+							{
+								while (peerWinners == null)
+								{
+									byte[] d = peerUdp.Receive(ref from);
+									for (int i = 0; i + 3 < d.Length; i += d[i + 1] | (d[i + 2] << 8))
+										if (d[i] == (byte)RaceChunkType.stateSnapshot && d[i + 3] == (byte)RaceStage.ended)
+											peerWinners = new int[] { d[i + 3 + 6], d[i + 3 + 30] };
+								}
+							}
+							catch (Exception) { }	// the socket closes at the end of the test
+						}) { IsBackground = true };
+						reader.Start();
+
+						// both drive, a control datagram a frame each, until both have seen the end
+						var controls = new DB.Race.Online.RequestBufferWriter(16);
+						Stopwatch go = null;
+						Assert.True(Pump(() =>
+						{
+							int stage = stages[stages.Count - 1];
+							if (stage == (int)DB.Race.RaceState.inProgress && go == null) go = Stopwatch.StartNew();
+							WriteControls(controls, stage, go == null ? 0 : go.Elapsed.TotalSeconds * 10);
+							begun.Value.liveConnection.SendRequest(DB.Race.Online.RequestCode.controllState, controls);
+							peerUdp.Send(RaceRequest.Build(RaceRequestCode.controllState, peerClientID, controls.rawBuffer.AsSpan(0, controls.length).ToArray()), raceServer);
+							return gameWinners != null && peerWinners != null;
+						}, 8), "the race ends for both");
+
+						// both see the same winner: the faster car, the game's player
+						Assert.Equal(new[] { 1, 0 }, gameWinners);
+						Assert.Equal(gameWinners, peerWinners);
+						Assert.True(Pump(() => NetworkPlayer.rating == server.RatingWin), "the new rating reaches the player");
+						Assert.Equal(0, server.GetPlayerSummary(peer.UserID)[0]);
 					}
 				}
 				finally
@@ -377,6 +521,7 @@ namespace Game.Tests
 					NetworkPlayer.onClimeAccepted -= onAccepted;
 					NetworkPlayer.onRaceBeginned -= onBegun;
 					DB.Race.Online.RaceServerConnection.ReleaseLiveConnection();
+					DB.Cars.Car.selected = selectedBefore;
 				}
 				Disconnect(server);
 			}

@@ -7,6 +7,7 @@ using DB.Progress.Achivements;
 using DB.Progress.MetaData;
 using GooglePlayGames;
 using LanteTra;
+using LanteTra.Common;
 using Xunit;
 using Ads = UnityEngine.Advertisements;
 
@@ -72,13 +73,48 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void KeepingTheCloudGameMakesItTheSaveThisDeviceLoads()
+		{
+			// The choice is offered over a screen of the game (the garage's, in play).
+			var host = GameRun.AtProfileSelect();
+			// Signed in to Google Play, whose cloud holds the other game.
+			SignInWithGooglePlay();
+			string id = Guid.NewGuid().ToString("N");
+			var auth = new AuthResult(AuthType.local, "cloud-" + id, id, "local_player");
+			string loaded = null;
+			ProfileMeneger.ActivateProfile(auth, (message, param) => { if (message == "loaded") loaded = param.ToString(); });
+			Assert.Equal("success", loaded);
+			// The cloud game: this profile with 1234 more silver, saved as revision 9; the garage
+			// parses it to offer the choice (OwnerGarage.ProcessCloudData).
+			PlayerState.AddSilver(1234, CurrencyStream.unknown_In);
+			int silver = PlayerState.silver;
+			var cloud = new CloudSaveMetaData(100, 9).SetGameData(GameProgress.GetProgressSaveData());
+			cloud.SetJSON(GameProgress.ParseBinaryToJSON(cloud.gameData));
+			// This device has played on since.
+			PlayerState.AddSilver(500, CurrencyStream.unknown_In);
+
+			bool? keptCloud = null;
+			var selector = new DB.GUI.Garage.GameRevisionSelector(cloud, isCloud => keptCloud = isCloud);
+			var buttons = new List<DB.GUI.ButtonShared>();
+			selector.container.EachChildren(e => { if (e is DB.GUI.Garage.SevisionSelectorButton b) buttons.Add(b); }, true);
+			buttons[1].tapAction();
+			// The game restarts on the chosen save.
+			host.Frames(4);
+
+			Assert.True(keptCloud);
+			GameProgress.SetTargetProfile(auth, ProfileMeneger.profileDirectory);
+			GameLoadingResult local = GameProgress.LoadFromDisk();
+			Assert.Equal(LoadingResult.success, local.result);
+			Assert.Equal(silver, local.progress.GetJSON("player").GetInt("silver", 0));
+		}
+
+		[Fact]
 		public void SkippedRewardedVideoGrantsNoFuelAndAWatchedOneDoes()
 		{
 			// The game started as the Player starts it: fonts, analytics and the ad system are up.
-			var host = new Player.Host();
-			host.Start();
-			host.Frames(4);
-			PlayerState.Load(new Dictionary<string, object> { { "fuel", 3 } });
+			var host = GameRun.AtProfileSelect();
+			// 3 fuel, the next free refill an hour away.
+			PlayerState.Load(new Dictionary<string, object> { { "fuel", 3 }, { "fuelRestore", LanteTra.Application.localTime + 3600 } });
 			PlayerState.UpdateMaxFuel();
 			var button = new DB.GUI.FuelWindow.FreeFuel();
 			try

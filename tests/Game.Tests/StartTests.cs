@@ -8,6 +8,7 @@ namespace Game.Tests
 		[Fact]
 		public void PlayerStartsMainLoopAndPushesInitialization()
 		{
+			GameRun.ClearEngine();
 			var host = new Player.Host();
 			host.Start();
 			// MainLoop.Start queues the push; it runs after the first frame's update.

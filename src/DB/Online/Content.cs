@@ -61,9 +61,13 @@ namespace DB.Online
             }
         }
         //=========================================================Static=================================================
+        /// <summary>The ServerAPI the server event is registered on.</summary>
+        static LanteTra.Network.ServerApi.ServerAPI boundApi;
+
         private static void BindEvents()
         {
             ServerConnection.onInitDataReady += InitDataReady;
+            boundApi = ServerConnection.serverApi;
             ServerConnection.serverApi.RegisterEventHandler("employee.synch", SynchEmployeeState);
         }
 
@@ -162,9 +166,18 @@ namespace DB.Online
         /// </summary>
         public static void Init()
         {
-            // Repeated calls are ignored, so handlers are bound only once.
+            // Repeated calls are ignored, so handlers are bound only once; but a broken connection
+            // makes ServerConnection.Init build a new ServerAPI, and the server event is
+            // registered on it again.
             if (inited)
+            {
+                if (boundApi != ServerConnection.serverApi)
+                {
+                    boundApi = ServerConnection.serverApi;
+                    ServerConnection.serverApi.RegisterEventHandler("employee.synch", SynchEmployeeState);
+                }
                 return;
+            }
             inited = true;
             // Get indexes this array by (int)id - 1, so this order has to match the EmployeeID
             // numbering, starting at 1.

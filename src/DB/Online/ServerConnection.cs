@@ -63,6 +63,8 @@ namespace DB.Online
                 }
                 serverApi = new ServerAPI(config);
                 serverApi.onConnectionBroken += ConnectionBroken;
+                // Init runs again after a broken connection: the handler is kept subscribed once.
+                Application.onApplicationRestartPreparing -= ApplicationRestartPrepare;
                 Application.onApplicationRestartPreparing += ApplicationRestartPrepare;
             }
         }
@@ -287,8 +289,12 @@ namespace DB.Online
             UnityEngine.Debug.Log(" ### Reliease server conenction!");
             if (serverApi != null)
             {
-                // serverApi is removed but not nulled, so Init after Release does not rebuild it.
+                // The removed API is let go, as a broken connection lets it go, so the Init of
+                // the restarted game builds a new one and the next PrepareConenction connects.
+                serverApi.onConnectionBroken -= ConnectionBroken;
                 serverApi.Remove();
+                serverApi = null;
+                connectionState = ConnectionState.notConencted;
             }
             Application.onApplicationRestartPreparing -= ApplicationRestartPrepare;
         }

@@ -72,8 +72,6 @@ namespace DB.GUI.CityMap
 			atlasMap = Atlas.Get("cityMap");
 			atlasShared = Atlas.Get("shared");
 
-			oppeningSequence = new ActionSequence(20, true);
-
 			//0.2.115 - 0.3544
 			this.regionIcon = new TexturedRect()
 				.Style("left:0.12sh;top:0.0157sh;color:#fff0;")
@@ -192,6 +190,9 @@ namespace DB.GUI.CityMap
 
 		protected override void InitWindow()
 		{
+			// Made here, with the content: an empty sequence removes itself on its first update,
+			// which can come before the window's first Update (a tap makes the window after layout).
+			oppeningSequence = new ActionSequence(20, true);
 			CreateContent();
 			// CreateContent runs first, so the steps that the Create* helpers add to
 			// oppeningSequence are already in place when CalculateDeleys runs.

@@ -74,9 +74,10 @@ namespace DB.GUI.Garage
 				return;
 			resolved = true;
 			Close();
-			// The cloud data is a save file as the profile writes it: it becomes the local save,
-			// and the game restarts to load it.
-			File.WriteAllBytes(Path.Combine(GameProgress.profileDirectory, "progress.sav"), cloudMetadata.gameData);
+			// The cloud data becomes the local save, and the game restarts to load it. The garage
+			// parsed it to offer this choice, which decodes the bytes in place, so they are encoded
+			// again with the profile's key as the save file holds them.
+			GameProgress.EncodeAndSave(cloudMetadata.gameData);
 			if (onResolved != null)
 				onResolved(true);
 			LanteTra.Application.ExecuteAfterUpdate(delegate { LanteTra.Application.PrepareToRestert(delegate { }); });

@@ -290,6 +290,14 @@ namespace DB.Progress.Quests
         /// <param name="root"></param>
         public static void Load(Dictionary<string, object> root)
         {
+            // The quests of a progress parsed before (a restart, another profile) stop listening to
+            // the game's events: only the loaded profile's quests act on them.
+            if (activeQuests != null)
+                foreach (var script in activeQuests)
+                {
+                    script.UnbundStepEvents();
+                    script.Remove();
+                }
             activeQuests = new List<Quest>(10);
             List<object> list = root.GetArray("list", 10);
             //COLLECT COMPLITED
