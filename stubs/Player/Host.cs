@@ -57,16 +57,6 @@ namespace Player
 			Frame();
 		}
 
-		/// <summary>A finger held at screen pixels X,Y for N frames, then lifted (a pedal, a long press).</summary>
-		public void Hold(float x, float y, int frames)
-		{
-			var position = new Vector2(x, y);
-			Input.HostTouch(0, position, TouchPhase.Began);
-			Frames(Math.Max(1, frames));
-			Input.HostTouch(0, position, TouchPhase.Ended);
-			Frame();
-		}
-
 		public void Back()
 		{
 			Input.HostKey(KeyCode.Escape, true);
@@ -156,14 +146,6 @@ namespace Player
 						return true;
 					}
 					break;
-				case "hold":
-					int held;
-					if (words.Length == 4 && int.TryParse(words[3], out held))
-					{
-						Hold(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), held);
-						return true;
-					}
-					break;
 				case "back":
 					Back();
 					return true;
@@ -181,7 +163,7 @@ namespace Player
 				case "quit":
 					return false;
 			}
-			output.WriteLine("commands: tap X Y | hold X Y N | back | frames N | tree | quit");
+			output.WriteLine("commands: tap X Y | back | frames N | tree | quit");
 			return true;
 		}
 	}

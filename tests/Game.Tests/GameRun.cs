@@ -16,8 +16,8 @@ namespace Game.Tests
 		static Player.Host host;
 
 		/// <summary>
-		/// The Player's host with the profile select screen current: the first call starts the game,
-		/// a later one runs the start-up again (as a restart does) when another screen is current.
+		/// The Player's host with a new profile select screen current: the first call starts the game,
+		/// a later one runs the start-up again, as a restart does.
 		/// </summary>
 		public static Player.Host AtProfileSelect()
 		{
@@ -33,11 +33,11 @@ namespace Game.Tests
 				host.Start();
 				host.Frame();
 			}
-			else if (!(Environment.current is DB.Environments.ProfileSelect) && !(Environment.current is DB.Environments.Initialization))
+			else
 			{
-				// The screens another test left are taken down, and the start-up runs again.
-				if (Environment.current != null)
-					Environment.RemoveManager();
+				// The screens another test left (and any window on them) are taken down, and the
+				// start-up runs again, as a restart does.
+				ClearScreens();
 				Environment.PushEnvironment(new DB.Environments.Initialization());
 			}
 			Assert.True(FramesUntil(() => Environment.current is DB.Environments.ProfileSelect, 30));
