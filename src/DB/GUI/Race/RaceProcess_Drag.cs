@@ -9,8 +9,10 @@ namespace DB.GUI.Race
     /// <summary>
     /// The drag race's controls on the race screen for the player's car: the gear lever (a tap
     /// shifts up), the nitro button and, in expert and rolling starts, the hold-to-launch button.
-    /// The start shows only the launch button (expert, rollon) or nothing (classic, where the
-    /// start is automatic); the race shows the lever and nitro; a false start hides everything.
+    /// The start shows the launch button (expert, rollon) or, in the classic start, the gas pedal
+    /// that revs the engine in neutral before green (the launch is rated by the revs at green, and
+    /// the car rocks with the throttle); the race shows the lever and nitro; a false start hides
+    /// everything.
     /// </summary>
     public class RaceProcess_Drag
     {
@@ -19,6 +21,7 @@ namespace DB.GUI.Race
         readonly GearboxController_big_2 gearbox;
         readonly NitroController nitro;
         readonly LaunchControl launch;
+        readonly ThrottleControl pedal;
 
         public RaceProcess_Drag(Drag_Base race)
         {
@@ -35,10 +38,22 @@ namespace DB.GUI.Race
             nitro = new NitroController(player, holder);
             if (race.mode != DragRaceMode.classic)
                 launch = new LaunchControl(player, race, holder);
+            else
+                pedal = new ThrottleControl(PedalChanged, holder);
 
             HideGeatbox();
             HideNitro();
             HideLaunch();
+        }
+
+        /// <summary>
+        /// The pedal drives the player's throttle only in the classic start; from green on the race
+        /// script holds the throttle itself.
+        /// </summary>
+        void PedalChanged(float throttle)
+        {
+            if (race.state == DB.Race.RaceState.classicStartProcess)
+                race.playerControllMember.physic.control.throttle = throttle;
         }
 
         public bool removed
@@ -111,12 +126,16 @@ namespace DB.GUI.Race
         {
             if (launch != null)
                 launch.Show();
+            if (pedal != null)
+                pedal.Show();
         }
 
         public void HideLaunch()
         {
             if (launch != null)
                 launch.Hide();
+            if (pedal != null)
+                pedal.Release().Hide();
         }
 
         public void Remove()

@@ -7,13 +7,13 @@ using Event = LanteTra.UI.Event;
 namespace DB.GUI.Race
 {
     /// <summary>
-    /// The gas pedal of the tire heating: the lower right of the screen. Holding a finger there
-    /// gives full throttle, lifting it gives none; each change is reported to onThrottleChanged.
+    /// The gas pedal of the tire heating and the classic start: the lower right of the screen. A tap
+    /// presses the pedal (full throttle) and the next tap lets it go (none), as the coaching asks
+    /// ("press the throttle", "drop the throttle"); each change is reported to onThrottleChanged.
     /// </summary>
     public class ThrottleControl : Rect
     {
         readonly Action<float> onThrottleChanged;
-        int fingers;
 
         public ThrottleControl(Action<float> onThrottleChanged, Element parent) : base()
         {
@@ -26,15 +26,7 @@ namespace DB.GUI.Race
             {
                 if (removed)
                     return;
-                fingers++;
-                if (fingers == 1)
-                    SetThrottle(1f);
-                e.touchState.onEnded += (t) =>
-                {
-                    fingers = Math.Max(0, fingers - 1);
-                    if (fingers == 0 && !removed)
-                        SetThrottle(0f);
-                };
+                SetThrottle(throttle > 0.5f ? 0f : 1f);
             });
         }
 
@@ -45,6 +37,16 @@ namespace DB.GUI.Race
         {
             get;
             private set;
+        }
+
+        /// <summary>
+        /// Lets the pedal go (reported as a change when it was pressed).
+        /// </summary>
+        public ThrottleControl Release()
+        {
+            if (throttle != 0f)
+                SetThrottle(0f);
+            return this;
         }
 
         void SetThrottle(float value)
