@@ -64,18 +64,27 @@ namespace UnityEngine
     public enum NPOTSupport { None = 0, Restricted = 1, Full = 2 }
     public enum BatteryStatus { Unknown = 0, Charging = 1, Discharging = 2, NotCharging = 3, Full = 4 }
 
-    /// <summary>There is no Java VM here: calls do nothing and answer default values.</summary>
+    /// <summary>
+    /// There is no Java VM here: calls do nothing and answer default values, and a Java object asked
+    /// for is a plain object of this kind named after the member that gave it.
+    /// </summary>
     public class AndroidJavaObject : IDisposable
     {
         public string className { get; private set; }
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
         public void Call(string methodName, params object[] args) { }
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(methodName); }
         public void CallStatic(string methodName, params object[] args) { }
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
-        public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(methodName); }
+        public FieldType Get<FieldType>(string fieldName) { return Answer<FieldType>(fieldName); }
         public void Set<FieldType>(string fieldName, FieldType val) { }
-        public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
+        public FieldType GetStatic<FieldType>(string fieldName) { return Answer<FieldType>(fieldName); }
+        static T Answer<T>(string memberName)
+        {
+            if (typeof(T) == typeof(AndroidJavaObject))
+                return (T)(object)new AndroidJavaObject(memberName);
+            return default(T);
+        }
         public void SetStatic<FieldType>(string fieldName, FieldType val) { }
         public IntPtr GetRawObject() { return IntPtr.Zero; }
         public IntPtr GetRawClass() { return IntPtr.Zero; }

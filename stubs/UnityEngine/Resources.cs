@@ -106,13 +106,24 @@ namespace UnityEngine
             {
                 GameObject go = GameObject.CreateAsset(n);
                 // A prefab of other components (a particle effect) lists them in <path>.prefab.txt, one
-                // engine type name a line; otherwise it is a model: a blank mesh and its renderer.
+                // engine type name a line, and a scene its named child models as "child NAME" lines;
+                // otherwise it is a model: a blank mesh and its renderer.
                 string components = FindFile(path, ".prefab.txt");
                 if (components != null)
                 {
                     foreach (string line in File.ReadAllLines(components))
-                        if (line.Trim().Length > 0)
-                            go.AddComponent(typeof(GameObject).Assembly.GetType("UnityEngine." + line.Trim(), true));
+                    {
+                        string entry = line.Trim();
+                        if (entry.StartsWith("child "))
+                        {
+                            GameObject child = GameObject.CreateAsset(entry.Substring(6).Trim());
+                            child.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = child.name };
+                            child.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = child.name };
+                            child.transform.SetParent(go.transform, false);
+                        }
+                        else if (entry.Length > 0)
+                            go.AddComponent(typeof(GameObject).Assembly.GetType("UnityEngine." + entry, true));
+                    }
                 }
                 else
                 {

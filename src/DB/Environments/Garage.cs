@@ -1,4 +1,6 @@
 using DB.Cars;
+using DB.Physic;
+using DB.Physic.Car;
 using LanteTra;
 using UnityEngine;
 
@@ -17,10 +19,16 @@ namespace DB.Environments
 
         protected readonly DB.GUI.Cameras.Garage garageCamera;
         public LanteTra.UI.GUI garageGUI;
+        /// <summary>
+        /// The garage's own physics world: the owned cars' bodies and suspensions live in it, so
+        /// the garage tools can settle a car (thumbnails) and read its wheel points.
+        /// </summary>
+        protected readonly World world;
 
         public Garage()
         {
             current = this;
+            world = new World();
             camera3d = new DB.GUI.Cameras.GarageEffectCamera();
             garageCamera = new DB.GUI.Cameras.Garage(this);
             cameraController = garageCamera;
@@ -37,14 +45,32 @@ namespace DB.Environments
         {
             current = this;
             base.Activation();
+            if (Car.playerCars != null)
+                foreach (Car owned in Car.playerCars)
+                    ConnectPhysic(owned);
             Car car = Car.selected;
             if (car != null)
             {
+                ConnectPhysic(car);
                 if (!car.modelInited)
                     car.InitModel();
                 car.SetPosition(Vector3.zero);
                 car.Show();
             }
+            // The garage location is there from the constructor on: each coming of the garage
+            // tells the listeners (training quests) that its scene is ready.
+            if (sceneGO != null)
+                SceneReady();
+        }
+
+        /// <summary>
+        /// Gives a car without a body one in the garage's world (a car bought or picked since the
+        /// last coming of the garage, or one just loaded from the save).
+        /// </summary>
+        protected void ConnectPhysic(Car car)
+        {
+            if (car.physic == null)
+                new CarPhysic(car, world);
         }
 
         public override void Update()

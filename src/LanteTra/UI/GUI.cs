@@ -140,6 +140,10 @@ namespace LanteTra.UI
         public GUI(Environment environment)
         {
             this.environment = environment;
+            // The 3D camera of the environment, when it has one already (a race's effect camera):
+            // screens capture its frame (RaceResults).
+            if (environment != null)
+                camera3d = environment.GetCamera();
             PrepareCamera();
 
             guiObject = new GameObject(GetType().Name);

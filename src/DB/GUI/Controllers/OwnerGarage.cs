@@ -185,7 +185,7 @@ namespace DB.GUI.Controllers
                     var screenshot = camera3d.CaptureScreenAndStopRendering();
                     cameraFreez = new TexturedRect()
                         .SetTexture(screenshot)
-                        .Style("width:100%;height:100%;pixel-correction:1;")
+                        .Style("width:100%;height:100%;pixel-correction:1;z-index:-1;")
                         .Render_Correction(RMode_Correction.saturation)
                         .SetAlphaSmoothStep(-1,-1)
                         .AppendToRoot();

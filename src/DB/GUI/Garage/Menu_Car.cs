@@ -2,6 +2,9 @@ using System;
 using DB.GUI.Controllers;
 using DB.GUI.Garage.Painting;
 using DB.GUI.Garage.Settings;
+using DB.GUI.Garage.Settings.Gearbox;
+using DB.GUI.Garage.Settings.Nitro;
+using DB.GUI.Garage.Settings.Pressure;
 using DB.GUI.Garage.Styling;
 using DB.GUI.Garage.Tuning;
 using DB.GUI.Garage.Vinyl.Base;
@@ -27,7 +30,18 @@ namespace DB.GUI.Garage
 			CreateTile(2, "menu.car.styling.title", "Styling", () => Push(() => new StylingTool()));
 			CreateTile(3, "menu.car.wheels.title", "Wheels", () => Push(() => new WheelTB()));
 			CreateTile(4, "menu.car.vinyl.title", "Vinyls", () => Push(() => new VinylTB()));
-			CreateTile(5, "menu.car.settings.title", "Settings", () => Push(() => new SettingsTB()));
+			CreateTile(5, "menu.car.settings.title", "Settings", () => Push(() => new Menu_Car(environment, true)));
+		}
+
+		/// <summary>
+		/// The car's settings menu: SettingsTB is only the base of the three setting tools, so the
+		/// settings tile opens this choice of them.
+		/// </summary>
+		Menu_Car(LanteTra.Environment environment, bool settings) : base(environment)
+		{
+			CreateTile(0, "menu.car.settings.gearbox", "Gearbox", () => Push(() => new GearboxTB()));
+			CreateTile(1, "menu.car.settings.nitro", "Nitro", () => Push(() => new NitroTB()));
+			CreateTile(2, "menu.car.settings.pressure", "Pressure", () => Push(() => new PressureTB()));
 		}
 
 		void CreateTile(int index, string titleKey, string fallback, Action open)
