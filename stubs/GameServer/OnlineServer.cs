@@ -33,6 +33,8 @@ namespace GameServer
 		public double ClaimAcceptDelay = 1.0, RaceBeginDelay = 1.0;
 		/// <summary>How fast the lobby and the races run against real time (tests run a whole race in a few seconds with 10); set before Start.</summary>
 		public double TimeScale = 1.0;
+		/// <summary>Where the server tells what it does (sessions, claims, matches, results); null: silent.</summary>
+		public Action<string> Log;
 
 		readonly object sync = new object();
 		readonly int requestedTcpPort, requestedUdpPort;
@@ -312,6 +314,7 @@ namespace GameServer
 			player.secretKey = NewSecret();
 			player.secretKeyData = ApiFraming.Utf8NoBom.GetBytes(player.secretKey);
 			Bind(connection, player);
+			Say("session begun: player " + player.userID + (method == 1 ? " (anonymous)" : " (" + player.externalID + ")"));
 			ulong requestID = (ulong)random.Next(100, 100000);
 			connection.QueueResponse(reqId, ResultOk, null, new JsonObject
 			{
@@ -361,6 +364,7 @@ namespace GameServer
 			}
 			player.platform = Str(p, "platform") ?? player.platform;
 			Bind(connection, player);
+			Say("session continued: player " + player.userID);
 			// the request ids go on after the ones this client already used, so none of its pending ids repeats
 			connection.QueueResponse(reqId, ResultOk, null, new JsonObject { ["requestID"] = ULong(credentials, "rid") + 1 });
 		}
@@ -476,6 +480,7 @@ namespace GameServer
 					player.employeeExpire[id - 1] = (int)Math.Min(int.MaxValue - 1, until);
 				}
 			}
+			Say("player " + player.userID + " hires employee " + id + " until " + player.employeeExpire[id - 1]);
 			PushEvent(player, "employee.synch", player.EmployeesJSON());
 			connection.QueueResponse(reqId, ResultOk, null, player.EmployeesJSON());
 		}
@@ -538,6 +543,7 @@ namespace GameServer
 			player.name = Str(p["player"] as JsonObject, "name") ?? string.Empty;
 			lobby.RemoveAll(c => c.player == player);
 			lobby.Add(new Claim { player = player, carDef = carDef.DeepClone() });
+			Say("claim: player " + player.userID + " \"" + player.name + "\" joins the lobby (" + lobby.Count + " waiting)");
 			connection.QueueResponse(reqId, ResultOk, null, new JsonObject { ["queue"] = lobby.Count });
 		}
 
@@ -565,6 +571,7 @@ namespace GameServer
 					PushTickets(m.player);
 				}
 				races.Add(race);
+				Say("race " + race.id + ": player " + a.player.userID + " against player " + b.player.userID);
 			}
 		}
 
@@ -635,6 +642,9 @@ namespace GameServer
 		void ApplyResults(RaceRoom race)
 		{
 			bool anyWinner = race.members[0].winner || race.members[1].winner;
+			RaceMember a = race.members[0], b = race.members[1];
+			Say("race " + race.id + " ended: " + (anyWinner ? "winner player " + (a.winner ? a : b).player.userID : "no winner")
+				+ " (times " + a.raceTime.ToString("0.000", CultureInfo.InvariantCulture) + " s / " + b.raceTime.ToString("0.000", CultureInfo.InvariantCulture) + " s)");
 			foreach (RaceMember m in race.members)
 			{
 				m.player.races++;
@@ -696,6 +706,12 @@ namespace GameServer
 			}
 		}
 		#endregion
+
+		void Say(string message)
+		{
+			Action<string> log = Log;
+			if (log != null) log(message);
+		}
 
 		#region inspection (tests)
 		/// <summary>Copy of a player's rating, tickets and wins; null when the user id is unknown.</summary>

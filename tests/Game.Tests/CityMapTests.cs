@@ -195,6 +195,14 @@ namespace Game.Tests
 			ForEachInMap(go => { if (go.name.EndsWith("ActivityIcon")) names.Add(go.name); });
 			names.Sort();
 			Assert.Equal(new[] { "BossActivityIcon", "EventActivityIcon", "LadderActivityIcon", "RandomActivityIcon", "RandomActivityIcon" }, names);
+			// Each icon's pin stands on the screen point of its activity's place on the map.
+			UnityEngine.Camera camera = ((DB.Environments.MapViewNew)Environment.current).mapViewCamera.camera.unityCamera;
+			foreach (var icon in DB.GUI.Controllers.MapView.current.currentIconList)
+			{
+				UnityEngine.Vector3 point = camera.WorldToScreenPoint(new UnityEngine.Vector3(icon.activity.mapPosition.x, 0, icon.activity.mapPosition.y));
+				UnityEngine.Vector2 pin = icon.v2Position + UnityEngine.Vector2.Scale(icon.v2Size, icon.iconPerspectiveSenterOffset);
+				Assert.True(UnityEngine.Vector2.Distance(pin, new UnityEngine.Vector2(point.x, camera.pixelHeight - point.y)) < 1, icon + " at " + pin);
+			}
 
 			host.Back();
 			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage, 30));
@@ -236,6 +244,35 @@ namespace Game.Tests
 			region.ladderActivity.RaceEnded(true);
 			TapIcon<DB.GUI.CityMap.BossActivityIcon>();
 			GameObjectShown("BeginBossRaceWindows");
+		}
+
+		[Fact]
+		public void LadderStartPushesTheRaceOfThatActivity()
+		{
+			Region region = OpenMap();
+			int fuel = PlayerState.fuel;
+			TapIcon<DB.GUI.CityMap.LadderActivityIcon>();
+			Assert.True(GameRun.FramesUntil(() => InMap("BeginRaceButton startButton") != null, 60));
+			GameRun.Tap(InMap("BeginRaceButton startButton"));
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.Races.Drag, 10));
+			Assert.IsType<DB.Race.Drag.Drag_Ladder>(DB.Race.Race.currentRace);
+			Assert.Same(region.ladderActivity, DB.Race.Race.currentRace.activity);
+			Assert.Equal(region.ladderActivity.map, DB.Race.Race.currentRace.raceMap.mapID);
+			Assert.Equal(fuel - 1, PlayerState.fuel);
+		}
+
+		[Fact]
+		public void StartWithoutFuelOpensTheFuelWindowAndNoRace()
+		{
+			OpenMap();
+			PlayerState.DecrementFuel(PlayerState.fuel, null);
+			TapIcon<DB.GUI.CityMap.LadderActivityIcon>();
+			Assert.True(GameRun.FramesUntil(() => InMap("BeginRaceButton startButton") != null, 60));
+			GameRun.Tap(InMap("BeginRaceButton startButton"));
+			GameRun.FramesUntil(() => false, 30);
+			GameObjectShown("FuelWindow");
+			Assert.IsType<DB.Environments.MapViewNew>(Environment.current);
+			Assert.Equal(0, PlayerState.fuel);
 		}
 
 		static void GameObjectShown(string name)

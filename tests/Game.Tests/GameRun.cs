@@ -35,10 +35,10 @@ namespace Game.Tests
 			}
 			else
 			{
-				// The screens another test left (and any window on them) are taken down, and the
-				// start-up runs again, as a restart does.
-				ClearScreens();
-				Environment.PushEnvironment(new DB.Environments.Initialization());
+				// The game's own restart: the old session's state is released, the screens another
+				// test left (and any window on them) are taken down, and the start-up runs again.
+				LanteTra.Application.PrepareToRestert(null);
+				host.Frame();
 			}
 			Assert.True(FramesUntil(() => Environment.current is DB.Environments.ProfileSelect, 30));
 			return host;
@@ -118,6 +118,26 @@ namespace Game.Tests
 			string profile = Guid.NewGuid().ToString("N");
 			ActivateProfile(profile);
 			return profile;
+		}
+
+		/// <summary>
+		/// A new game's garage with its first car, as the first-car choice builds it, the training's
+		/// windows read and closed as a player does.
+		/// </summary>
+		public static Player.Host GarageWithFirstCar()
+		{
+			AtProfileSelect();
+			NewProfile();
+			DB.Cars.Car.AddToOwning(new DB.Cars.Car(DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.cobalt", null, -1), null));
+			DB.Environments.OwnerGarage.LoadGarage(null);
+			Assert.True(FramesUntil(() => Environment.current is DB.Environments.OwnerGarage && Find("UpgradeButton") != null, 600));
+			FramesUntil(() => false, 60);
+			for (int i = 0; i < 5 && Find("ActionButton") != null; i++)
+			{
+				Tap(Find("ActionButton"));
+				FramesUntil(() => false, 60);
+			}
+			return host;
 		}
 
 		/// <summary>Removes the save of the device's local profile, so the local button begins a new one.</summary>

@@ -1,5 +1,7 @@
 using System;
+using DB;
 using DB.Cars;
+using DB.Progress;
 using DB.GUI.Garage;
 using LanteTra;
 using UnityEngine;
@@ -26,19 +28,7 @@ namespace Game.Tests
 		/// </summary>
 		static void GarageWithFirstCar()
 		{
-			host = GameRun.AtProfileSelect();
-			GameRun.NewProfile();
-			// The first car as the first-car choice gives it, then the garage the choice builds.
-			Car.AddToOwning(new Car(CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.cobalt", null, -1), null));
-			DB.Environments.OwnerGarage.LoadGarage(null);
-			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage && GameRun.Find("UpgradeButton") != null, 600));
-			GameRun.FramesUntil(() => false, 60);
-			// The training's windows are read and closed, as a player does.
-			for (int i = 0; i < 5 && GameRun.Find("ActionButton") != null; i++)
-			{
-				GameRun.Tap(GameRun.Find("ActionButton"));
-				GameRun.FramesUntil(() => false, 60);
-			}
+			host = GameRun.GarageWithFirstCar();
 			GarageMainMenu.current.EnableButtons(true, true, true, true, true, true, true);
 			shown = null;
 			DB.Events.Manager.onGarageToolkitChanged -= Shown;
@@ -50,12 +40,10 @@ namespace Game.Tests
 			shown = evnt.toolkit;
 		}
 
-		/// <summary>Taps a menu tile where a person taps it: its caption's top half.</summary>
+		/// <summary>Taps a menu tile (named after its title's key) as a person taps what `tree` shows.</summary>
 		static void TapTile(string name)
 		{
-			GameObject caption = GameRun.Find("Rect " + name).transform.GetChild(0).gameObject;
-			UnityEngine.Rect rect = Player.Host.ScreenRect(caption).Value;
-			host.Tap(rect.center.x, rect.yMax + 20);
+			GameRun.Tap(GameRun.Find("TexturedRect " + name));
 			GameRun.FramesUntil(() => false, 60);
 		}
 
@@ -69,7 +57,7 @@ namespace Game.Tests
 
 			TapTile("menu.car.settings.title");
 			Assert.IsType<Menu_Car>(shown);
-			Assert.NotNull(GameRun.Find("Rect menu.car.settings.gearbox"));
+			Assert.NotNull(GameRun.Find("TexturedRect menu.car.settings.gearbox"));
 
 			TapTile("menu.car.settings.nitro");
 			Assert.IsType<DB.GUI.Garage.Settings.Nitro.NitroTB>(shown);
@@ -85,6 +73,188 @@ namespace Game.Tests
 			GameRun.FramesUntil(() => false, 30);
 			TapTile("menu.car.wheels.title");
 			Assert.IsType<DB.GUI.Garage.Wheels.WheelTB>(shown);
+		}
+
+		/// <summary>
+		/// The tuning menu's first upgrade, selected by a tap on its icon: the install button of the
+		/// bottom bar (BottomMenu.InstallTap) installs it, spending its materials and its price.
+		/// </summary>
+		[Fact]
+		public void TuningInstallsAnUpgradeForItsPrice()
+		{
+			UpgradeDesc upgrade = OpenFirstUpgrade();
+			PlayerState.AddSilver(upgrade.price + 100, CurrencyStream.unknown_In);
+			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
+				if (need.resource != ResourceID.none)
+					Resource.GetResource(need.resource).AddCount(need.count);
+
+			GameRun.Tap(GameRun.Find("UpgradeButton"));
+			GameRun.FramesUntil(() => false, 10);
+			Assert.True(Car.selected.GetUpgradeState(upgrade.id));
+			Assert.Equal(100, PlayerState.silver);
+		}
+
+		/// <summary>Without the silver the install opens NeedMoreSilver and leaves the car and the counts.</summary>
+		[Fact]
+		public void TuningRefusesAnUpgradeThePlayerCannotAfford()
+		{
+			UpgradeDesc upgrade = OpenFirstUpgrade();
+			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
+				if (need.resource != ResourceID.none)
+					Resource.GetResource(need.resource).AddCount(need.count);
+			int silver = PlayerState.silver;
+			Assert.True(silver < upgrade.price);
+
+			GameRun.Tap(GameRun.Find("UpgradeButton"));
+			GameRun.FramesUntil(() => false, 30);
+			Assert.False(Car.selected.GetUpgradeState(upgrade.id));
+			Assert.Equal(silver, PlayerState.silver);
+			Assert.NotNull(GameRun.Find("NeedMoreSilver"));
+		}
+
+		/// <summary>The garage's tuning menu, its first upgrade selected by a tap on its icon.</summary>
+		static UpgradeDesc OpenFirstUpgrade()
+		{
+			GarageWithFirstCar();
+			GameRun.Tap(GameRun.Find("UpgradeButton"));
+			GameRun.FramesUntil(() => false, 30);
+			TapTile("menu.car.tuning.title");
+			var tree = Assert.IsType<DB.GUI.Garage.Tuning.MenuTuningTree>(shown);
+			UpgradeDesc? selected = null;
+			tree.onElementSelect += desc => selected = desc;
+			GameRun.Tap(GameRun.Find("TuningIcon").transform.GetChild(0).gameObject);
+			GameRun.FramesUntil(() => false, 30);
+			Assert.True(selected.HasValue);
+			return selected.Value;
+		}
+
+		/// <summary>The character menu's statistics, achievements and tasks tiles each open their page; Back closes it.</summary>
+		[Fact]
+		public void CharacterTilesOpenStatisticsAchievementsAndTasks()
+		{
+			GarageWithFirstCar();
+			foreach (var tile in new[] { "menu.char.statistic.title", "menu.char.achiviments.title", "menu.char.task.title" })
+			{
+				GameRun.Tap(GameRun.Find("CharacterButton"));
+				GameRun.FramesUntil(() => false, 30);
+				Assert.IsType<Menu_Character>(shown);
+				TapTile(tile);
+				Assert.False(shown is Menu_Character, tile);
+				host.Back();
+				GameRun.FramesUntil(() => false, 30);
+				Assert.IsType<Menu_Character>(shown);
+				host.Back();
+				GameRun.FramesUntil(() => false, 30);
+				Assert.IsType<GarageMainMenu>(shown);
+			}
+		}
+
+		/// <summary>The cars menu's tile of another owned car makes it the current car.</summary>
+		[Fact]
+		public void CarsMenuSwitchesTheCurrentCar()
+		{
+			GarageWithFirstCar();
+			Car first = Car.selected;
+			Car.AddToOwning(new Car(CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.bmw", null, -1), null));
+			GameRun.Tap(GameRun.Find("CarsButton"));
+			GameRun.FramesUntil(() => false, 30);
+			var slots = new System.Collections.Generic.List<GameObject>();
+			foreach (var go in GameObject.live)
+				if (go.name == "CarSlot" && go.activeInHierarchy)
+					slots.Add(go);
+			Assert.Equal(2, slots.Count);
+			foreach (var slot in slots)
+			{
+				Car before = Car.selected;
+				GameRun.Tap(slot);
+				GameRun.FramesUntil(() => false, 30);
+				if (before != first)
+					Assert.Same(first, Car.selected);
+				else
+					Assert.NotSame(first, Car.selected);
+			}
+		}
+
+		/// <summary>A paint sample tapped and applied (PaintSwitcher's apply button) becomes the body's paint.</summary>
+		[Fact]
+		public void PaintingAppliesAPaint()
+		{
+			OpenCarTool("menu.car.painting.title");
+			int sample = Car.selected.paint_Body.sample == 1 ? 2 : 1;
+			GameRun.Tap(GameRun.Find("TexturedRect paint_" + sample));
+			GameRun.Tap(GameRun.Find("NotificationButton"));
+			GameRun.FramesUntil(() => false, 10);
+			Assert.Equal(sample, Car.selected.paint_Body.sample);
+			Assert.Null(Car.selected.paint_Body_Temporary);
+		}
+
+		/// <summary>A styling variant tapped and installed (VariantSwitcher's button) is the slot's part.</summary>
+		[Fact]
+		public void StylingInstallsAPart()
+		{
+			OpenCarTool("menu.car.styling.title");
+			GameRun.Tap(GameRun.Find("TexturedRect variant_1"));
+			GameRun.Tap(GameRun.Find("NotificationButton"));
+			GameRun.FramesUntil(() => false, 10);
+			// The tool opens on the first slot with a choice of parts.
+			int slot = Array.FindIndex(Car.selected.prefab.stylingVariant, variants => variants != null && variants.Length > 1);
+			Assert.Equal(1, Car.selected.GetStylingSlot((StylingSlots)slot).variant);
+		}
+
+		/// <summary>A rim tapped and fitted (VariantSwitcher's button) is the rear axle's wheel.</summary>
+		[Fact]
+		public void WheelsFitARim()
+		{
+			OpenCarTool("menu.car.wheels.title");
+			int rim = Car.selected.wheel2_model == 3 ? 9 : 3;
+			GameRun.Tap(GameRun.Find("TexturedRect variant_" + rim));
+			GameRun.Tap(GameRun.Find("NotificationButton"));
+			GameRun.FramesUntil(() => false, 10);
+			// The tool opens on axle 0, whose rim is wheel2_model.
+			Assert.Equal(rim, Car.selected.wheel2_model);
+		}
+
+		/// <summary>The vinyl menu's add button adds a layer to the car's vinyls and opens its editor.</summary>
+		[Fact]
+		public void VinylAddsALayer()
+		{
+			OpenCarTool("menu.car.vinyl.title");
+			int layers = Car.selected.GetTemporaryAerography().GetLayers().Count;
+			GameRun.Tap(GameRun.Find("AddButton"));
+			GameRun.FramesUntil(() => false, 30);
+			Assert.Equal(layers + 1, Car.selected.GetTemporaryAerography().GetLayers().Count);
+			Assert.IsType<DB.GUI.Garage.Vinyl.LayerEditor.EditorTB>(shown);
+		}
+
+		/// <summary>
+		/// The storage's chests partition opens the chests; its resources partition is greyed and
+		/// answers no tap in this version (nothing builds a resources page).
+		/// </summary>
+		[Fact]
+		public void StorageOpensTheChests()
+		{
+			GarageWithFirstCar();
+			GameRun.Tap(GameRun.Find("StorageButton"));
+			GameRun.FramesUntil(() => false, 30);
+			var partitions = new System.Collections.Generic.List<GameObject>();
+			foreach (var go in GameObject.live)
+				if (go.name == "PartitionSelector" && go.activeInHierarchy)
+					partitions.Add(go);
+			GameRun.Tap(partitions[2]);
+			GameRun.FramesUntil(() => false, 30);
+			Assert.IsType<DB.GUI.Garage.Storage.StorageTB>(shown);
+			GameRun.Tap(partitions[0]);
+			GameRun.FramesUntil(() => false, 30);
+			Assert.IsType<DB.GUI.Garage.Storage.Chests.ChestsTB>(shown);
+		}
+
+		/// <summary>The garage with the car menu's tool of that tile open.</summary>
+		static void OpenCarTool(string tile)
+		{
+			GarageWithFirstCar();
+			GameRun.Tap(GameRun.Find("UpgradeButton"));
+			GameRun.FramesUntil(() => false, 30);
+			TapTile(tile);
 		}
 	}
 }

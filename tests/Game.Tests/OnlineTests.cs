@@ -39,23 +39,16 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A new local profile is activated as ProfileSelect does (its new save holds no server
-		/// session), after what the start (Initialization) prepares for the save's parse; and a
-		/// connection left from an earlier test has seen its server go.
+		/// A new local profile (its new save holds no server session) activated after the start, as
+		/// ProfileSelect does; and a connection left from an earlier test has seen its server go.
 		/// </summary>
-		static void ActivateNewLocalProfile()
+		static Player.Host ActivateNewLocalProfile()
 		{
 			Pump(() => ServerConnection.serverApi == null || !ServerConnection.serverApi.isConnected, 3);
-			BundleManager.Init();
-			DB.Cars.Car.PreparePaintsAndShaders();
-			string id = Guid.NewGuid().ToString("N");
-			string loaded = null;
-			ProfileMeneger.ActivateProfile(new AuthResult(AuthType.local, "online-" + id, id, "local_player"), (message, param) =>
-			{
-				if (message == "loaded") loaded = param.ToString();
-			});
-			Assert.Equal("success", loaded);
+			Player.Host host = GameRun.AtProfileSelect();
+			GameRun.NewProfile();
 			Assert.False(ConenctionMetaData.isSessionDataAvailable);
+			return host;
 		}
 
 		/// <summary>What the garage's online toolkit does when it opens (OnlineToolkit.PrepareConnection).</summary>
@@ -192,14 +185,17 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// With no server (a port nothing listens on) the garage's online toolkit is refused: the
+		/// connection error popup opens, and its OK takes the toolkit off the garage.
+		/// </summary>
 		[Fact]
-		public void NoServerBreaksTheConnection()
+		public void NoServerShowsTheConnectionErrorAndClosesTheToolkit()
 		{
-			ActivateNewLocalProfile();
+			GarageWithOnline();
 			var states = new List<ConnectionState>();
 			Action<ConnectionState> onState = state => { lock (states) states.Add(state); };
 			ServerConnection.onConenctionStateChanged += onState;
-			// a port nothing listens on
 			TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
 			closed.Start();
 			int port = ((IPEndPoint)closed.LocalEndpoint).Port;
@@ -207,14 +203,19 @@ namespace Game.Tests
 			PointClientAt("127.0.0.1:" + port);
 			try
 			{
-				Connect();
-				Assert.True(Pump(() => ServerConnection.serverApi == null, 3), "a refused connection is dropped");
-				AfterBreak();
+				GameRun.Tap(GameRun.Find("OnlineButton"));
+				Assert.True(FramesUntil(() => GameRun.Find("MessageBox") != null, 5), "the connection error");
+				GameRun.FramesUntil(() => false, 30);
+				Assert.Null(ServerConnection.serverApi);
+				Assert.NotNull(GameRun.Find("Rect OnlineTK"));
+				GameRun.Tap(GameRun.Find("NotificationButtonBlue"));
+				Assert.True(GameRun.FramesUntil(() => GameRun.Find("Rect OnlineTK") == null, 60), "the toolkit closes");
 			}
 			finally
 			{
 				ServerConnection.onConenctionStateChanged -= onState;
 				System.Environment.SetEnvironmentVariable(OnlineServer.AddressVariable, "127.0.0.1:4091");
+				GameRun.ClearScreens();
 			}
 			Assert.Equal(ConnectionState.notConencted, ServerConnection.connectionState);
 			Assert.DoesNotContain(ConnectionState.connected, states);
@@ -444,7 +445,6 @@ namespace Game.Tests
 					Assert.Equal(1, server.WaitingClaims);
 
 					using (Peer peer = new Peer(server.TcpPort))
-					using (UdpClient peerUdp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
 					{
 						peer.BeginSession();
 						// the rival's car: a best time of 20 s (the game's car has no times yet: the server takes 14 s)
@@ -466,51 +466,25 @@ namespace Game.Tests
 						Assert.True(Pump(() => stages.Count > 0), "the race's state snapshots arrive");
 						Assert.Equal((int)DB.Race.RaceState.waitPlayerConnectiong, stages[0]);
 
-						// the rival joins the race server and reads its snapshots
-						var serverInfo = peer.Event("race.raceBeginned")["serverInfo"];
-						var raceServer = new IPEndPoint(IPAddress.Parse((string)serverInfo["address"]), (int)serverInfo["listenPort"]);
-						byte[] authorization = new byte[8];
-						BitConverter.GetBytes(begun.Value.raceData.raceID).CopyTo(authorization, 0);
-						BitConverter.GetBytes((int)peer.UserID).CopyTo(authorization, 4);
-						peerUdp.Client.ReceiveTimeout = 3000;
-						IPEndPoint from = null;
-						peerUdp.Send(RaceRequest.Build(RaceRequestCode.autorization, 0, authorization), raceServer);
-						byte[] credentials = peerUdp.Receive(ref from);
-						Assert.Equal((byte)RaceChunkType.credentials, credentials[0]);
-						int peerClientID = credentials[3] | (credentials[4] << 8);
-						int[] peerWinners = null;
-						Thread reader = new Thread(() =>
+						// the rival joins the race server and drives on its own thread; the game's side
+						// sends a control datagram a frame each, until both have seen the end
+						using (RivalDriver rival = new RivalDriver(peer, 10))
 						{
-							try
+							var controls = new DB.Race.Online.RequestBufferWriter(16);
+							Stopwatch go = null;
+							Assert.True(Pump(() =>
 							{
-								while (peerWinners == null)
-								{
-									byte[] d = peerUdp.Receive(ref from);
-									for (int i = 0; i + 3 < d.Length; i += d[i + 1] | (d[i + 2] << 8))
-										if (d[i] == (byte)RaceChunkType.stateSnapshot && d[i + 3] == (byte)RaceStage.ended)
-											peerWinners = new int[] { d[i + 3 + 6], d[i + 3 + 30] };
-								}
-							}
-							catch (Exception) { }	// the socket closes at the end of the test
-						}) { IsBackground = true };
-						reader.Start();
-
-						// both drive, a control datagram a frame each, until both have seen the end
-						var controls = new DB.Race.Online.RequestBufferWriter(16);
-						Stopwatch go = null;
-						Assert.True(Pump(() =>
-						{
-							int stage = stages[stages.Count - 1];
-							if (stage == (int)DB.Race.RaceState.inProgress && go == null) go = Stopwatch.StartNew();
-							WriteControls(controls, stage, go == null ? 0 : go.Elapsed.TotalSeconds * 10);
-							begun.Value.liveConnection.SendRequest(DB.Race.Online.RequestCode.controllState, controls);
-							peerUdp.Send(RaceRequest.Build(RaceRequestCode.controllState, peerClientID, controls.rawBuffer.AsSpan(0, controls.length).ToArray()), raceServer);
-							return gameWinners != null && peerWinners != null;
-						}, 8), "the race ends for both");
+								int stage = stages[stages.Count - 1];
+								if (stage == (int)DB.Race.RaceState.inProgress && go == null) go = Stopwatch.StartNew();
+								WriteControls(controls, stage, go == null ? 0 : go.Elapsed.TotalSeconds * 10);
+								begun.Value.liveConnection.SendRequest(DB.Race.Online.RequestCode.controllState, controls);
+								return gameWinners != null && rival.winners != null;
+							}, 8), "the race ends for both");
+							Assert.Equal(gameWinners, rival.winners);
+						}
 
 						// both see the same winner: the faster car, the game's player
 						Assert.Equal(new[] { 1, 0 }, gameWinners);
-						Assert.Equal(gameWinners, peerWinners);
 						Assert.True(Pump(() => NetworkPlayer.rating == server.RatingWin), "the new rating reaches the player");
 						Assert.Equal(0, server.GetPlayerSummary(peer.UserID)[0]);
 					}
@@ -524,6 +498,227 @@ namespace Game.Tests
 					DB.Cars.Car.selected = selectedBefore;
 				}
 				Disconnect(server);
+			}
+		}
+
+		/// <summary>The Player's frames, a few milliseconds apart (the server keeps real time), until done() or the time limit.</summary>
+		static bool FramesUntil(Func<bool> done, double seconds)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!done())
+			{
+				if (clock.Elapsed.TotalSeconds > seconds) return false;
+				GameRun.FramesUntil(() => false, 1);
+				Thread.Sleep(3);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// A new game's garage with its first car, the training's windows closed, and the online
+		/// section open as the third ladder step opens it (GloabelTrainingScript).
+		/// </summary>
+		static Player.Host GarageWithOnline()
+		{
+			Player.Host host = ActivateNewLocalProfile();
+			DB.Cars.Car.AddToOwning(new DB.Cars.Car(DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.cobalt", null, -1), null));
+			DB.Environments.OwnerGarage.LoadGarage(null);
+			Assert.True(GameRun.FramesUntil(() => LanteTra.Environment.current is DB.Environments.OwnerGarage && GameRun.Find("OnlineButton") != null, 600));
+			GameRun.FramesUntil(() => false, 60);
+			for (int i = 0; i < 5 && GameRun.Find("ActionButton") != null; i++)
+			{
+				GameRun.Tap(GameRun.Find("ActionButton"));
+				GameRun.FramesUntil(() => false, 60);
+			}
+			DB.Progress.GameProgress.SetFlag(DB.Progress.ProgressFlag.partition_available_online);
+			DB.GUI.Garage.GarageMainMenu.current.EnableAvailableButton();
+			return host;
+		}
+
+		/// <summary>The garage's online button, then frames until the toolkit has connected and shows its menus.</summary>
+		static void OpenOnlineToolkit()
+		{
+			GameRun.Tap(GameRun.Find("OnlineButton"));
+			Assert.True(FramesUntil(() => GameRun.Find("BeginOnlineRaceButton") != null, 10), "the toolkit connects");
+			GameRun.FramesUntil(() => false, 30);
+		}
+
+		/// <summary>
+		/// Back until the online toolkit is closed, as a player leaves it (a restart would leave an
+		/// open toolkit's handlers on the static events).
+		/// </summary>
+		static void LeaveOnlineToolkit(Player.Host host)
+		{
+			for (int i = 0; i < 4 && GameRun.Find("Rect OnlineTK") != null; i++)
+			{
+				host.Back();
+				GameRun.FramesUntil(() => false, 30);
+			}
+		}
+
+		/// <summary>The active GameObjects of that name on the screen, top to bottom, then left to right.</summary>
+		static List<UnityEngine.GameObject> OnScreen(string name)
+		{
+			var found = new List<UnityEngine.GameObject>();
+			foreach (var go in UnityEngine.GameObject.live)
+				if (go.name == name && go.activeInHierarchy && Player.Host.ScreenRect(go) != null) found.Add(go);
+			found.Sort((a, b) =>
+			{
+				UnityEngine.Rect ra = Player.Host.ScreenRect(a).Value, rb = Player.Host.ScreenRect(b).Value;
+				return ra.y != rb.y ? rb.y.CompareTo(ra.y) : ra.x.CompareTo(rb.x);
+			});
+			return found;
+		}
+
+		/// <summary>
+		/// A team slot of the online toolkit opens the team window; the mechanic's (third) "buy"
+		/// opens its hire panel, and a day for 100 gold hires it once the server confirms; the hire
+		/// lapses when the server's day (2 s here) has passed. The organizer's week (500) with the
+		/// gold left opens the gold popup and hires nothing.
+		/// </summary>
+		[Fact]
+		public void HiringAnEmployeeForGoldLastsItsPeriod()
+		{
+			Player.Host host = GarageWithOnline();
+			using (OnlineServer server = StartServer())
+			{
+				try
+				{
+					server.DaySeconds = 2;
+					OpenOnlineToolkit();
+					DB.Progress.PlayerState.AddGold(150 - DB.Progress.PlayerState.gold);
+					GameRun.Tap(OnScreen("TeammateSlot")[0]);
+					GameRun.FramesUntil(() => false, 30);
+					GameRun.Tap(OnScreen("Button")[2]);
+					GameRun.FramesUntil(() => false, 30);
+					GameRun.Tap(OnScreen("BuyButtonGold")[0]);
+					var mechanic = DB.Online.Employee.Get(EmployeeID.mechanic);
+					Assert.True(FramesUntil(() => mechanic.available, 5), "hired");
+					Assert.Equal(50, DB.Progress.PlayerState.gold);
+					Assert.InRange(mechanic.expireTime - ServerConnection.serverTime, 1, 2);
+					Assert.True(FramesUntil(() => !mechanic.available, 4), "the day lapses");
+
+					GameRun.Tap(OnScreen("Button")[4]);
+					GameRun.FramesUntil(() => false, 30);
+					GameRun.Tap(OnScreen("BuyButtonGold")[1]);
+					Assert.True(GameRun.FramesUntil(() => GameRun.Find("NeedMoreGold") != null, 30), "the gold popup");
+					Assert.Equal(50, DB.Progress.PlayerState.gold);
+				}
+				finally
+				{
+					LeaveOnlineToolkit(host);
+				}
+				Disconnect(server);
+			}
+			GameRun.ClearScreens();
+		}
+
+		/// <summary>
+		/// The GUI path: the garage's online button opens the online toolkit, which connects; its
+		/// start button claims a race and opens the lobby; the rival's claim matches it, the lobby
+		/// pushes the online race, and the race's end (the rival, the faster car, wins for both)
+		/// taps back to the garage.
+		/// </summary>
+		[Fact]
+		public void GarageOnlineButtonOpensTheLobbyWhoseRaceEndsBackInTheGarage()
+		{
+			Player.Host host = GarageWithOnline();
+			DB.Events.Race_Ending ended = null;
+			Action<DB.Events.Race_Ending> onEnded = e => ended = e;
+			DB.Events.Manager.onRaceEnded += onEnded;
+			using (OnlineServer server = StartServer(10))
+			using (Peer peer = new Peer(server.TcpPort))
+			{
+				try
+				{
+					OpenOnlineToolkit();
+					GameRun.Tap(GameRun.Find("BeginOnlineRaceButton"));
+					Assert.True(FramesUntil(() => LanteTra.Environment.current is DB.Environments.OnlineLobby, 10), "the claim opens the lobby");
+
+					peer.BeginSession();
+					peer.Call("lobby.join", "{\"carDef\":{\"model\":1,\"stats\":{\"drag\":[12]}},\"player\":{\"name\":\"Rival\"}}");
+					Assert.True(FramesUntil(() => LanteTra.Environment.current is DB.Environments.Races.OnlineDrag, 20), "the match pushes the race");
+					using (RivalDriver rival = new RivalDriver(peer, 10))
+					{
+						Assert.True(FramesUntil(() => ended != null && rival.winners != null, 30), "the race ends for both");
+						Assert.Equal(new[] { 0, 1 }, rival.winners);
+						Assert.False(ended.state.winner);
+					}
+					// the result screens go on by taps on their "tap to continue"
+					for (int i = 0; i < 5 && !(LanteTra.Environment.current is DB.Environments.OwnerGarage); i++)
+					{
+						GameRun.FramesUntil(() => false, 120);
+						host.Tap(640, 60);
+					}
+					Assert.True(GameRun.FramesUntil(() => LanteTra.Environment.current is DB.Environments.OwnerGarage, 60), "back in the garage");
+					Assert.NotNull(GameRun.Find("BeginOnlineRaceButton"));
+				}
+				finally
+				{
+					DB.Events.Manager.onRaceEnded -= onEnded;
+					LeaveOnlineToolkit(host);
+				}
+				Disconnect(server);
+			}
+			GameRun.ClearScreens();
+		}
+
+		/// <summary>
+		/// The rival's race client on a thread of its own: it joins the race server the race event
+		/// names, sends its controls with each snapshot (or 50 ms without one) as the stages go by
+		/// (WriteControls), and keeps the winner flags of the end.
+		/// </summary>
+		sealed class RivalDriver : IDisposable
+		{
+			readonly UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+			volatile bool stop;
+			public volatile int[] winners;
+
+			public RivalDriver(Peer peer, double timeScale)
+			{
+				var beginned = peer.Event("race.raceBeginned");
+				var server = new IPEndPoint(IPAddress.Parse((string)beginned["serverInfo"]["address"]), (int)beginned["serverInfo"]["listenPort"]);
+				byte[] authorization = new byte[8];
+				BitConverter.GetBytes((int)beginned["race"]["id"]).CopyTo(authorization, 0);
+				BitConverter.GetBytes((int)peer.UserID).CopyTo(authorization, 4);
+				udp.Client.ReceiveTimeout = 50;
+				new Thread(() =>
+				{
+					IPEndPoint from = null;
+					int clientID = -1, stage = 0;
+					var controls = new DB.Race.Online.RequestBufferWriter(16);
+					Stopwatch go = null;
+					try
+					{
+						while (!stop && winners == null)
+						{
+							if (clientID < 0) udp.Send(RaceRequest.Build(RaceRequestCode.autorization, 0, authorization), server);
+							else
+							{
+								WriteControls(controls, stage, go == null ? 0 : go.Elapsed.TotalSeconds * timeScale);
+								udp.Send(RaceRequest.Build(RaceRequestCode.controllState, clientID, controls.rawBuffer.AsSpan(0, controls.length).ToArray()), server);
+							}
+							byte[] d;
+							try { d = udp.Receive(ref from); }
+							catch (SocketException) { continue; }	// no datagram within 50 ms
+							for (int i = 0; i + 3 < d.Length; i += d[i + 1] | (d[i + 2] << 8))
+							{
+								if (d[i] == (byte)RaceChunkType.credentials) clientID = d[i + 3] | (d[i + 4] << 8);
+								if (d[i] != (byte)RaceChunkType.stateSnapshot) continue;
+								stage = d[i + 3];
+								if (stage == (int)RaceStage.inProgress && go == null) go = Stopwatch.StartNew();
+								if (stage == (int)RaceStage.ended) winners = new int[] { d[i + 3 + 6], d[i + 3 + 30] };
+							}
+						}
+					}
+					catch (ObjectDisposedException) { }	// disposed at the end of the test
+				}) { IsBackground = true }.Start();
+			}
+
+			public void Dispose()
+			{
+				stop = true;
+				udp.Close();
 			}
 		}
 	}

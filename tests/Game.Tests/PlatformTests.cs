@@ -58,6 +58,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void GooglePlayButtonOnADeviceWithoutTheSaveReachesTheGarageWithTheCloudProgress()
+		{
+			GameRun.AtProfileSelect();
+			// This player's game, its career begun, saved to the cloud from another device.
+			AuthResult auth = new AuthResult(AuthType.none);
+			AuthenticationManager.GooglePlay_Auth(result => auth = result);
+			ProfileMeneger.ActivateProfile(auth, (message, param) => { });
+			DB.Progress.Quests.Quest.GetExisting<DB.Progress.Quests.CareerBegin>()?.Complite();
+			PlayerState.AddSilver(4321, CurrencyStream.unknown_In);
+			int silver = PlayerState.silver;
+			Assert.True(Save(Social_Controller.active, 60, 3, GameProgress.GetProgressSaveData()));
+			System.IO.Directory.Delete(ProfileMeneger.profileDirectory, true);
+			// Another profile was played here since.
+			GameRun.NewProfile();
+			GameRun.AtProfileSelect();
+
+			GameRun.Tap(GameRun.Find("GooglePlaySeriveButton"));
+
+			Assert.True(GameRun.FramesUntil(() => LanteTra.Environment.current is DB.Environments.OwnerGarage, 120));
+			Assert.Equal(silver, PlayerState.silver);
+			// The garage has fully come up: the first-race training's intro dialog is up on it.
+			Assert.True(GameRun.FramesUntil(() => GameRun.Find("ActionButton") != null, 200));
+		}
+
+		[Fact]
 		public void LoadConflictKeepsTheCopyWithTheHigherRevision()
 		{
 			Social_Controller social = SignInWithGooglePlay();
@@ -152,6 +177,30 @@ namespace Game.Tests
 			Assert.Equal(100, winner.Count);
 			Assert.Equal(99.0, winner[98].Value);
 			Assert.Equal(100.0, winner[99].Value);
+		}
+
+		[Fact]
+		public void AnAchievementTheServiceHoldsAsUnlockedIsNotReportedAgain()
+		{
+			SignInWithGooglePlay();
+			DB.Events.Manager.Unlock();
+			// Unlocked earlier (on another device): the service's list has it at 100%.
+			PlayGamesPlatform.Instance.ReportProgress("ACHIEVEMENT_ID_WINNER", 100, null);
+			try
+			{
+				// A profile whose save holds no achievements, as Achivement.Load reads every save.
+				Achivement.Load(new Dictionary<string, object>());
+				Achivement.Init();
+				PlayGamesPlatform.reported.Clear();
+
+				DB.Events.Manager.Race_Ended(null, new DB.Race.ProgressState { winner = true });
+
+				Assert.DoesNotContain(PlayGamesPlatform.reported, r => r.Key == "ACHIEVEMENT_ID_WINNER");
+			}
+			finally
+			{
+				System.IO.File.Delete(LocalStore.PathOf("achievements.json"));
+			}
 		}
 
 		[Fact]

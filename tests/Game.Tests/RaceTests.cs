@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DB.Activty;
 using DB.Progress;
 using DB.Race;
 using UnityEngine;
@@ -7,8 +8,18 @@ using Environment = LanteTra.Environment;
 
 namespace Game.Tests
 {
-	public class RaceTests
+	public class RaceTests : System.IDisposable
 	{
+		/// <summary>
+		/// The game's own restart after each race test: its restart handlers drop the profile's
+		/// selected and owned cars, so none of them stays selected in the next test's new profile.
+		/// </summary>
+		public void Dispose()
+		{
+			LanteTra.Application.PrepareToRestert(null);
+			GameRun.FramesUntil(() => Environment.current is DB.Environments.ProfileSelect, 60);
+		}
+
 		/// <summary>
 		/// A new profile's career race played by taps on the race screen, as a person plays it: the
 		/// dialogs' buttons, the pedal following the heating gauge, the pedal held in the classic start,
@@ -68,6 +79,199 @@ namespace Game.Tests
 			Assert.Superset(new HashSet<RaceState> { RaceState.tireHeating, RaceState.classicStartProcess, RaceState.inProgress, RaceState.script_2, RaceState.script_3 }, seen);
 			// The quest completes on the race's end: the career is begun.
 			Assert.True(GameProgress.GetFlag(ProgressFlag.careerStarted));
+		}
+
+		/// <summary>
+		/// A ladder race as the map's ladder window starts it, played frame by frame on the race
+		/// screen's controls: the start lights run their sequence (shown by the race screen's lamps),
+		/// the lever taps shift up, the nitro taps burn the player's nitro, the bot shifts by itself,
+		/// and the winner is whoever the physics brought over the line first. The end screens pay the
+		/// race once (the step's card too on a win) and the garage follows.
+		/// </summary>
+		[Fact]
+		public void LadderRaceRunsToTheEndScreenAndPaysOnce()
+		{
+			Region region = InGarage();
+			Activity_Ladder ladder = region.ladderActivity;
+			var race = StartLadder(region);
+			var lights = new List<SemophoreState>();
+			var lampsSeen = new HashSet<string>();
+			race.onSephoreChanged += s => lights.Add(s);
+			int playerGear = 0, botGear = 0;
+
+			Play(race, true, () =>
+			{
+				if (race.state == RaceState.inProgress)
+				{
+					playerGear = race.playerControllMember.physic.gearBox.gearIndex;
+					botGear = race.opponentMember.physic.gearBox.gearIndex;
+				}
+				foreach (string lamp in new[] { "ready_1", "ready_2", "ready_3", "go" })
+					if (GameRun.Find("TexturedRect " + lamp) != null)
+						lampsSeen.Add(lamp);
+			});
+
+			Assert.Equal(new[] { SemophoreState.ready_1, SemophoreState.ready_2, SemophoreState.ready_3, SemophoreState.go }, lights);
+			Assert.Equal(4, lampsSeen.Count);
+			ProgressState player = race.playerControllMember.progress, opponent = race.opponentMember.progress;
+			Assert.InRange(player.raceTime, 8f, 30f);
+			Assert.InRange(opponent.raceTime, 8f, 30f);
+			Assert.Equal(player.raceTime < opponent.raceTime, player.winner);
+			Assert.True(playerGear >= 3 && botGear >= 3, playerGear + " " + botGear);
+			Assert.True(race.playerControllMember.physic.engine.nitroNormalCharge < 1f);
+
+			// Paid once: the race's money (and on a win the step's 500 silver card), in the garage's top bar.
+			int silver = player.winner ? ladder.winMoney + 500 : ladder.looseMoney;
+			Assert.Equal(silver, PlayerState.silver);
+			Assert.Equal(player.winner ? ladder.winExpa : ladder.looseExpa, PlayerState.exp);
+			Assert.Equal(player.winner ? 2 : 1, region.ladderActivity.currentStep);
+			GameRun.FramesUntil(() => false, 60);
+			Assert.Equal(silver.ToString("N", DB.GUI.Helpers.numberFormat), TopBarSilver());
+		}
+
+		/// <summary>
+		/// A player who never shifts stays in first gear: the bot wins on the physics, the ladder
+		/// stays on its step and the loss pays the step's loose money and experience.
+		/// </summary>
+		[Fact]
+		public void UnshiftedLadderRaceIsLost()
+		{
+			Region region = InGarage();
+			Activity_Ladder ladder = region.ladderActivity;
+			var race = StartLadder(region);
+			int playerGear = 0;
+
+			Play(race, false, () =>
+			{
+				if (race.state == RaceState.inProgress)
+					playerGear = race.playerControllMember.physic.gearBox.gearIndex;
+			});
+
+			Assert.False(race.playerControllMember.progress.winner);
+			Assert.Equal(1, playerGear);
+			Assert.Same(ladder, region.ladderActivity);
+			Assert.Equal(1, ladder.currentStep);
+			Assert.Equal(ladder.looseMoney, PlayerState.silver);
+			Assert.Equal(ladder.looseExpa, PlayerState.exp);
+		}
+
+		/// <summary>
+		/// Expert start: the launch button let go before green is a false start. The first one is
+		/// forgiven (red lamp, the start runs again), the second ends the race as a loss and the end
+		/// screens follow.
+		/// </summary>
+		[Fact]
+		public void SecondFalseStartLosesTheExpertRace()
+		{
+			Region region = InGarage();
+			Activity_Ladder ladder = region.ladderActivity;
+			ladder.raceDefinition = new RaceDefinition(RaceType.expert_drag, RaceLength.quarter);
+			var race = StartLadder(region);
+			var states = new List<RaceState>();
+			race.onStateChanged += (past, current, handled) => states.Add(current);
+			bool redLamp = false;
+
+			// The heating skipped by its button.
+			Assert.True(GameRun.FramesUntil(() => race.state == RaceState.tireHeating && Named("SkipButton") != null, 300));
+			// (once the loading screen over it has faded)
+			GameRun.FramesUntil(() => false, 20);
+			GameRun.Tap(Named("SkipButton"));
+			for (int falseStarts = 0; falseStarts < 2; falseStarts++)
+			{
+				Assert.True(GameRun.FramesUntil(() => race.state == RaceState.classicStartProcess && race.semophoreState == SemophoreState.waitLaunch, 3000), race.state + " " + race.semophoreState);
+				GameRun.Tap(GameRun.Find("LaunchControl LaunchControl").transform.GetChild(0).gameObject);
+				Assert.Equal(RaceState.folstart, race.state);
+				redLamp |= GameRun.Find("TexturedRect folstart") != null;
+				// The forgiven one: the start runs again after the fade.
+				if (falseStarts == 0)
+					Assert.True(GameRun.FramesUntil(() => race.state == RaceState.classicStartProcess, 150));
+			}
+			Assert.True(GameRun.FramesUntil(() => race.state == RaceState.ended, 150));
+
+			Assert.True(redLamp);
+			Assert.DoesNotContain(RaceState.inProgress, states);
+			Assert.False(race.playerControllMember.progress.winner);
+			Assert.Equal(1, ladder.currentStep);
+			Assert.True(GameRun.FramesUntil(() => GameRun.Find("Rect ResultWindow") != null, 300));
+		}
+
+		static Player.Host host;
+
+		/// <summary>A new game with a first car, in the garage, where the map's ladder window starts its race.</summary>
+		static Region InGarage()
+		{
+			host = GameRun.AtProfileSelect();
+			GameRun.ActivateProfile(System.Guid.NewGuid().ToString("N"));
+			var car = new DB.Cars.Car(DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.nissan240", null, -1), Environment.current);
+			DB.Cars.Car.AddToOwning(car);
+			car.Remove();
+			DB.Environments.OwnerGarage.LoadGarage(null);
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage, 60));
+			return Region.Get(0);
+		}
+
+		/// <summary>The ladder window's start action (boosters none): the race environment is pushed over the garage.</summary>
+		static DB.Race.Drag.Drag_Base StartLadder(Region region)
+		{
+			region.StartLadderAcivity(region.ladderActivity, new DB.Boosters.Booster[2]);
+			var race = DB.Race.Race.currentRace as DB.Race.Drag.Drag_Base;
+			Assert.NotNull(race);
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.Race, 30));
+			return race;
+		}
+
+		/// <summary>
+		/// Plays the race by taps on its screen until the garage is back: the pedal follows the
+		/// heating gauge and is held in the classic start; in the race the lever is tapped at each
+		/// best shifting point (when shift) and nitro every few frames; the end screens are tapped on.
+		/// </summary>
+		static void Play(DB.Race.Drag.Drag_Base race, bool shift, System.Action eachFrame)
+		{
+			Vector2 pedalAt = Vector2.zero;
+			for (int i = 0; i < 6000 && !(Environment.current is DB.Environments.OwnerGarage); i++)
+			{
+				eachFrame?.Invoke();
+				GameObject pedal = GameRun.Find("ThrottleControl ThrottleControl");
+				GameObject lever = GameRun.Find("GearboxController_big_2 gearbox_controller_big");
+				GameObject nitro = GameRun.Find("NitroController Nitro controller");
+				var heatingGUI = DB.GUI.Race.Heating.TireHeating.current;
+				if (heatingGUI != null)
+					pedalAt = Center(heatingGUI.throttle);
+				if (race.state == RaceState.tireHeating && pedal != null && heatingGUI != null
+					&& (heatingGUI.throttle.throttle > 0.5f) != (race.heating.currentRatio < race.heating.optimalRation))
+					host.Tap(pedalAt.x, pedalAt.y);
+				else if (race.state == RaceState.classicStartProcess && pedal != null && race.playerControllMember.physic.control.throttle < 0.5f)
+					host.Tap(pedalAt.x, pedalAt.y);
+				else if (race.state == RaceState.inProgress && shift && lever != null && race.playerControllMember.physic.gearBox.shiftingPhase == DB.Physic.Car.ShiftingState.best)
+				{
+					Rect handle = Player.Host.ScreenRect(lever.transform.GetChild(0).gameObject).Value;
+					host.Tap(handle.center.x, Player.Host.ScreenHeight / 5);
+				}
+				else if (race.state == RaceState.inProgress && nitro != null && i % 3 == 0)
+					GameRun.Tap(nitro.transform.GetChild(0).gameObject);
+				else if (race.state == RaceState.ended && GameRun.Find("ButtonNext") != null)
+					GameRun.Tap(GameRun.Find("ButtonNext"));
+				else if (race.state == RaceState.ended && i % 30 == 0)
+					host.Tap(Player.Host.ScreenWidth / 2, 100);
+				else
+					host.Frame();
+			}
+			Assert.IsType<DB.Environments.OwnerGarage>(Environment.current);
+		}
+
+		static GameObject Named(string prefix)
+		{
+			foreach (var go in GameObject.live)
+				if (go.name.StartsWith(prefix) && go.activeInHierarchy)
+					return go;
+			return null;
+		}
+
+		static string TopBarSilver()
+		{
+			string text = null;
+			Environment.current.gui.rootNode.EachChildren(e => { if (e is LanteTra.UI.Label l && e.name == "silver" && e.realVisible) text = l.text; }, true);
+			return text;
 		}
 
 		/// <summary>The middle of a laid out element in screen pixels (origin bottom-left).</summary>

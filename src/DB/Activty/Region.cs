@@ -23,6 +23,7 @@ namespace DB.Activty
         #region Static: the list of regions
         static Region[] regions = new Region[0];
         static Dictionary<string, object> loadedData;
+        static bool activitiesReady;
         static int _regionsOpened = 1;
 
         /// <summary>
@@ -53,41 +54,52 @@ namespace DB.Activty
         }
 
         /// <summary>
-        /// Keeps the saved region data; InitRegions applies it once the regions are built.
+        /// Builds the regions (their definitions are read in the constructors) with their ladder
+        /// and boss steps from the saved data: the quests' Init, which runs before InitRegions,
+        /// reads them (GloabelTrainingScript asks whether region 0's ladder and boss are done).
         /// </summary>
         public static void Load(Dictionary<string, object> json)
         {
             loadedData = json;
+            activitiesReady = false;
             _regionsOpened = Mathf.Max(1, json.GetInt("opened", 1));
             currentRegion = json.GetInt("current", 0);
-        }
 
-        /// <summary>
-        /// Builds the regions (their definitions are read in the constructors), then restores each
-        /// one's progress from the loaded save, or starts it fresh.
-        /// </summary>
-        public static void InitRegions()
-        {
             regions = new Region[4];
             regions[0] = new Region_A();
             regions[3] = new Region_D();
+            foreach (Region region in regions)
+                if (region != null)
+                    region.InitSteps(SavedState(region));
+        }
 
+        static Dictionary<string, object> SavedState(Region region)
+        {
             Dictionary<string, object> states = loadedData != null ? loadedData.GetJSON("list", 4) : new Dictionary<string, object>(4);
+            return states.GetJSON(region.id.ToString(), -1);
+        }
+
+        /// <summary>
+        /// Restores each region's random and event activities from the loaded save, or draws them
+        /// fresh; after the quests' Init, so their listeners may shape the new ones.
+        /// </summary>
+        public static void InitRegions()
+        {
             foreach (Region region in regions)
             {
                 if (region == null)
                     continue;
-                Dictionary<string, object> state = states.GetJSON(region.id.ToString(), -1);
-                region.InitActivities(state);
+                region.InitActivities(SavedState(region));
             }
+            activitiesReady = true;
             if (currentRegion >= _regionsOpened || Get(currentRegion) == null)
                 currentRegion = 0;
         }
 
         public static void Save(StringBuilder data)
         {
-            // Before InitRegions has built the regions, the loaded data is written back unchanged.
-            if (regions.Length == 0 && loadedData != null)
+            // Before InitRegions has drawn the activities, the loaded data is written back unchanged.
+            if (!activitiesReady && loadedData != null)
             {
                 data.Append(LanteTra.DataProcess.Json.Encode(loadedData));
                 return;
@@ -353,14 +365,17 @@ namespace DB.Activty
         #endregion
 
         #region Activities
-        void InitActivities(Dictionary<string, object> state)
+        void InitSteps(Dictionary<string, object> state)
         {
             ladderStep = state != null ? Mathf.Clamp(state.GetInt("ladder", 0), 0, ladderSteps.Length) : 0;
             bossStep = state != null ? Mathf.Clamp(state.GetInt("boss", 0), 0, bosses.Length) : 0;
 
             _ladderActivity = CreateLadderActivity(ladderStep);
             _bossActivity = CreateBossActivity(bossStep);
+        }
 
+        void InitActivities(Dictionary<string, object> state)
+        {
             _randomActivities = new Activity_Random[randomActivityPositions.Length];
             List<object> randomState = state != null ? state.GetArray("random", -1) : null;
             for (int i = 0; i < _randomActivities.Length; i++)

@@ -681,6 +681,9 @@ namespace DB.Cars
             List<object> items = data.GetArray("own_list", 10);
 
             playerCars = new List<Car>(50);
+            // The selected car is one of the loaded profile's cars (none when it has none), not
+            // one of a profile loaded before.
+            selected = null;
             for (int i = 0; i < items.Count; i ++)
             {
                 Dictionary<string, object> jsonCar = items.GetJSON(i);

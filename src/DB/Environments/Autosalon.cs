@@ -11,9 +11,9 @@ namespace DB.Environments
     /// <summary>
     /// The car dealer: the cars on sale (Resources "autosalon/cars": a "cars" list of {"model",
     /// "class", "rating", "car" (instance definition path) and one price, "silver", "gold" or
-    /// "store"}), shown one at a time in the showroom. Buying takes the price from the player's
-    /// silver or gold and adds the car to the player's cars under the name given; store cars are
-    /// bought through the store only. Back returns to the garage.
+    /// "store"}), shown one at a time in the showroom. The buy window takes the price from the
+    /// player's silver or gold, then the car joins the player's cars under the name given; store
+    /// cars are bought through the store only. Back returns to the garage.
     /// </summary>
     public class Autosalon : LanteTra.Environment
     {
@@ -26,6 +26,8 @@ namespace DB.Environments
         public Autosalon()
         {
             Atlas.LockTemporary("texture/gui/atlas/autosalon/", "autosalon");
+            // The car slots' pictures (CarSlot: slot.icon.[model]).
+            BundleManager.LoadBundle("textures/gui/bmp_autosalon", "bmp_autosalon");
             LoadDealerCars();
             cameraController = new DB.GUI.Cameras.ShowRoom();
             gui = salonGUI = new DB.GUI.Controllers.Autosalon(this);
@@ -64,6 +66,14 @@ namespace DB.Environments
         public override void Activation()
         {
             base.Activation();
+            // The showroom has no scene to load: it is ready once active, and the loading cover
+            // goes (once; a return from another screen finds it gone).
+            if (salonGUI.preloader != null)
+            {
+                salonGUI.preloader.Remove();
+                salonGUI.preloader = null;
+                salonGUI.ShowroomReady();
+            }
             if (currentData == null)
                 salonGUI.ShowClassSwitcher();
         }
@@ -99,32 +109,21 @@ namespace DB.Environments
         }
 
         /// <summary>
-        /// Buys the car shown: its silver or gold price is taken and the car joins the player's
-        /// cars named carName. Without enough money, or for a store car, nothing is bought.
+        /// Buys the car shown, once its buy window has taken its silver or gold price
+        /// (BuyWindow.BuyAction passes the name only after payment): the car joins the player's
+        /// cars named carName, selected, and the garage comes back with it. A store car is
+        /// bought through the store only; an owned model is not bought twice.
         /// </summary>
         public void BuyCar(string carName)
         {
-            if (currentCar == null || currentData == null)
+            if (currentCar == null || currentData == null || Car.IsOwned(currentData.model))
                 return;
-            CarPrice price = currentData.carPrice;
-            switch (price.type)
-            {
-                case PriceType.silver:
-                    if (PlayerState.silver < price.priceValue)
-                        return;
-                    PlayerState.AddSilver(-price.priceValue, CurrencyStream.unknown_Out);
-                    break;
-                case PriceType.gold:
-                    if (PlayerState.gold < price.priceValue)
-                        return;
-                    PlayerState.AddGold(-price.priceValue);
-                    break;
-                default:
-                    return;
-            }
+            if (currentData.carPrice.type != PriceType.silver && currentData.carPrice.type != PriceType.gold)
+                return;
             if (!string.IsNullOrEmpty(carName))
                 currentCar.name = carName;
             Car.AddToOwning(currentCar);
+            LanteTra.Environment.PopEnvironment();
         }
 
         public override void Remove()
@@ -136,6 +135,7 @@ namespace DB.Environments
                 currentCar = null;
             }
             Atlas.UnlockTemporary("autosalon");
+            BundleManager.UnloadBundle("bmp_autosalon");
         }
     }
 }

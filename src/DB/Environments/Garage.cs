@@ -36,6 +36,16 @@ namespace DB.Environments
             // The garage location is loaded before the garage is built (OwnerGarage.LoadGarage).
             if (BundleManager.BundleExists("playerGarage"))
                 BundleManager.GetBundle("playerGarage", SetScene);
+            DB.Events.Manager.onCarAdded += CarAdded;
+        }
+
+        /// <summary>
+        /// A car that joins the player's cars while the garage is up (a chest's or a quest's car)
+        /// gets its body at once: the cars menu settles it for its thumbnail.
+        /// </summary>
+        void CarAdded(DB.Events.Cars_AddToOwn evnt)
+        {
+            ConnectPhysic(evnt.car);
         }
 
         /// <summary>
@@ -81,6 +91,7 @@ namespace DB.Environments
         public override void Remove()
         {
             base.Remove();
+            DB.Events.Manager.onCarAdded -= CarAdded;
             if (current == this)
                 current = null;
         }

@@ -61,6 +61,8 @@ namespace DB.Environments
         public Preloader preloader;
 
         float timeDeley;
+        // The delayed start; a race taken down before it fires stops it.
+        Timer startTimer;
 
         public Race(DB.Race.Race race) : base()
 		{
@@ -145,7 +147,7 @@ namespace DB.Environments
                 StartRaceAction();
             }
             else {
-                new Timer(maxTime - dTime, StartRaceAction, "Race.EveryResourcesLoaded");
+                startTimer = new Timer(maxTime - dTime, StartRaceAction, "Race.EveryResourcesLoaded");
             }
         }
 
@@ -281,6 +283,12 @@ namespace DB.Environments
             // The temporary atlas is unlocked and the race torn down only after base removal. The
             // atomic progress transaction ends after all of that.
             base.Remove();
+
+            if (startTimer != null)
+                startTimer.Remove();
+            // A race taken down while its end screens still run leaves no reward step queued for
+            // the next race's end screens.
+            DB.Activty.RewardAction.DesableRewards();
 
 			LanteTra.UI.Atlas.UnlockTemporary("race");
 

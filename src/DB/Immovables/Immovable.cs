@@ -15,6 +15,7 @@ namespace DB.Immovables
 		public const int _Count = 5;
 
 		public static Immovable[] list;
+		static bool updateRegistered;
 		public static void Load(Dictionary<string, object> root)
 		{
 			list = new Immovable[_Count] {
@@ -31,6 +32,11 @@ namespace DB.Immovables
 			{
 				list[i].ParceJSON(state.GetJSON(i));
 			}
+			// The progress loads on every profile start; the buildings' timer is registered once
+			// and works on whichever list is loaded.
+			if (updateRegistered)
+				return;
+			updateRegistered = true;
 			// The update body runs at most once per change of localTime, not every frame.
 			int lastTime = LanteTra.Application.localTime;
 			var upObj = new UpdatableObject((float dT) =>

@@ -348,6 +348,9 @@ namespace DB.Progress
                 var routuletData = PrepareToParseJSON(json, "roulette");
                 RouletteDataManager.Load(routuletData);
 
+                var immovablesData = PrepareToParseJSON(json, "immovables");
+                DB.Immovables.Immovable.Load(immovablesData);
+
                 var resourcesData = PrepareToParseJSON(json, "resources");
                 
                 Resource.Load(resourcesData);
@@ -703,6 +706,9 @@ namespace DB.Progress
 
                 data.Append("\n,\"roulette\":");
                 RouletteDataManager.Save(data);
+
+                data.Append("\n,\"immovables\":");
+                DB.Immovables.Immovable.Save(data);
 
                 data.Append("\n,\"resources\":");
                 Resource.Save(data);

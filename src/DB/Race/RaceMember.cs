@@ -52,12 +52,14 @@ namespace DB.Race
 
 
         /// <summary>
-        /// Prepare must run before Remove, because cbRenderer is created only there.
+        /// cbRenderer is created only in Prepare: a race taken down while still loading (before
+        /// Race.Init) has none to remove.
         /// </summary>
         public void Remove()
         {
             car.Remove();
-            cbRenderer.Remove();
+            if (cbRenderer != null)
+                cbRenderer.Remove();
             race = null;
         }
 

@@ -93,6 +93,10 @@ namespace LanteTra.Net
 
         public static string GetBestStaticServer()
         {
+            // Until a server's config names the static servers there is none: the asset request
+            // then fails as a download that cannot be made (and is reported), not here.
+            if (_staticServers == null || _staticServers.Length == 0)
+                return string.Empty;
             return _staticServers[UnityEngine.Random.Range(0, _staticServers.Length)];
         }
 

@@ -29,7 +29,8 @@ namespace UnityEngine.XR.ARFoundation
 
     /// <summary>
     /// The AR subsystems. The state moves as a session runs (see <see cref="ARSession"/>):
-    /// CheckingAvailability, then Ready (or Unsupported when the device has no AR), then
+    /// CheckingAvailability, then Ready (or Unsupported: this machine has no AR device, unless a test
+    /// says it has one), then
     /// SessionInitializing; there is no camera feed, so tracking (SessionTracking) starts only once
     /// the device has been given a plane. Planes are given to the device by tests through
     /// <see cref="AddPlane"/>, <see cref="UpdatePlane"/> and <see cref="RemovePlane"/>.
@@ -40,8 +41,8 @@ namespace UnityEngine.XR.ARFoundation
         private static ulong nextPlaneId = 1;
         private static bool running;
 
-        /// <summary>Whether the device supports AR; a test may say it does not.</summary>
-        internal static bool deviceSupported = true;
+        /// <summary>Whether the device supports AR: this machine has no AR device; a test may give it one.</summary>
+        internal static bool deviceSupported = false;
         /// <summary>The planes the device currently sees.</summary>
         internal static readonly Dictionary<TrackableId, BoundedPlane> planes = new Dictionary<TrackableId, BoundedPlane>();
         /// <summary>Bumped whenever the planes change, so plane managers know to look again.</summary>
@@ -141,7 +142,7 @@ namespace UnityEngine.XR.ARFoundation
             planes.Clear();
             planesVersion++;
             running = false;
-            deviceSupported = true;
+            deviceSupported = false;
             state = ARSystemState.None;
         }
         #endregion

@@ -1,4 +1,4 @@
-// Stand-in for the Unity Ads SDK (UnityEngine.Advertisements): a rewarded video "plays" at once, with no picture and nothing fetched, and ends as watched.
+// Stand-in for the Unity Ads SDK (UnityEngine.Advertisements): a rewarded video "plays" at once, with no picture and nothing fetched, and ends as the host setting UNITY_ADS_RESULT says (watched by default).
 using System;
 using System.Collections.Generic;
 
@@ -21,8 +21,11 @@ namespace UnityEngine.Advertisements
     {
         /// <summary>Placements shown, in order, for tests to read.</summary>
         internal static readonly List<string> shown = new List<string>();
-        /// <summary>How the next videos end: watched unless a test says skipped or failed.</summary>
-        internal static ShowResult nextResult = ShowResult.Finished;
+        /// <summary>
+        /// How the next videos end: as the host setting UNITY_ADS_RESULT names it (Finished, Skipped
+        /// or Failed; watched when unset), or as a test sets it.
+        /// </summary>
+        internal static ShowResult nextResult = ResultOfHostSetting();
         /// <summary>Whether a video is there to show; a test may take it away.</summary>
         internal static bool videoAvailable = true;
 
@@ -72,8 +75,20 @@ namespace UnityEngine.Advertisements
             isShowing = true;
             shown.Add(placementId ?? "defaultVideo");
             isShowing = false;
+            Console.WriteLine(" [Ads] video " + (placementId ?? "defaultVideo") + ": " + nextResult);
             if (callback != null)
                 callback(nextResult);
+        }
+
+        static ShowResult ResultOfHostSetting()
+        {
+            string setting = System.Environment.GetEnvironmentVariable("UNITY_ADS_RESULT");
+            if (string.IsNullOrEmpty(setting))
+                return ShowResult.Finished;
+            ShowResult result;
+            if (!Enum.TryParse(setting, true, out result))
+                throw new ArgumentException("UNITY_ADS_RESULT must be Finished, Skipped or Failed, not " + setting);
+            return result;
         }
     }
 }

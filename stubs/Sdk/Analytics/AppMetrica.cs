@@ -1,6 +1,9 @@
 // Stand-in for Yandex AppMetrica's Unity plugin (AppMetrica, IYandexAppMetrica): records what the game reports, sends nothing.
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
 
 public interface IYandexAppMetrica
 {
@@ -33,7 +36,7 @@ public class AppMetrica : IYandexAppMetrica
 
     public void ReportEvent(string message)
     {
-        recorded.Add(new KeyValuePair<string, object>("event", new KeyValuePair<string, IDictionary<string, object>>(message, null)));
+        Record("event", new KeyValuePair<string, IDictionary<string, object>>(message, null), message);
     }
 
     public void ReportEvent(string message, Hashtable parameters)
@@ -48,24 +51,55 @@ public class AppMetrica : IYandexAppMetrica
     public void ReportEvent(string message, IDictionary<string, object> parameters)
     {
         Dictionary<string, object> copy = parameters == null ? null : new Dictionary<string, object>(parameters);
-        recorded.Add(new KeyValuePair<string, object>("event", new KeyValuePair<string, IDictionary<string, object>>(message, copy)));
+        Record("event", new KeyValuePair<string, IDictionary<string, object>>(message, copy), message + " " + Describe(copy));
     }
 
     public void ReportError(string condition, string stackTrace)
     {
-        recorded.Add(new KeyValuePair<string, object>("error", new KeyValuePair<string, string>(condition, stackTrace)));
+        Record("error", new KeyValuePair<string, string>(condition, stackTrace), condition);
     }
 
     public void ReportRevenue(YandexAppMetricaRevenue revenue)
     {
-        recorded.Add(new KeyValuePair<string, object>("revenue", revenue));
+        Record("revenue", revenue, revenue.ProductID + " " + revenue.Price.ToString(CultureInfo.InvariantCulture) + " " + revenue.Currency);
     }
 
     public void ReportUserProfile(YandexAppMetricaUserProfile profile)
     {
-        recorded.Add(new KeyValuePair<string, object>("profile", profile));
+        var line = new StringBuilder();
         foreach (YandexAppMetricaUserProfileUpdate update in profile.updates)
+        {
             profileAttributes[update.key] = update.value;
+            line.Append(line.Length == 0 ? "" : " ").Append(update.key).Append('=').Append(Describe(update.value));
+        }
+        Record("profile", profile, line.ToString());
+    }
+
+    /// <summary>
+    /// Keeps the report in memory and appends it as a line ("kind text") to
+    /// persistentDataPath/AppMetrica/reported.log, this machine's record of what would have been sent.
+    /// </summary>
+    private static void Record(string kind, object data, string text)
+    {
+        recorded.Add(new KeyValuePair<string, object>(kind, data));
+        string folder = Path.Combine(UnityEngine.Application.persistentDataPath, "AppMetrica");
+        Directory.CreateDirectory(folder);
+        File.AppendAllText(Path.Combine(folder, "reported.log"), kind + " " + text.Replace('\n', ' ') + "\n");
+    }
+
+    /// <summary>A value as one line: nested tables as {key:value,...}.</summary>
+    private static string Describe(object value)
+    {
+        if (value == null)
+            return "null";
+        if (value is IDictionary table)
+        {
+            var text = new StringBuilder("{");
+            foreach (DictionaryEntry entry in table)
+                text.Append(text.Length == 1 ? "" : ",").Append(entry.Key).Append(':').Append(Describe(entry.Value));
+            return text.Append('}').ToString();
+        }
+        return System.Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 }
 

@@ -249,6 +249,7 @@ namespace GooglePlayGames
                 completedCallback(SavedGameRequestStatus.AuthenticationError, null);
                 return;
             }
+            PlayGamesPlatform.Log("saved game " + local.Filename + " read: " + local.data.Length + " bytes, description " + local.Description);
             completedCallback(SavedGameRequestStatus.Success, (byte[])local.data.Clone());
         }
 
@@ -278,6 +279,7 @@ namespace GooglePlayGames
                 // Opened before someone else's commit: kept as the unmerged copy.
                 Write(local.Filename, Conflict, local.version, description, played, updatedBinaryData);
             local.IsOpen = false;
+            PlayGamesPlatform.Log("saved game " + local.Filename + " committed: " + updatedBinaryData.Length + " bytes, description " + description);
             Metadata written = local.version == currentVersion ? Read(local.Filename, Current) : Read(local.Filename, Conflict);
             written.IsOpen = false;
             callback(SavedGameRequestStatus.Success, written);

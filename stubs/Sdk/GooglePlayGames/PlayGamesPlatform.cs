@@ -123,6 +123,7 @@ namespace GooglePlayGames
                 return;
             }
             reported.Add(new KeyValuePair<string, double>(achievementID, progress));
+            Log("achievement " + achievementID + " progress " + progress.ToString(CultureInfo.InvariantCulture) + "%");
             Dictionary<string, string> map = LocalStore.ReadMap(AchievementsFile);
             double current = ParsePercent(map, achievementID);
             double value = Math.Max(current, Math.Max(0.0, Math.Min(100.0, progress)));

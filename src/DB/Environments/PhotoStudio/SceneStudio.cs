@@ -243,6 +243,8 @@ namespace DB.Environments.PhotoStudio
         {
             base.Remove();            
             environment.RemoveScene(true);
+            // The holder was made by this studio: it goes with it (its cars are already removed).
+            UnityEngine.Object.Destroy(areaHolder);
 
         }
     }

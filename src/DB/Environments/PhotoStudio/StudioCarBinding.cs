@@ -172,6 +172,8 @@ namespace DB.Environments.PhotoStudio
             {
                 bindedARPlane.updated -= ARPlane_Updated;
             }
+            // The holder was made by this binding: it goes with its car.
+            UnityEngine.Object.Destroy(carHolder);
         }
 
         internal void CreateCubemapRenderer()

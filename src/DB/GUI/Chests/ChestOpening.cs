@@ -52,6 +52,8 @@ namespace DB.GUI.Chests
 
 			cardAtlas = Atlas.LockTemporary ("texture/gui/atlas/cards/", "cards");
 			BundleManager.LoadBundle ("textures/gui/bmp_icons_big", "icon_big");
+			// The cards' icons (SmallCard.SetIcon), wherever the chest is opened from.
+			BundleManager.LoadBundle ("textures/gui/bmp_icons_small", "icon_small");
 
 			currentEnvironment = Environment.current;
 			// Popped in Remove. Each opening must reach Remove, or this escape action stays on the
@@ -297,6 +299,7 @@ namespace DB.GUI.Chests
 			Atlas.UnlockTemporary ("cards");
 
 			BundleManager.UnloadBundle ("icon_big");
+			BundleManager.UnloadBundle ("icon_small");
 
 			currentEnvironment.PopEscapeAction ();
 

@@ -147,6 +147,19 @@ namespace DB.GUI.Controllers
             }
         }
 
+        /// <summary>
+        /// The garage's screen goes with its menus: the open one and those under it are removed
+        /// too, so none stays subscribed to the game's events (the storage's chests menu to the
+        /// chest slots).
+        /// </summary>
+        public override void Remove()
+        {
+            base.Remove();
+            correntToolkit.Remove();
+            while (toolkitStack.Count > 0)
+                toolkitStack.Pop().Remove();
+        }
+
         public void ClearToolkitStack(Action onComplited = null)
         {
             if (toolkitStack.Count == 0) return;

@@ -47,11 +47,12 @@ namespace DB.GUI.Garage
 		void CreateTile(int index, string titleKey, string fallback, Action open)
 		{
 			const int perRow = 3;
-			Rect tile = new Rect()
+			// Drawn in its colour (a plain Rect draws nothing), so `tree` shows where to tap.
+			TexturedRect tile = new TexturedRect()
 				.SetName(titleKey)
 				.Style("width:0.4sh;height:0.25sh;color:#16171be6;")
 				.OnTap((s, e) => open())
-				.AppendTo(container) as Rect;
+				.AppendTo(container) as TexturedRect;
 			tile.center = new ScreenHeight((index % perRow - (perRow - 1) / 2f) * 0.45f);
 			tile.top = new ScreenHeight(0.22f + (index / perRow) * 0.3f);
 			new Label(new ScreenHeight(0.045f), Font.TextAlign.center, Font.TextVAlign.middle)

@@ -42,7 +42,8 @@ namespace DB.GUI.Garage
 
 		Rect CreateTile(int index, int count, string titleKey, string fallback, Action open)
 		{
-			Rect tile = new Rect()
+			// Drawn in its colour (a plain Rect draws nothing), so `tree` shows where to tap.
+			Rect tile = new TexturedRect()
 				.SetName(titleKey)
 				.Style("width:0.4sh;height:0.4sh;middle:0px;color:#16171be6;")
 				.OnTap((s, e) => open())

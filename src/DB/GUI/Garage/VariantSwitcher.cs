@@ -117,7 +117,8 @@ namespace DB.GUI.Garage
 			for (int i = 0; i < ids.Count; i++)
 			{
 				int index = i;
-				Rect tile = new Rect()
+				// Drawn in its colour (a plain Rect draws nothing), so `tree` shows where to tap.
+				Rect tile = new TexturedRect()
 					.SetName("variant_" + ids[i])
 					.Style("width:0.13sh;height:0.13sh;middle:0px;")
 					.OnTap((s, e) => Tapped(index))

@@ -1,4 +1,5 @@
 using DB.Physic.Car;
+using DB.Race;
 using DB.Race.Drag;
 using LanteTra.UI;
 
@@ -12,7 +13,8 @@ namespace DB.GUI.Race
     /// The start shows the launch button (expert, rollon) or, in the classic start, the gas pedal
     /// that revs the engine in neutral before green (the launch is rated by the revs at green, and
     /// the car rocks with the throttle); the race shows the lever and nitro; a false start hides
-    /// everything.
+    /// everything. Above them the start lights follow the race's semaphore (three ambers, green, red
+    /// for a false start), and in the race the gap to the opponent is shown (ProgressDefference).
     /// </summary>
     public class RaceProcess_Drag
     {
@@ -22,6 +24,10 @@ namespace DB.GUI.Race
         readonly NitroController nitro;
         readonly LaunchControl launch;
         readonly ThrottleControl pedal;
+        readonly ProgressDefference gap;
+        readonly Rect semaphore;
+        readonly TexturedRect[] lamps;
+        static readonly SemophoreState[] lampStates = { SemophoreState.ready_1, SemophoreState.ready_2, SemophoreState.ready_3, SemophoreState.go, SemophoreState.folstart };
 
         public RaceProcess_Drag(Drag_Base race)
         {
@@ -41,9 +47,48 @@ namespace DB.GUI.Race
             else
                 pedal = new ThrottleControl(PedalChanged, holder);
 
+            gap = new ProgressDefference(race, holder);
+
+            semaphore = new Rect()
+                .Style("width:0.3sh;height:0.07sh;center:0px;top:0.14sh;")
+                .SetName("Semaphore")
+                .AppendTo(holder) as Rect;
+            string[] colors = { "#fb0", "#fb0", "#fb0", "#2f2", "#f22" };
+            lamps = new TexturedRect[lampStates.Length];
+            for (int i = 0; i < lamps.Length; i++)
+            {
+                lamps[i] = new TexturedRect()
+                    .Style("width:0.05sh;height:0.05sh;top:0.01sh;left:" + (0.01f + i * 0.058f).ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;color:" + colors[i] + ";")
+                    .SetName(lampStates[i].ToString())
+                    .AppendTo(semaphore) as TexturedRect;
+            }
+            race.onSephoreChanged += ShowSemaphore;
+            ShowSemaphore(race.semophoreState);
+
             HideGeatbox();
             HideNitro();
             HideLaunch();
+        }
+
+        /// <summary>
+        /// The lamps lit for the lights' state: the ambers one by one up to green (the ambers go
+        /// out on green), the red one on a false start; none while the cars stage.
+        /// </summary>
+        void ShowSemaphore(SemophoreState state)
+        {
+            if (removed)
+                return;
+            for (int i = 0; i < lamps.Length; i++)
+            {
+                SemophoreState lamp = lampStates[i];
+                bool lit = lamp == SemophoreState.go || lamp == SemophoreState.folstart
+                    ? state == lamp
+                    : state >= lamp && state <= SemophoreState.ready_3;
+                if (lit)
+                    lamps[i].Show();
+                else
+                    lamps[i].Hide();
+            }
         }
 
         /// <summary>
@@ -97,6 +142,7 @@ namespace DB.GUI.Race
             if (removed)
                 return;
             nitro.Reset();
+            gap.Reset();
             if (launch != null)
                 launch.Reset();
             SwitchToFalseStart();
@@ -143,6 +189,7 @@ namespace DB.GUI.Race
             if (removed)
                 return;
             removed = true;
+            race.onSephoreChanged -= ShowSemaphore;
             holder.Remove();
         }
     }

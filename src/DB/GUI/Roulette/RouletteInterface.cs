@@ -64,7 +64,10 @@ namespace DB.GUI.Roulette
 
 			// Stop line for the motor: half the screen aspect ratio, shifted back by the holder's
 			// left pixel correction so it lines up with the holder's own coordinates.
-			float iR_R = LanteTra.UI.GUI.aspectRation / 2f - holder.pixelSizeCorrect.left;
+			// The slots' positions are in screen heights; the correction is kept in its own unit.
+			StyleRect correction = holder.pixelSizeCorrect;
+			float correctionLeft = correction.unitType == SUnit.pixel ? correction.left / LanteTra.UI.GUI.screenHeight : correction.left;
+			float iR_R = LanteTra.UI.GUI.aspectRation / 2f - correctionLeft;
 
 			// HideAllPanel runs when a spin starts and WaitingAccept when the strip settles on the
 			// prize.

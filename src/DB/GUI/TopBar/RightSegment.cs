@@ -151,6 +151,11 @@ namespace DB.GUI.TopBar
 
 			
 			}
+			else
+			{
+				// Hidden (another screen over this one): set directly, as the fuel segment does.
+				SetSilver(PlayerState.silver);
+			}
 			lastSilver = PlayerState.silver;
 		}
 
@@ -190,6 +195,10 @@ namespace DB.GUI.TopBar
 					goldLabel.Animate(0.2f, new LanteTra.UI.Animations.Color(new Color(1.0f, 1.0f, 1.0f)));
 				}
 	
+			}
+			else
+			{
+				SetGold(PlayerState.gold);
 			}
 			lastGold = PlayerState.gold;
 		}

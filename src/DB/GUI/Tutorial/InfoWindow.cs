@@ -33,6 +33,8 @@ namespace DB.GUI.Tutorial
 		{
 			SetName("InfoWindow");
 			Style("width:0.7sh;height:0.1sh;z-index:160;color:#101418e6;");
+			// Like the tutorial's action icons it only points: taps pass through it to what lies under it.
+			IgnoreEvents(true);
 
 			label = new Label(fontSize.sh(), LanteTra.UI.Font.TextAlign.center, LanteTra.UI.Font.TextVAlign.middle)
 				.SetMultyline(true)

@@ -61,6 +61,16 @@ namespace DB.PremiumShop.Actions
 			this.sale = sale;
 		}
 
+		/// <summary>
+		/// The old offers' form: a premium shop offer at full price, bought once (removed after
+		/// the purchase) or any number of times.
+		/// </summary>
+		public ShopAction(ShopActionID id, bool temporal, bool removeAfterBuy)
+			: this(id, ShopActionCollection.premium_shop, temporal,
+				removeAfterBuy ? BoughtType.removeAfterBuy : BoughtType.multiplyTimeBuy, Sale.none)
+		{
+		}
+
         public ActionState paymentState => _paymentState;
 
         public int expireTime => _expireTime;
@@ -182,6 +192,14 @@ namespace DB.PremiumShop.Actions
 			stream.Append(",\"exp\":").Append(_expireTime);
 			stream.Append(",\"state\":").Append((int)_paymentState);
 		}
+
+        /// <summary>
+        /// Opens the action's own window over the current screen; subclasses fill its container.
+        /// </summary>
+        public virtual ActionWindoww OpenWindow()
+        {
+            return new ActionWindoww(this);
+        }
 
         public static Element CreatePreviewWindow(ShopAction asction)
         {

@@ -15,6 +15,11 @@ namespace DB.PremiumShop.Actions
         cars_gt86 = 101,
         cars_NSX = 102,
         cars_Corvette = 103,
+        /// <summary>
+        /// The old beginner offers' ids (Cars/Mustang.cs, Pakage/Beginner.cs); no Create case
+        /// builds them.
+        /// </summary>
+        cars_mustang = 104,
         cars_sale_gold_topLot_75 = 140,
 
         /// <summary>
@@ -34,6 +39,7 @@ namespace DB.PremiumShop.Actions
         pack_boosters = 201,
         pack_region_2 = 202,
         pack_chest_1 = 203,
+        pakage_beginner = 204,
 
         resource_metall_20 = 301,
         resource_aluminum_20 = 302,

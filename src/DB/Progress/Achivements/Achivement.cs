@@ -167,6 +167,8 @@ namespace DB.Progress.Achivements
                     ach.BindEvents();
                 }
             }
+            // The service's list settles which are reached (it answers once signed in).
+            Social_Controller.active.Achivement_GetList(SincAchivements);
         }
 
         static Action<bool> aon;

@@ -57,7 +57,8 @@ namespace DB.GUI.Garage.Painting
 			for (int i = 0; i < samples.Count; i++)
 			{
 				int index = i;
-				Rect tile = new Rect()
+				// Drawn in the sample's colour (a plain Rect draws nothing).
+				Rect tile = new TexturedRect()
 					.SetName("paint_" + samples[i].sample)
 					.Style("width:0.1sh;height:0.1sh;middle:0px;")
 					.OnTap((s, e) => Tapped(index))

@@ -68,8 +68,8 @@ namespace DB.GUI.Garage.Tuning {
             }
 
             // Sized to the slot count because SetUpgrade queues at most one appear or disappear
-            // step per slot.
-            appearingSequence = new ActionSequence(_resourceHolders.Length);
+            // step per slot. Kept while the menu lives (Remove ends it): SetUpgrade refills it.
+            appearingSequence = new ActionSequence(_resourceHolders.Length, false);
 
             this.parent = parent;
 

@@ -30,9 +30,7 @@ namespace DB.GUI.Online.Claim
             this.serverApi = serverApi;
             BaseInit();
             CreateBaseGUI();
-            // Handlers are registered on the serverApi passed in, but Remove unregisters through
-            // ServerConnection.serverApi; the two must be the same instance for the removal to
-            // match.
+            // Handlers are registered on the serverApi passed in, and Remove unregisters from it.
             BindEvents();
         }
 
@@ -100,7 +98,9 @@ namespace DB.GUI.Online.Claim
         public override void Remove()
         {
             base.Remove();
-            ServerConnection.serverApi.RemoveEventHandler("lobby.claimAccepted", RaceClaimAccepted);
+            // Unregistered from the ServerAPI it was registered on: after a broken connection
+            // ServerConnection.serverApi is null (or a newer one).
+            serverApi.RemoveEventHandler("lobby.claimAccepted", RaceClaimAccepted);
         }
     }
 }

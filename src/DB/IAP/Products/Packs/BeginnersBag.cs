@@ -11,7 +11,7 @@ namespace DB.IAP.Products.Packs
 	/// Packages in this file don't override BuyAction. A purchase only runs the callback passed to
 	/// BuyRequest.
 	/// </summary>
-	public class Beginner : ConsumableProduct
+	public class Beginner : Package_Beginner
 	{
 		public Beginner() : base("packege_beginer","Package.Beginner",3)
 		{

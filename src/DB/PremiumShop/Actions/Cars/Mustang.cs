@@ -29,13 +29,23 @@ namespace DB.PremiumShop.Actions.Cars
 			_iconTexture = "icon_cars_mustang";
 		}
 
-		protected override void Initialization ()
+		protected override ShopAction Initialization ()
 		{
 			base.Initialization ();
 
 			// Offer lifetime is set after base initialization so it is not overwritten by base
 			// defaults.
 			SetExpireTime (4592);
+			return this;
+		}
+
+		public override int nominalExireTime { get { return 4592; } }
+
+		public override string tileBackAsset { get { return "icon_cars_mustang"; } }
+
+		public override global::DB.GUI.PremiumShop.Offers.OfferTile CreateTile ()
+		{
+			return new global::DB.GUI.PremiumShop.Offers.WindowOffer (tileSize, this, sale);
 		}
 
 	}

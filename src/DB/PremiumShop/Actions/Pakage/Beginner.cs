@@ -44,11 +44,21 @@ namespace DB.PremiumShop.Actions.Pakage
 			paymentState = ActionState.waitTimer;
 		}
 
-		protected override void Initialization ()
+		protected override ShopAction Initialization ()
 		{
 			base.Initialization ();
 
 			SetExpireTime (9287);
+			return this;
+		}
+
+		public override int nominalExireTime { get { return 9287; } }
+
+		public override string tileBackAsset { get { return "icon_package_beginner"; } }
+
+		public override global::DB.GUI.PremiumShop.Offers.OfferTile CreateTile ()
+		{
+			return new global::DB.GUI.PremiumShop.Offers.WindowOffer (tileSize, this, sale);
 		}
 
 		public override ActionWindoww OpenWindow ()
@@ -67,7 +77,7 @@ namespace DB.PremiumShop.Actions.Pakage
 				NotificationButtonGreen button = null;
 				button = new NotificationButtonGreen (string.Empty, () =>
 				{
-					button.Desable();
+					button.Disable();
 					BuyRequest ();
 				}).Style ("bottom:0.035sh;center:0px;width:0.4sh;").AppendTo (windowContainer) as NotificationButtonGreen;
 
@@ -82,7 +92,7 @@ namespace DB.PremiumShop.Actions.Pakage
 						return;
 					
 					if (loading)
-						button.Desable (false);
+						button.Disable (false);
 
 					if (s == StoreInitializationState.success) {
 						// storeProduct is only set on success, so BuyRequest relies on the button
@@ -93,7 +103,7 @@ namespace DB.PremiumShop.Actions.Pakage
 					}
 				});
 				if (loading)
-					button.Desable ().SetLabelText ("ПОДКЛЮЧЕНИЕ К МАГАЗИНУ");
+					button.Disable ().SetLabelText ("ПОДКЛЮЧЕНИЕ К МАГАЗИНУ");
 				break;
 
 			// Shown when payment completed but the gold was not yet granted, so the player can

@@ -54,7 +54,9 @@ namespace DB.Race.Maps.Region_1
 		public override void Remove()
 		{
 			base.Remove();
-			this.flatMirror.Remove();
+			// No mirror when the race is taken down before its scene was prepared.
+			if (this.flatMirror != null)
+				this.flatMirror.Remove();
 		}
 
 		/// <summary>

@@ -1,0 +1,131 @@
+using DB.Progress.Quests;
+using DB.Progress.Quests.Training;
+using LanteTra;
+using UnityEngine;
+using Xunit;
+using Environment = LanteTra.Environment;
+
+namespace Game.Tests
+{
+	public class TutorialTests : System.IDisposable
+	{
+		public void Dispose()
+		{
+			GameRun.ClearScreens();
+		}
+
+		/// <summary>The first active object of that name that the screen shows (not one an earlier test's screen left).</summary>
+		static GameObject OnScreen(string name)
+		{
+			foreach (var go in GameObject.live)
+			{
+				Rect? rect = go.name == name && go.activeInHierarchy ? Player.Host.ScreenRect(go) : null;
+				if (rect != null && rect.Value.Overlaps(new Rect(0, 0, Player.Host.ScreenWidth, Player.Host.ScreenHeight)))
+					return go;
+			}
+			return null;
+		}
+
+		static Rect On(string name)
+		{
+			return Player.Host.ScreenRect(GameRun.Find(name)).Value;
+		}
+
+		/// <summary>
+		/// A new profile begins with the career race's quest alone; its end adds the first-race
+		/// training, which in the garage, after its intro dialog, points at the race button (the one
+		/// button it leaves enabled), and the race button's tap opens the map, where the hint moves
+		/// to the race icon.
+		/// </summary>
+		[Fact]
+		public void NewProfileBeginsTheCareerThenPointsAtTheRaceButton()
+		{
+			GameRun.AtProfileSelect();
+			GameRun.NewProfile();
+			Assert.NotNull(Quest.GetExisting<CareerBegin>());
+			Assert.Null(Quest.GetExisting<FirstRace>());
+
+			// The career race's end completes its quest, as CareerBegin.RaceEnded does.
+			Quest.GetExisting<CareerBegin>().Complite();
+			Assert.NotNull(Quest.GetExisting<FirstRace>());
+			Assert.Null(Quest.GetExisting<FirstCar>());
+
+			DB.Environments.OwnerGarage.LoadGarage(null);
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage && OnScreen("ActionButton") != null, 600));
+			// The intro dialog (and any other the garage's coming raised) is read and closed.
+			for (int i = 0; i < 5 && GameRun.Find("InfoWindow InfoWindow") == null; i++)
+			{
+				if (OnScreen("ActionButton") != null)
+					GameRun.Tap(OnScreen("ActionButton"));
+				GameRun.FramesUntil(() => GameRun.Find("InfoWindow InfoWindow") != null, 60);
+			}
+			Assert.NotNull(GameRun.Find("InfoWindow InfoWindow"));
+
+			// The hint stands above the race button, its arrow down at it.
+			Rect hint = On("InfoWindow InfoWindow"), race = On("RaceButton");
+			Assert.True(hint.xMin < race.center.x && race.center.x < hint.xMax && hint.yMin > race.yMax);
+			// The bottom bar takes its new enabled states; the race button's tap opens the map, whose
+			// hint points at the race icon.
+			GameRun.FramesUntil(() => false, 60);
+			GameRun.Tap(GameRun.Find("RaceButton"));
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.MapViewNew && GameRun.Find("InfoWindow InfoWindow") != null, 300));
+		}
+
+		/// <summary>
+		/// The first-car training ends when a car joins the garage, and adds the ladder's training and
+		/// the script that unlocks the map's activities one by one.
+		/// </summary>
+		[Fact]
+		public void FirstCarEndsOnTheFirstOwnedCarAndAddsTheLadderTraining()
+		{
+			GameRun.AtProfileSelect();
+			GameRun.NewProfile();
+			Quest.AddQuest(QuestID.training_FirstCar);
+			Assert.Null(Quest.GetExisting<Ladder>());
+
+			DB.Cars.Car.AddToOwning(new DB.Cars.Car(DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.cobalt", null, -1), null));
+			Assert.Null(Quest.GetExisting<FirstCar>());
+			Assert.True(Quest.GetComplited(QuestID.training_FirstCar));
+			Assert.NotNull(Quest.GetExisting<Ladder>());
+			var script = Quest.GetExisting<GloabelTrainingScript>();
+			Assert.False(script.IsRaceAvailable(GloabelTrainingScript.ActivityType.ladder));
+		}
+
+		/// <summary>The toast on screen: one drawn by the current screen's camera.</summary>
+		static GameObject ShownToast()
+		{
+			foreach (var go in GameObject.live)
+				if (go.name == "ToastMessage" && go.activeInHierarchy && Player.Host.ScreenRect(go) != null)
+					return go;
+			return null;
+		}
+
+		/// <summary>
+		/// Toasts show one at a time: the second waits until the first's close button (at its right
+		/// end) is tapped, and closing it leaves none.
+		/// </summary>
+		[Fact]
+		public void ToastsShowOneAtATimeAndCloseOnTheirButton()
+		{
+			var host = GameRun.AtProfileSelect();
+			// Toasts an earlier test's game left in the queue are read and closed first.
+			for (int i = 0; i < 20 && ShownToast() != null; i++)
+			{
+				host.Tap(1240, 656);
+				GameRun.FramesUntil(() => false, 30);
+			}
+			DB.GUI.ToastMessage.Create("first", DB.GUI.ToastIcon.quest);
+			DB.GUI.ToastMessage.Create("second", DB.GUI.ToastIcon.chests);
+			GameRun.FramesUntil(() => false, 30);
+			GameObject first = ShownToast();
+			Assert.NotNull(first);
+			host.Tap(1240, 656);
+			GameRun.FramesUntil(() => false, 30);
+			GameObject second = ShownToast();
+			Assert.True(second != null && second != first);
+			host.Tap(1240, 656);
+			GameRun.FramesUntil(() => false, 30);
+			Assert.Null(ShownToast());
+		}
+	}
+}
