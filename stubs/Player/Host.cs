@@ -51,9 +51,13 @@ namespace Player
 		public void Tap(float x, float y)
 		{
 			var position = new Vector2(x, y);
-			Input.HostTouch(0, position, TouchPhase.Began);
+			// The device's on-screen keyboard, while open, takes the touches on its area.
+			bool keyboard = TouchScreenKeyboard.HostTap(position);
+			if (!keyboard)
+				Input.HostTouch(0, position, TouchPhase.Began);
 			Frame();
-			Input.HostTouch(0, position, TouchPhase.Ended);
+			if (!keyboard)
+				Input.HostTouch(0, position, TouchPhase.Ended);
 			Frame();
 		}
 
@@ -88,6 +92,14 @@ namespace Player
 			{
 				if (go.transform.parent == null)
 					PrintNode(output, go, 0);
+			}
+			if (!TouchScreenKeyboard.visible)
+				return;
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "TouchScreenKeyboard \"{0}\"", TouchScreenKeyboard.s_Current.text));
+			for (int row = 0; row < TouchScreenKeyboard.rows.Length; row++)
+			{
+				Rect rect = TouchScreenKeyboard.RowRect(row);
+				output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  keys {0} [{1:0},{2:0} {3:0}x{4:0}]", TouchScreenKeyboard.rows[row], rect.x, rect.y, rect.width, rect.height));
 			}
 		}
 

@@ -123,7 +123,46 @@ namespace UnityEngine
         public static bool hideInput { get; set; }
         public static bool visible { get { return s_Current != null && !s_Current.done && !s_Current.wasCanceled; } }
         public static bool isSupported { get { return true; } }
-        public static Rect area { get { return new Rect(0f, 0f, 0f, 0f); } }
+        /// <summary>While open, the keyboard covers the screen's lower 40%: touches there go to its keys, not the app.</summary>
+        public static Rect area { get { return visible ? new Rect(0f, 0f, Screen.width, Screen.height * 0.4f) : new Rect(0f, 0f, 0f, 0f); } }
+
+        /// <summary>The keys' rows from the top of the area down, ten keys a row across the screen's width; '&lt;' deletes, the last row is Done.</summary>
+        internal static readonly string[] rows = { "qwertyuiop", "asdfghjkl", "zxcvbnm<", "Done" };
+
+        /// <summary>The screen rectangle of a row of keys (row 0 the top one).</summary>
+        internal static Rect RowRect(int row)
+        {
+            Rect all = area;
+            float height = all.height / rows.Length;
+            return new Rect(0f, all.yMax - (row + 1) * height, all.width, height);
+        }
+
+        /// <summary>Host: a tap at that screen point; true when the open keyboard took it (a key typed, deleted, or Done).</summary>
+        internal static bool HostTap(Vector2 point)
+        {
+            if (!visible || !area.Contains(point))
+                return false;
+            for (int row = 0; row < rows.Length; row++)
+            {
+                Rect rect = RowRect(row);
+                if (point.y < rect.yMin || point.y > rect.yMax)
+                    continue;
+                if (row == rows.Length - 1)
+                {
+                    HostFinish(s_Current.text, false);
+                    return true;
+                }
+                int column = (int)(point.x / (rect.width / 10f));
+                if (column < rows[row].Length)
+                {
+                    char key = rows[row][column];
+                    string text = s_Current.text ?? "";
+                    s_Current.text = key == '<' ? (text.Length > 0 ? text.Substring(0, text.Length - 1) : text) : text + key;
+                }
+                return true;
+            }
+            return true;
+        }
 
         public enum Status { Visible = 0, Done = 1, Canceled = 2, LostFocus = 3 }
 
