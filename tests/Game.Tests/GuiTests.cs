@@ -48,8 +48,9 @@ namespace Game.Tests
 		{
 			var env = PushScreen();
 			int taps = 0;
-			new TexturedRect().Style("width:200px;height:80px;left:100px;top:50px;").AppendToRoot()
+			var button = new TexturedRect().Style("width:200px;height:80px;left:100px;top:50px;").AppendToRoot()
 				.OnTap((s, e) => taps++);
+			new TexturedRect().Style("width:20px;height:20px;left:0px;top:0px;").AppendTo(button);
 			Frame();
 
 			// The button's middle, (200, 90) from the top-left, in Unity's pixels from the bottom-left.
@@ -58,6 +59,15 @@ namespace Game.Tests
 			Frame();
 			Assert.Equal(0, taps);
 			Input.HostTouch(0, point, TouchPhase.Ended);
+			Frame();
+			Assert.Equal(1, taps);
+
+			// A disabled button (one ignoring events) takes no tap from its badge either.
+			button.IgnoreEvents(true);
+			var onBadge = new Vector2(110f, Screen.height - 60f);
+			Input.HostTouch(0, onBadge, TouchPhase.Began);
+			Frame();
+			Input.HostTouch(0, onBadge, TouchPhase.Ended);
 			Frame();
 			Assert.Equal(1, taps);
 			PopScreen(env);

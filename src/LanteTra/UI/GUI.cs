@@ -546,7 +546,8 @@ namespace LanteTra.UI
         }
 
         /// <summary>
-        /// An event from an element up through its parents until a handler stops it.
+        /// An event from an element up through its parents until a handler stops it; a parent that
+        /// ignores events (a disabled button) takes none from its children either.
         /// </summary>
         static Event Send(Element target, EventType type, FingerTouchState finger)
         {
@@ -555,7 +556,8 @@ namespace LanteTra.UI
             {
                 if (e.removed)
                     break;
-                e.Event(evnt);
+                if (!e.ignoreEvents)
+                    e.Event(evnt);
             }
 
             return evnt;
