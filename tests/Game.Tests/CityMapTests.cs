@@ -111,8 +111,10 @@ namespace Game.Tests
 				region.RerollRandomActivity();
 				foreach (Activity_Random activity in region.randomActivityList)
 				{
-					Assert.Single(activity.rewards);
-					drawn.Add(activity.rewards[0].type + ":" + activity.rewards[0].count);
+					// Three cards, as the random race's card screen deals them.
+					Assert.Equal(3, activity.rewards.Length);
+					foreach (var reward in activity.rewards)
+						drawn.Add(reward.type + ":" + reward.count);
 				}
 			}
 			// Ladder level 0: the gold entry asks for one ladder win.

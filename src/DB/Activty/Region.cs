@@ -599,9 +599,10 @@ namespace DB.Activty
         }
 
         /// <summary>
-        /// One reward drawn from the region's table by weight, with the activity's seed (a restored
-        /// activity shows the reward it had), among the entries that are available now; none when
-        /// no entry qualifies.
+        /// The random race's three cards (RandomCardScreen shows one a reward; the training quests
+        /// replace them by place), each drawn from the region's table by weight, with the
+        /// activity's seed (a restored activity shows the rewards it had), among the entries that
+        /// are available now; none when no entry qualifies.
         /// </summary>
         ProgressReward[] DrawRandomRewards(int seed)
         {
@@ -612,18 +613,25 @@ namespace DB.Activty
             if (total == 0)
                 return new ProgressReward[0];
 
+            ProgressReward[] drawn = new ProgressReward[3];
             LanteTra.Tools.Unity.Common.PushRandomState(seed);
-            int pick = UnityEngine.Random.Range(0, total);
-            LanteTra.Tools.Unity.Common.PopRandomSeed();
-            foreach (RandomRewardsDescription d in randomRewards)
+            for (int i = 0; i < drawn.Length; i++)
             {
-                if (!RandomRewardAvailable(d))
-                    continue;
-                if (pick < d.weight)
-                    return new ProgressReward[] { d.reward };
-                pick -= d.weight;
+                int pick = UnityEngine.Random.Range(0, total);
+                foreach (RandomRewardsDescription d in randomRewards)
+                {
+                    if (!RandomRewardAvailable(d))
+                        continue;
+                    if (pick < d.weight)
+                    {
+                        drawn[i] = d.reward;
+                        break;
+                    }
+                    pick -= d.weight;
+                }
             }
-            return new ProgressReward[0];
+            LanteTra.Tools.Unity.Common.PopRandomSeed();
+            return drawn;
         }
 
         /// <summary>

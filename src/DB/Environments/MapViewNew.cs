@@ -67,6 +67,8 @@ namespace DB.Environments
             {
                 textureAsset = bundle;
             }, false);
+            // The small reward and booster icons of the race windows' cards (SmallCard, BoosterSlot).
+            BundleManager.LoadBundle("textures/gui/bmp_icons_small", "icon_small", null, false);
             BundleManager.LoadBundle("location/loc_map", "cityMap", (bundle) =>
             {
                 if (removed)
@@ -104,6 +106,8 @@ namespace DB.Environments
             Atlas.UnlockTemporary("cityMap");
             if (BundleManager.BundleExists("map_textures"))
                 BundleManager.UnloadBundle("map_textures");
+            if (BundleManager.BundleExists("icon_small"))
+                BundleManager.UnloadBundle("icon_small");
             textureAsset = null;
         }
     }
