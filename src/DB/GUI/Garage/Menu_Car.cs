@@ -47,23 +47,30 @@ namespace DB.GUI.Garage
 		void CreateTile(int index, string titleKey, string fallback, Action open)
 		{
 			const int perRow = 3;
+			TexturedRect tile = Tile(container, titleKey, fallback, "width:0.4sh;height:0.25sh;", open);
+			tile.center = new ScreenHeight((index % perRow - (perRow - 1) / 2f) * 0.45f);
+			tile.top = new ScreenHeight(0.22f + (index / perRow) * 0.3f);
+		}
+
+		/// <summary>A menu tile with its title that runs open when tapped.</summary>
+		internal static TexturedRect Tile(Element parent, string titleKey, string fallback, string style, Action open)
+		{
 			// Drawn in its colour (a plain Rect draws nothing), so `tree` shows where to tap.
 			TexturedRect tile = new TexturedRect()
 				.SetName(titleKey)
-				.Style("width:0.4sh;height:0.25sh;color:#16171be6;")
+				.Style(style + "color:#16171be6;")
 				.OnTap((s, e) => open())
-				.AppendTo(container) as TexturedRect;
-			tile.center = new ScreenHeight((index % perRow - (perRow - 1) / 2f) * 0.45f);
-			tile.top = new ScreenHeight(0.22f + (index / perRow) * 0.3f);
+				.AppendTo(parent) as TexturedRect;
 			new Label(new ScreenHeight(0.045f), Font.TextAlign.center, Font.TextVAlign.middle)
 				.SetText(Localization.GetStringOrNull(titleKey) ?? fallback)
 				.Style("width:90%;height:100%;center:0px;")
 				.IgnoreEvents(true)
 				.AppendTo(tile);
+			return tile;
 		}
 
 		/// <summary>The tools open only while the garage lets the toolkit change.</summary>
-		static void Push(Func<Toolkit> create)
+		internal static void Push(Func<Toolkit> create)
 		{
 			OwnerGarage gui = OwnerGarage.current;
 			if (gui != null && gui.allowToolkitChange)

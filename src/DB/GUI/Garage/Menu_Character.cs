@@ -2,10 +2,7 @@ using System;
 using DB.GUI.Controllers;
 using DB.GUI.Garage.Perks;
 using DB.GUI.Garage.Quests;
-using LanteTra;
 using LanteTra.UI;
-using UnityEngine;
-using Font = LanteTra.UI.Font;
 using Rect = LanteTra.UI.Rect;
 
 namespace DB.GUI.Garage
@@ -21,12 +18,12 @@ namespace DB.GUI.Garage
 
 		public Menu_Character(LanteTra.Environment environment) : base(environment)
 		{
-			skillsTile = CreateTile(0, 4, "menu.char.skills.title", "Skills", () => Push(() => new MenuPerks(environment)));
+			skillsTile = CreateTile(0, 4, "menu.char.skills.title", "Skills", () => Menu_Car.Push(() => new MenuPerks(environment)));
 			otherTiles = new Rect[]
 			{
-				CreateTile(1, 4, "menu.char.statistic.title", "Statistics", () => Push(() => new MenuStatistic(environment))),
-				CreateTile(2, 4, "menu.char.achiviments.title", "Achievements", () => Push(() => new MenuAchivements(environment))),
-				CreateTile(3, 4, "menu.char.task.title", "Tasks", () => Push(() => new QuestTB(environment, null, true)))
+				CreateTile(1, 4, "menu.char.statistic.title", "Statistics", () => Menu_Car.Push(() => new MenuStatistic(environment))),
+				CreateTile(2, 4, "menu.char.achiviments.title", "Achievements", () => Menu_Car.Push(() => new MenuAchivements(environment))),
+				CreateTile(3, 4, "menu.char.task.title", "Tasks", () => Menu_Car.Push(() => new QuestTB(environment, null, true)))
 			};
 		}
 
@@ -42,26 +39,9 @@ namespace DB.GUI.Garage
 
 		Rect CreateTile(int index, int count, string titleKey, string fallback, Action open)
 		{
-			// Drawn in its colour (a plain Rect draws nothing), so `tree` shows where to tap.
-			Rect tile = new TexturedRect()
-				.SetName(titleKey)
-				.Style("width:0.4sh;height:0.4sh;middle:0px;color:#16171be6;")
-				.OnTap((s, e) => open())
-				.AppendTo(container) as Rect;
+			Rect tile = Menu_Car.Tile(container, titleKey, fallback, "width:0.4sh;height:0.4sh;middle:0px;", open);
 			tile.center = new ScreenHeight((index - (count - 1) / 2f) * 0.45f);
-			new Label(new ScreenHeight(0.045f), Font.TextAlign.center, Font.TextVAlign.middle)
-				.SetText(Localization.GetStringOrNull(titleKey) ?? fallback)
-				.Style("width:90%;height:100%;center:0px;")
-				.IgnoreEvents(true)
-				.AppendTo(tile);
 			return tile;
-		}
-
-		static void Push(Func<Toolkit> create)
-		{
-			OwnerGarage gui = OwnerGarage.current;
-			if (gui != null && gui.allowToolkitChange)
-				gui.PushToolkit(create());
 		}
 	}
 }

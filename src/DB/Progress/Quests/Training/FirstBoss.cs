@@ -7,7 +7,11 @@ namespace DB.Progress.Quests.Training
     /// </summary>
     public class FirstBoss : HiddenQuest
     {
-        public FirstBoss() : base(QuestID.training_FirstBoss)
+        public FirstBoss() : this(QuestID.training_FirstBoss)
+        {
+        }
+
+        protected FirstBoss(QuestID id) : base(id)
         {
         }
 
