@@ -115,6 +115,13 @@ namespace Game.Tests
 			Assert.Same(cover, gui.ElementAt(onButton));       // a shown one above takes it
 			cover.IgnoreEvents(true);
 			Assert.Same(button, gui.ElementAt(onButton));      // one ignoring events lets it through
+			var overlay = new TexturedRect().Style("width:100%;height:100%;z-index:24;").AppendToRoot();
+			gui.Update();
+			Assert.Same(button, gui.ElementAt(onButton));      // one without handlers lets it through to one with
+			Assert.Same(overlay, gui.ElementAt(new Vector2(5f, 5f)));   // and takes it where none lies beneath
+			overlay.OnTap(Element.BlockPropagation);
+			Assert.Same(overlay, gui.ElementAt(onButton));     // a modal's blocking handler keeps it
+			overlay.Remove();
 			panel.Hide();
 			Assert.Same(gui.rootNode, gui.ElementAt(onButton)); // a hidden parent hides its children
 			gui.Remove();

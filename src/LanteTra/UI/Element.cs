@@ -1163,6 +1163,18 @@ namespace LanteTra.UI
                 handlers[type] = current - handler;
         }
 
+        internal bool hasHandlers
+        {
+            get
+            {
+                if (handlers != null)
+                    foreach (var handler in handlers.Values)
+                        if (handler != null)
+                            return true;
+                return false;
+            }
+        }
+
         public bool HasHandler(EventType type)
         {
             EventHandler current;

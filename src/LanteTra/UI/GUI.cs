@@ -312,7 +312,9 @@ namespace LanteTra.UI
         #region hit testing
         /// <summary>
         /// The top-most element under a point (GUI pixels) that takes events, in the top root only
-        /// (a pushed root is modal); null when none.
+        /// (a pushed root is modal); null when none. An element with no handler up its parents (a
+        /// dark overlay of a training) lets the finger through to one beneath that has, and is the
+        /// target only when none has (the scene behind reads its obstruction).
         /// </summary>
         public Element ElementAt(Vector2 point)
         {
@@ -320,7 +322,8 @@ namespace LanteTra.UI
             if (root == null)
                 return null;
             var screen = new StyleRect(0, 0, screenWidth, screenHeight, SUnit.pixel);
-            return HitTest(root, point, screen);
+            Element first = null;
+            return HitTest(root, point, screen, ref first) ?? first;
         }
 
         /// <summary>
@@ -330,7 +333,7 @@ namespace LanteTra.UI
         /// ignores events lets the point through to what lies below, its children still count.
         /// Children are cut by a clipping parent (scrolling zones), outer ones are not.
         /// </summary>
-        public static Element HitTest(Element element, Vector2 point, StyleRect crop)
+        public static Element HitTest(Element element, Vector2 point, StyleRect crop, ref Element first)
         {
             if (element == null || element.removed || !element.visible)
                 return null;
@@ -344,21 +347,29 @@ namespace LanteTra.UI
                 var child = ordered[i];
                 if (child.zIndex < 0)
                     continue;
-                var hit = HitTest(child, point, childCrop);
+                var hit = HitTest(child, point, childCrop, ref first);
                 if (hit != null)
                     return hit;
             }
 
             bool candidate = element.acceptsEvents || (element.parentNode == null && element is RootNode && !element.ignoreEvents);
             if (candidate && own.Contains(point.x, point.y) && element.TestPoint(point))
-                return element;
+            {
+                if (first == null)
+                    first = element;
+                for (Element e = element; e != null && e.parentNode != null; e = e.parentNode)
+                {
+                    if (e.acceptsEvents && e.hasHandlers)
+                        return element;
+                }
+            }
 
             for (int i = ordered.Count - 1; i >= 0; i--)
             {
                 var child = ordered[i];
                 if (child.zIndex >= 0)
                     continue;
-                var hit = HitTest(child, point, childCrop);
+                var hit = HitTest(child, point, childCrop, ref first);
                 if (hit != null)
                     return hit;
             }
