@@ -137,7 +137,10 @@ namespace UnityEngine
     {
         public static LightmapData[] lightmaps { get; set; } = new LightmapData[0];
         public static LightmapsMode lightmapsMode { get; set; } = LightmapsMode.NonDirectional;
-        public static LightProbes lightProbes { get; set; }
+        // The loaded scenes' baked probes are art: a scene here (blank art, no baked data) brings
+        // blank probes, none, as a blank placeholder rather than nothing.
+        static LightProbes s_LightProbes;
+        public static LightProbes lightProbes { get { return s_LightProbes ?? (s_LightProbes = new LightProbes()); } set { s_LightProbes = value; } }
     }
 
     public static class QualitySettings

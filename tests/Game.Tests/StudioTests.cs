@@ -104,8 +104,11 @@ namespace Game.Tests
 			byte[] png = File.ReadAllBytes(photo);
 			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, new[] { png[0], png[1], png[2], png[3] });
 
-			// Back closes the tool, the car's tab, the studio, then the selector: the garage again,
-			// with nothing of the studio left.
+			// Back closes the tool, the car's tab, the studio (its capture button with it), then the
+			// selector: the garage again, with nothing of the studio left.
+			for (int i = 0; i < 6 && OnScreen("StudioSelector") == null; i++)
+				host.Back();
+			Assert.Null(OnScreen("PhotoCaptureButton"));
 			for (int i = 0; i < 6 && !(Environment.current is DB.Environments.OwnerGarage); i++)
 				host.Back();
 			Assert.IsType<DB.Environments.OwnerGarage>(Environment.current);

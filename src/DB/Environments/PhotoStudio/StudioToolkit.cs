@@ -80,12 +80,13 @@ namespace DB.Environments.PhotoStudio
         }
 
         /// <summary>
-        /// The bottom menu is attached to the root, not to this element, so it is removed
-        /// explicitly.
+        /// The bottom menu and the capture button are attached to the root, not to this element,
+        /// so they are removed explicitly.
         /// </summary>
         public override void Remove()
         {
             bottomMenu.Remove();
+            capturePhotoButton.Remove();
             base.Remove();
         }
     }
