@@ -222,6 +222,39 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The server stops while the lobby waits for a rival: the connection error popup opens;
+		/// after its OK the lobby's CANCEL leaves at once (the broken connection let its API go),
+		/// back to the garage.
+		/// </summary>
+		[Fact]
+		public void ServerStoppedInTheLobbyShowsTheErrorAndCancelLeaves()
+		{
+			GarageWithOnline();
+			using (OnlineServer server = StartServer())
+			{
+				try
+				{
+					OpenOnlineToolkit();
+					GameRun.Tap(GameRun.Find("BeginOnlineRaceButton"));
+					Assert.True(FramesUntil(() => LanteTra.Environment.current is DB.Environments.OnlineLobby, 10), "the claim opens the lobby");
+					GameRun.FramesUntil(() => false, 60);
+					server.Stop();
+					Assert.True(FramesUntil(() => GameRun.Find("MessageBox") != null, 5), "the connection error");
+					GameRun.FramesUntil(() => false, 30);
+					GameRun.Tap(OnScreen("NotificationButtonBlue")[0]);	// the popup's OK, above the lobby's CANCEL
+					GameRun.FramesUntil(() => false, 30);
+					GameRun.Tap(OnScreen("NotificationButtonBlue")[0]);	// CANCEL
+					Assert.True(GameRun.FramesUntil(() => LanteTra.Environment.current is DB.Environments.OwnerGarage, 60), "back in the garage");
+				}
+				finally
+				{
+					System.Environment.SetEnvironmentVariable(OnlineServer.AddressVariable, "127.0.0.1:4091");
+				}
+			}
+			GameRun.ClearScreens();
+		}
+
+		/// <summary>
 		/// The framing of ServerAPI against a bare socket: a request goes out as JSON with two zero
 		/// bytes, and two messages written at once (the reply and a message of events) are both read.
 		/// </summary>

@@ -76,8 +76,9 @@ namespace DB.Environments
         internal void Leave()
         {
             // Without a server connection no leave request can be answered, so the lobby is popped
-            // right away instead of waiting for a callback.
-            if (!ServerConnection.serverApi.isConnected)
+            // right away instead of waiting for a callback. A broken connection has let its API go
+            // (ServerConnection.ConnectionBroken): no API is no connection.
+            if (ServerConnection.serverApi == null || !ServerConnection.serverApi.isConnected)
             {
                 LanteTra.Environment.PopEnvironment();
                 return;
