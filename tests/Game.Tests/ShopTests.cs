@@ -291,6 +291,27 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The dialog RandomWin_1 opens over a random race's cards when its collection card turns
+		/// (the second random win): it loads, shows, and its button closes it with code 0, which
+		/// unlocks the card screen's Next.
+		/// </summary>
+		[Fact]
+		public void CollectionCardTrainingDialogShowsAndCloses()
+		{
+			Garage();
+			int code = -1;
+			DB.GUI.DialogWindow dialog = null;
+			dialog = new DB.GUI.DialogWindow("training/training.collectionCard.open", () => dialog.BindEvents(c => code = c).Start());
+			// Its own button (other screens' windows may have left theirs).
+			Func<GameObject> button = () => FindAll("ActionButton").Find(b => b.transform.IsChildOf(dialog.gameObject.transform));
+			Assert.True(GameRun.FramesUntil(() => button() != null, 120));
+			Frames(60);
+			GameRun.Tap(button());
+			Assert.True(GameRun.FramesUntil(() => code != -1, 60));
+			Assert.Equal(0, code);
+		}
+
+		/// <summary>
 		/// The immovables screen opens on the gas station: its menu's button buys it (level 1),
 		/// its timer yields a unit of fuel when it runs out, and tapping the station takes it.
 		/// </summary>
