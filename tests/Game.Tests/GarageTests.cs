@@ -112,6 +112,41 @@ namespace Game.Tests
 			Assert.NotNull(GameRun.Find("NeedMoreSilver"));
 		}
 
+		/// <summary>
+		/// While the training's script runs, the second upgrade installed from the menu opens its
+		/// dialog (training/training.baseScript.carUpgrade) with the button that closes it.
+		/// </summary>
+		[Fact]
+		public void SecondUpgradeOpensTheTrainingDialog()
+		{
+			GarageWithFirstCar();
+			DB.Progress.Quests.Quest.AddQuest(DB.Progress.Quests.QuestID.training_GlobalScript);
+			Car.selected.InstallUpgrade(1);
+			PlayerState.AddSilver(Car.selected.prefab.GetUpgrade(2).price, CurrencyStream.unknown_In);
+			GameRun.Tap(GameRun.Find("UpgradeButton"));
+			GameRun.FramesUntil(() => false, 30);
+			TapTile("menu.car.tuning.title");
+			var tree = Assert.IsType<DB.GUI.Garage.Tuning.MenuTuningTree>(shown);
+			int selected = 0;
+			tree.onElementSelect += desc => selected = desc.id;
+			foreach (var go in new System.Collections.Generic.List<GameObject>(GameObject.live))
+				if (go.name == "TuningIcon" && go.activeInHierarchy && selected != 2)
+				{
+					GameRun.Tap(go.transform.GetChild(0).gameObject);
+					GameRun.FramesUntil(() => false, 10);
+				}
+			Assert.Equal(2, selected);
+			// A dialog an earlier test left (off-screen) is not this one: wait for a new button.
+			var earlier = new System.Collections.Generic.HashSet<GameObject>(ActionButtons());
+			GameRun.Tap(GameRun.Find("UpgradeButton"));
+			Assert.True(GameRun.FramesUntil(() => Car.selected.GetUpgradeState(2) && ActionButtons().Exists(b => !earlier.Contains(b)), 300));
+		}
+
+		static System.Collections.Generic.List<GameObject> ActionButtons()
+		{
+			return new System.Collections.Generic.List<GameObject>(GameObject.live).FindAll(go => go.name == "ActionButton" && go.activeInHierarchy);
+		}
+
 		/// <summary>The garage's tuning menu, its first upgrade selected by a tap on its icon.</summary>
 		static UpgradeDesc OpenFirstUpgrade()
 		{
