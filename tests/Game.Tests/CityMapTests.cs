@@ -34,7 +34,7 @@ namespace Game.Tests
 			Region region = NewGame();
 			Activity_Ladder first = region.ladderActivity;
 			Assert.Equal(1, first.currentStep);
-			Assert.Equal(3, first.totalLength);
+			Assert.Equal(5, first.totalLength);
 			Assert.Equal("Max", first.opponent.name);
 
 			first.RaceEnded(false);
@@ -68,10 +68,10 @@ namespace Game.Tests
 		public void LastLadderWinCompletesTheLadder()
 		{
 			Region region = NewGame();
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < 5; i++)
 				region.ladderActivity.RaceEnded(true);
 			Assert.True(region.ladderActivity.complited);
-			Assert.Equal(3, region.currentLadderLevel);
+			Assert.Equal(5, region.currentLadderLevel);
 		}
 
 		[Fact]

@@ -312,6 +312,63 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The region's five ladder steps: the fifth win (GloabelTrainingScript) adds the first
+		/// event's and the expert races' quests, and only from then on do random races deal chest
+		/// cards, whose chest lands in a storage slot.
+		/// </summary>
+		[Fact]
+		public void FifthLadderStepOpensChestCardsInRandomRaces()
+		{
+			Garage();
+			// The script the first car's training adds (FirstCar).
+			DB.Progress.Quests.Quest.AddQuest(DB.Progress.Quests.QuestID.training_GlobalScript);
+			var region = DB.Activty.Region.Get(0);
+			Func<DB.Progress.Rewards.ChestRandomReward> chestCard = () =>
+			{
+				for (int i = 0; i < 20; i++)
+				{
+					region.RerollRandomActivity();
+					foreach (var activity in region.randomActivityList)
+						foreach (var reward in activity.rewards)
+							if (reward is DB.Progress.Rewards.ChestRandomReward)
+								return (DB.Progress.Rewards.ChestRandomReward)reward;
+				}
+				return null;
+			};
+			for (int i = 0; i < 4; i++)
+				region.ladderActivity.RaceEnded(true);
+			Assert.Null(chestCard());
+			Assert.Null(DB.Progress.Quests.Quest.GetExisting(DB.Progress.Quests.QuestID.training_FirstEvent));
+
+			region.ladderActivity.RaceEnded(true);
+			Assert.True(region.ladderActivity.complited);
+			Assert.NotNull(DB.Progress.Quests.Quest.GetExisting(DB.Progress.Quests.QuestID.training_FirstEvent));
+			Assert.NotNull(DB.Progress.Quests.Quest.GetExisting(DB.Progress.Quests.QuestID.region_1_WinExpert_1));
+			var card = chestCard();
+			Assert.NotNull(card);
+			card.ApplayReward();
+			Assert.Equal(DB.Chest.ChestSlotState.full, DB.Chest.Chest.GetSlotState(0).state);
+		}
+
+		/// <summary>
+		/// The first event's swap race, as FirstEvent builds it (no map of its own), starts on the
+		/// region's first random-race map in the event's cars.
+		/// </summary>
+		[Fact]
+		public void FirstEventSwapRaceStartsOnTheRegionsMap()
+		{
+			Garage();
+			var swap = new DB.Activty.Events.SwapActivity();
+			swap.opponentCar.path = "carsInstance/region/a/script/first.swap.opponent";
+			swap.playerCar.path = "carsInstance/region/a/script/first.swap.player";
+			DB.Activty.Region.Get(0).StartEventActivity(swap, new DB.Boosters.Booster[2]);
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.Races.Drag, 10));
+			Assert.Same(swap, DB.Race.Race.currentRace.activity);
+			Assert.Equal(DB.Race.MapID.region_1_Illegal, DB.Race.Race.currentRace.raceMap.mapID);
+			GameRun.FramesUntil(() => false, 120);	// its scene loaded before the next test's restart
+		}
+
+		/// <summary>
 		/// The immovables screen opens on the gas station: its menu's button buys it (level 1),
 		/// its timer yields a unit of fuel when it runs out, and tapping the station takes it.
 		/// </summary>

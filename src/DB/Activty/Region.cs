@@ -797,7 +797,9 @@ namespace DB.Activty
         {
             BeginActivity(activity);
             DB.Race.Drag.Drag_Event race = new DB.Race.Drag.Drag_Event(activity, this);
-            race.raceMap = Map.Create(activity.map);
+            // An event a script makes (FirstEvent's swap) names no map: it runs on the region's
+            // first random-race map.
+            race.raceMap = Map.Create(activity.map != MapID.unknown ? activity.map : GetRandomActivityAvailableMap(null)[0]);
             if (activity is SwapActivity)
                 race.dragScript = new DB.Race.Scripts.Drag.Events.Swap(race, activity as SwapActivity);
             else
