@@ -85,6 +85,16 @@ namespace Game.Tests
 			return null;
 		}
 
+		/// <summary>Every live, active GameObject of that name, in the order Find meets them.</summary>
+		public static System.Collections.Generic.List<GameObject> FindAll(string name)
+		{
+			var found = new System.Collections.Generic.List<GameObject>();
+			foreach (var go in GameObject.live)
+				if (go.name == name && go.activeInHierarchy)
+					found.Add(go);
+			return found;
+		}
+
 		/// <summary>Taps the middle of the object's screen rectangle, as a person taps what `tree` shows.</summary>
 		public static void Tap(GameObject go)
 		{

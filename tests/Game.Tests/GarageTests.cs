@@ -129,22 +129,17 @@ namespace Game.Tests
 			var tree = Assert.IsType<DB.GUI.Garage.Tuning.MenuTuningTree>(shown);
 			int selected = 0;
 			tree.onElementSelect += desc => selected = desc.id;
-			foreach (var go in new System.Collections.Generic.List<GameObject>(GameObject.live))
-				if (go.name == "TuningIcon" && go.activeInHierarchy && selected != 2)
+			foreach (var go in GameRun.FindAll("TuningIcon"))
+				if (selected != 2)
 				{
 					GameRun.Tap(go.transform.GetChild(0).gameObject);
 					GameRun.FramesUntil(() => false, 10);
 				}
 			Assert.Equal(2, selected);
 			// A dialog an earlier test left (off-screen) is not this one: wait for a new button.
-			var earlier = new System.Collections.Generic.HashSet<GameObject>(ActionButtons());
+			var earlier = new System.Collections.Generic.HashSet<GameObject>(GameRun.FindAll("ActionButton"));
 			GameRun.Tap(GameRun.Find("UpgradeButton"));
-			Assert.True(GameRun.FramesUntil(() => Car.selected.GetUpgradeState(2) && ActionButtons().Exists(b => !earlier.Contains(b)), 300));
-		}
-
-		static System.Collections.Generic.List<GameObject> ActionButtons()
-		{
-			return new System.Collections.Generic.List<GameObject>(GameObject.live).FindAll(go => go.name == "ActionButton" && go.activeInHierarchy);
+			Assert.True(GameRun.FramesUntil(() => Car.selected.GetUpgradeState(2) && GameRun.FindAll("ActionButton").Exists(b => !earlier.Contains(b)), 300));
 		}
 
 		/// <summary>The garage's tuning menu, its first upgrade selected by a tap on its icon.</summary>
@@ -193,10 +188,7 @@ namespace Game.Tests
 			Car.AddToOwning(new Car(CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.bmw", null, -1), null));
 			GameRun.Tap(GameRun.Find("CarsButton"));
 			GameRun.FramesUntil(() => false, 30);
-			var slots = new System.Collections.Generic.List<GameObject>();
-			foreach (var go in GameObject.live)
-				if (go.name == "CarSlot" && go.activeInHierarchy)
-					slots.Add(go);
+			var slots = GameRun.FindAll("CarSlot");
 			Assert.Equal(2, slots.Count);
 			foreach (var slot in slots)
 			{
@@ -271,10 +263,7 @@ namespace Game.Tests
 			GarageWithFirstCar();
 			GameRun.Tap(GameRun.Find("StorageButton"));
 			GameRun.FramesUntil(() => false, 30);
-			var partitions = new System.Collections.Generic.List<GameObject>();
-			foreach (var go in GameObject.live)
-				if (go.name == "PartitionSelector" && go.activeInHierarchy)
-					partitions.Add(go);
+			var partitions = GameRun.FindAll("PartitionSelector");
 			GameRun.Tap(partitions[2]);
 			GameRun.FramesUntil(() => false, 30);
 			Assert.IsType<DB.GUI.Garage.Storage.StorageTB>(shown);

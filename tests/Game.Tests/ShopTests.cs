@@ -29,15 +29,6 @@ namespace Game.Tests
 			host = GameRun.GarageWithFirstCar();
 		}
 
-		static System.Collections.Generic.List<GameObject> FindAll(string name)
-		{
-			var found = new System.Collections.Generic.List<GameObject>();
-			foreach (var go in GameObject.live)
-				if (go.name == name && go.activeInHierarchy)
-					found.Add(go);
-			return found;
-		}
-
 		/// <summary>Frames until done, at most 3 s of the clock.</summary>
 		static bool RealTimeUntil(Func<bool> done)
 		{
@@ -70,7 +61,7 @@ namespace Game.Tests
 			GameRun.Tap(GameRun.Find("ClassHolder"));
 			Frames(30);
 			// The list begins with the Cobalt, owned; the next is the Nissan 240SX (model 1), 15000 silver.
-			GameRun.Tap(FindAll("CarSlot")[1]);
+			GameRun.Tap(GameRun.FindAll("CarSlot")[1]);
 			Frames(10);
 			GameRun.Tap(GameRun.Find("BuyButtonSilver"));
 			Frames(10);
@@ -78,7 +69,7 @@ namespace Game.Tests
 			TouchScreenKeyboard.HostFinish("Drifter", false);
 			Frames(5);
 			// The window's own buy button, above the right menu's.
-			var buttons = FindAll("BuyButtonSilver");
+			var buttons = GameRun.FindAll("BuyButtonSilver");
 			GameRun.Tap(buttons[buttons.Count - 1]);
 			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage, 60));
 			Assert.Equal(silver - 15000, PlayerState.silver);
@@ -98,13 +89,13 @@ namespace Game.Tests
 			DB.GUI.PremiumShop.Shop.OpenShop(DB.GUI.PremiumShop.ShopPartition.gold);
 			Assert.True(GameRun.FramesUntil(() => GameRun.Find("GoldLot") != null, 60));
 			Frames(10);
-			Assert.Equal(6, FindAll("GoldLot").Count);
-			GameRun.Tap(FindAll("GoldLot")[0]);
+			Assert.Equal(6, GameRun.FindAll("GoldLot").Count);
+			GameRun.Tap(GameRun.FindAll("GoldLot")[0]);
 			Frames(10);
 			Assert.EndsWith(": PaymentDeclined", StandInStore.current.purchaseLog[StandInStore.current.purchaseLog.Count - 1]);
 			Assert.Equal(gold, PlayerState.gold);
 			int asked = StandInStore.current.purchaseLog.Count;
-			GameRun.Tap(FindAll("GoldLot")[0]);
+			GameRun.Tap(GameRun.FindAll("GoldLot")[0]);
 			Frames(10);
 			Assert.Equal(asked + 1, StandInStore.current.purchaseLog.Count);
 		}
@@ -126,7 +117,7 @@ namespace Game.Tests
 			Frames(10);
 			StandInStore.ApproveNextPurchases(1);
 			// The garage shows a new offer's preview over the shop: its buy button is the top one.
-			var buttons = FindAll("GreenBuyButton");
+			var buttons = GameRun.FindAll("GreenBuyButton");
 			int asked = StandInStore.current.purchaseLog.Count;
 			GameRun.Tap(buttons[buttons.Count - 1]);
 			Frames(10);
@@ -151,9 +142,9 @@ namespace Game.Tests
 			Assert.True(GameRun.FramesUntil(() => GameRun.Find("GoldLot") != null, 60));
 			Frames(10);
 			StandInStore.ApproveNextPurchases(1);
-			GameRun.Tap(FindAll("GoldLot")[0]);
+			GameRun.Tap(GameRun.FindAll("GoldLot")[0]);
 			Frames(10);
-			GameRun.Tap(FindAll("GoldLot")[0]);
+			GameRun.Tap(GameRun.FindAll("GoldLot")[0]);
 			// The purchase's confirmation and cloud save run 2 s after it.
 			Frames(70);
 			Assert.EndsWith(": PaymentDeclined", StandInStore.current.purchaseLog[StandInStore.current.purchaseLog.Count - 1]);
@@ -303,7 +294,7 @@ namespace Game.Tests
 			DB.GUI.DialogWindow dialog = null;
 			dialog = new DB.GUI.DialogWindow("training/training.collectionCard.open", () => dialog.BindEvents(c => code = c).Start());
 			// Its own button (other screens' windows may have left theirs).
-			Func<GameObject> button = () => FindAll("ActionButton").Find(b => b.transform.IsChildOf(dialog.gameObject.transform));
+			Func<GameObject> button = () => GameRun.FindAll("ActionButton").Find(b => b.transform.IsChildOf(dialog.gameObject.transform));
 			Assert.True(GameRun.FramesUntil(() => button() != null, 120));
 			Frames(60);
 			GameRun.Tap(button());
@@ -391,7 +382,7 @@ namespace Game.Tests
 			Assert.True(RealTimeUntil(() => station.ready));
 			Frames(5);
 			// The station's slot, tapped on its hexagon.
-			GameRun.Tap(FindAll("Botton")[0].transform.GetChild(0).gameObject);
+			GameRun.Tap(GameRun.FindAll("Botton")[0].transform.GetChild(0).gameObject);
 			Frames(5);
 			Assert.Equal(fuel + 1, PlayerState.fuel);
 		}

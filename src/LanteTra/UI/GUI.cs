@@ -331,7 +331,8 @@ namespace LanteTra.UI
         /// z-index first, later appended first), the element itself, then its children of negative
         /// z-index. Hidden and removed elements are skipped with their children; an element that
         /// ignores events lets the point through to what lies below, its children still count.
-        /// Children are cut by a clipping parent (scrolling zones), outer ones are not.
+        /// Children are cut by a clipping parent (scrolling zones), outer ones are not. Returns the
+        /// first one with a handler up its parents; first keeps the top-most one met.
         /// </summary>
         public static Element HitTest(Element element, Vector2 point, StyleRect crop, ref Element first)
         {
