@@ -29,6 +29,9 @@ namespace Player
 		/// <summary>One frame: Start for behaviours not yet started, then Update on each, as the engine calls them.</summary>
 		public void Frame()
 		{
+			// The engine runs no frame after the one in which the game called Application.Quit.
+			if (Application.QuitRequested)
+				return;
 			Time.Advance(FrameTime);
 			foreach (var behaviour in new List<MonoBehaviour>(MonoBehaviour.live))
 			{
@@ -59,6 +62,29 @@ namespace Player
 			if (!keyboard)
 				Input.HostTouch(0, position, TouchPhase.Ended);
 			Frame();
+		}
+
+		/// <summary>A touch begins at screen pixels and stays down through the frames that follow, until Up.</summary>
+		public void Down(float x, float y)
+		{
+			Input.HostTouch(0, new Vector2(x, y), TouchPhase.Began);
+			Frame();
+		}
+
+		/// <summary>The touch that Down began ends on the next frame.</summary>
+		public void Up()
+		{
+			if (Input.touchCount == 0)
+				return;
+			Input.HostTouch(0, Input.GetTouch(0).position, TouchPhase.Ended);
+			Frame();
+		}
+
+		/// <summary>The app goes to the background (pause) or comes back: the engine's messages to the live scripts.</summary>
+		public void Pause(bool pause)
+		{
+			MonoBehaviour.HostBroadcast("OnApplicationPause", pause);
+			MonoBehaviour.HostBroadcast("OnApplicationFocus", !pause);
 		}
 
 		public void Back()
@@ -158,8 +184,22 @@ namespace Player
 						return true;
 					}
 					break;
+				case "down":
+					if (words.Length == 3)
+					{
+						Down(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+						return true;
+					}
+					break;
+				case "up":
+					Up();
+					return true;
 				case "back":
 					Back();
+					return true;
+				case "pause":
+				case "resume":
+					Pause(words[0] == "pause");
 					return true;
 				case "frames":
 					int count;
@@ -175,7 +215,7 @@ namespace Player
 				case "quit":
 					return false;
 			}
-			output.WriteLine("commands: tap X Y | back | frames N | tree | quit");
+			output.WriteLine("commands: tap X Y | down X Y | up | back | pause | resume | frames N | tree | quit");
 			return true;
 		}
 	}

@@ -7,6 +7,9 @@ namespace Player
 	{
 		static int Main(string[] args)
 		{
+			// The client's server is this machine's unless the setting names another.
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_ADDRESS")))
+				Environment.SetEnvironmentVariable("GAME_SERVER_ADDRESS", "127.0.0.1:4091");
 			var host = new Host();
 			host.Start();
 			// The scene starts on the first frame, as the engine calls Start before the first Update.
@@ -14,7 +17,8 @@ namespace Player
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
-				if (!host.Command(line, Console.Out))
+				// The Player ends after the frame in which the game called Application.Quit.
+				if (!host.Command(line, Console.Out) || UnityEngine.Application.QuitRequested)
 					break;
 			}
 			return 0;
