@@ -21,15 +21,15 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A new profile's career race played by taps on the race screen, as a person plays it: the
-		/// dialogs' buttons, the pedal following the heating gauge, the pedal held in the classic start,
-		/// the gear lever and the nitro button when the coaching slows time; the race runs to its end
-		/// scenes and the garage follows.
+		/// A new profile's career race played on the race screen, as a person plays it: the dialogs'
+		/// buttons, the pedal held down while the heating gauge is below its zone and let go above it,
+		/// the pedal held in the classic start, the gear lever and the nitro button when the coaching
+		/// slows time; the race runs to its end scenes and the garage follows.
 		/// </summary>
 		[Fact]
 		public void CareerRaceRunsOnTheTapsToTheGarage()
 		{
-			var host = GameRun.AtProfileSelect();
+			host = GameRun.AtProfileSelect();
 			GameRun.ForgetLocalProfile();
 			GameRun.Tap(GameRun.Find("LocalSaveButton"));
 			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.Race, 60));
@@ -50,18 +50,10 @@ namespace Game.Tests
 				if (heatingGUI != null)
 					pedalAt = Center(heatingGUI.throttle);
 				float timeScale = Environment.current.timeScale;
+				if (race != null && Pedal(race, pedal != null, heatingGUI, pedalAt))
+					continue;
 				if (button != null)
 					GameRun.Tap(button);
-				else if (race != null && race.state == RaceState.tireHeating && pedal != null && heatingGUI != null)
-				{
-					bool pressed = heatingGUI.throttle.throttle > 0.5f;
-					if (pressed != (race.heating.currentRatio < race.heating.optimalRation))
-						host.Tap(pedalAt.x, pedalAt.y);
-					else
-						host.Frame();
-				}
-				else if (race != null && race.state == RaceState.classicStartProcess && pedal != null && race.playerControllMember.physic.control.throttle < 0.5f)
-					host.Tap(pedalAt.x, pedalAt.y);
 				else if (race != null && race.state == RaceState.inProgress && nitro != null && timeScale < 0.1f)
 					GameRun.Tap(nitro.transform.GetChild(0).gameObject);
 				else if (race != null && race.state == RaceState.inProgress && lever != null && timeScale < 0.5f)
@@ -156,6 +148,27 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// Expert start: the launch button held through the lights and let go on green starts the
+		/// race: the player's car waits in neutral while held, then takes first gear and leaves.
+		/// </summary>
+		[Fact]
+		public void ExpertLaunchLiftedOnGreenStartsTheRace()
+		{
+			Vector2 launch;
+			var race = LaunchReady(RaceType.expert_drag, out launch);
+			var car = race.playerControllMember.physic;
+			host.Down(launch.x, launch.y);
+			Assert.True(GameRun.FramesUntil(() => race.semophoreState == SemophoreState.go, 300));
+			Assert.Equal(0, car.gearBox.gearIndex);
+			host.Up();
+			GameRun.FramesUntil(() => false, 30);
+
+			Assert.Equal(RaceState.inProgress, race.state);
+			Assert.True(car.gearBox.gearIndex >= 1);
+			Assert.True(car.velocity.z > 1f, car.velocity.z.ToString());
+		}
+
+		/// <summary>
 		/// Expert start: the launch button let go before green is a false start. The first one is
 		/// forgiven (red lamp, the start runs again), the second ends the race as a loss and the end
 		/// screens follow.
@@ -163,23 +176,18 @@ namespace Game.Tests
 		[Fact]
 		public void SecondFalseStartLosesTheExpertRace()
 		{
-			Region region = InGarage();
-			Activity_Ladder ladder = region.ladderActivity;
-			ladder.raceDefinition = new RaceDefinition(RaceType.expert_drag, RaceLength.quarter);
-			var race = StartLadder(region);
+			Vector2 launch;
+			var race = LaunchReady(RaceType.expert_drag, out launch);
 			var states = new List<RaceState>();
 			race.onStateChanged += (past, current, handled) => states.Add(current);
 			bool redLamp = false;
 
-			// The heating skipped by its button.
-			Assert.True(GameRun.FramesUntil(() => race.state == RaceState.tireHeating && Named("SkipButton") != null, 300));
-			// (once the loading screen over it has faded)
-			GameRun.FramesUntil(() => false, 20);
-			GameRun.Tap(Named("SkipButton"));
 			for (int falseStarts = 0; falseStarts < 2; falseStarts++)
 			{
 				Assert.True(GameRun.FramesUntil(() => race.state == RaceState.classicStartProcess && race.semophoreState == SemophoreState.waitLaunch, 3000), race.state + " " + race.semophoreState);
-				GameRun.Tap(GameRun.Find("LaunchControl LaunchControl").transform.GetChild(0).gameObject);
+				host.Down(launch.x, launch.y);
+				Assert.True(GameRun.FramesUntil(() => race.semophoreState == SemophoreState.ready_2, 150));
+				host.Up();
 				Assert.Equal(RaceState.folstart, race.state);
 				redLamp |= GameRun.Find("TexturedRect folstart") != null;
 				// The forgiven one: the start runs again after the fade.
@@ -191,8 +199,27 @@ namespace Game.Tests
 			Assert.True(redLamp);
 			Assert.DoesNotContain(RaceState.inProgress, states);
 			Assert.False(race.playerControllMember.progress.winner);
-			Assert.Equal(1, ladder.currentStep);
+			Assert.Equal(1, Region.Get(0).ladderActivity.currentStep);
 			Assert.True(GameRun.FramesUntil(() => GameRun.Find("Rect ResultWindow") != null, 300));
+		}
+
+		/// <summary>
+		/// Roll-on start: the cars roll in frozen time until the launch button is held; the lights run
+		/// while it is held, and the finger let go on green opens the throttle.
+		/// </summary>
+		[Fact]
+		public void RollonLaunchLiftedOnGreenOpensTheThrottle()
+		{
+			Vector2 launch;
+			var race = LaunchReady(RaceType.rollon_drag, out launch);
+			host.Down(launch.x, launch.y);
+			Assert.True(GameRun.FramesUntil(() => race.state == RaceState.inProgress, 300));
+			Assert.Equal(0f, race.playerControllMember.physic.control.throttle);
+			host.Up();
+			host.Frame();
+
+			Assert.Equal(RaceState.inProgress, race.state);
+			Assert.Equal(1f, race.playerControllMember.physic.control.throttle);
 		}
 
 		static Player.Host host;
@@ -221,6 +248,49 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The pedal held through the Player's down and up: down while the heating gauge is below its
+		/// zone, up above it, down through the classic start; let go when the pedal is gone. False when
+		/// the finger has nothing to do there (the frame is left to the caller).
+		/// </summary>
+		static bool Pedal(DB.Race.Drag.Drag_Base race, bool shown, DB.GUI.Race.Heating.TireHeating heatingGUI, Vector2 at)
+		{
+			bool heating = shown && race.state == RaceState.tireHeating && heatingGUI != null;
+			bool press = heating ? race.heating.currentRatio < race.heating.optimalRation : shown && race.state == RaceState.classicStartProcess;
+			bool down = UnityEngine.Input.touchCount > 0;
+			if (!heating && !press && !down)
+				return false;
+			if (press && !down)
+				host.Down(at.x, at.y);
+			else if (!press && down)
+				host.Up();
+			else
+				host.Frame();
+			return true;
+		}
+
+		/// <summary>
+		/// A ladder race of that start from the garage, the expert one's heating skipped by its button,
+		/// until the lights wait for the launch button; its middle in screen pixels.
+		/// </summary>
+		static DB.Race.Drag.Drag_Base LaunchReady(RaceType type, out Vector2 launch)
+		{
+			Region region = InGarage();
+			region.ladderActivity.raceDefinition = new RaceDefinition(type, RaceLength.quarter);
+			var race = StartLadder(region);
+			if (type == RaceType.expert_drag)
+			{
+				Assert.True(GameRun.FramesUntil(() => race.state == RaceState.tireHeating && Named("SkipButton") != null, 300));
+				// (once the loading screen over it has faded)
+				GameRun.FramesUntil(() => false, 20);
+				GameRun.Tap(Named("SkipButton"));
+			}
+			Assert.True(GameRun.FramesUntil(() => (race.semophoreState == SemophoreState.waitLaunch || race.state == RaceState.rollonStartProcess && Environment.current.timeScale < 0.04f)
+				&& GameRun.Find("LaunchControl LaunchControl") != null, 3000), race.state + " " + race.semophoreState);
+			launch = Player.Host.ScreenRect(GameRun.Find("LaunchControl LaunchControl").transform.GetChild(0).gameObject).Value.center;
+			return race;
+		}
+
+		/// <summary>
 		/// Plays the race by taps on its screen until the garage is back: the pedal follows the
 		/// heating gauge and is held in the classic start; in the race the lever is tapped at each
 		/// best shifting point (when shift) and nitro every few frames; the end screens are tapped on.
@@ -237,12 +307,9 @@ namespace Game.Tests
 				var heatingGUI = DB.GUI.Race.Heating.TireHeating.current;
 				if (heatingGUI != null)
 					pedalAt = Center(heatingGUI.throttle);
-				if (race.state == RaceState.tireHeating && pedal != null && heatingGUI != null
-					&& (heatingGUI.throttle.throttle > 0.5f) != (race.heating.currentRatio < race.heating.optimalRation))
-					host.Tap(pedalAt.x, pedalAt.y);
-				else if (race.state == RaceState.classicStartProcess && pedal != null && race.playerControllMember.physic.control.throttle < 0.5f)
-					host.Tap(pedalAt.x, pedalAt.y);
-				else if (race.state == RaceState.inProgress && shift && lever != null && race.playerControllMember.physic.gearBox.shiftingPhase == DB.Physic.Car.ShiftingState.best)
+				if (Pedal(race, pedal != null, heatingGUI, pedalAt))
+					continue;
+				if (race.state == RaceState.inProgress && shift && lever != null && race.playerControllMember.physic.gearBox.shiftingPhase == DB.Physic.Car.ShiftingState.best)
 				{
 					Rect handle = Player.Host.ScreenRect(lever.transform.GetChild(0).gameObject).Value;
 					host.Tap(handle.center.x, Player.Host.ScreenHeight / 5);

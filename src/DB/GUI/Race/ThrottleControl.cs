@@ -7,9 +7,10 @@ using Event = LanteTra.UI.Event;
 namespace DB.GUI.Race
 {
     /// <summary>
-    /// The gas pedal of the tire heating and the classic start: the lower right of the screen. A tap
-    /// presses the pedal (full throttle) and the next tap lets it go (none), as the coaching asks
-    /// ("press the throttle", "drop the throttle"); each change is reported to onThrottleChanged.
+    /// The gas pedal of the tire heating and the classic start: the lower right of the screen. The
+    /// finger's down presses the pedal (full throttle) and the end of that touch lets it go (none),
+    /// as the coaching asks ("press the throttle", "drop the throttle"); each change is reported to
+    /// onThrottleChanged.
     /// </summary>
     public class ThrottleControl : Rect
     {
@@ -26,7 +27,8 @@ namespace DB.GUI.Race
             {
                 if (removed)
                     return;
-                SetThrottle(throttle > 0.5f ? 0f : 1f);
+                SetThrottle(1f);
+                e.touchState.onEnded += delegate (FingerTouchState f) { Release(); };
             });
         }
 
