@@ -66,14 +66,23 @@ namespace UnityEngine
 
     /// <summary>
     /// There is no Java VM here: calls do nothing and answer default values, and a Java object asked
-    /// for is a plain object of this kind named after the member that gave it.
+    /// for is a plain object of this kind named after the member that gave it. No other app is
+    /// installed: the package manager's launch intent is null unless a test named the package installed.
     /// </summary>
     public class AndroidJavaObject : IDisposable
     {
+        static readonly System.Collections.Generic.HashSet<string> installedPackages = new System.Collections.Generic.HashSet<string>();
         public string className { get; private set; }
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
         public void Call(string methodName, params object[] args) { }
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(methodName); }
+        public ReturnType Call<ReturnType>(string methodName, params object[] args)
+        {
+            if (methodName == "getLaunchIntentForPackage" && !installedPackages.Contains(args[0] as string))
+                return default(ReturnType);
+            return Answer<ReturnType>(methodName);
+        }
+        /// <summary>Test-only: the device has that app installed.</summary>
+        internal static void HostInstallPackage(string packageName) { installedPackages.Add(packageName); }
         public void CallStatic(string methodName, params object[] args) { }
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(methodName); }
         public FieldType Get<FieldType>(string fieldName) { return Answer<FieldType>(fieldName); }

@@ -179,6 +179,43 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// The cross-promotion banner's windows: with no other app on the device each offers the
+		/// install and pays nothing; an installed app's window, looking again once its store was opened,
+		/// pays its gold once.
+		/// </summary>
+		[Fact]
+		public void CrossPromotionPaysOnlyForAnInstalledApp()
+		{
+			GarageWithFirstCar();
+			GameProgress.SetFlag(ProgressFlag.partition_available_upgrade);
+			// The main menu shows the banner when it comes back.
+			GameRun.Tap(GameRun.Find("CharacterButton"));
+			GameRun.FramesUntil(() => false, 30);
+			host.Back();
+			GameRun.FramesUntil(() => false, 30);
+			GameRun.Tap(GameRun.Find("CrossPromoBanner"));
+			GameRun.FramesUntil(() => false, 60);
+			int gold = PlayerState.gold;
+			var windows = new System.Collections.Generic.List<DB.GUI.CrossPromo.CrossPromoWindow>();
+			Environment.current.gui.rootNode.EachChildren(e => { if (e is DB.GUI.CrossPromo.CrossPromoWindow w) windows.Add(w); }, true);
+			Assert.Equal(5, windows.Count);
+			Assert.Equal(5, GameRun.FindAll("NotificationButtonGreen").Count);
+			Assert.Empty(GameRun.FindAll("NotificationButtonBlue"));
+
+			// The apps installed now: only the window whose store was opened looks again.
+			foreach (var w in windows)
+				UnityEngine.AndroidJavaObject.HostInstallPackage(w.appID);
+			GameRun.Tap(GameRun.FindAll("NotificationButtonGreen")[0]);
+			Assert.True(GameRun.FramesUntil(() => GameRun.FindAll("NotificationButtonBlue").Count == 1, 30));
+			var tapped = windows.Find(w => UnityEngine.Application.OpenedUrls.Exists(u => u.Contains("id=" + w.appID + "&")));
+			Assert.Equal(gold, PlayerState.gold);
+			GameRun.Tap(GameRun.Find("NotificationButtonBlue"));
+			GameRun.FramesUntil(() => false, 30);
+			Assert.Equal(gold + tapped.reward, PlayerState.gold);
+			Assert.Empty(GameRun.FindAll("NotificationButtonBlue"));
+		}
+
 		/// <summary>The cars menu's tile of another owned car makes it the current car.</summary>
 		[Fact]
 		public void CarsMenuSwitchesTheCurrentCar()

@@ -1,4 +1,4 @@
-// Stand-in for the Simple Android Notifications plugin (Assets.SimpleAndroidNotifications): keeps the scheduled notifications in a list, shows nothing.
+// Stand-in for the Simple Android Notifications plugin (Assets.SimpleAndroidNotifications): keeps the scheduled notifications in a list and prints each one scheduled or cancelled; shows nothing.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -47,17 +47,29 @@ namespace Assets.SimpleAndroidNotifications
                 SmallIcon = smallIcon
             };
             scheduled.Add(notification);
+            Print("scheduled", notification);
             return notification.Id;
         }
 
         public static void Cancel(int id)
         {
+            foreach (var n in scheduled)
+                if (n.Id == id)
+                    Print("cancelled", n);
             scheduled.RemoveAll(n => n.Id == id);
         }
 
         public static void CancelAll()
         {
+            foreach (var n in scheduled)
+                Print("cancelled", n);
             scheduled.Clear();
+        }
+
+        /// <summary>Prints the notification: its title, its text and the delay left until it shows.</summary>
+        static void Print(string what, ScheduledNotification n)
+        {
+            Debug.Log("Notification " + what + ": \"" + n.Title + "\" \"" + n.Message + "\" in " + (int)Math.Round((n.FireTime - DateTime.UtcNow).TotalSeconds) + " s");
         }
     }
 }
