@@ -143,7 +143,11 @@ namespace Game.Tests
 		[Fact]
 		public void SessionIsContinuedWithTheStoredKeyAfterTheConnectionBreaks()
 		{
+			// a restart with no connection made lets the start's client go, as a fresh start has none
+			GameRun.AtProfileSelect();
+			ServerAPI unconnected = ServerConnection.serverApi;
 			ActivateNewLocalProfile();
+			Assert.NotSame(unconnected, ServerConnection.serverApi);
 			using (OnlineServer server = StartServer())
 			{
 				int ready = 0;

@@ -754,7 +754,9 @@ namespace LanteTra.Network.ServerApi
 				instance = null;
 			}
 
-            socket.Close();
+            // A client that never connected has no socket to close.
+            if (socket != null)
+                socket.Close();
 		}
 
 
