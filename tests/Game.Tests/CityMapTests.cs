@@ -143,6 +143,12 @@ namespace Game.Tests
 				region = NewGame(profile);
 				Assert.Equal(before, Describe(region.randomActivityList));
 			}
+			// The first random races' quest plants a tank card in each; a new start keeps it.
+			DB.Progress.Quests.Quest.AddQuest(DB.Progress.Quests.QuestID.region_1_RandomWin_1);
+			GameProgress.ImmediatelySave();
+			region = NewGame(profile);
+			foreach (Activity_Random activity in region.randomActivityList)
+				Assert.Contains(activity.rewards, r => r is DB.Progress.Rewards.Resources && ((DB.Progress.Rewards.Resources)r).resource == DB.ResourceID.tank);
 		}
 
 		static string Describe(Activity_Random[] activities)

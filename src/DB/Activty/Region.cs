@@ -580,6 +580,8 @@ namespace DB.Activty
             activity.winMoney = json.GetInt("money", randomRewardMoney.GetRandom());
             SetupRandomActivity(index, activity);
             activity.rewards = DrawRandomRewards(activity.randomSeed);
+            // The save holds the seed, not the rewards: the quests plant theirs again.
+            DB.Events.Manager.Region_RandomActivityInitialyzing(this, activity);
             return activity;
         }
 
