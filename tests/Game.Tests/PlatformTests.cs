@@ -80,6 +80,13 @@ namespace Game.Tests
 			Assert.Equal(silver, PlayerState.silver);
 			// The garage has fully come up: the first-race training's intro dialog is up on it.
 			Assert.True(GameRun.FramesUntil(() => GameRun.Find("ActionButton") != null, 200));
+
+			// Played on and saved, then uploaded: the upload holds itself as synced at its revision,
+			// so a device keeping it sees no conflict.
+			GameProgress.ImmediatelySave();
+			DB.Environments.OwnerGarage.current.CloudSaveRequest();
+			CloudSaveMetaData cloud = Load(Social_Controller.active);
+			Assert.Equal(cloud.revision, GameProgress.ParseBinaryToJSON(cloud.gameData).GetJSON("metadata").GetJSON("cloudSave").GetInt("rootRevision", 0));
 		}
 
 		[Fact]

@@ -204,14 +204,16 @@ namespace DB.Environments
 
             int lastGT = Statistics.ingameTime;
 
+            // The revision and the time are recorded before the data is packed, so the uploaded
+            // game holds them as synced (a device keeping it sees no conflict), and whatever the
+            // upload's success flag is.
+            GameMetaData.cloudSave.rootRevision = revision;
+            GameMetaData.cloudSave.lastCloudSave = lastGT;
+
             byte[] saveData = GameProgress.GetProgressSaveData();
 
             Social_Controller.active.CloudSaveRequest(lastGT, revision, saveData, (bool success) =>
             {
-                // This runs whatever the success flag is, so a failed upload still records the
-                // revision and the time.
-                GameMetaData.cloudSave.rootRevision = revision;
-                GameMetaData.cloudSave.lastCloudSave = lastGT;
                 GameProgress.ForseSave();
             });
         }
