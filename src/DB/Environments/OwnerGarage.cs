@@ -198,8 +198,7 @@ namespace DB.Environments
 
         public void CloudSaveRequest()
         {
-            // Revision and time are captured now; the callback stores these values, not whatever
-            // is current when it runs.
+            // Revision and time are captured now.
             int revision = GameMetaData.cloudSave.currentRevision;
 
             int lastGT = Statistics.ingameTime;
