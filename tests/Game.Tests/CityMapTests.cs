@@ -263,6 +263,32 @@ namespace Game.Tests
 			Assert.Equal(fuel - 1, PlayerState.fuel);
 		}
 
+		/// <summary>
+		/// The map back from a screen pushed over it (as a race is) raises the complete state that its
+		/// opening raised, which the ladder training's ending dialog waits for.
+		/// </summary>
+		[Fact]
+		public void ReturnToTheMapRaisesItsCompleteStateAgain()
+		{
+			OpenMap();
+			Environment map = Environment.current;
+			int complete = 0;
+			System.Action<DB.Events.Environment_StateChanged> count = e => { if (e.environment == map && e.state == WindowState.complite) complete++; };
+			DB.Events.Manager.onEnvironmentStateChanged += count;
+			try
+			{
+				Environment.PushEnvironment(new Environment());
+				GameRun.FramesUntil(() => false, 2);
+				Environment.PopEnvironment();
+				Assert.True(GameRun.FramesUntil(() => Environment.current == map, 5));
+				Assert.Equal(1, complete);
+			}
+			finally
+			{
+				DB.Events.Manager.onEnvironmentStateChanged -= count;
+			}
+		}
+
 		[Fact]
 		public void StartWithoutFuelOpensTheFuelWindowAndNoRace()
 		{

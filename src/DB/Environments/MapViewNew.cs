@@ -60,8 +60,12 @@ namespace DB.Environments
         public override void Activation()
         {
             base.Activation();
+            // Back from a race (or another screen) the scene stands ready, as it stood when opened.
             if (regionShown)
+            {
+                SceneReady();
                 return;
+            }
 
             BundleManager.LoadBundle("textures/gui/bmp_map", "map_textures", (bundle) =>
             {
