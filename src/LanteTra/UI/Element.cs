@@ -40,12 +40,13 @@ namespace LanteTra.UI
         }
 
         /// <summary>
-        /// A handler that keeps an event from reaching the parents (a window over the scene takes
-        /// the finger for itself).
+        /// A handler that blocks the finger from what lies beneath the element (a window over the
+        /// scene takes it for itself: hit testing passes over elements with no handler). The event
+        /// still goes up to the parents, whose listeners for a finger anywhere (a hint that closes
+        /// on the root's finger-down) see it.
         /// </summary>
         public static void BlockPropagation(Element sender, Event evnt)
         {
-            evnt.StopPropagation();
         }
 
         public readonly int iUID;

@@ -322,60 +322,53 @@ namespace LanteTra.UI
             if (root == null)
                 return null;
             var screen = new StyleRect(0, 0, screenWidth, screenHeight, SUnit.pixel);
-            Element first = null;
-            return HitTest(root, point, screen, ref first) ?? first;
+            Element hit = null, first = null;
+            int hitDepth = int.MinValue, firstDepth = int.MinValue;
+            HitTest(root, point, screen, 0, ref hit, ref hitDepth, ref first, ref firstDepth);
+            return hit ?? first;
         }
 
         /// <summary>
-        /// Tests from the top of the drawing order down: children of z-index 0 and more (higher
-        /// z-index first, later appended first), the element itself, then its children of negative
-        /// z-index. Hidden and removed elements are skipped with their children; an element that
-        /// ignores events lets the point through to what lies below, its children still count.
-        /// Children are cut by a clipping parent (scrolling zones), outer ones are not. Returns the
-        /// first one with a handler up its parents; first keeps the top-most one met.
+        /// Tests the element and its children in the order they are drawn: an element lies nearer
+        /// the camera by its z-index and its parents' (SyncTransform), so a child of a high z-index
+        /// in one branch lies over a child of another branch whatever their parents; at the same
+        /// depth the one met first (higher z-index first, later appended first) is on top. Hidden
+        /// and removed elements are skipped with their children; an element that ignores events
+        /// lets the point through to what lies below, its children still count. Children are cut by
+        /// a clipping parent (scrolling zones), outer ones are not. hit keeps the top-most one with a
+        /// handler up its parents, first the top-most one met.
         /// </summary>
-        public static Element HitTest(Element element, Vector2 point, StyleRect crop, ref Element first)
+        static void HitTest(Element element, Vector2 point, StyleRect crop, int depth, ref Element hit, ref int hitDepth, ref Element first, ref int firstDepth)
         {
             if (element == null || element.removed || !element.visible)
-                return null;
+                return;
 
+            depth += element.zIndex * 10 + 1;
             var own = CropOf(element, crop);
             var childCrop = element.clipsChildren ? Intersect(own, element.clientRect) : own;
             var ordered = DrawOrder(element);
-
             for (int i = ordered.Count - 1; i >= 0; i--)
-            {
-                var child = ordered[i];
-                if (child.zIndex < 0)
-                    continue;
-                var hit = HitTest(child, point, childCrop, ref first);
-                if (hit != null)
-                    return hit;
-            }
+                HitTest(ordered[i], point, childCrop, depth, ref hit, ref hitDepth, ref first, ref firstDepth);
 
             bool candidate = element.acceptsEvents || (element.parentNode == null && element is RootNode && !element.ignoreEvents);
-            if (candidate && own.Contains(point.x, point.y) && element.TestPoint(point))
+            if (!candidate || !own.Contains(point.x, point.y) || !element.TestPoint(point))
+                return;
+            if (depth > firstDepth)
             {
-                if (first == null)
-                    first = element;
-                for (Element e = element; e != null && e.parentNode != null; e = e.parentNode)
+                first = element;
+                firstDepth = depth;
+            }
+            if (depth <= hitDepth)
+                return;
+            for (Element e = element; e != null && e.parentNode != null; e = e.parentNode)
+            {
+                if (e.acceptsEvents && e.hasHandlers)
                 {
-                    if (e.acceptsEvents && e.hasHandlers)
-                        return element;
+                    hit = element;
+                    hitDepth = depth;
+                    return;
                 }
             }
-
-            for (int i = ordered.Count - 1; i >= 0; i--)
-            {
-                var child = ordered[i];
-                if (child.zIndex >= 0)
-                    continue;
-                var hit = HitTest(child, point, childCrop, ref first);
-                if (hit != null)
-                    return hit;
-            }
-
-            return null;
         }
 
         /// <summary>
