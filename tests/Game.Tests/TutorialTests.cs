@@ -91,6 +91,22 @@ namespace Game.Tests
 			Assert.False(script.IsRaceAvailable(GloabelTrainingScript.ActivityType.ladder));
 		}
 
+		/// <summary>
+		/// The tuning training's end sets the online flag, and the garage's buttons follow the flags
+		/// at once: the online button takes the finger (a disabled one lets it through).
+		/// </summary>
+		[Fact]
+		public void TuningTrainingsEndEnablesTheOnlineButtonAtOnce()
+		{
+			GameRun.GarageWithFirstCar();
+			Quest.AddQuest(QuestID.training_Tuning);
+			Quest.GetExisting<Tuning>().Complite();
+			LanteTra.UI.Element hit = Environment.current.gui.ElementAt(LanteTra.UI.GUI.ScreenToGUI(On("OnlineButton").center));
+			while (hit != null && !(hit is DB.GUI.Garage.BottomBar.OnlineButton))
+				hit = hit.parentNode;
+			Assert.NotNull(hit);
+		}
+
 		/// <summary>The toast on screen: one drawn by the current screen's camera.</summary>
 		static GameObject ShownToast()
 		{

@@ -267,9 +267,9 @@ namespace DB.Progress.Quests.Training
 			// Unlocks the upgrade, online and styling partitions and adds the Gold_500 shop action
 			// before the base completion runs.
 			GameProgress.SetFlag(ProgressFlag.partition_available_upgrade);
-			GUI.Garage.GarageMainMenu.current.EnableAvailableButton();
 
 			GameProgress.SetFlag(ProgressFlag.partition_available_online);
+			GUI.Garage.GarageMainMenu.current.EnableAvailableButton();
 
 			GameProgress.SetFlag(ProgressFlag.partition_available_upgrade_styling);
 
