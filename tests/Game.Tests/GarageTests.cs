@@ -215,17 +215,57 @@ namespace Game.Tests
 			Assert.Null(Car.selected.paint_Body_Temporary);
 		}
 
-		/// <summary>A styling variant tapped and installed (VariantSwitcher's button) is the slot's part.</summary>
+		/// <summary>A bought styling variant tapped and installed (VariantSwitcher's button) is the slot's part.</summary>
 		[Fact]
 		public void StylingInstallsAPart()
 		{
-			OpenCarTool("menu.car.styling.title");
+			GarageWithFirstCar();
+			Styling.SetAvailable(Car.selected.prefab.model, FirstStylingSlot(), 1);
+			GameRun.Tap(GameRun.Find("UpgradeButton"));
+			GameRun.FramesUntil(() => false, 30);
+			TapTile("menu.car.styling.title");
 			GameRun.Tap(GameRun.Find("TexturedRect variant_1"));
 			GameRun.Tap(GameRun.Find("NotificationButton"));
 			GameRun.FramesUntil(() => false, 10);
-			// The tool opens on the first slot with a choice of parts.
-			int slot = Array.FindIndex(Car.selected.prefab.stylingVariant, variants => variants != null && variants.Length > 1);
-			Assert.Equal(1, Car.selected.GetStylingSlot((StylingSlots)slot).variant);
+			Assert.Equal(1, Car.selected.GetStylingSlot(FirstStylingSlot()).variant);
+		}
+
+		/// <summary>
+		/// A styling variant not yet bought opens its buy window at the install button: its silver
+		/// payment, short, opens NeedMoreSilver and fits nothing; paid, it takes the price and fits
+		/// the part, kept as bought.
+		/// </summary>
+		[Fact]
+		public void StylingBuysAPartBeforeInstallingIt()
+		{
+			OpenCarTool("menu.car.styling.title");
+			StylingSlots slot = FirstStylingSlot();
+			int price = Array.Find(Car.selected.prefab.stylingVariant[(int)slot], v => v.variantId == 1).costSilver;
+			GameRun.Tap(GameRun.Find("TexturedRect variant_1"));
+			GameRun.Tap(GameRun.Find("NotificationButton"));
+			GameRun.FramesUntil(() => false, 10);
+			// The silver button is the window's first.
+			GameObject silver = GameRun.Find("NotificationBuyButton");
+			GameRun.Tap(silver);
+			GameRun.FramesUntil(() => false, 10);
+			Assert.NotNull(GameRun.Find("NeedMoreSilver"));
+			Assert.Equal(0, Car.selected.GetStylingSlot(slot).variant);
+
+			host.Back();
+			PlayerState.AddSilver(price + 100, CurrencyStream.unknown_In);
+			// A button takes a second tap 0.75 s of the clock after the first.
+			System.Threading.Thread.Sleep(800);
+			GameRun.Tap(silver);
+			GameRun.FramesUntil(() => false, 10);
+			Assert.Equal(1, Car.selected.GetStylingSlot(slot).variant);
+			Assert.Equal(100, PlayerState.silver);
+			Assert.Equal(3UL, Styling.GetAvailable(Car.selected.prefab.model, slot));
+		}
+
+		/// <summary>The styling tool opens on the first slot with a choice of parts.</summary>
+		static StylingSlots FirstStylingSlot()
+		{
+			return (StylingSlots)Array.FindIndex(Car.selected.prefab.stylingVariant, variants => variants != null && variants.Length > 1);
 		}
 
 		/// <summary>A rim tapped and fitted (VariantSwitcher's button) is the rear axle's wheel.</summary>

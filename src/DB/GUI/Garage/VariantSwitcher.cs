@@ -13,7 +13,8 @@ namespace DB.GUI.Garage
 	/// Strip of the variants of one part (a styling slot's variants, or the rims of a wheel
 	/// partition) with an apply button. Tapping a variant previews it (onVariantChanged); the apply
 	/// button, shown while the previewed variant is not the installed one, installs it
-	/// (onVariantAplayed). Both pass the variant's id. Locked, it ignores taps.
+	/// (onVariantAplayed); a styling variant not yet bought is installed once its buy window is
+	/// paid. Both pass the variant's id. Locked, it ignores taps.
 	/// </summary>
 	public class VariantSwitcher : Rect
 	{
@@ -25,6 +26,8 @@ namespace DB.GUI.Garage
 		readonly List<int> ids = new List<int>();
 		readonly List<Rect> tiles = new List<Rect>();
 		readonly List<bool> opened = new List<bool>();
+		StylingVariantDescription[] stylingVariants;
+		StylingSlots stylingSlot;
 		int current = -1;
 		int installed = -1;
 		bool _locked;
@@ -72,6 +75,8 @@ namespace DB.GUI.Garage
 			ids.Clear();
 			Car car = Car.selected;
 			StylingVariantDescription[] variants = car == null ? null : car.prefab.stylingVariant[(int)slot];
+			stylingVariants = variants;
+			stylingSlot = slot;
 			if (variants != null)
 			{
 				ulong available = DB.Cars.Styling.GetAvailable(car.prefab.model, slot);
@@ -93,6 +98,7 @@ namespace DB.GUI.Garage
 			var names = new List<string>();
 			var open = new List<bool>();
 			ids.Clear();
+			stylingVariants = null;
 			List<WheelDescription> wheels = DB.Cars.Wheels.GetWheelsByPartition(partition);
 			if (wheels != null)
 			{
@@ -156,10 +162,21 @@ namespace DB.GUI.Garage
 		{
 			if (_locked || current < 0 || current == installed)
 				return;
-			installed = current;
+			int index = ids.IndexOf(current);
+			if (stylingVariants != null && !opened[index])
+				new Styling.BuyNotification(stylingVariants[index], stylingSlot, Install);
+			else
+				Install(current);
+		}
+
+		/// <summary>Installs the variant: the previewed one, or one its buy window has just sold.</summary>
+		void Install(int id)
+		{
+			installed = id;
+			opened[ids.IndexOf(id)] = true;
 			applyButton.Hide();
 			if (onVariantAplayed != null)
-				onVariantAplayed(current);
+				onVariantAplayed(id);
 		}
 
 		void Highlight()
