@@ -195,13 +195,42 @@ namespace Game.Tests
 			Assert.True(GameRun.FramesUntil(() => GameRun.Find("Rect ResultWindow") != null, 300));
 		}
 
+		/// <summary>
+		/// A lost and a won ladder race count in the statistics (bound to the race end's event), and
+		/// the saved profile loads the counts back after a new start.
+		/// </summary>
+		[Fact]
+		public void WonAndLostRacesCountInTheSavedStatistics()
+		{
+			Region region = InGarage();
+			Play(StartLadder(region), false, null);
+			// The bot's reactions are drawn at random: with this seed the shifted race is a win.
+			Random.InitState(1);
+			Play(StartLadder(region), true, null);
+			Assert.Equal(1, Statistics.race.common_win);
+			Assert.Equal(1, Statistics.race.common_lose);
+			Assert.Equal(804, Statistics.race.common_distance);
+			float best = Statistics.race.common_best;
+			Assert.InRange(best, 8f, 30f);
+			GameProgress.ImmediatelySave();
+
+			LanteTra.Application.PrepareToRestert(null);
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.ProfileSelect, 60));
+			GameRun.ActivateProfile(profile);
+			Assert.Equal(1, Statistics.race.common_win);
+			Assert.Equal(1, Statistics.race.common_lose);
+			Assert.Equal(804, Statistics.race.common_distance);
+			Assert.Equal(best, Statistics.race.common_best, 3);
+		}
+
 		static Player.Host host;
+		static string profile;
 
 		/// <summary>A new game with a first car, in the garage, where the map's ladder window starts its race.</summary>
 		static Region InGarage()
 		{
 			host = GameRun.AtProfileSelect();
-			GameRun.ActivateProfile(System.Guid.NewGuid().ToString("N"));
+			profile = GameRun.NewProfile();
 			var car = new DB.Cars.Car(DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.nissan240", null, -1), Environment.current);
 			DB.Cars.Car.AddToOwning(car);
 			car.Remove();

@@ -45,10 +45,17 @@ namespace DB.Progress
 		}
 
 		/// <summary>
-		/// Each section is rebuilt as a fresh object on every load.
+		/// Each section is rebuilt as a fresh object on every load; the old ones stop counting, and
+		/// Init binds the new ones.
 		/// </summary>
 		public static void Load(Dictionary<string, object> json)
 		{
+			if (Statistics.race != null)
+			{
+				resources.UnbindEvents();
+				chest.UnbindEvents();
+				Statistics.race.UnbindEvents();
+			}
 			var common = json.GetJSON("common", 10);
 			ingameTime = common.GetInt("ingameTime", 0);
 

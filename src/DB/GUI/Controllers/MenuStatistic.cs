@@ -8,7 +8,8 @@ namespace DB.GUI.Controllers
 {
     /// <summary>
     /// The character's race statistics page of the garage: wins, losses, best quarter-mile time,
-    /// distance driven and random races, one line each. Back (the garage's escape) closes it.
+    /// distance driven, random races and chests opened, one line each. Back (the garage's escape)
+    /// closes it.
     /// </summary>
     public class MenuStatistic : Toolkit
     {
@@ -28,6 +29,7 @@ namespace DB.GUI.Controllers
                 Localization.GetString("menu.char.stat.best") + ": " + races.common_best.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture),
                 Localization.GetString("menu.char.stat.distance") + ": " + races.common_distance,
                 Localization.GetString("menu.char.stat.random") + ": " + races.race_random,
+                Localization.GetString("menu.char.stat.chests") + ": " + Statistics.chest.opened,
             };
             for (int i = 0; i < lines.Length; i++)
             {

@@ -11,7 +11,8 @@ using LanteTra.Network;
 namespace DB.Progress.Statistic
 {
 	/// <summary>
-	/// Chest statistics, saved under the short keys opn and win.
+	/// Chest statistics, saved under the short keys opn and win: chests opened, and chests won in
+	/// races (put into the storage), counted from the chest events.
 	/// </summary>
 	public class Chests
 	{
@@ -34,6 +35,26 @@ namespace DB.Progress.Statistic
 		}
 		public void BindEvents()
 		{
+			Manager.onChest_Opened -= ChestOpened;
+			Manager.onChest_Opened += ChestOpened;
+			Manager.onChest_AddedToStorage -= ChestWon;
+			Manager.onChest_AddedToStorage += ChestWon;
+		}
+
+		public void UnbindEvents()
+		{
+			Manager.onChest_Opened -= ChestOpened;
+			Manager.onChest_AddedToStorage -= ChestWon;
+		}
+
+		void ChestOpened(Chests_Opened evnt)
+		{
+			opened++;
+		}
+
+		void ChestWon(Chests_AddedToSlot evnt)
+		{
+			win++;
 		}
 	}
 }

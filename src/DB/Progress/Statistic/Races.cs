@@ -4,12 +4,13 @@ using System;
 using System.Text;
 
 using LanteTra;
+using LanteTra.Common;
 using LanteTra.Network;
 
 namespace DB.Progress.Statistic
 {
 	/// <summary>
-	/// Race statistics. Load reads nothing, so after a load all fields keep their defaults.
+	/// Race statistics, counted from the race end events. The random race count is not saved.
 	/// </summary>
 	public class Races
 	{
@@ -22,7 +23,12 @@ namespace DB.Progress.Statistic
 
 		public void Load(Dictionary<string, object> json)
 		{
-
+			var common = json.GetJSON("common", 5);
+			common_distance = common.GetInt("dist", 0);
+			common_wheely = common.GetInt("wheelly", 0);
+			common_win = common.GetInt("win", 0);
+			common_lose = common.GetInt("lose", 0);
+			common_best = common.GetFloat("best", 0f);
 		}
 
 		/// <summary>
@@ -35,14 +41,38 @@ namespace DB.Progress.Statistic
 			stream.Append(",\"wheelly\":").Append(common_wheely);
 			stream.Append(",\"win\":").Append(common_win);
 			stream.Append(",\"lose\":").Append(common_lose);
-			// best is a float and is appended with the current culture. Under a comma-decimal
-			// culture this can produce invalid JSON.
-			stream.Append(",\"best\":").Append(common_best);
+			stream.Append(",\"best\":").Append(common_best.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			stream.Append('}');
 		}
 
 		public void BindEvents()
 		{
+			Manager.onRaceEnded -= RaceEnded;
+			Manager.onRaceEnded += RaceEnded;
+		}
+
+		public void UnbindEvents()
+		{
+			Manager.onRaceEnded -= RaceEnded;
+		}
+
+		/// <summary>
+		/// The player's result: won or lost, the drag's distance, the best (lowest) finish time,
+		/// and random races. The physics reports no wheelies, so their count stays as loaded.
+		/// </summary>
+		void RaceEnded(Race_Ending evnt)
+		{
+			if (evnt.state.winner)
+				common_win++;
+			else
+				common_lose++;
+			var drag = evnt.race as DB.Race.Drag.Drag_Base;
+			if (drag != null)
+				common_distance += (int)drag.raceDistance;
+			if (evnt.state.raceTime > 0f && (common_best <= 0f || evnt.state.raceTime < common_best))
+				common_best = evnt.state.raceTime;
+			if (evnt.race.activity is DB.Activty.Activity_Random)
+				race_random++;
 		}
 	}
 }

@@ -35,6 +35,11 @@ namespace DB.Progress.Statistic
             Manager.onResource_CountChanged += ResourceCountChanged;
         }
 
+        public void UnbindEvents()
+        {
+            Manager.onResource_CountChanged -= ResourceCountChanged;
+        }
+
         void ResourceCountChanged(Resource_CountChanging evnt)
         {
             if (evnt.delta > 0)
