@@ -61,6 +61,21 @@ namespace Player
 			Frame();
 		}
 
+		/// <summary>A touch down at one point, moved to the other over ten frames and lifted there: a swipe.</summary>
+		public void Swipe(Vector2 from, Vector2 to)
+		{
+			Input.HostTouch(0, from, TouchPhase.Began);
+			Frame();
+			const int steps = 10;
+			for (int i = 1; i <= steps; i++)
+			{
+				Input.HostTouch(0, Vector2.Lerp(from, to, (float)i / steps), TouchPhase.Moved);
+				Frame();
+			}
+			Input.HostTouch(0, to, TouchPhase.Ended);
+			Frame();
+		}
+
 		public void Back()
 		{
 			Input.HostKey(KeyCode.Escape, true);
@@ -158,6 +173,16 @@ namespace Player
 						return true;
 					}
 					break;
+				case "swipe":
+					if (words.Length == 5)
+					{
+						float[] p = new float[4];
+						for (int i = 0; i < 4; i++)
+							p[i] = float.Parse(words[i + 1], CultureInfo.InvariantCulture);
+						Swipe(new Vector2(p[0], p[1]), new Vector2(p[2], p[3]));
+						return true;
+					}
+					break;
 				case "back":
 					Back();
 					return true;
@@ -175,7 +200,7 @@ namespace Player
 				case "quit":
 					return false;
 			}
-			output.WriteLine("commands: tap X Y | back | frames N | tree | quit");
+			output.WriteLine("commands: tap X Y | swipe X1 Y1 X2 Y2 | back | frames N | tree | quit");
 			return true;
 		}
 	}

@@ -145,6 +145,75 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// Region A's boss carries the region reward, and its win pays it as the race's end screens
+		/// do (RaceResults queues RewardAction.Create of the activity's addRewardInfo): the
+		/// RegionOpened screen opens region D, which the save keeps.
+		/// </summary>
+		[Fact]
+		public void BossWinPaysTheRegionReward()
+		{
+			string profile = System.Guid.NewGuid().ToString("N");
+			Region region = NewGame(profile);
+			Activity_Boss boss = region.bossActivity;
+			Assert.Equal(DB.Progress.MetaData.AddRewardID.openRegion, boss.addRewardInfo.id);
+			Assert.Equal(1, Region.regionsOpened);
+
+			RewardAction reward = RewardAction.Create(boss.addRewardInfo);
+			Assert.IsType<DB.GUI.Race.RaceEnded.RegionOpened>(reward);
+			RewardAction.EnableRewards();
+			RewardAction.EnqueueRewards(reward);
+			bool done = false;
+			RewardAction.ExecuteRewards(new LanteTra.UI.Rect().Style("width:100%;height:100%;").AppendToRoot(), () => done = true);
+			Assert.Equal(4, Region.regionsOpened);
+			// The screen waits for a tap after its intro, then fades out and ends the queue.
+			GameRun.FramesUntil(() => false, 45);
+			host.Tap(640, 360);
+			Assert.True(GameRun.FramesUntil(() => done, 30));
+			RewardAction.DesableRewards();
+
+			GameProgress.ImmediatelySave();
+			NewGame(profile);
+			Assert.Equal(4, Region.regionsOpened);
+		}
+
+		/// <summary>
+		/// Region D's definition: its ladder and boss, three random races of its drag, expert and
+		/// roll-on types on the maps Region_D gives each, against its class D car, which alone may
+		/// enter.
+		/// </summary>
+		[Fact]
+		public void RegionDDefinitionGivesItsRaces()
+		{
+			NewGame();
+			Region region = Region.Get(3);
+			Assert.Equal(5, region.ladderActivity.totalLength);
+			Assert.Equal("Viktor", region.ladderActivity.opponent.name);
+			Assert.Equal(2, region.GetBossRequiredLadderLevel());
+			Assert.Equal(3, region.randomActivityList.Length);
+			var types = new HashSet<DB.Activty.RaceType>();
+			for (int i = 0; i < 30; i++)
+			{
+				region.RerollRandomActivity();
+				foreach (Activity_Random activity in region.randomActivityList)
+				{
+					types.Add(activity.raceDefinition.type);
+					Assert.Equal("carsInstance/dealer/d.porsche", activity.opponentCar.path);
+					if (activity.raceDefinition.type == DB.Activty.RaceType.rollon_drag)
+						Assert.Equal(DB.Race.MapID.region_1_Illegal, activity.map);
+					Assert.Equal(3, activity.rewards.Length);
+				}
+			}
+			Assert.Equal(new HashSet<DB.Activty.RaceType> { DB.Activty.RaceType.drag, DB.Activty.RaceType.expert_drag, DB.Activty.RaceType.rollon_drag }, types);
+
+			var classD = new DB.Cars.Car(DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/d.porsche", null, -1), Environment.current);
+			var classA = new DB.Cars.Car(DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.nissan240", null, -1), Environment.current);
+			Assert.True(region.CheckCarAvailable(classD, region.randomActivityList[0]));
+			Assert.False(region.CheckCarAvailable(classA, region.randomActivityList[0]));
+			classD.Remove();
+			classA.Remove();
+		}
+
 		static string Describe(Activity_Random[] activities)
 		{
 			var text = new System.Text.StringBuilder();
@@ -208,6 +277,30 @@ namespace Game.Tests
 
 			host.Back();
 			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage, 30));
+		}
+
+		/// <summary>
+		/// With region D open, a swipe on the map passes over the regions this version doesn't build
+		/// and shows region D's activities at their places under its camera; a swipe back returns.
+		/// </summary>
+		[Fact]
+		public void SwipeReachesRegionDAndBack()
+		{
+			OpenMap();
+			Region.OpenRegion(4);
+			host.Swipe(new UnityEngine.Vector2(1100, 300), new UnityEngine.Vector2(700, 300));
+			GameRun.FramesUntil(() => false, 40);
+			Assert.Equal(3, Region.currentRegion);
+			Region regionD = Region.Get(3);
+			var icons = DB.GUI.Controllers.MapView.current.currentIconList;
+			Assert.Contains(icons, i => i.activity == regionD.ladderActivity);
+			Assert.Equal(3, icons.FindAll(i => i is DB.GUI.CityMap.RandomActivityIcon).Count);
+			foreach (var icon in icons)
+				Assert.True(icon.v2Position.x > 0 && icon.v2Position.x < Player.Host.ScreenWidth, icon + " at " + icon.v2Position);
+
+			host.Swipe(new UnityEngine.Vector2(300, 300), new UnityEngine.Vector2(700, 300));
+			GameRun.FramesUntil(() => false, 40);
+			Assert.Equal(0, Region.currentRegion);
 		}
 
 		[Fact]

@@ -216,7 +216,7 @@ namespace DB.GUI.Controllers
                 {
                     relativeOffset = 1;
 
-                    targetReigon = Activty.Region.Get(currentReigon.id - 1);
+                    targetReigon = NextBuiltRegion(currentReigon.id, -1);
                     touchRemoved = true;
                     PrepareTointerpolation();
                 }
@@ -225,7 +225,7 @@ namespace DB.GUI.Controllers
                 {
                     relativeOffset = -1;
 
-                    targetReigon = Activty.Region.Get(currentReigon.id + 1);
+                    targetReigon = NextBuiltRegion(currentReigon.id, 1);
                     touchRemoved = true;
 
                     PrepareTointerpolation();
@@ -251,6 +251,18 @@ namespace DB.GUI.Controllers
                     routineProgress = 0;
                     currentRoutine = Routine.slideCanseled;
                 };
+        }
+
+        /// <summary>
+        /// The next region that is built, stepping from that id (this version builds regions 0
+        /// and 3: a swipe from region A reaches region D).
+        /// </summary>
+        static Activty.Region NextBuiltRegion(int id, int step)
+        {
+            do
+                id += step;
+            while (id > 0 && Activty.Region.Get(id) == null);
+            return Activty.Region.Get(id);
         }
 
         private void PrepareTointerpolation()
@@ -316,6 +328,12 @@ namespace DB.GUI.Controllers
                         currentReigon = targetReigon;
                         currentRoutine = Routine.idle;
                         cameraController.SetAncher(currentReigon.id);
+                        // The interpolation heads for the next anchor: past regions not built here
+                        // (region A to D) the camera takes its own region's anchor, and the icons
+                        // their places under it.
+                        cameraController.interpolation = 0;
+                        cameraController.Update();
+                        UpdateIconPosition();
 
                         mapEnvironment.map.SetRegionVisibility(1 << currentReigon.id);
                         foreach (CityMap.ActivitiIcon icon in currentIconList)
