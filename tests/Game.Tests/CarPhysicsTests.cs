@@ -232,7 +232,7 @@ namespace Game.Tests
 			car.ToJSON(json);
 			var loaded = CarDefenition.Parce(LanteTra.DataProcess.Json.Parse(json.ToString()) as System.Collections.Generic.Dictionary<string, object>);
 			Assert.Equal(car.prefab.model, loaded.model);
-			Assert.Equal("Toyota GT86", loaded.name);
+			Assert.Equal("Celica", loaded.name);
 
 			var clone = new Car(loaded, null);
 			Assert.Equal(203, clone.paint_Body.sample);
