@@ -150,6 +150,8 @@ namespace LanteTra.Table { }
 namespace LanteTra.Tools { }
 namespace LanteTra.Tools.Data { }
 namespace LanteTra.Tools.Math { }
+namespace LanteTra.Tools.Unity.Extentions { }
+namespace LanteTra.Tools.Utils { }
 namespace LanteTra.Tweener { }
 namespace LanteTra.Tweens { }
 namespace LanteTra.Tweens.Curves { }
