@@ -58,6 +58,9 @@ namespace LanteTra.UI
         #region style
         Unit _left, _right, _top, _bottom, _center, _middle, _width, _height;
         bool leftSet, rightSet, topSet, bottomSet, centerSet, middleSet, widthSet, heightSet;
+        // Right (bottom) set after left (top) other than by a style text: where both sides and the
+        // width (height) are set, it places the box.
+        bool rightLast, bottomLast;
         int _zIndex;
         Color _color = Color.white;
         float _opacity = 1f;
@@ -556,13 +559,13 @@ namespace LanteTra.UI
         public Unit left
         {
             get { return _left; }
-            set { _left = value; leftSet = true; centerSet = false; }
+            set { _left = value; leftSet = true; centerSet = false; rightLast = false; }
         }
 
         public Unit right
         {
             get { return _right; }
-            set { _right = value; rightSet = true; centerSet = false; }
+            set { _right = value; rightSet = true; centerSet = false; rightLast = true; }
         }
 
         public Unit center
@@ -574,13 +577,13 @@ namespace LanteTra.UI
         public Unit top
         {
             get { return _top; }
-            set { _top = value; topSet = true; middleSet = false; }
+            set { _top = value; topSet = true; middleSet = false; bottomLast = false; }
         }
 
         public Unit bottom
         {
             get { return _bottom; }
-            set { _bottom = value; bottomSet = true; middleSet = false; }
+            set { _bottom = value; bottomSet = true; middleSet = false; bottomLast = true; }
         }
 
         public Unit middle
@@ -607,14 +610,14 @@ namespace LanteTra.UI
         public ElementAlignH GetAlignH()
         {
             if (centerSet) return ElementAlignH.center;
-            if (rightSet && !leftSet) return ElementAlignH.right;
+            if (rightSet && (!leftSet || rightLast)) return ElementAlignH.right;
             return ElementAlignH.left;
         }
 
         public ElementAlignV GetAlignV()
         {
             if (middleSet) return ElementAlignV.middle;
-            if (bottomSet && !topSet) return ElementAlignV.bottom;
+            if (bottomSet && (!topSet || bottomLast)) return ElementAlignV.bottom;
             return ElementAlignV.top;
         }
 
@@ -821,9 +824,9 @@ namespace LanteTra.UI
                 case "width": SetUnit(value, u => width = u); break;
                 case "height": SetUnit(value, u => height = u); break;
                 case "left": SetUnit(value, u => left = u); break;
-                case "right": SetUnit(value, u => right = u); break;
+                case "right": SetUnit(value, u => { right = u; rightLast = false; }); break;
                 case "top": SetUnit(value, u => top = u); break;
-                case "bottom": SetUnit(value, u => bottom = u); break;
+                case "bottom": SetUnit(value, u => { bottom = u; bottomLast = false; }); break;
                 case "center": SetUnit(value, u => center = u); break;
                 case "middle": SetUnit(value, u => middle = u); break;
                 case "z-index":
@@ -951,7 +954,8 @@ namespace LanteTra.UI
         /// Lays the box out in the parent's box from the style: the horizontal place from left,
         /// right or center (left and right without width stretch the box), the vertical from top,
         /// bottom or middle; percents are of the parent's size. Then the pixel correction insets it.
-        /// A root (no parent) covers the screen.
+        /// Where both sides and the length are set, left (top) places the box, unless right (bottom)
+        /// was set after it other than by a style text. A root (no parent) covers the screen.
         /// </summary>
         protected void Layout()
         {
@@ -996,7 +1000,7 @@ namespace LanteTra.UI
                 h = v2Size.y + _pixelSizeCorrect.top + _pixelSizeCorrect.bottom;
 
             float x;
-            if (leftSet)
+            if (leftSet && !(rightSet && rightLast))
                 x = pPos.x + l;
             else if (rightSet)
                 x = pPos.x + pSize.x - r - w;
@@ -1006,7 +1010,7 @@ namespace LanteTra.UI
                 x = pPos.x;
 
             float y;
-            if (topSet)
+            if (topSet && !(bottomSet && bottomLast))
                 y = pPos.y + t;
             else if (bottomSet)
                 y = pPos.y + pSize.y - b - h;

@@ -168,9 +168,7 @@ namespace DB.GUI.Controllers
                 UnityEngine.Vector2 relativeOffset = new UnityEngine.Vector2(icon.width.value * scale * offset.x, icon.height.value * scale * (1 - offset.y));
 
                 icon.left = new Unit(sreenPos.x - relativeOffset.x);
-                // The icon styles set top, which wins over bottom: the same place is given as top
-                // (the holder fills the screen), so each icon stands on its own map point.
-                icon.top = new Unit(scale - (sreenPos.y - relativeOffset.y) - icon.height.value * scale);
+                icon.bottom = new Unit(sreenPos.y - relativeOffset.y);
 
                 UnityEngine.Vector3 newWorldPos = camera.ScreenToWorldPoint(sreenPos);
 

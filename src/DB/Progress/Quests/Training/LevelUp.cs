@@ -178,7 +178,7 @@ namespace DB.Progress.Quests.Training
 				infoWindow.Animate(0.33f, new Bottom(0.25f), new Center(centerOffset));
 			else infoWindow = new InfoWindow();
 			infoWindow.SetText(LanteTra.Localization.GetString("training.levelup.tapBottomIcon"), 0.7f);
-			infoWindow.Style(string.Format(System.Globalization.CultureInfo.InvariantCulture, "bottom:0.25sh;center:{0}sh;", centerOffset));
+			infoWindow.Style("bottom:0.25sh;center:{0}sh;".format(centerOffset));
 			infoWindow.SetArrow(ArrowSide.bottom, arrowPos).StartArrawAnimation();
 
 			GUI.Garage.GarageMainMenu.current.EnableButtons(true, false, false, false, false, false, false);
@@ -191,7 +191,7 @@ namespace DB.Progress.Quests.Training
 				infoWindow.Animate(0.33f, new Top(0.5f), new Center(centerOffset));
 			else {
 				infoWindow = new InfoWindow();
-				infoWindow.Style(string.Format(System.Globalization.CultureInfo.InvariantCulture, "top:0.50sh;center:{0}sh;", centerOffset));
+				infoWindow.Style("top:0.50sh;center:{0}sh;".format(centerOffset));
 			}
 			infoWindow.SetText(LanteTra.Localization.GetString("training.levelup.tapSkillsIcon"), 0.7f);
 			infoWindow.SetArrow(ArrowSide.top, arrowPos).StartArrawAnimation();

@@ -158,7 +158,7 @@ namespace DB.Progress.Quests.Training
 				infoWindow.Animate(0.33f, new Bottom(0.40f), new Center(centerOffset));
 			else {
 				infoWindow = new InfoWindow();
-				infoWindow.Style(string.Format(System.Globalization.CultureInfo.InvariantCulture, "bottom:0.40sh;center:{0}sh;", centerOffset));
+				infoWindow.Style("bottom:0.40sh;center:{0}sh;".format(centerOffset));
 			}
 			infoWindow.SetText(LanteTra.Localization.GetString("training.tuning.tapTuningIcon"), 0.7f);
 			infoWindow.SetArrow(ArrowSide.top, ArrowPosition.middle).StartArrawAnimation();
