@@ -149,6 +149,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnimatedSideNeverSetGoesFromWhereTheElementStandsInTheUnitThatPlacesIt()
+		{
+			var env = PushScreen();
+			float sh = Screen.height;
+			// The level-up training's hint: placed by its bottom, it moves to a top at mid-screen.
+			var e = new TexturedRect().Style("width:0.2sh;height:0.1sh;bottom:0.25sh;center:0sh;").AppendToRoot();
+			Frame();
+			e.Animate(0.3f, new Animations.Top(0.5f), new Animations.Right(0.1f));
+			Frame();
+			Assert.InRange(e.v2Position.y, 0.5f * sh, 0.65f * sh);
+			Frame(10);
+			Assert.Equal(0.5f * sh, e.v2Position.y, 2);
+			Assert.Equal(Screen.width - 0.3f * sh, e.v2Position.x, 2);
+			PopScreen(env);
+		}
+
+		[Fact]
 		public void LabelLaysItsTextOutIntoVerticesWithTheFont()
 		{
 			LanteTra.UI.Font.Font.Init();

@@ -621,6 +621,42 @@ namespace LanteTra.UI
             return ElementAlignV.top;
         }
 
+        /// <summary>
+        /// Where a side (left, center, right) stands: the length that places the box, or else the
+        /// box's place now, in the unit of what places it on that axis (pixels when nothing does).
+        /// An animation of a side starts from it.
+        /// </summary>
+        public Unit Standing(ElementAlignH side)
+        {
+            Layout();
+            float start = parentNode != null ? parentNode.v2Position.x - parentNode._scroll.x : 0f;
+            float parent = parentNode != null ? parentNode.v2Size.x : GUI.screenWidth;
+            return Standing((int)side, (int)GetAlignH(), leftSet && rightSet && !widthSet, new[] { _left, _center, _right },
+                v2Position.x - _pixelSizeCorrect.left - start, v2Size.x + _pixelSizeCorrect.left + _pixelSizeCorrect.right, parent);
+        }
+
+        /// <summary>
+        /// Where a side (top, middle, bottom) stands, as Standing(ElementAlignH).
+        /// </summary>
+        public Unit Standing(ElementAlignV side)
+        {
+            Layout();
+            float start = parentNode != null ? parentNode.v2Position.y - parentNode._scroll.y : 0f;
+            float parent = parentNode != null ? parentNode.v2Size.y : GUI.screenHeight;
+            return Standing((int)side, (int)GetAlignV(), topSet && bottomSet && !heightSet, new[] { _top, _middle, _bottom },
+                v2Position.y - _pixelSizeCorrect.top - start, v2Size.y + _pixelSizeCorrect.top + _pixelSizeCorrect.bottom, parent);
+        }
+
+        // side and placing: 0 the start side, 1 the centre, 2 the end side; sides in that order;
+        // the box's offset and length and the parent's length on the axis, in pixels.
+        static Unit Standing(int side, int placing, bool stretched, Unit[] sides, float offset, float length, float parent)
+        {
+            if (side == placing || (stretched && side != 1))
+                return sides[side];
+            float pixels = side == 0 ? offset : side == 2 ? parent - offset - length : offset - (parent - length) * 0.5f;
+            return Unit.FromPixels(pixels, sides[placing].type, parent);
+        }
+
         public Element Left(Unit value) { left = value; return this; }
         public Element Right(Unit value) { right = value; return this; }
         public Element Top(Unit value) { top = value; return this; }

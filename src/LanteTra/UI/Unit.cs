@@ -57,6 +57,27 @@ namespace LanteTra.UI
         }
 
         /// <summary>
+        /// A length in screen pixels as a value of the given unit (ToPixels turned round); parentSize
+        /// as in ToPixels.
+        /// </summary>
+        public static Unit FromPixels(float pixels, SUnit type, float parentSize)
+        {
+            switch (type)
+            {
+                case SUnit.percent:
+                    return new Unit(parentSize != 0f ? pixels * 100f / parentSize : 0f, type);
+                case SUnit.uv:
+                    return new Unit(parentSize != 0f ? pixels / parentSize : 0f, type);
+                case SUnit.screenHeight:
+                    return new Unit(pixels / GUI.screenHeight, type);
+                case SUnit.screenWidth:
+                    return new Unit(pixels / GUI.screenWidth, type);
+                default:
+                    return new Unit(pixels);
+            }
+        }
+
+        /// <summary>
         /// A bare number is pixels.
         /// </summary>
         public static implicit operator Unit(float pixels)
