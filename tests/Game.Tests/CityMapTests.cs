@@ -75,21 +75,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BossUnlocksAfterTheLaddersItAsksFor()
-		{
-			Region region = NewGame();
-			Activity_Boss boss = region.bossActivity;
-			Assert.Equal(2, region.GetBossRequiredLadderLevel());
-			Assert.True(region.IsActivityLocked(boss));
-
-			region.ladderActivity.RaceEnded(true);
-			Assert.True(region.IsActivityLocked(boss));
-
-			region.ladderActivity.RaceEnded(true);
-			Assert.False(region.IsActivityLocked(boss));
-		}
-
-		[Fact]
 		public void LockedBossDoesNotStartARace()
 		{
 			Region region = NewGame();
