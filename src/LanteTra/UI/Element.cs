@@ -59,6 +59,9 @@ namespace LanteTra.UI
         #region style
         Unit _left, _right, _top, _bottom, _center, _middle, _width, _height;
         bool leftSet, rightSet, topSet, bottomSet, centerSet, middleSet, widthSet, heightSet;
+        // Right (bottom) set after left (top) other than by a style text: where both sides and the
+        // width (height) are set, it places the box.
+        bool rightLast, bottomLast;
         int _zIndex;
         Color _color = Color.white;
         float _opacity = 1f;
@@ -557,13 +560,13 @@ namespace LanteTra.UI
         public Unit left
         {
             get { return _left; }
-            set { _left = value; leftSet = true; centerSet = false; }
+            set { _left = value; leftSet = true; centerSet = false; rightLast = false; }
         }
 
         public Unit right
         {
             get { return _right; }
-            set { _right = value; rightSet = true; centerSet = false; }
+            set { _right = value; rightSet = true; centerSet = false; rightLast = true; }
         }
 
         public Unit center
@@ -575,13 +578,13 @@ namespace LanteTra.UI
         public Unit top
         {
             get { return _top; }
-            set { _top = value; topSet = true; middleSet = false; }
+            set { _top = value; topSet = true; middleSet = false; bottomLast = false; }
         }
 
         public Unit bottom
         {
             get { return _bottom; }
-            set { _bottom = value; bottomSet = true; middleSet = false; }
+            set { _bottom = value; bottomSet = true; middleSet = false; bottomLast = true; }
         }
 
         public Unit middle
@@ -608,15 +611,51 @@ namespace LanteTra.UI
         public ElementAlignH GetAlignH()
         {
             if (centerSet) return ElementAlignH.center;
-            if (rightSet && !leftSet) return ElementAlignH.right;
+            if (rightSet && (!leftSet || rightLast)) return ElementAlignH.right;
             return ElementAlignH.left;
         }
 
         public ElementAlignV GetAlignV()
         {
             if (middleSet) return ElementAlignV.middle;
-            if (bottomSet && !topSet) return ElementAlignV.bottom;
+            if (bottomSet && (!topSet || bottomLast)) return ElementAlignV.bottom;
             return ElementAlignV.top;
+        }
+
+        /// <summary>
+        /// Where a side (left, center, right) stands: the length that places the box, or else the
+        /// box's place now, in the unit of what places it on that axis (pixels when nothing does).
+        /// An animation of a side starts from it.
+        /// </summary>
+        public Unit Standing(ElementAlignH side)
+        {
+            Layout();
+            float start = parentNode != null ? parentNode.v2Position.x - parentNode._scroll.x : 0f;
+            float parent = parentNode != null ? parentNode.v2Size.x : GUI.screenWidth;
+            return Standing((int)side, (int)GetAlignH(), leftSet && rightSet && !widthSet, new[] { _left, _center, _right },
+                v2Position.x - _pixelSizeCorrect.left - start, v2Size.x + _pixelSizeCorrect.left + _pixelSizeCorrect.right, parent);
+        }
+
+        /// <summary>
+        /// Where a side (top, middle, bottom) stands, as Standing(ElementAlignH).
+        /// </summary>
+        public Unit Standing(ElementAlignV side)
+        {
+            Layout();
+            float start = parentNode != null ? parentNode.v2Position.y - parentNode._scroll.y : 0f;
+            float parent = parentNode != null ? parentNode.v2Size.y : GUI.screenHeight;
+            return Standing((int)side, (int)GetAlignV(), topSet && bottomSet && !heightSet, new[] { _top, _middle, _bottom },
+                v2Position.y - _pixelSizeCorrect.top - start, v2Size.y + _pixelSizeCorrect.top + _pixelSizeCorrect.bottom, parent);
+        }
+
+        // side and placing: 0 the start side, 1 the centre, 2 the end side; sides in that order;
+        // the box's offset and length and the parent's length on the axis, in pixels.
+        static Unit Standing(int side, int placing, bool stretched, Unit[] sides, float offset, float length, float parent)
+        {
+            if (side == placing || (stretched && side != 1))
+                return sides[side];
+            float pixels = side == 0 ? offset : side == 2 ? parent - offset - length : offset - (parent - length) * 0.5f;
+            return Unit.FromPixels(pixels, sides[placing].type, parent);
         }
 
         public Element Left(Unit value) { left = value; return this; }
@@ -822,9 +861,9 @@ namespace LanteTra.UI
                 case "width": SetUnit(value, u => width = u); break;
                 case "height": SetUnit(value, u => height = u); break;
                 case "left": SetUnit(value, u => left = u); break;
-                case "right": SetUnit(value, u => right = u); break;
+                case "right": SetUnit(value, u => { right = u; rightLast = false; }); break;
                 case "top": SetUnit(value, u => top = u); break;
-                case "bottom": SetUnit(value, u => bottom = u); break;
+                case "bottom": SetUnit(value, u => { bottom = u; bottomLast = false; }); break;
                 case "center": SetUnit(value, u => center = u); break;
                 case "middle": SetUnit(value, u => middle = u); break;
                 case "z-index":
@@ -952,7 +991,8 @@ namespace LanteTra.UI
         /// Lays the box out in the parent's box from the style: the horizontal place from left,
         /// right or center (left and right without width stretch the box), the vertical from top,
         /// bottom or middle; percents are of the parent's size. Then the pixel correction insets it.
-        /// A root (no parent) covers the screen.
+        /// Where both sides and the length are set, left (top) places the box, unless right (bottom)
+        /// was set after it other than by a style text. A root (no parent) covers the screen.
         /// </summary>
         protected void Layout()
         {
@@ -997,7 +1037,7 @@ namespace LanteTra.UI
                 h = v2Size.y + _pixelSizeCorrect.top + _pixelSizeCorrect.bottom;
 
             float x;
-            if (leftSet)
+            if (leftSet && !(rightSet && rightLast))
                 x = pPos.x + l;
             else if (rightSet)
                 x = pPos.x + pSize.x - r - w;
@@ -1007,7 +1047,7 @@ namespace LanteTra.UI
                 x = pPos.x;
 
             float y;
-            if (topSet)
+            if (topSet && !(bottomSet && bottomLast))
                 y = pPos.y + t;
             else if (bottomSet)
                 y = pPos.y + pSize.y - b - h;
