@@ -137,38 +137,6 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Region A's boss carries the region reward, and its win pays it as the race's end screens
-		/// do (RaceResults queues RewardAction.Create of the activity's addRewardInfo): the
-		/// RegionOpened screen opens region D, which the save keeps.
-		/// </summary>
-		[Fact]
-		public void BossWinPaysTheRegionReward()
-		{
-			string profile = System.Guid.NewGuid().ToString("N");
-			Region region = NewGame(profile);
-			Activity_Boss boss = region.bossActivity;
-			Assert.Equal(DB.Progress.MetaData.AddRewardID.openRegion, boss.addRewardInfo.id);
-			Assert.Equal(1, Region.regionsOpened);
-
-			RewardAction reward = RewardAction.Create(boss.addRewardInfo);
-			Assert.IsType<DB.GUI.Race.RaceEnded.RegionOpened>(reward);
-			RewardAction.EnableRewards();
-			RewardAction.EnqueueRewards(reward);
-			bool done = false;
-			RewardAction.ExecuteRewards(new LanteTra.UI.Rect().Style("width:100%;height:100%;").AppendToRoot(), () => done = true);
-			Assert.Equal(4, Region.regionsOpened);
-			// The screen waits for a tap after its intro, then fades out and ends the queue.
-			GameRun.FramesUntil(() => false, 45);
-			host.Tap(640, 360);
-			Assert.True(GameRun.FramesUntil(() => done, 30));
-			RewardAction.DesableRewards();
-
-			GameProgress.ImmediatelySave();
-			NewGame(profile);
-			Assert.Equal(4, Region.regionsOpened);
-		}
-
-		/// <summary>
 		/// Region D's definition: its ladder and boss, three random races of its drag, expert and
 		/// roll-on types on the maps Region_D gives each, against its class D car, which alone may
 		/// enter.

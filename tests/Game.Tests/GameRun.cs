@@ -85,6 +85,18 @@ namespace Game.Tests
 			return null;
 		}
 
+		/// <summary>The first active object of that name that the screen shows (not one an earlier test's screen left).</summary>
+		public static GameObject OnScreen(string name)
+		{
+			foreach (var go in GameObject.live)
+			{
+				Rect? rect = go.name == name && go.activeInHierarchy ? Player.Host.ScreenRect(go) : null;
+				if (rect != null && rect.Value.Overlaps(new Rect(0, 0, Player.Host.ScreenWidth, Player.Host.ScreenHeight)))
+					return go;
+			}
+			return null;
+		}
+
 		/// <summary>Every live, active GameObject of that name, in the order Find meets them.</summary>
 		public static System.Collections.Generic.List<GameObject> FindAll(string name)
 		{

@@ -250,6 +250,55 @@ namespace Game.Tests
 			Assert.Equal(best, Statistics.race.common_best, 3);
 		}
 
+		/// <summary>
+		/// Region A's boss as the training brings it: the fourth upgrade adds the boss training, the
+		/// map's boss window starts the race, and the win at its end screens opens region D, the
+		/// boosters and the free chest at once, and the free chest's training: in the garage its hint
+		/// shows, the chest pays the training's fixed rewards and the dialog leads to the map, where the
+		/// beaten boss shows.
+		/// </summary>
+		[Fact]
+		public void FirstBossWinOpensTheFreeChestTraining()
+		{
+			Region region = InGarage();
+			DB.Progress.Quests.Quest.AddQuest(DB.Progress.Quests.QuestID.training_GlobalScript);
+			region.ladderActivity.RaceEnded(true);
+			region.ladderActivity.RaceEnded(true);
+			var car = DB.Cars.Car.selected;
+			car.InstallUpgrade(System.Array.FindIndex(car.prefab.GetUpgradesList(), u => u.id == 4));
+			Environment.PushEnvironment(new DB.Environments.MapViewNew());
+			GameRun.FramesUntil(() => false, 120);
+			GameRun.Tap(GameRun.Find("BossActivityIcon").transform.GetChild(0).gameObject);
+			GameRun.FramesUntil(() => false, 60);
+			// The bot's reactions are drawn at random: with this seed the race is a win.
+			Random.InitState(1);
+			GameRun.Tap(GameRun.Find("BeginRaceButton startButton"));
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.Race, 60));
+			Play(DB.Race.Race.currentRace as DB.Race.Drag.Drag_Base, true, null, typeof(DB.Environments.MapViewNew));
+			Assert.Equal(4, Region.regionsOpened);
+			Assert.True(GameProgress.GetFlag(ProgressFlag.boostersUseAvailable) && GameProgress.GetFlag(ProgressFlag.freeChestAvailable));
+
+			Environment.PopEnvironment();
+			Assert.True(GameRun.FramesUntil(() => GameRun.Find("InfoWindow InfoWindow") != null, 300));
+			int silver = PlayerState.silver, gold = PlayerState.gold;
+			GameRun.Tap(GameRun.Find("FreeChest").transform.GetChild(0).gameObject);
+			for (int i = 0; i < 40 && !(Environment.current is DB.Environments.MapViewNew); i++)
+			{
+				GameRun.FramesUntil(() => false, 30);
+				if (GameRun.OnScreen("ActionButton") != null)
+					GameRun.Tap(GameRun.OnScreen("ActionButton"));
+				else
+					host.Tap(640, 100);
+			}
+			Assert.Equal(3500, PlayerState.silver - silver);
+			Assert.Equal(25, PlayerState.gold - gold);
+			Assert.True(GameRun.FramesUntil(() => GameRun.Find("BossActivityIcon") != null, 120));
+			Assert.NotNull(DB.Progress.Quests.Quest.GetExisting(DB.Progress.Quests.QuestID.training_FirstBoss_2));
+			// Back in the garage its dialog ends closing, before the next test's restart takes the screens down.
+			Environment.PopEnvironment();
+			GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage, 300);
+		}
+
 		static Player.Host host;
 		static string profile;
 
@@ -320,14 +369,15 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Plays the race by taps on its screen until the garage is back: the pedal follows the
+		/// Plays the race by taps on its screen until the screen it left (the garage unless given) is back: the pedal follows the
 		/// heating gauge and is held in the classic start; in the race the lever is tapped at each
 		/// best shifting point (when shift) and nitro every few frames; the end screens are tapped on.
 		/// </summary>
-		static void Play(DB.Race.Drag.Drag_Base race, bool shift, System.Action eachFrame)
+		static void Play(DB.Race.Drag.Drag_Base race, bool shift, System.Action eachFrame, System.Type back = null)
 		{
+			back = back ?? typeof(DB.Environments.OwnerGarage);
 			Vector2 pedalAt = Vector2.zero;
-			for (int i = 0; i < 6000 && !(Environment.current is DB.Environments.OwnerGarage); i++)
+			for (int i = 0; i < 6000 && !back.IsInstanceOfType(Environment.current); i++)
 			{
 				eachFrame?.Invoke();
 				GameObject pedal = GameRun.Find("ThrottleControl ThrottleControl");
@@ -352,7 +402,7 @@ namespace Game.Tests
 				else
 					host.Frame();
 			}
-			Assert.IsType<DB.Environments.OwnerGarage>(Environment.current);
+			Assert.IsType(back, Environment.current);
 		}
 
 		static GameObject Named(string prefix)

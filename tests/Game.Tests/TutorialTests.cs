@@ -14,18 +14,6 @@ namespace Game.Tests
 			GameRun.ClearScreens();
 		}
 
-		/// <summary>The first active object of that name that the screen shows (not one an earlier test's screen left).</summary>
-		static GameObject OnScreen(string name)
-		{
-			foreach (var go in GameObject.live)
-			{
-				Rect? rect = go.name == name && go.activeInHierarchy ? Player.Host.ScreenRect(go) : null;
-				if (rect != null && rect.Value.Overlaps(new Rect(0, 0, Player.Host.ScreenWidth, Player.Host.ScreenHeight)))
-					return go;
-			}
-			return null;
-		}
-
 		static Rect On(string name)
 		{
 			return Player.Host.ScreenRect(GameRun.Find(name)).Value;
@@ -51,12 +39,12 @@ namespace Game.Tests
 			Assert.Null(Quest.GetExisting<FirstCar>());
 
 			DB.Environments.OwnerGarage.LoadGarage(null);
-			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage && OnScreen("ActionButton") != null, 600));
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage && GameRun.OnScreen("ActionButton") != null, 600));
 			// The intro dialog (and any other the garage's coming raised) is read and closed.
 			for (int i = 0; i < 5 && GameRun.Find("InfoWindow InfoWindow") == null; i++)
 			{
-				if (OnScreen("ActionButton") != null)
-					GameRun.Tap(OnScreen("ActionButton"));
+				if (GameRun.OnScreen("ActionButton") != null)
+					GameRun.Tap(GameRun.OnScreen("ActionButton"));
 				GameRun.FramesUntil(() => GameRun.Find("InfoWindow InfoWindow") != null, 60);
 			}
 			Assert.NotNull(GameRun.Find("InfoWindow InfoWindow"));
