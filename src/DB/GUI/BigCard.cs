@@ -149,7 +149,7 @@ namespace DB.GUI
 			switch (method)
 			{
 				case CardOpenMethod.gold: text = "40"; break;
-				case CardOpenMethod.video: text = "\u25B6"; break;
+				case CardOpenMethod.video: text = ">"; break;
 				default: text = Localization.GetStringOrNull("race.ending.bonuscard.free") ?? "Free"; break;
 			}
 			methodIcon = new TexturedRect()
