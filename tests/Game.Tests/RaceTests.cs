@@ -223,20 +223,23 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A lost and a won ladder race count in the statistics (bound to the race end's event), and
-		/// the saved profile loads the counts back after a new start.
+		/// A lost random race and a won ladder race count in the statistics (bound to the race end's
+		/// event), and the saved profile loads the counts back after a new start.
 		/// </summary>
 		[Fact]
 		public void WonAndLostRacesCountInTheSavedStatistics()
 		{
 			Region region = InGarage();
-			Play(StartLadder(region), false, null);
+			region.StartRandomAcivity(region.randomActivityList[0], new DB.Boosters.Booster[2]);
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.Race, 30));
+			Play(DB.Race.Race.currentRace as DB.Race.Drag.Drag_Base, false, null);
 			// The bot's reactions are drawn at random: with this seed the shifted race is a win.
 			Random.InitState(1);
 			Play(StartLadder(region), true, null);
 			Assert.Equal(1, Statistics.race.common_win);
 			Assert.Equal(1, Statistics.race.common_lose);
 			Assert.Equal(804, Statistics.race.common_distance);
+			Assert.Equal(1, Statistics.race.race_random);
 			float best = Statistics.race.common_best;
 			Assert.InRange(best, 8f, 30f);
 			GameProgress.ImmediatelySave();
@@ -247,6 +250,7 @@ namespace Game.Tests
 			Assert.Equal(1, Statistics.race.common_win);
 			Assert.Equal(1, Statistics.race.common_lose);
 			Assert.Equal(804, Statistics.race.common_distance);
+			Assert.Equal(1, Statistics.race.race_random);
 			Assert.Equal(best, Statistics.race.common_best, 3);
 		}
 

@@ -10,7 +10,7 @@ using LanteTra.Network;
 namespace DB.Progress.Statistic
 {
 	/// <summary>
-	/// Race statistics, counted from the race end events. The random race count is not saved.
+	/// Race statistics, counted from the race end events.
 	/// </summary>
 	public class Races
 	{
@@ -29,6 +29,7 @@ namespace DB.Progress.Statistic
 			common_win = common.GetInt("win", 0);
 			common_lose = common.GetInt("lose", 0);
 			common_best = common.GetFloat("best", 0f);
+			race_random = json.GetInt("random", 0);
 		}
 
 		/// <summary>
@@ -43,6 +44,7 @@ namespace DB.Progress.Statistic
 			stream.Append(",\"lose\":").Append(common_lose);
 			stream.Append(",\"best\":").Append(common_best.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			stream.Append('}');
+			stream.Append(",\"random\":").Append(race_random);
 		}
 
 		public void BindEvents()
