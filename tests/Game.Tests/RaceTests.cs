@@ -250,6 +250,33 @@ namespace Game.Tests
 			Assert.Equal(best, Statistics.race.common_best, 3);
 		}
 
+		/// <summary>
+		/// Region A's first expert random race is the coached quest race, started from the map as its
+		/// window's start button does; it replaces the map. Played through its intro dialog and launch
+		/// to a win, its card screen deals the cards (the first random races' quest plants a resource
+		/// card, with a small icon), a card opens and Next leads to the garage.
+		/// </summary>
+		[Fact]
+		public void FirstExpertRaceDealsItsCardsAfterReplacingTheMap()
+		{
+			Region region = InGarage();
+			// The race's draws (the opponent, the bot's reactions) are random: with this seed it is won.
+			Random.InitState(3);
+			DB.Progress.Quests.Quest.AddQuest(DB.Progress.Quests.QuestID.region_1_RandomWin_1);
+			Environment.PushEnvironment(new DB.Environments.MapViewNew());
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.MapViewNew, 30));
+			Activity_Random activity = region.randomActivityList[0];
+			activity.raceDefinition = RaceDefinition.expert_402;
+			region.StartRandomAcivity(activity, new DB.Boosters.Booster[2]);
+			var race = Assert.IsType<DB.Race.Drag.Drag_Quest>(DB.Race.Race.currentRace);
+			bool cardOpened = false;
+
+			Play(race, true, () => cardOpened |= Shown("BigCard BigCard") != null && Shown("ButtonNext") != null);
+
+			Assert.True(race.playerControllMember.progress.winner);
+			Assert.True(cardOpened);
+		}
+
 		static Player.Host host;
 		static string profile;
 
@@ -320,9 +347,11 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Plays the race by taps on its screen until the garage is back: the pedal follows the
-		/// heating gauge and is held in the classic start; in the race the lever is tapped at each
-		/// best shifting point (when shift) and nitro every few frames; the end screens are tapped on.
+		/// Plays the race by taps on its screen until the garage is back: dialogs are read and closed;
+		/// the pedal follows the heating gauge and is held in the classic start, the launch button
+		/// through the lights of an expert start; in the race the lever is tapped at each best
+		/// shifting point (when shift) and nitro every few frames; the end screens are tapped on, a
+		/// card of a card screen first.
 		/// </summary>
 		static void Play(DB.Race.Drag.Drag_Base race, bool shift, System.Action eachFrame)
 		{
@@ -330,6 +359,22 @@ namespace Game.Tests
 			for (int i = 0; i < 6000 && !(Environment.current is DB.Environments.OwnerGarage); i++)
 			{
 				eachFrame?.Invoke();
+				GameObject dialog = Shown("ActionButton");
+				GameObject launch = Shown("LaunchControl LaunchControl");
+				if (dialog != null)
+				{
+					GameRun.Tap(dialog);
+					continue;
+				}
+				if (launch != null && race.semophoreState != SemophoreState.go)
+				{
+					Vector2 at = Player.Host.ScreenRect(launch.transform.GetChild(0).gameObject).Value.center;
+					if (race.semophoreState == SemophoreState.waitLaunch && UnityEngine.Input.touchCount == 0)
+						host.Down(at.x, at.y);
+					else
+						host.Frame();
+					continue;
+				}
 				GameObject pedal = GameRun.Find("ThrottleControl ThrottleControl");
 				GameObject lever = GameRun.Find("GearboxController_big_2 gearbox_controller_big");
 				GameObject nitro = GameRun.Find("NitroController Nitro controller");
@@ -347,12 +392,26 @@ namespace Game.Tests
 					GameRun.Tap(nitro.transform.GetChild(0).gameObject);
 				else if (race.state == RaceState.ended && GameRun.Find("ButtonNext") != null)
 					GameRun.Tap(GameRun.Find("ButtonNext"));
+				else if (race.state == RaceState.ended && Shown("BigCard BigCard") != null && i % 30 == 0)
+					GameRun.Tap(Shown("BigCard BigCard"));
 				else if (race.state == RaceState.ended && i % 30 == 0)
 					host.Tap(Player.Host.ScreenWidth / 2, 100);
 				else
 					host.Frame();
 			}
 			Assert.IsType<DB.Environments.OwnerGarage>(Environment.current);
+		}
+
+		/// <summary>The first active object of that name on the current screen (not one an earlier test's screen left).</summary>
+		static GameObject Shown(string name, Transform node = null)
+		{
+			node = node ?? Environment.current.gui.gameObject.transform;
+			if (!node.gameObject.activeSelf || node.gameObject.name == name)
+				return node.gameObject.activeSelf ? node.gameObject : null;
+			GameObject found = null;
+			for (int i = 0; i < node.childCount && found == null; i++)
+				found = Shown(name, node.GetChild(i));
+			return found;
 		}
 
 		static GameObject Named(string prefix)
