@@ -127,37 +127,6 @@ namespace Game.Tests
 			gui.Remove();
 		}
 
-		/// <summary>
-		/// A popup as NotificatorBase builds it: its window holds a header (z-index 20) and a
-		/// container (10) whose close cross (30) is drawn over the header's corner, so the cross
-		/// takes the tap there; the popup's blocking handler leaves the finger-down to the root's
-		/// listener (a hint's close).
-		/// </summary>
-		[Fact]
-		public void TheCrossDrawnOverThePopupsHeaderTakesTheTapAndTheRootHearsTheFinger()
-		{
-			var env = PushScreen();
-			int closes = 0, rootDowns = 0;
-			env.gui.rootNode.OnFingerDown((s, e) => rootDowns++);
-			var popup = new Rect().Style("width:100%;height:100%;z-index:250;").AppendToRoot()
-				.OnFingerDown(Element.BlockPropagation).OnTap(Element.BlockPropagation);
-			var window = new Rect().Style("width:400px;height:300px;left:100px;top:100px;z-index:10;").AppendTo(popup);
-			new TexturedRect().Style("width:100%;height:60px;z-index:20;").AppendTo(window);
-			var container = new Rect().Style("width:100%;height:100%;z-index:10;").AppendTo(window);
-			new TexturedRect().Style("width:40px;height:40px;right:-20px;top:-20px;z-index:30;").AppendTo(container).OnTap((s, e) => closes++);
-			Frame();
-
-			// The cross's middle, (500, 100) from the top-left, over the header.
-			var point = new Vector2(500f, Screen.height - 100f);
-			Input.HostTouch(0, point, TouchPhase.Began);
-			Frame();
-			Input.HostTouch(0, point, TouchPhase.Ended);
-			Frame();
-			Assert.Equal(1, closes);
-			Assert.Equal(1, rootDowns);
-			PopScreen(env);
-		}
-
 		[Fact]
 		public void AnimationSequenceMovesAnElementToItsEndValues()
 		{

@@ -611,7 +611,9 @@ namespace Game.Tests
 		/// A team slot of the online toolkit opens the team window; the mechanic's (third) "buy"
 		/// opens its hire panel, and a day for 100 gold hires it once the server confirms; the hire
 		/// lapses when the server's day (2 s here) has passed. The organizer's week (500) with the
-		/// gold left opens the gold popup and hires nothing.
+		/// gold left opens the gold popup and hires nothing; the popup keeps the taps on it from the
+		/// panel behind it, which stays open: its text does nothing, its cross (drawn over its
+		/// header) closes it.
 		/// </summary>
 		[Fact]
 		public void HiringAnEmployeeForGoldLastsItsPeriod()
@@ -640,6 +642,13 @@ namespace Game.Tests
 					GameRun.Tap(OnScreen("BuyButtonGold")[1]);
 					Assert.True(GameRun.FramesUntil(() => GameRun.Find("NeedMoreGold") != null, 30), "the gold popup");
 					Assert.Equal(50, DB.Progress.PlayerState.gold);
+					// its window's container: the cross, the picture, the text, the buttons
+					UnityEngine.Transform container = GameRun.Find("NeedMoreGold").transform.GetChild(0).GetChild(1);
+					GameRun.Tap(container.GetChild(2).gameObject);
+					GameRun.FramesUntil(() => false, 30);
+					GameRun.Tap(container.GetChild(0).gameObject);
+					Assert.True(GameRun.FramesUntil(() => GameRun.Find("NeedMoreGold") == null, 30), "the cross closes the popup");
+					Assert.NotNull(GameRun.Find("BuyPanel"));
 				}
 				finally
 				{

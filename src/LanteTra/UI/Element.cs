@@ -41,12 +41,12 @@ namespace LanteTra.UI
 
         /// <summary>
         /// A handler that blocks the finger from what lies beneath the element (a window over the
-        /// scene takes it for itself: hit testing passes over elements with no handler). The event
-        /// still goes up to the parents, whose listeners for a finger anywhere (a hint that closes
-        /// on the root's finger-down) see it.
+        /// scene takes it for itself: hit testing passes over elements with no handler) and keeps
+        /// the event from reaching the parents (the root's listeners for a finger anywhere).
         /// </summary>
         public static void BlockPropagation(Element sender, Event evnt)
         {
+            evnt.StopPropagation();
         }
 
         public readonly int iUID;
