@@ -110,15 +110,7 @@ namespace DB.Environments
             Atlas.UnlockTemporary("cityMap");
             if (BundleManager.BundleExists("map_textures"))
                 BundleManager.UnloadBundle("map_textures");
-            // A race that replaces the map (region A's first expert race) deals its cards from
-            // these icons: they go with that race.
-            if (DB.Race.Race.currentRace != null)
-                DB.Race.Race.currentRace.environment.eventProcessing += (environment, state) =>
-                {
-                    if (state == Environment_State.remove)
-                        BundleManager.UnloadBundle("icon_small");
-                };
-            else if (BundleManager.BundleExists("icon_small"))
+            if (BundleManager.BundleExists("icon_small"))
                 BundleManager.UnloadBundle("icon_small");
             textureAsset = null;
         }

@@ -185,6 +185,9 @@ namespace DB.Environments
             Shader.SetGlobalVector("db_lightDirection", new Vector4(-0.2f, -0.5f, -0.7f, 0).normalized);
             Shader.SetGlobalVector("db_lightColor", Color.white);
 
+            // The card screen deals its cards with the small icons: the race holds them itself, as the
+            // chest opening does, whichever screen it replaced.
+            LanteTra.BundleManager.LoadBundle("textures/gui/bmp_icons_small", "icon_small", null, false);
             // The chain runs in order: sound asset, then the big icon bundle, then race.Init, and
             // only then the map scene.
             LanteTra.CachManager.LoadSoundAsset("race", () =>
@@ -298,6 +301,7 @@ namespace DB.Environments
 			_BaseNotification.Release();
             LanteTra.CachManager.UnloadSoundAsset("race");
             LanteTra.BundleManager.UnloadBundle("icon_big");
+            LanteTra.BundleManager.UnloadBundle("icon_small");
 
             DB.Race.Race.currentRace = null;
 
