@@ -22,15 +22,6 @@ namespace DB
             return min + (max - min) * t;
         }
 
-        /// <summary>
-        /// Where value lies in the span: 0 at min, 1 at max (0 for an empty span).
-        /// </summary>
-        public float GetRelativePosition(float value)
-        {
-            if (max == min) return 0f;
-            return (value - min) / (max - min);
-        }
-
         public override string ToString()
         {
             return min + ".." + max;

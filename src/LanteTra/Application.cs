@@ -64,11 +64,6 @@ namespace LanteTra
             get { return focused; }
         }
 
-        public static bool isClosed
-        {
-            get { return closed; }
-        }
-
         public static void RegisterUpdatableObject(IUpdatableObject obj)
         {
             if (obj == null || updatables.Contains(obj))

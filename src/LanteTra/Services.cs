@@ -8,11 +8,8 @@ namespace LanteTra
     {
         public sealed class TimeSpans
         {
-            public readonly int _1second = 1;
-            public readonly int _1minute = 60;
             public readonly int _1hour = 60 * 60;
             public readonly int _1day = 24 * 60 * 60;
-            public readonly int _1week = 7 * 24 * 60 * 60;
         }
 
         public static readonly TimeSpans timer = new TimeSpans();

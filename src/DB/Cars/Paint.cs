@@ -62,7 +62,6 @@ namespace DB.Cars
         public Color color { get { return baseColor; } }
         public Material material { get { return _material; } }
         protected bool prepared { get { return _prepared; } }
-        public bool isWheelPaint { get { return forWheels; } }
 
         /// <summary>
         /// Builds the material when there is none yet (derived paints make their own first) and
@@ -319,15 +318,6 @@ namespace DB.Cars
         public static void UnlockPartition(PaintPartition partition)
         {
             unlocked.Add(partition);
-        }
-
-        public static PaintOpeningData GetOpeningData(PaintPartition partition)
-        {
-            InitOpeningSequence();
-            for (int i = 0; i < openingSequence.Length; i++)
-                if (openingSequence[i].partition == partition)
-                    return openingSequence[i];
-            return new PaintOpeningData(partition, 0, 0, 0);
         }
 
         /// <summary>

@@ -10,7 +10,6 @@ namespace DB.Environments
     public class CityMapScene
     {
         readonly GameObject root;
-        int visibility = -1;
 
         public CityMapScene(GameObject root)
         {
@@ -20,14 +19,8 @@ namespace DB.Environments
         /// <summary>
         /// Bit i of the mask shows region i (1 &lt;&lt; id).
         /// </summary>
-        public int regionVisibility
-        {
-            get { return visibility; }
-        }
-
         public void SetRegionVisibility(int mask)
         {
-            visibility = mask;
             if (root == null)
                 return;
             Transform transform = root.transform;

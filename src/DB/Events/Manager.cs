@@ -83,7 +83,6 @@ namespace DB.Events
         public static event Action<Common_BeginGame> onBeginGame;
         public static event Action<Common_ProgressChanged> onProgressChanged;
         public static event Action<Common_MetadataChanged> onMetadataChanged;
-        public static event Action<Common_PaintPartitionOpened> onPaintPartitionOpened;
         public static event Action<Common_StatisticChanged> onStatisticChanged;
 
         /// <summary>
@@ -103,11 +102,6 @@ namespace DB.Events
         public static void Metadata_Changed(MetadataValue value)
         {
             Raise(onMetadataChanged, new Common_MetadataChanged(value));
-        }
-
-        public static void PaintPartition_Opened(PaintPartition partition)
-        {
-            Raise(onPaintPartitionOpened, new Common_PaintPartitionOpened(partition));
         }
 
         public static void Statistic_Changed(StatisticPartition part, StatisticValues value)
@@ -287,7 +281,6 @@ namespace DB.Events
         public static event Action<Chests_Opened> onChest_Opened;
         public static event Action<Chests_AddedToSlot> onChest_AddedToStorage;
         public static event Action<Chests_FreeStateChanged> onChest_FreeChanged;
-        public static event Action<Chests_TierUpgraded> onChest_TierUpgraded;
 
         /// <summary>
         /// The content of an opening chest is made; listeners may change the rewards list before
@@ -311,11 +304,6 @@ namespace DB.Events
         public static void Chest_FreeChanged(bool opened)
         {
             Raise(onChest_FreeChanged, new Chests_FreeStateChanged(opened));
-        }
-
-        public static void Chest_TierUpgraded(int tier)
-        {
-            Raise(onChest_TierUpgraded, new Chests_TierUpgraded(tier));
         }
         #endregion
 

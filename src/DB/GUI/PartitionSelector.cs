@@ -54,11 +54,6 @@ namespace DB.GUI
 			}
 		}
 
-		public int selectedPartition
-		{
-			get { return selected; }
-		}
-
 		/// <summary>Locked tabs are dimmed and do not answer taps.</summary>
 		public bool locked
 		{

@@ -52,14 +52,6 @@ namespace DB.Race
             return new MapLightsData(lights.ToArray());
         }
 
-        /// <summary>
-        /// Index of the light in slot N after the last UpdateLights, -1 for an unused slot.
-        /// </summary>
-        public int GetActiveLight(int slot)
-        {
-            return active[slot];
-        }
-
         public void UpdateLights(float z)
         {
             for (int slot = 0; slot < maxActive; slot++)

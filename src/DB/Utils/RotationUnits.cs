@@ -7,15 +7,5 @@ namespace DB.Utils
     {
         public const float RPMToRadPerSec = (float)(2.0 * System.Math.PI / 60.0);
         public const float RadPerSecToRPM = (float)(60.0 / (2.0 * System.Math.PI));
-
-        public static float ToRadPerSec(float rpm)
-        {
-            return rpm * RPMToRadPerSec;
-        }
-
-        public static float ToRPM(float radPerSec)
-        {
-            return radPerSec * RadPerSecToRPM;
-        }
     }
 }

@@ -14,11 +14,6 @@ namespace LanteTra.Preferences
             return GetString(key, defaultValue ? "1" : "0") == "1";
         }
 
-        public static void SetBool(string key, bool value)
-        {
-            SetString(key, value ? "1" : "0");
-        }
-
         public static int GetInt(string key, int defaultValue)
         {
             int value;

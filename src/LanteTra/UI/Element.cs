@@ -1228,34 +1228,15 @@ namespace LanteTra.UI
             remove { RemoveHandler(EventType.tap, value); }
         }
 
-        public event EventHandler onFingerDown
-        {
-            add { AddHandler(EventType.fingerDown, value); }
-            remove { RemoveHandler(EventType.fingerDown, value); }
-        }
-
-        public event EventHandler onFingerUp
-        {
-            add { AddHandler(EventType.fingerUp, value); }
-            remove { RemoveHandler(EventType.fingerUp, value); }
-        }
-
         public Element OnTap(EventHandler handler) { AddHandler(EventType.tap, handler); return this; }
         public Element OnTap_Remove(EventHandler handler) { RemoveHandler(EventType.tap, handler); return this; }
         public Element OnFingerDown(EventHandler handler) { AddHandler(EventType.fingerDown, handler); return this; }
         public Element OnFingerDown_Remove(EventHandler handler) { RemoveHandler(EventType.fingerDown, handler); return this; }
         public Element OnFingerUp(EventHandler handler) { AddHandler(EventType.fingerUp, handler); return this; }
-        public Element OnFingerUp_Remove(EventHandler handler) { RemoveHandler(EventType.fingerUp, handler); return this; }
         public Element OnFingerOver(EventHandler handler) { AddHandler(EventType.fingerOver, handler); return this; }
-        public Element OnFingerOver_Remove(EventHandler handler) { RemoveHandler(EventType.fingerOver, handler); return this; }
         public Element OnFingerOut(EventHandler handler) { AddHandler(EventType.fingerOut, handler); return this; }
-        public Element OnFingerOut_Remove(EventHandler handler) { RemoveHandler(EventType.fingerOut, handler); return this; }
-        public Element OnFingerMove(EventHandler handler) { AddHandler(EventType.fingerMove, handler); return this; }
-        public Element OnFingerMove_Remove(EventHandler handler) { RemoveHandler(EventType.fingerMove, handler); return this; }
         public Element OnFingerDrag(EventHandler handler) { AddHandler(EventType.fingerDragStart, handler); return this; }
         public Element OnFingerDrag_Remove(EventHandler handler) { RemoveHandler(EventType.fingerDragStart, handler); return this; }
-        public Element OnChange(EventHandler handler) { AddHandler(EventType.change, handler); return this; }
-        public Element OnChange_Remove(EventHandler handler) { RemoveHandler(EventType.change, handler); return this; }
 
         /// <summary>
         /// Gives an event to this element: its handlers of the event's type run with this element
@@ -1302,24 +1283,12 @@ namespace LanteTra.UI
             return this;
         }
 
-        public bool HasAttribute(string attributeName)
-        {
-            return attributes != null && attributes.ContainsKey(attributeName);
-        }
-
         public T GetAttribute<T>(string attributeName)
         {
             object value;
             if (attributes != null && attributes.TryGetValue(attributeName, out value) && value is T)
                 return (T)value;
             return default(T);
-        }
-
-        public Element RemoveAttribute(string attributeName)
-        {
-            if (attributes != null)
-                attributes.Remove(attributeName);
-            return this;
         }
         #endregion
 

@@ -109,11 +109,6 @@ namespace LanteTra.UI
             return new Vector2(screenPoint.x, ScreenSize.height - screenPoint.y);
         }
 
-        public static Vector2 GUIToScreen(Vector2 guiPoint)
-        {
-            return new Vector2(guiPoint.x, ScreenSize.height - guiPoint.y);
-        }
-
         /// <summary>
         /// The root of the GUI trees: a layer covering the whole screen.
         /// </summary>
@@ -568,11 +563,6 @@ namespace LanteTra.UI
             return evnt;
         }
 
-        public IFocusElement focusedElement
-        {
-            get { return focused; }
-        }
-
         void UpdateFocus(Element target)
         {
             IFocusElement next = null;
@@ -610,14 +600,6 @@ namespace LanteTra.UI
                 if (ne != null)
                     ne.DispatchEvent(EventType._onFocus);
             }
-        }
-
-        /// <summary>
-        /// The fingers on the screen now.
-        /// </summary>
-        public IEnumerable<FingerTouchState> activeFingers
-        {
-            get { return fingers.Values; }
         }
         #endregion
     }

@@ -136,28 +136,6 @@ namespace LanteTra.UI
         }
 
         /// <summary>
-        /// Mirrors the sprite left to right.
-        /// </summary>
-        public TexturedRect FlipU()
-        {
-            var r = uv;
-            uv = new StyleRect(r.right, r.top, r.left, r.bottom, r.unitType);
-            RebuildMesh();
-            return this;
-        }
-
-        /// <summary>
-        /// Mirrors the sprite top to bottom.
-        /// </summary>
-        public TexturedRect FlipV()
-        {
-            var r = uv;
-            uv = new StyleRect(r.left, r.bottom, r.right, r.top, r.unitType);
-            RebuildMesh();
-            return this;
-        }
-
-        /// <summary>
         /// A sprite animator playing on this rectangle (its frames set the UVs each frame).
         /// </summary>
         public TexturedRect PrepareAnimator(out SpriteAnimator spriteAnimator)
@@ -209,12 +187,6 @@ namespace LanteTra.UI
             };
             mesh.triangles = quadTriangles;
             mesh.RecalculateBounds();
-        }
-
-        internal void SetUV(StyleRect uvRect)
-        {
-            uv = uvRect;
-            RebuildMesh();
         }
     }
 }

@@ -9,6 +9,5 @@ namespace DB.Cars.Cockpit
         /// Revolutions per minute to radians per second (2π / 60).
         /// </summary>
         public const float RPM2RAD_PER_SEC = LanteTra.Common.IPhysicalValue.RPM2RADperSEC;
-        public const float RAD_PER_SEC2RPM = LanteTra.Common.IPhysicalValue.RADperSEC2RPM;
     }
 }

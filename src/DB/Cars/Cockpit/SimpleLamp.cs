@@ -15,8 +15,6 @@ namespace DB.Cars.Cockpit
         CarPhysic phisics;
         bool _isOn;
 
-        public bool isOn { get { return _isOn; } }
-
         public GameObject CreateGO()
         {
             if (lampGO == null)

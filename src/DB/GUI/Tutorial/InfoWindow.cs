@@ -98,14 +98,6 @@ namespace DB.GUI.Tutorial
 			return this;
 		}
 
-		public InfoWindow StopArrawAnimation()
-		{
-			arrowAnimated = false;
-			if (arrowVisible)
-				PlaceArrow(0f);
-			return this;
-		}
-
 		/// <summary>Fades the hint out and removes it.</summary>
 		public void RemoveInfo()
 		{

@@ -18,7 +18,6 @@ namespace DB.GUI.Garage.Quests.Content
 		readonly Label titleLabel;
 		readonly Rect stepsHolder;
 		Element executeButton;
-		VisibleQuest quest;
 
 		public ContentHolder(QuestTB toolkit)
 		{
@@ -36,14 +35,8 @@ namespace DB.GUI.Garage.Quests.Content
 				.AppendTo(this) as Rect;
 		}
 
-		public VisibleQuest currentQuest
-		{
-			get { return quest; }
-		}
-
 		public void SetQuest(VisibleQuest quest)
 		{
-			this.quest = quest;
 			stepsHolder.Empty();
 			if (executeButton != null)
 			{
