@@ -11,31 +11,17 @@ namespace UnityEngine
         float m_Value;
         float m_InTangent;
         float m_OutTangent;
-        int m_TangentMode;
-        int m_WeightedMode;
-        float m_InWeight;
-        float m_OutWeight;
 
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent;
-            m_TangentMode = 0; m_WeightedMode = 0; m_InWeight = 1f / 3f; m_OutWeight = 1f / 3f;
-        }
-        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
-            : this(time, value, inTangent, outTangent)
-        {
-            m_WeightedMode = (int)WeightedMode.Both; m_InWeight = inWeight; m_OutWeight = outWeight;
         }
 
         public float time { get { return m_Time; } set { m_Time = value; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
         public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
         public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
-        public float inWeight { get { return m_InWeight; } set { m_InWeight = value; } }
-        public float outWeight { get { return m_OutWeight; } set { m_OutWeight = value; } }
-        public WeightedMode weightedMode { get { return (WeightedMode)m_WeightedMode; } set { m_WeightedMode = (int)value; } }
-        public int tangentMode { get { return m_TangentMode; } set { m_TangentMode = value; } }
     }
 
     [Serializable]
@@ -68,13 +54,6 @@ namespace UnityEngine
 
         void Sort() { m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
 
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index >= 0) SmoothTangents(index, 0f);
-            return index;
-        }
-
         public int AddKey(Keyframe key)
         {
             for (int i = 0; i < m_Keys.Count; i++)
@@ -98,29 +77,6 @@ namespace UnityEngine
             }
             m_Keys.Insert(at, key);
             return at;
-        }
-
-        public void RemoveKey(int index)
-        {
-            if (index < 0 || index >= m_Keys.Count) throw new ArgumentException("Index out of bounds.");
-            m_Keys.RemoveAt(index);
-        }
-
-        public void SmoothTangents(int index, float weight)
-        {
-            if (index < 0 || index >= m_Keys.Count) return;
-            Keyframe k = m_Keys[index];
-            float slope = 0f;
-            if (index > 0 && index < m_Keys.Count - 1)
-            {
-                Keyframe p = m_Keys[index - 1], n = m_Keys[index + 1];
-                float dt = n.time - p.time;
-                slope = dt != 0f ? (n.value - p.value) / dt : 0f;
-            }
-            // End keys stay flat, as in Unity's auto-smoothing.
-            k.inTangent = slope;
-            k.outTangent = slope;
-            m_Keys[index] = k;
         }
 
         public float Evaluate(float time)
@@ -176,15 +132,6 @@ namespace UnityEngine
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
-        }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
         public bool Equals(AnimationCurve other)

@@ -7,11 +7,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public delegate void CameraCallback(Camera cam);
-        public static CameraCallback onPreCull;
-        public static CameraCallback onPreRender;
-        public static CameraCallback onPostRender;
-
         Matrix4x4? m_Projection;
         Matrix4x4? m_WorldToCamera;
         float m_Aspect = -1f;
@@ -29,22 +24,6 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public DepthTextureMode depthTextureMode { get; set; }
-        public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
-        public RenderingPath actualRenderingPath { get { return renderingPath == RenderingPath.UsePlayerSettings ? RenderingPath.Forward : renderingPath; } }
-        public TransparencySortMode transparencySortMode { get; set; }
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; } = true;
-        [Obsolete("use allowHDR")] public bool hdr { get { return allowHDR; } set { allowHDR = value; } }
-        public bool useOcclusionCulling { get; set; } = true;
-        public bool forceIntoRenderTexture { get; set; }
-        public float[] layerCullDistances { get; set; } = new float[32];
-        public bool layerCullSpherical { get; set; }
-        public OpaqueSortMode opaqueSortMode { get; set; }
-        public int targetDisplay { get; set; }
-        public bool stereoEnabled { get { return false; } }
-        public Shader replacementShader { get; private set; }
-        public int commandBufferCount { get { int n = 0; foreach (var l in m_Buffers.Values) n += l.Count; return n; } }
 
         public Rect pixelRect
         {
@@ -62,10 +41,7 @@ namespace UnityEngine
                 rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
             }
         }
-        public int pixelWidth { get { return (int)pixelRect.width; } }
         public int pixelHeight { get { return (int)pixelRect.height; } }
-        public int scaledPixelWidth { get { return pixelWidth; } }
-        public int scaledPixelHeight { get { return pixelHeight; } }
         public float aspect
         {
             get
@@ -76,7 +52,6 @@ namespace UnityEngine
             }
             set { m_Aspect = value; }
         }
-        public void ResetAspect() { m_Aspect = -1f; }
 
         public Matrix4x4 projectionMatrix
         {
@@ -92,8 +67,6 @@ namespace UnityEngine
             }
             set { m_Projection = value; }
         }
-        public void ResetProjectionMatrix() { m_Projection = null; }
-        public Matrix4x4 nonJitteredProjectionMatrix { get { return projectionMatrix; } set { projectionMatrix = value; } }
 
         /// <summary>World to camera space: Unity's camera looks down -Z in its own space.</summary>
         public Matrix4x4 worldToCameraMatrix
@@ -107,7 +80,6 @@ namespace UnityEngine
             }
             set { m_WorldToCamera = value; }
         }
-        public void ResetWorldToCameraMatrix() { m_WorldToCamera = null; }
         public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
@@ -175,7 +147,6 @@ namespace UnityEngine
                 return best;
             }
         }
-        public static Camera current { get; internal set; }
         public static Camera[] allCameras
         {
             get
@@ -194,29 +165,16 @@ namespace UnityEngine
                 return list.ToArray();
             }
         }
-        public static int allCamerasCount { get { return allCameras.Length; } }
-        public static int GetAllCameras(Camera[] cameras)
-        {
-            Camera[] all = allCameras;
-            int n = Math.Min(all.Length, cameras.Length);
-            Array.Copy(all, cameras, n);
-            return n;
-        }
 
         /// <summary>Nothing is drawn; the target texture is cleared to the background colour when the camera clears.</summary>
         public void Render()
         {
-            current = this;
             if (targetTexture != null && (clearFlags == CameraClearFlags.SolidColor || clearFlags == CameraClearFlags.Skybox))
             {
                 Color[] px = targetTexture.EnsurePixels();
                 for (int i = 0; i < px.Length; i++) px[i] = backgroundColor;
             }
-            current = null;
         }
-        public void RenderWithShader(Shader shader, string replacementTag) { Render(); }
-        public void SetReplacementShader(Shader shader, string replacementTag) { replacementShader = shader; }
-        public void ResetReplacementShader() { replacementShader = null; }
         public void CopyFrom(Camera other)
         {
             if (other == null) return;
@@ -241,13 +199,6 @@ namespace UnityEngine
         {
             List<CommandBuffer> list;
             if (m_Buffers.TryGetValue(evt, out list)) list.Remove(buffer);
-        }
-        public void RemoveCommandBuffers(CameraEvent evt) { m_Buffers.Remove(evt); }
-        public void RemoveAllCommandBuffers() { m_Buffers.Clear(); }
-        public CommandBuffer[] GetCommandBuffers(CameraEvent evt)
-        {
-            List<CommandBuffer> list;
-            return m_Buffers.TryGetValue(evt, out list) ? list.ToArray() : new CommandBuffer[0];
         }
 
         internal override Component CloneComponent()

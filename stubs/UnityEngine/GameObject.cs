@@ -47,8 +47,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
-        public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
         {
@@ -59,8 +57,6 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-        [Obsolete("GameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public bool CompareTag(string tag) { return this.tag == tag; }
 
@@ -315,30 +311,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in s_All)
-                if (!go.m_Destroyed && go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in s_All)
-                if (!go.m_Destroyed && go.activeInHierarchy && go.tag == tag) list.Add(go);
-            return list.ToArray();
-        }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            GameObject go = new GameObject(type.ToString());
-            Mesh mesh = new Mesh();
-            mesh.name = type.ToString();
-            go.AddComponent<MeshFilter>().sharedMesh = mesh;
-            go.AddComponent<MeshRenderer>();
-            return go;
-        }
 
         // ---- destroy / clone ----
 
@@ -370,7 +342,6 @@ namespace UnityEngine
             GameObject clone = new GameObject(source.name, true);
             clone.layer = source.layer;
             clone.tag = source.tag;
-            clone.isStatic = source.isStatic;
             clone.m_ActiveSelf = source.m_ActiveSelf;
             map[source] = clone;
             map[source.m_Transform] = clone.m_Transform;

@@ -10,12 +10,9 @@ namespace UnityEngine
         static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
         static readonly List<string> s_Names = new List<string>();
         static readonly Dictionary<int, object> s_Globals = new Dictionary<int, object>();
-        static readonly HashSet<string> s_GlobalKeywords = new HashSet<string>();
 
         public bool isSupported { get { return true; } }
-        public int maximumLOD { get; set; } = -1;
         public int renderQueue { get; internal set; } = 2000;
-        public static int globalMaximumLOD { get; set; } = int.MaxValue;
 
         /// <summary>Every shader name is answered with a blank shader of that name (there is no renderer to miss it).</summary>
         public static Shader Find(string name)
@@ -40,26 +37,7 @@ namespace UnityEngine
             s_Names.Add(name);
             return id;
         }
-        internal static string NameOf(int id) { return id >= 1 && id <= s_Names.Count ? s_Names[id - 1] : "#" + id; }
-
-        public static void SetGlobalFloat(string name, float value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalFloat(int nameID, float value) { s_Globals[nameID] = value; }
-        public static void SetGlobalInt(string name, int value) { s_Globals[PropertyToID(name)] = (float)value; }
-        public static void SetGlobalColor(string name, Color value) { s_Globals[PropertyToID(name)] = (Vector4)value; }
-        public static void SetGlobalColor(int nameID, Color value) { s_Globals[nameID] = (Vector4)value; }
         public static void SetGlobalVector(string name, Vector4 value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalVector(int nameID, Vector4 value) { s_Globals[nameID] = value; }
-        public static void SetGlobalMatrix(string name, Matrix4x4 value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalTexture(string name, Texture value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalTexture(int nameID, Texture value) { s_Globals[nameID] = value; }
-        public static float GetGlobalFloat(string name) { object v; return s_Globals.TryGetValue(PropertyToID(name), out v) && v is float ? (float)v : 0f; }
-        public static Vector4 GetGlobalVector(string name) { object v; return s_Globals.TryGetValue(PropertyToID(name), out v) && v is Vector4 ? (Vector4)v : Vector4.zero; }
-        public static Color GetGlobalColor(string name) { return GetGlobalVector(name); }
-        public static Texture GetGlobalTexture(string name) { object v; return s_Globals.TryGetValue(PropertyToID(name), out v) ? v as Texture : null; }
-        public static void EnableKeyword(string keyword) { s_GlobalKeywords.Add(keyword); }
-        public static void DisableKeyword(string keyword) { s_GlobalKeywords.Remove(keyword); }
-        public static bool IsKeywordEnabled(string keyword) { return s_GlobalKeywords.Contains(keyword); }
-        public static void WarmupAllShaders() { }
     }
 
     public class Material : Object
@@ -93,22 +71,14 @@ namespace UnityEngine
             set { m_RenderQueue = value; }
         }
         public int passCount { get { return 1; } }
-        public bool enableInstancing { get; set; }
-        public MaterialGlobalIlluminationFlags globalIlluminationFlags { get; set; }
-        public bool doubleSidedGI { get; set; }
         public string[] shaderKeywords
         {
             get { string[] a = new string[m_Keywords.Count]; m_Keywords.CopyTo(a); return a; }
             set { m_Keywords = new HashSet<string>(value ?? new string[0]); }
         }
         public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         /// <summary>The stand-in shader takes every property.</summary>
         public bool HasProperty(string name) { return true; }
@@ -135,34 +105,15 @@ namespace UnityEngine
         public Color GetColor(int nameID) { return Get(nameID, (Vector4)Color.white); }
         public void SetVector(string name, Vector4 value) { m_Props[Shader.PropertyToID(name)] = value; }
         public void SetVector(int nameID, Vector4 value) { m_Props[nameID] = value; }
-        public Vector4 GetVector(string name) { return Get(Shader.PropertyToID(name), Vector4.zero); }
-        public Vector4 GetVector(int nameID) { return Get(nameID, Vector4.zero); }
         public void SetMatrix(string name, Matrix4x4 value) { m_Props[Shader.PropertyToID(name)] = value; }
         public void SetMatrix(int nameID, Matrix4x4 value) { m_Props[nameID] = value; }
-        public Matrix4x4 GetMatrix(string name) { return Get(Shader.PropertyToID(name), Matrix4x4.identity); }
         public void SetTexture(string name, Texture value) { m_Props[Shader.PropertyToID(name)] = new TexRef(value); }
         public void SetTexture(int nameID, Texture value) { m_Props[nameID] = new TexRef(value); }
         public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
         public Texture GetTexture(int nameID) { TexRef r = Get<TexRef>(nameID, null); return r != null ? r.texture : null; }
-        public void SetTextureOffset(string name, Vector2 value) { m_Props[Shader.PropertyToID(name + "_ST.offset")] = value; }
         public void SetTextureScale(string name, Vector2 value) { m_Props[Shader.PropertyToID(name + "_ST.scale")] = value; }
-        public Vector2 GetTextureOffset(string name) { return Get(Shader.PropertyToID(name + "_ST.offset"), Vector2.zero); }
-        public Vector2 GetTextureScale(string name) { return Get(Shader.PropertyToID(name + "_ST.scale"), Vector2.one); }
-        public void SetFloatArray(string name, float[] values) { m_Props[Shader.PropertyToID(name)] = (float[])values.Clone(); }
-        public void SetVectorArray(string name, Vector4[] values) { m_Props[Shader.PropertyToID(name)] = (Vector4[])values.Clone(); }
-        public void SetColorArray(string name, Color[] values) { m_Props[Shader.PropertyToID(name)] = (Color[])values.Clone(); }
-        public void SetMatrixArray(string name, Matrix4x4[] values) { m_Props[Shader.PropertyToID(name)] = (Matrix4x4[])values.Clone(); }
-        public void SetOverrideTag(string tag, string val) { m_Props[Shader.PropertyToID("tag:" + tag)] = val; }
-        public string GetTag(string tag, bool searchFallbacks) { return Get<string>(Shader.PropertyToID("tag:" + tag), ""); }
-        public string GetTag(string tag, bool searchFallbacks, string defaultValue) { return Get(Shader.PropertyToID("tag:" + tag), defaultValue); }
 
         public bool SetPass(int pass) { return pass >= 0 && pass < passCount; }
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            if (mat == null) return;
-            m_Props = new Dictionary<int, object>(mat.m_Props);
-            m_Keywords = new HashSet<string>(mat.m_Keywords);
-        }
         public void Lerp(Material start, Material end, float t)
         {
             foreach (KeyValuePair<int, object> p in start.m_Props)
