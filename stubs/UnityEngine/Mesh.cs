@@ -1,7 +1,6 @@
 // Stand-in for Unity's Mesh and CombineInstance: a mesh holds its vertex data; bounds, normals and combining are computed for real.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
@@ -11,18 +10,13 @@ namespace UnityEngine
         public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
         public Vector4 lightmapScaleOffset { get; set; }
-        public Vector4 realtimeLightmapScaleOffset { get; set; }
     }
 
     public sealed class Mesh : Object
     {
         Vector3[] m_Vertices = new Vector3[0];
         Vector3[] m_Normals = new Vector3[0];
-        Vector4[] m_Tangents = new Vector4[0];
         Vector2[] m_UV = new Vector2[0];
-        Vector2[] m_UV2 = new Vector2[0];
-        Vector2[] m_UV3 = new Vector2[0];
-        Vector2[] m_UV4 = new Vector2[0];
         Color[] m_Colors = new Color[0];
         List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
         List<MeshTopology> m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
@@ -31,7 +25,6 @@ namespace UnityEngine
 
         public bool isReadable { get { return true; } }
         public Bounds bounds { get; set; }
-        public int vertexCount { get { return m_Vertices.Length; } }
         public int subMeshCount
         {
             get { return m_SubMeshes.Count; }
@@ -42,18 +35,12 @@ namespace UnityEngine
                 while (m_SubMeshes.Count > value) { m_SubMeshes.RemoveAt(m_SubMeshes.Count - 1); m_Topologies.RemoveAt(m_Topologies.Count - 1); }
             }
         }
-        public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
-        public IndexFormat indexFormat { get; set; }
 
         static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 
         public Vector3[] vertices { get { return Copy(m_Vertices); } set { m_Vertices = Copy(value); } }
         public Vector3[] normals { get { return Copy(m_Normals); } set { m_Normals = Copy(value); } }
-        public Vector4[] tangents { get { return Copy(m_Tangents); } set { m_Tangents = Copy(value); } }
         public Vector2[] uv { get { return Copy(m_UV); } set { m_UV = Copy(value); } }
-        public Vector2[] uv2 { get { return Copy(m_UV2); } set { m_UV2 = Copy(value); } }
-        public Vector2[] uv3 { get { return Copy(m_UV3); } set { m_UV3 = Copy(value); } }
-        public Vector2[] uv4 { get { return Copy(m_UV4); } set { m_UV4 = Copy(value); } }
         public Color[] colors { get { return Copy(m_Colors); } set { m_Colors = Copy(value); } }
         public Color32[] colors32
         {
@@ -76,28 +63,8 @@ namespace UnityEngine
             }
         }
 
-        public void SetVertices(List<Vector3> inVertices) { m_Vertices = inVertices.ToArray(); }
-        public void GetVertices(List<Vector3> vertices) { vertices.Clear(); vertices.AddRange(m_Vertices); }
-        public void SetNormals(List<Vector3> inNormals) { m_Normals = inNormals.ToArray(); }
-        public void SetTangents(List<Vector4> inTangents) { m_Tangents = inTangents.ToArray(); }
         public void SetColors(List<Color> inColors) { m_Colors = inColors.ToArray(); }
         public void SetColors(List<Color32> inColors) { colors32 = inColors.ToArray(); }
-        public void SetUVs(int channel, List<Vector2> uvs)
-        {
-            Vector2[] a = uvs.ToArray();
-            switch (channel)
-            {
-                case 0: m_UV = a; break;
-                case 1: m_UV2 = a; break;
-                case 2: m_UV3 = a; break;
-                case 3: m_UV4 = a; break;
-            }
-        }
-        public void GetUVs(int channel, List<Vector2> uvs)
-        {
-            uvs.Clear();
-            uvs.AddRange(channel == 0 ? m_UV : channel == 1 ? m_UV2 : channel == 2 ? m_UV3 : m_UV4);
-        }
         public void SetTriangles(int[] triangles, int submesh) { SetTriangles(triangles, submesh, true); }
         public void SetTriangles(int[] triangles, int submesh, bool calculateBounds)
         {
@@ -107,7 +74,6 @@ namespace UnityEngine
             if (calculateBounds) RecalculateBounds();
         }
         public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh, true); }
-        public int[] GetTriangles(int submesh) { return m_Topologies[submesh] == MeshTopology.Triangles ? Copy(m_SubMeshes[submesh]) : new int[0]; }
         public void SetIndices(int[] indices, MeshTopology topology, int submesh) { SetIndices(indices, topology, submesh, true); }
         public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds)
         {
@@ -116,15 +82,12 @@ namespace UnityEngine
             m_Topologies[submesh] = topology;
             if (calculateBounds) RecalculateBounds();
         }
-        public int[] GetIndices(int submesh) { return Copy(m_SubMeshes[submesh]); }
-        public MeshTopology GetTopology(int submesh) { return m_Topologies[submesh]; }
-        public uint GetIndexCount(int submesh) { return (uint)m_SubMeshes[submesh].Length; }
 
         public void Clear() { Clear(true); }
         public void Clear(bool keepVertexLayout)
         {
-            m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Tangents = new Vector4[0];
-            m_UV = new Vector2[0]; m_UV2 = new Vector2[0]; m_UV3 = new Vector2[0]; m_UV4 = new Vector2[0];
+            m_Vertices = new Vector3[0]; m_Normals = new Vector3[0];
+            m_UV = new Vector2[0];
             m_Colors = new Color[0];
             m_SubMeshes = new List<int[]> { new int[0] };
             m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
@@ -155,30 +118,24 @@ namespace UnityEngine
             for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
             m_Normals = n;
         }
-        public void RecalculateTangents()
-        {
-            m_Tangents = new Vector4[m_Vertices.Length];
-            for (int i = 0; i < m_Tangents.Length; i++) m_Tangents[i] = new Vector4(1f, 0f, 0f, 1f);
-        }
 
         public void MarkDynamic() { }
         public void UploadMeshData(bool markNoLongerReadable) { }
-        public void Optimize() { }
 
         public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
             List<Vector3> verts = new List<Vector3>(), norms = new List<Vector3>();
-            List<Vector2> uvs = new List<Vector2>(), uvs2 = new List<Vector2>();
+            List<Vector2> uvs = new List<Vector2>();
             List<Color> cols = new List<Color>();
             List<int[]> subs = new List<int[]>();
             List<int> merged = new List<int>();
-            bool anyNormals = false, anyUV = false, anyUV2 = false, anyColors = false;
+            bool anyNormals = false, anyUV = false, anyColors = false;
             foreach (CombineInstance ci in combine) if (ci.mesh != null)
             {
                 anyNormals |= ci.mesh.m_Normals.Length > 0; anyUV |= ci.mesh.m_UV.Length > 0;
-                anyUV2 |= ci.mesh.m_UV2.Length > 0; anyColors |= ci.mesh.m_Colors.Length > 0;
+                anyColors |= ci.mesh.m_Colors.Length > 0;
             }
             foreach (CombineInstance ci in combine)
             {
@@ -192,7 +149,6 @@ namespace UnityEngine
                     verts.Add(mat.MultiplyPoint3x4(m.m_Vertices[i]));
                     if (anyNormals) norms.Add(i < m.m_Normals.Length ? mat.MultiplyVector(m.m_Normals[i]).normalized : Vector3.up);
                     if (anyUV) uvs.Add(i < m.m_UV.Length ? m.m_UV[i] : Vector2.zero);
-                    if (anyUV2) uvs2.Add(i < m.m_UV2.Length ? m.m_UV2[i] : Vector2.zero);
                     if (anyColors) cols.Add(i < m.m_Colors.Length ? m.m_Colors[i] : Color.white);
                 }
                 int sub = Mathf.Clamp(ci.subMeshIndex, 0, m.m_SubMeshes.Count - 1);
@@ -206,7 +162,6 @@ namespace UnityEngine
             m_Vertices = verts.ToArray();
             m_Normals = norms.ToArray();
             m_UV = uvs.ToArray();
-            m_UV2 = uvs2.ToArray();
             m_Colors = cols.ToArray();
             if (mergeSubMeshes) subs.Add(merged.ToArray());
             if (subs.Count == 0) subs.Add(new int[0]);
@@ -219,8 +174,8 @@ namespace UnityEngine
         internal override Object CloneAsset()
         {
             Mesh copy = new Mesh();
-            copy.m_Vertices = Copy(m_Vertices); copy.m_Normals = Copy(m_Normals); copy.m_Tangents = Copy(m_Tangents);
-            copy.m_UV = Copy(m_UV); copy.m_UV2 = Copy(m_UV2); copy.m_UV3 = Copy(m_UV3); copy.m_UV4 = Copy(m_UV4);
+            copy.m_Vertices = Copy(m_Vertices); copy.m_Normals = Copy(m_Normals);
+            copy.m_UV = Copy(m_UV);
             copy.m_Colors = Copy(m_Colors);
             copy.m_SubMeshes = new List<int[]>();
             foreach (int[] s in m_SubMeshes) copy.m_SubMeshes.Add(Copy(s));

@@ -25,11 +25,7 @@ namespace UnityEngine
         {
             public string method;
             public float due;
-            public float repeat;
         }
-
-        public bool useGUILayout { get; set; } = true;
-        public bool runInEditMode { get; set; }
 
         public static void print(object message) { Debug.Log(message); }
 
@@ -137,39 +133,6 @@ namespace UnityEngine
             if (co.Step()) m_Coroutines.Add(co);
             return co;
         }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = value != null ? FindMethod(GetType(), methodName, 1) : null;
-            if (m == null) m = FindMethod(GetType(), methodName, 0);
-            if (m == null) return null;
-            IEnumerator routine = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null) as IEnumerator;
-            if (routine == null) return null;
-            Coroutine co = StartCoroutine(routine);
-            co.m_MethodName = methodName;
-            return co;
-        }
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine == null) return;
-            routine.m_Done = true;
-            m_Coroutines.Remove(routine);
-        }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in m_Coroutines.ToArray())
-                if (co.m_Root == routine) StopCoroutine(co);
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in m_Coroutines.ToArray())
-                if (co.m_MethodName == methodName) StopCoroutine(co);
-        }
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in m_Coroutines) co.m_Done = true;
-            m_Coroutines.Clear();
-        }
 
         void StepCoroutines()
         {
@@ -187,24 +150,15 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            m_Invokes.Add(new InvokeEntry { method = methodName, due = Time.time + time, repeat = -1f });
+            m_Invokes.Add(new InvokeEntry { method = methodName, due = Time.time + time });
         }
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            m_Invokes.Add(new InvokeEntry { method = methodName, due = Time.time + time, repeat = repeatRate });
-        }
-        public void CancelInvoke() { m_Invokes.Clear(); }
-        public void CancelInvoke(string methodName) { m_Invokes.RemoveAll(e => e.method == methodName); }
-        public bool IsInvoking() { return m_Invokes.Count > 0; }
-        public bool IsInvoking(string methodName) { return m_Invokes.Exists(e => e.method == methodName); }
 
         void StepInvokes()
         {
             foreach (InvokeEntry e in m_Invokes.ToArray())
             {
                 if (e.due > Time.time) continue;
-                if (e.repeat > 0f) e.due += e.repeat;
-                else m_Invokes.Remove(e);
+                m_Invokes.Remove(e);
                 Call(this, e.method);
             }
         }
@@ -215,17 +169,14 @@ namespace UnityEngine
     /// <summary>A running coroutine: an iterator resumed once per frame until it ends.</summary>
     public sealed class Coroutine : YieldInstruction
     {
-        internal readonly IEnumerator m_Root;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         object m_Waiting;
         float m_WaitUntil;
         internal bool m_Done;
-        internal string m_MethodName;
         int m_LastStepFrame = -1;
 
         internal Coroutine(IEnumerator routine)
         {
-            m_Root = routine;
             m_Stack.Push(routine);
         }
 
@@ -334,7 +285,6 @@ namespace UnityEngine
         public bool isDone { get; internal set; } = true;
         public float progress { get { return isDone ? 1f : 0f; } }
         public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed
         {
             add { if (isDone) value(this); }

@@ -8,29 +8,16 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene
     {
-        internal int m_Index;
         internal string m_Name;
         public string name { get { return m_Name; } }
-        public int buildIndex { get { return m_Index; } }
-        public bool isLoaded { get { return true; } }
-        public bool IsValid() { return true; }
         public string path { get { return "Assets/Scenes/" + m_Name + ".unity"; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in GameObject.s_All) if (go.transform.parent == null) list.Add(go);
-            return list.ToArray();
-        }
     }
 
     /// <summary>One scene. LoadScene destroys every object not kept with DontDestroyOnLoad and tells the host, which builds the scene again.</summary>
     public static class SceneManager
     {
-        static Scene s_Active = new Scene { m_Index = 0, m_Name = "Main" };
+        static Scene s_Active = new Scene { m_Name = "Main" };
 
-        public static int sceneCount { get { return 1; } }
-        public static int sceneCountInBuildSettings { get { return 1; } }
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
@@ -39,14 +26,11 @@ namespace UnityEngine.SceneManagement
         internal static Action<Scene> HostBuildScene;
 
         public static Scene GetActiveScene() { return s_Active; }
-        public static bool SetActiveScene(Scene scene) { s_Active = scene; return true; }
-        public static Scene GetSceneAt(int index) { return s_Active; }
-        public static Scene GetSceneByBuildIndex(int buildIndex) { return new Scene { m_Index = buildIndex, m_Name = s_Active.m_Name }; }
 
-        public static void LoadScene(int sceneBuildIndex) { Load(new Scene { m_Index = sceneBuildIndex, m_Name = s_Active.m_Name }, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName) { Load(new Scene { m_Index = 0, m_Name = sceneName }, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Load(new Scene { m_Index = sceneBuildIndex, m_Name = s_Active.m_Name }, mode); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Load(new Scene { m_Index = 0, m_Name = sceneName }, mode); }
+        public static void LoadScene(int sceneBuildIndex) { Load(new Scene { m_Name = s_Active.m_Name }, LoadSceneMode.Single); }
+        public static void LoadScene(string sceneName) { Load(new Scene { m_Name = sceneName }, LoadSceneMode.Single); }
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Load(new Scene { m_Name = s_Active.m_Name }, mode); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Load(new Scene { m_Name = sceneName }, mode); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { LoadScene(sceneBuildIndex); return new AsyncOperation(); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { LoadScene(sceneName); return new AsyncOperation(); }
 
@@ -100,8 +84,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; }
         public bool IsPointerOverGameObject() { return false; }
         public bool IsPointerOverGameObject(int pointerId) { return false; }
-        public GameObject currentSelectedGameObject { get { return null; } }
-        public void SetSelectedGameObject(GameObject selected) { }
     }
 }
 
@@ -116,13 +98,8 @@ namespace UnityEngine.Networking
         public string method { get; set; } = kHttpVerbGET;
         public string error { get; private set; }
         public bool isDone { get; private set; }
-        public bool isNetworkError { get { return error != null; } }
-        public bool isHttpError { get { return false; } }
-        public long responseCode { get { return 0; } }
-        public float downloadProgress { get { return isDone ? 1f : 0f; } }
         public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
-        readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
 
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
@@ -131,10 +108,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Post(string uri, string postData) { return new UnityWebRequest(uri, kHttpVerbPOST); }
         public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields) { return new UnityWebRequest(uri, kHttpVerbPOST); }
         public static string EscapeURL(string s) { return WWW.EscapeURL(s); }
-        public static string UnEscapeURL(string s) { return WWW.UnEscapeURL(s); }
-        public void SetRequestHeader(string name, string value) { m_Headers[name] = value; }
-        public string GetResponseHeader(string name) { return null; }
-        public Dictionary<string, string> GetResponseHeaders() { return new Dictionary<string, string>(); }
 
         public AsyncOperation SendWebRequest()
         {
@@ -147,7 +120,6 @@ namespace UnityEngine.Networking
             return new AsyncOperation();
         }
         public AsyncOperation Send() { return SendWebRequest(); }
-        public void Abort() { isDone = true; error = "Request aborted"; }
         public void Dispose() { }
     }
 
@@ -220,17 +192,6 @@ namespace UnityEngine.Assertions
 namespace UnityEngine.iOS
 {
     public enum DeviceGeneration { Unknown = 0 }
-    public static class Device
-    {
-        public static DeviceGeneration generation { get { return DeviceGeneration.Unknown; } }
-        public static string systemVersion { get { return ""; } }
-        public static string vendorIdentifier { get { return SystemInfo.deviceUniqueIdentifier; } }
-        public static string advertisingIdentifier { get { return ""; } }
-        public static bool advertisingTrackingEnabled { get { return false; } }
-        public static void SetNoBackupFlag(string path) { }
-        public static void ResetNoBackupFlag(string path) { }
-        public static void RequestStoreReview() { }
-    }
 }
 
 namespace UnityEngine.Experimental.Rendering
@@ -242,6 +203,5 @@ namespace UnityEngineInternal
 {
     public static class GIDebugVisualisation
     {
-        public static void ResetRuntimeInputTextures() { }
     }
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
         public string error { get; private set; }
         public bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
-        public float uploadProgress { get { return 1f; } }
-        public int bytesDownloaded { get { return m_Bytes.Length; } }
         public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
         public Dictionary<string, string> responseHeaders { get { return m_Headers; } }
         public override bool keepWaiting { get { return false; } }
@@ -83,9 +81,7 @@ namespace UnityEngine
                 return t;
             }
         }
-        public Texture2D textureNonReadable { get { return texture; } }
         public void LoadImageIntoTexture(Texture2D tex) { if (tex != null) tex.LoadImage(m_Bytes); }
-        public AudioClip GetAudioClip() { return AudioClip.Create(Path.GetFileNameWithoutExtension(url ?? ""), 0, 1, 44100, false); }
         public AssetBundle assetBundle
         {
             get
@@ -102,12 +98,9 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
 
         public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
         public static string EscapeURL(string s, Encoding e) { return s == null ? null : WebUtility.UrlEncode(s); }
-        public static string UnEscapeURL(string s) { return s == null ? null : WebUtility.UrlDecode(s); }
-        public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
 
         public void Dispose() { m_Bytes = new byte[0]; }
     }
@@ -115,12 +108,8 @@ namespace UnityEngine
     public class WWWForm
     {
         readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
-        readonly Dictionary<string, string> m_Headers = new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents) { AddField(fieldName, Convert.ToBase64String(contents)); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { AddBinaryData(fieldName, contents); }
-        public Dictionary<string, string> headers { get { return m_Headers; } }
         public byte[] data
         {
             get
@@ -136,23 +125,12 @@ namespace UnityEngine
         }
     }
 
-    public struct Hash128
-    {
-        readonly string m_Text;
-        Hash128(string text) { m_Text = text; }
-        public bool isValid { get { return !string.IsNullOrEmpty(m_Text); } }
-        public static Hash128 Parse(string hashString) { return new Hash128(hashString); }
-        public override string ToString() { return m_Text ?? "00000000000000000000000000000000"; }
-    }
-
     /// <summary>A bundle read from a folder on disk: its data files are TextAssets; art is answered with placeholders named after the asset.</summary>
     public class AssetBundle : Object
     {
         string m_Folder;
-        static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
 
         public Object mainAsset { get { return null; } }
-        public bool isStreamedSceneAssetBundle { get { return false; } }
 
         public static AssetBundle LoadFromFile(string path)
         {
@@ -160,20 +138,8 @@ namespace UnityEngine
             AssetBundle b = new AssetBundle();
             b.m_Folder = Directory.Exists(path) ? path : Path.GetDirectoryName(path);
             b.name = Path.GetFileName(path);
-            s_Loaded.Add(b);
             return b;
         }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) }; }
-        public static AssetBundle LoadFromMemory(byte[] binary)
-        {
-            AssetBundle b = new AssetBundle();
-            b.name = "memory";
-            s_Loaded.Add(b);
-            return b;
-        }
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary) }; }
-        public static AssetBundle[] GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) { s_Loaded.Clear(); }
 
         string FindFile(string name)
         {
@@ -197,8 +163,6 @@ namespace UnityEngine
             if (type == typeof(TextAsset)) return null;
             return Resources.Load(m_Folder != null ? name : name, type == typeof(Object) ? typeof(GameObject) : type);
         }
-        public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest { asset = LoadAsset(name) }; }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest { asset = LoadAsset<T>(name) }; }
         public Object[] LoadAllAssets()
         {
             List<Object> list = new List<Object>();
@@ -219,38 +183,17 @@ namespace UnityEngine
             names.Sort(StringComparer.Ordinal);
             return names.ToArray();
         }
-        public string[] GetAllScenePaths() { return new string[0]; }
         public void Unload(bool unloadAllLoadedObjects)
         {
-            s_Loaded.Remove(this);
             m_Destroyed = true;
         }
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
-    }
-    public class AssetBundleRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-        public Object[] allAssets { get { return asset != null ? new[] { asset } : new Object[0]; } }
     }
 
     /// <summary>The download cache: empty (nothing is ever downloaded).</summary>
     public static class Caching
     {
-        public static bool ready { get { return true; } }
-        public static bool compressionEnabled { get; set; } = true;
         public static long spaceOccupied { get { return 0; } }
-        public static long spaceFree { get { return maximumAvailableDiskSpace; } }
         public static long maximumAvailableDiskSpace { get; set; } = 4L * 1024 * 1024 * 1024;
-        public static int expirationDelay { get; set; } = 150 * 24 * 3600;
         public static bool IsVersionCached(string url, int version) { return false; }
-        public static bool IsVersionCached(string url, Hash128 hash) { return false; }
-        public static bool CleanCache() { return true; }
-        [Obsolete("Please use Caching.ClearCache instead")]
-        public static bool CleanCache(int expiration) { return true; }
-        public static bool ClearCache() { return true; }
     }
 }

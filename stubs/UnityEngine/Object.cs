@@ -19,8 +19,6 @@ namespace UnityEngine
             get { return m_Name; }
             set { m_Name = value ?? ""; }
         }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return m_InstanceID; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
@@ -58,10 +56,6 @@ namespace UnityEngine
         }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
-        [Obsolete("use Object.Destroy instead.")]
-        public static void DestroyObject(Object obj) { Destroy(obj); }
-        [Obsolete("use Object.Destroy instead.")]
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
         internal virtual void DestroyNow() { m_Destroyed = true; }
 
@@ -88,16 +82,6 @@ namespace UnityEngine
 
         // ---- find ----
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (Object o in FindAll(typeof(T), false)) return (T)o;
-            return null;
-        }
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in FindAll(type, false)) return o;
-            return null;
-        }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             List<T> list = new List<T>();

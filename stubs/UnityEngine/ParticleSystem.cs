@@ -9,30 +9,22 @@ namespace UnityEngine
         internal readonly List<Particle> m_Particles = new List<Particle>();
         bool m_Playing, m_Paused;
         internal float m_StartSize = 1f, m_StartSpeed = 5f, m_StartLifetime = 5f, m_EmissionRate = 10f, m_PlaybackSpeed = 1f;
-        internal float m_Duration = 5f, m_GravityModifier, m_StartRotation, m_StartDelay;
+        internal float m_Duration = 5f, m_StartRotation, m_StartDelay;
         internal Color m_StartColor = Color.white;
         internal bool m_Loop = true, m_PlayOnAwake = true, m_EmissionEnabled = true;
         internal int m_MaxParticles = 1000;
         internal ParticleSystemSimulationSpace m_SimulationSpace;
         internal ParticleSystemScalingMode m_ScalingMode = ParticleSystemScalingMode.Local;
-        internal MinMaxCurve m_RateOverTime = new MinMaxCurve(10f), m_RateOverDistance = new MinMaxCurve(0f);
+        internal MinMaxCurve m_RateOverTime = new MinMaxCurve(10f);
         internal MinMaxCurve m_ForceX, m_ForceY, m_ForceZ, m_LimitSpeed = new MinMaxCurve(1f);
         internal bool m_ForceEnabled, m_LimitEnabled;
-        internal float m_LimitDampen = 1f;
         internal MinMaxGradient m_StartColorGradient = new MinMaxGradient(Color.white);
         internal MinMaxCurve m_StartSizeCurve = new MinMaxCurve(1f), m_StartSpeedCurve = new MinMaxCurve(5f), m_StartLifetimeCurve = new MinMaxCurve(5f);
         internal float m_SimulationSpeed = 1f;
 
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
-        public bool isPaused { get { return m_Paused; } }
-        public bool isStopped { get { return !m_Playing && m_Particles.Count == 0; } }
-        public bool isEmitting { get { return m_Playing && !m_Paused && m_EmissionEnabled; } }
-        public bool IsAlive() { return m_Playing || m_Particles.Count > 0; }
-        public bool IsAlive(bool withChildren) { return IsAlive(); }
-        public int particleCount { get { return m_Particles.Count; } }
         public float time { get; set; }
         public uint randomSeed { get; set; }
-        public bool useAutoRandomSeed { get; set; } = true;
 
         [Obsolete] public float startSize { get { return m_StartSize; } set { m_StartSize = value; m_StartSizeCurve = new MinMaxCurve(value); } }
         [Obsolete] public float startSpeed { get { return m_StartSpeed; } set { m_StartSpeed = value; m_StartSpeedCurve = new MinMaxCurve(value); } }
@@ -42,12 +34,8 @@ namespace UnityEngine
         [Obsolete] public float startDelay { get { return m_StartDelay; } set { m_StartDelay = value; } }
         [Obsolete] public float emissionRate { get { return m_EmissionRate; } set { m_EmissionRate = value; m_RateOverTime = new MinMaxCurve(value); } }
         [Obsolete] public float playbackSpeed { get { return m_PlaybackSpeed; } set { m_PlaybackSpeed = value; } }
-        [Obsolete] public float gravityModifier { get { return m_GravityModifier; } set { m_GravityModifier = value; } }
         [Obsolete] public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         [Obsolete] public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        [Obsolete] public bool enableEmission { get { return m_EmissionEnabled; } set { m_EmissionEnabled = value; } }
-        [Obsolete] public int maxParticles { get { return m_MaxParticles; } set { m_MaxParticles = value; } }
-        [Obsolete] public ParticleSystemSimulationSpace simulationSpace { get { return m_SimulationSpace; } set { m_SimulationSpace = value; } }
         [Obsolete] public ParticleSystemScalingMode scalingMode { get { return m_ScalingMode; } set { m_ScalingMode = value; } }
         public float duration { get { return m_Duration; } }
 
@@ -128,29 +116,14 @@ namespace UnityEngine
         }
         [Obsolete] public void Emit(Particle particle) { m_Particles.Add(particle); }
 
-        public void SetParticles(Particle[] particles, int size)
-        {
-            m_Particles.Clear();
-            for (int i = 0; i < size && i < particles.Length; i++) m_Particles.Add(particles[i]);
-        }
-        public void SetParticles(Particle[] particles) { SetParticles(particles, particles.Length); }
-        public int GetParticles(Particle[] particles)
-        {
-            int n = Math.Min(particles.Length, m_Particles.Count);
-            for (int i = 0; i < n; i++) particles[i] = m_Particles[i];
-            return n;
-        }
 
         public struct Particle
         {
             public Vector3 position { get; set; }
             public Vector3 velocity { get; set; }
-            public Vector3 angularVelocity3D { get; set; }
             public float angularVelocity { get; set; }
             public float rotation { get; set; }
-            public Vector3 rotation3D { get; set; }
             public float startSize { get; set; }
-            public Vector3 startSize3D { get; set; }
             public float size { get { return startSize; } set { startSize = value; } }
             public float startLifetime { get; set; }
             public float remainingLifetime { get; set; }
@@ -158,8 +131,6 @@ namespace UnityEngine
             public Color32 startColor { get; set; }
             [Obsolete] public Color32 color { get { return startColor; } set { startColor = value; } }
             public uint randomSeed { get; set; }
-            [Obsolete] public uint randomValue { get { return randomSeed; } set { randomSeed = value; } }
-            public Vector3 axisOfRotation { get; set; }
         }
 
         public struct EmitParams
@@ -174,14 +145,7 @@ namespace UnityEngine
             public float startLifetime { get { return m_Lifetime; } set { m_Lifetime = value; m_LifetimeSet = true; } }
             public Color32 startColor { get { return m_Color; } set { m_Color = value; m_ColorSet = true; } }
             public float rotation { get; set; }
-            public Vector3 rotation3D { get; set; }
             public uint randomSeed { get; set; }
-            public bool applyShapeToPosition { get; set; }
-            public void ResetPosition() { m_PositionSet = false; }
-            public void ResetVelocity() { m_VelocitySet = false; }
-            public void ResetStartSize() { m_SizeSet = false; }
-            public void ResetStartLifetime() { m_LifetimeSet = false; }
-            public void ResetStartColor() { m_ColorSet = false; }
         }
 
         public struct MinMaxCurve
@@ -249,14 +213,8 @@ namespace UnityEngine
             public MinMaxGradient startColor { get { return m_PS.m_StartColorGradient; } set { m_PS.m_StartColorGradient = value; m_PS.m_StartColor = value.color; } }
             public MinMaxCurve startRotation { get { return new MinMaxCurve(m_PS.m_StartRotation); } set { m_PS.m_StartRotation = value.constant; } }
             public MinMaxCurve startDelay { get { return new MinMaxCurve(m_PS.m_StartDelay); } set { m_PS.m_StartDelay = value.constant; } }
-            public MinMaxCurve gravityModifier { get { return new MinMaxCurve(m_PS.m_GravityModifier); } set { m_PS.m_GravityModifier = value.constant; } }
-            public float startLifetimeMultiplier { get { return m_PS.m_StartLifetimeCurve.constant; } set { startLifetime = new MinMaxCurve(value); } }
-            public float startSpeedMultiplier { get { return m_PS.m_StartSpeedCurve.constant; } set { startSpeed = new MinMaxCurve(value); } }
-            public float startSizeMultiplier { get { return m_PS.m_StartSizeCurve.constant; } set { startSize = new MinMaxCurve(value); } }
             public float simulationSpeed { get { return m_PS.m_SimulationSpeed; } set { m_PS.m_SimulationSpeed = value; } }
-            public ParticleSystemSimulationSpace simulationSpace { get { return m_PS.m_SimulationSpace; } set { m_PS.m_SimulationSpace = value; } }
             public ParticleSystemScalingMode scalingMode { get { return m_PS.m_ScalingMode; } set { m_PS.m_ScalingMode = value; } }
-            public int maxParticles { get { return m_PS.m_MaxParticles; } set { m_PS.m_MaxParticles = value; } }
         }
 
         public struct EmissionModule
@@ -265,8 +223,6 @@ namespace UnityEngine
             internal EmissionModule(ParticleSystem ps) { m_PS = ps; }
             public bool enabled { get { return m_PS.m_EmissionEnabled; } set { m_PS.m_EmissionEnabled = value; } }
             public MinMaxCurve rateOverTime { get { return m_PS.m_RateOverTime; } set { m_PS.m_RateOverTime = value; m_PS.m_EmissionRate = value.constant; } }
-            public float rateOverTimeMultiplier { get { return m_PS.m_RateOverTime.constant; } set { m_PS.m_RateOverTime = new MinMaxCurve(value); } }
-            public MinMaxCurve rateOverDistance { get { return m_PS.m_RateOverDistance; } set { m_PS.m_RateOverDistance = value; } }
             [Obsolete] public MinMaxCurve rate { get { return rateOverTime; } set { rateOverTime = value; } }
         }
 
@@ -278,7 +234,6 @@ namespace UnityEngine
             public MinMaxCurve x { get { return m_PS.m_ForceX; } set { m_PS.m_ForceX = value; } }
             public MinMaxCurve y { get { return m_PS.m_ForceY; } set { m_PS.m_ForceY = value; } }
             public MinMaxCurve z { get { return m_PS.m_ForceZ; } set { m_PS.m_ForceZ = value; } }
-            public float xMultiplier { get { return m_PS.m_ForceX.curveMultiplier; } set { MinMaxCurve c = m_PS.m_ForceX; c.curveMultiplier = value; if (c.mode == ParticleSystemCurveMode.Constant) c.constant = value; m_PS.m_ForceX = c; } }
             public float yMultiplier { get { return m_PS.m_ForceY.curveMultiplier; } set { MinMaxCurve c = m_PS.m_ForceY; c.curveMultiplier = value; if (c.mode == ParticleSystemCurveMode.Constant) c.constant = value; m_PS.m_ForceY = c; } }
             public float zMultiplier { get { return m_PS.m_ForceZ.curveMultiplier; } set { MinMaxCurve c = m_PS.m_ForceZ; c.curveMultiplier = value; if (c.mode == ParticleSystemCurveMode.Constant) c.constant = value; m_PS.m_ForceZ = c; } }
             public ParticleSystemSimulationSpace space { get; set; }
@@ -290,8 +245,6 @@ namespace UnityEngine
             internal LimitVelocityOverLifetimeModule(ParticleSystem ps) { m_PS = ps; }
             public bool enabled { get { return m_PS.m_LimitEnabled; } set { m_PS.m_LimitEnabled = value; } }
             public MinMaxCurve limit { get { return m_PS.m_LimitSpeed; } set { m_PS.m_LimitSpeed = value; } }
-            public float limitMultiplier { get { return m_PS.m_LimitSpeed.constant; } set { m_PS.m_LimitSpeed = new MinMaxCurve(value); } }
-            public float dampen { get { return m_PS.m_LimitDampen; } set { m_PS.m_LimitDampen = value; } }
         }
 
         public struct ShapeModule
@@ -299,7 +252,6 @@ namespace UnityEngine
             readonly ParticleSystem m_PS;
             internal ShapeModule(ParticleSystem ps) : this() { m_PS = ps; }
             public bool enabled { get; set; }
-            public ParticleSystemShapeType shapeType { get; set; }
             public float radius { get; set; }
             public float angle { get; set; }
         }
@@ -317,10 +269,5 @@ namespace UnityEngine
     {
         public ParticleSystemRenderMode renderMode { get; set; }
         public Mesh mesh { get; set; }
-        public float lengthScale { get; set; } = 2f;
-        public float velocityScale { get; set; }
-        public float minParticleSize { get; set; }
-        public float maxParticleSize { get; set; } = 0.5f;
-        public Material trailMaterial { get; set; }
     }
 }

@@ -24,41 +24,12 @@ namespace UnityEngine
                 return s_Id;
             }
         }
-        public const string unsupportedIdentifier = "n/a";
         public static string deviceModel { get { return "PC"; } }
         public static string deviceName { get { return System.Environment.MachineName; } }
         public static DeviceType deviceType { get { return DeviceType.Desktop; } }
-        public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
-        public static OperatingSystemFamily operatingSystemFamily { get { return OperatingSystemFamily.Linux; } }
-        public static int processorCount { get { return System.Environment.ProcessorCount; } }
-        public static string processorType { get { return System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString(); } }
-        public static int processorFrequency { get { return 0; } }
-        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static int graphicsMemorySize { get { return 1024; } }
-        public static string graphicsDeviceName { get { return "Null Device"; } }
-        public static string graphicsDeviceVendor { get { return ""; } }
-        public static string graphicsDeviceVersion { get { return ""; } }
-        public static int graphicsDeviceID { get { return 0; } }
         public static GraphicsDeviceType graphicsDeviceType { get { return GraphicsDeviceType.OpenGLCore; } }
-        public static int graphicsShaderLevel { get { return 50; } }
-        public static bool graphicsMultiThreaded { get { return false; } }
         public static bool supportsAccelerometer { get { return false; } }
         public static bool supportsGyroscope { get { return false; } }
-        public static bool supportsLocationService { get { return false; } }
-        public static bool supportsVibration { get { return false; } }
-        public static bool supportsAudio { get { return true; } }
-        public static bool supportsImageEffects { get { return true; } }
-        public static bool supportsRenderTextures { get { return true; } }
-        public static bool supportsShadows { get { return true; } }
-        public static bool supportsInstancing { get { return true; } }
-        public static bool supportsComputeShaders { get { return false; } }
-        public static int supportedRenderTargetCount { get { return 8; } }
-        public static int maxTextureSize { get { return 8192; } }
-        public static NPOTSupport npotSupport { get { return NPOTSupport.Full; } }
-        public static BatteryStatus batteryStatus { get { return BatteryStatus.Unknown; } }
-        public static float batteryLevel { get { return -1f; } }
-        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
-        public static bool SupportsTextureFormat(TextureFormat format) { return true; }
     }
 
     public enum NPOTSupport { None = 0, Restricted = 1, Full = 2 }
@@ -95,8 +66,6 @@ namespace UnityEngine
             return default(T);
         }
         public void SetStatic<FieldType>(string fieldName, FieldType val) { }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject
@@ -113,11 +82,6 @@ namespace UnityEngine
     {
         public AndroidJavaException(string message) : base(message) { }
     }
-    public static class AndroidJNI
-    {
-        public static int AttachCurrentThread() { return 0; }
-        public static int DetachCurrentThread() { return 0; }
-    }
 
     /// <summary>The on-screen keyboard: opens with the given text; the host (or a test) can type, finish or cancel it.</summary>
     public class TouchScreenKeyboard
@@ -128,8 +92,6 @@ namespace UnityEngine
         public bool wasCanceled { get; internal set; }
         public bool active { get; set; } = true;
         public Status status { get { return wasCanceled ? Status.Canceled : done ? Status.Done : Status.Visible; } }
-        public int characterLimit { get; set; }
-        public static bool hideInput { get; set; }
         public static bool visible { get { return s_Current != null && !s_Current.done && !s_Current.wasCanceled; } }
         public static bool isSupported { get { return true; } }
         /// <summary>While open, the keyboard covers the screen's lower 40%: touches there go to its keys, not the app.</summary>
@@ -200,19 +162,12 @@ namespace UnityEngine
     public static class Handheld
     {
         public static void Vibrate() { }
-        public static bool PlayFullScreenMovie(string path) { return false; }
-        public static void StartActivityIndicator() { }
-        public static void StopActivityIndicator() { }
-        public static void SetActivityIndicatorStyle(int style) { }
-        public static bool use32BitDisplayBuffer { get; set; } = true;
     }
 
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
         public static Vector2 position { get { return Input.mousePosition; } }
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
     public enum CursorMode { Auto = 0, ForceSoftware = 1 }
 
@@ -231,9 +186,6 @@ namespace UnityEngine
         public float requestedFPS { get; set; }
         public int requestedWidth { get; set; }
         public int requestedHeight { get; set; }
-        public int videoRotationAngle { get { return 0; } }
-        public bool videoVerticallyMirrored { get { return false; } }
-        public bool didUpdateThisFrame { get { return false; } }
 
         public WebCamTexture() : this("", 16, 16, 30) { }
         public WebCamTexture(string deviceName) : this(deviceName, 16, 16, 30) { }

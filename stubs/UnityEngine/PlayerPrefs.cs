@@ -114,18 +114,6 @@ namespace UnityEngine
             Touch();
             return s_Ints.ContainsKey(key) || s_Floats.ContainsKey(key) || s_Strings.ContainsKey(key);
         }
-        public static void DeleteKey(string key)
-        {
-            Touch();
-            s_Ints.Remove(key); s_Floats.Remove(key); s_Strings.Remove(key);
-            Save();
-        }
-        public static void DeleteAll()
-        {
-            Touch();
-            s_Ints.Clear(); s_Floats.Clear(); s_Strings.Clear();
-            Save();
-        }
         public static void Save()
         {
             string path = FilePath;

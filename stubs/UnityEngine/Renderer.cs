@@ -10,7 +10,6 @@ namespace UnityEngine
         bool m_Instanced;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
         public Material sharedMaterial
         {
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
@@ -71,26 +70,10 @@ namespace UnityEngine
         }
         public int lightmapIndex { get; set; } = -1;
         public Vector4 lightmapScaleOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
-        public int realtimeLightmapIndex { get; set; } = -1;
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
-        public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
         public Transform probeAnchor { get; set; }
         [Obsolete("useLightProbes property is deprecated. Use lightProbeUsage instead.")]
         public bool useLightProbes { get { return lightProbeUsage != LightProbeUsage.Off; } set { lightProbeUsage = value ? LightProbeUsage.BlendProbes : LightProbeUsage.Off; } }
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool allowOcclusionWhenDynamic { get; set; } = true;
-        public MotionVectorGenerationMode motionVectorGenerationMode { get; set; }
-        MaterialPropertyBlock m_Block;
-        public void SetPropertyBlock(MaterialPropertyBlock properties) { m_Block = properties; }
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.Clear();
-        }
-        public bool HasPropertyBlock() { return m_Block != null; }
 
         internal override Component CloneComponent()
         {
@@ -105,25 +88,11 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer
     {
-        public Mesh additionalVertexStreams { get; set; }
     }
 
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
-        public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
-        public bool updateWhenOffscreen { get; set; }
-        public Bounds localBounds { get; set; }
-        public void BakeMesh(Mesh mesh)
-        {
-            if (sharedMesh == null || mesh == null) return;
-            mesh.Clear();
-            mesh.vertices = sharedMesh.vertices;
-            mesh.normals = sharedMesh.normals;
-            mesh.uv = sharedMesh.uv;
-            mesh.triangles = sharedMesh.triangles;
-        }
     }
 
     public class MeshFilter : Component
@@ -167,16 +136,10 @@ namespace UnityEngine
         public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
-        public float bounceIntensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
         public LightShadows shadows { get; set; }
-        public float shadowStrength { get; set; } = 1f;
-        public float shadowBias { get; set; } = 0.05f;
         public int cullingMask { get; set; } = -1;
         public LightRenderMode renderMode { get; set; }
-        public Texture cookie { get; set; }
-        public float cookieSize { get; set; } = 10f;
         public Flare flare { get; set; }
     }
 
@@ -185,7 +148,6 @@ namespace UnityEngine
     public class LensFlare : Behaviour
     {
         public float brightness { get; set; } = 1f;
-        public float fadeSpeed { get; set; } = 3f;
         public Color color { get; set; } = Color.white;
         public Flare flare { get; set; }
     }
@@ -202,7 +164,6 @@ namespace UnityEngine
         public float aspectRatio { get; set; } = 1f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 10f;
-        public int ignoreLayers { get; set; }
     }
 
     public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
@@ -214,39 +175,20 @@ namespace UnityEngine
     {
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public bool detectCollisions { get; set; } = true;
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public Vector3 centerOfMass { get; set; }
         public Vector3 inertiaTensor { get; set; } = Vector3.one;
-        public RigidbodyConstraints constraints { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
         public float maxAngularVelocity { get; set; } = 7f;
         public Vector3 position { get { return transform != null ? transform.position : Vector3.zero; } set { if (transform != null) transform.position = value; } }
         public Quaternion rotation { get { return transform != null ? transform.rotation : Quaternion.identity; } set { if (transform != null) transform.rotation = value; } }
-        public Vector3 worldCenterOfMass { get { return transform != null ? transform.TransformPoint(centerOfMass) : centerOfMass; } }
-        public void MovePosition(Vector3 position) { this.position = position; }
-        public void MoveRotation(Quaternion rot) { rotation = rot; }
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(Vector3 force, ForceMode mode) { }
-        public void AddTorque(Vector3 torque) { }
-        public void AddTorque(Vector3 torque, ForceMode mode) { }
-        public void AddRelativeForce(Vector3 force) { }
-        public void AddForceAtPosition(Vector3 force, Vector3 position) { }
         public void Sleep() { }
-        public void WakeUp() { }
-        public bool IsSleeping() { return true; }
-        public void ResetCenterOfMass() { centerOfMass = Vector3.zero; }
-        public void ResetInertiaTensor() { inertiaTensor = Vector3.one; }
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public Bounds bounds { get { return new Bounds(transform != null ? transform.position : Vector3.zero, Vector3.zero); } }
     }
     public class BoxCollider : Collider
@@ -262,6 +204,5 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
     }
 }

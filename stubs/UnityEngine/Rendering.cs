@@ -56,7 +56,6 @@ namespace UnityEngine.Rendering
     {
         internal readonly List<string> m_Commands = new List<string>();
         public string name { get; set; } = "";
-        public int sizeInBytes { get { return m_Commands.Count * 16; } }
 
         public void Blit(Texture source, RenderTargetIdentifier dest) { m_Commands.Add("Blit " + (source != null ? source.name : "null") + " -> " + dest); }
         public void Blit(Texture source, RenderTargetIdentifier dest, Material mat) { Blit(source, dest); }
@@ -64,7 +63,6 @@ namespace UnityEngine.Rendering
         public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat) { Blit(source, dest); }
         public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat, int pass) { Blit(source, dest); }
         public void SetRenderTarget(RenderTargetIdentifier rt) { m_Commands.Add("SetRenderTarget " + rt); }
-        public void ClearRenderTarget(bool clearDepth, bool clearColor, Color backgroundColor) { m_Commands.Add("Clear"); }
         public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material) { m_Commands.Add("DrawMesh " + (mesh != null ? mesh.name : "null")); }
         public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex, int shaderPass) { DrawMesh(mesh, matrix, material); }
         public void DrawRenderer(Renderer renderer, Material material) { m_Commands.Add("DrawRenderer"); }
@@ -93,12 +91,6 @@ namespace UnityEngine.Rendering
         }
 
         public void Clear() { m_C = new float[27]; }
-
-        public void AddAmbientLight(Color color)
-        {
-            float[] c = C;
-            c[0] += color.r; c[9] += color.g; c[18] += color.b;
-        }
 
         public void Evaluate(Vector3[] directions, Color[] results)
         {

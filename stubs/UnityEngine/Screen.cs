@@ -11,21 +11,8 @@ namespace UnityEngine
         public static float dpi { get; internal set; } = 320f;
         public static Rect safeArea { get { return new Rect(0f, 0f, s_width, s_height); } }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool fullScreen { get; set; } = true;
         public static Resolution currentResolution { get { return new Resolution { width = s_width, height = s_height, refreshRate = 60 }; } }
         public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            SetSize(width, height);
-            fullScreen = fullscreen;
-        }
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
 
         /// <summary>Host: the size of the display in pixels.</summary>
         internal static void SetSize(int w, int h)
@@ -41,11 +28,5 @@ namespace UnityEngine
         public int height;
         public int refreshRate;
         public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 }

@@ -11,15 +11,6 @@ namespace UnityEngine
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
         public virtual int height { get { return m_Height; } set { m_Height = value; } }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-        public TextureWrapMode wrapModeU { get { return wrapMode; } set { wrapMode = value; } }
-        public TextureWrapMode wrapModeV { get { return wrapMode; } set { wrapMode = value; } }
-        public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
-        public int mipmapCount { get; internal set; } = 1;
-        public Rendering.TextureDimension dimension { get; internal set; } = Rendering.TextureDimension.Tex2D;
-        public Vector2 texelSize { get { return new Vector2(m_Width > 0 ? 1f / m_Width : 0f, m_Height > 0 ? 1f / m_Height : 0f); } }
-        public IntPtr GetNativeTexturePtr() { return IntPtr.Zero; }
         public static AnisotropicFiltering anisotropicFiltering { get; set; }
         public static int masterTextureLimit { get; set; }
 
@@ -52,11 +43,9 @@ namespace UnityEngine
     {
         public TextureFormat format { get; private set; }
         public bool isReadable { get { return true; } }
-        public bool alphaIsTransparency { get; set; }
 
-        static Texture2D s_White, s_Black;
+        static Texture2D s_White;
         public static Texture2D whiteTexture { get { return s_White ?? (s_White = Filled(Color.white, "UnityWhite")); } }
-        public static Texture2D blackTexture { get { return s_Black ?? (s_Black = Filled(Color.black, "UnityBlack")); } }
         static Texture2D Filled(Color c, string n)
         {
             Texture2D t = new Texture2D(4, 4);
@@ -73,7 +62,6 @@ namespace UnityEngine
             m_Width = width;
             m_Height = height;
             this.format = format;
-            mipmapCount = mipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1;
             EnsurePixels();
         }
 
@@ -85,7 +73,6 @@ namespace UnityEngine
             y = Mathf.Clamp(y, 0, m_Height - 1);
             return px[y * m_Width + x];
         }
-        public Color GetPixelBilinear(float u, float v) { return Sample(u, v); }
         public void SetPixel(int x, int y, Color color)
         {
             Color[] px = EnsurePixels();
@@ -127,19 +114,6 @@ namespace UnityEngine
             for (int i = 0; i < px.Length; i++) px[i] = colors[i];
         }
         public void SetPixels32(Color32[] colors, int miplevel) { SetPixels32(colors); }
-        public byte[] GetRawTextureData()
-        {
-            Color32[] px = GetPixels32();
-            byte[] b = new byte[px.Length * 4];
-            for (int i = 0; i < px.Length; i++) { b[i * 4] = px[i].r; b[i * 4 + 1] = px[i].g; b[i * 4 + 2] = px[i].b; b[i * 4 + 3] = px[i].a; }
-            return b;
-        }
-        public void LoadRawTextureData(byte[] data)
-        {
-            Color[] px = EnsurePixels();
-            for (int i = 0; i < px.Length && i * 4 + 3 < data.Length; i++)
-                px[i] = new Color32(data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]);
-        }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
@@ -155,7 +129,6 @@ namespace UnityEngine
             this.format = format;
             return Resize(width, height);
         }
-        public void Compress(bool highQuality) { }
 
         /// <summary>Copies pixels of RenderTexture.active (its pixel buffer; black when nothing was drawn) into this texture.</summary>
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
@@ -205,12 +178,6 @@ namespace UnityEngine
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; } = 1;
-        public bool useMipMap { get; set; }
-        public bool autoGenerateMips { get; set; } = true;
-        public bool enableRandomWrite { get; set; }
-        public bool isPowerOfTwo { get { return Mathf.IsPowerOfTwo(m_Width) && Mathf.IsPowerOfTwo(m_Height); } }
-        public RenderTextureMemoryless memorylessMode { get; set; }
-        bool m_Created;
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
@@ -220,13 +187,10 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }
         public RenderTexture(RenderTexture textureToCopy) : this(textureToCopy.width, textureToCopy.height, textureToCopy.depth, textureToCopy.format) { }
 
-        public bool Create() { m_Created = true; EnsurePixels(); return true; }
-        public void Release() { m_Created = false; m_Pixels = null; }
-        public bool IsCreated() { return m_Created; }
+        public bool Create() { EnsurePixels(); return true; }
+        public void Release() { m_Pixels = null; }
         public void DiscardContents() { if (m_Pixels != null) Array.Clear(m_Pixels, 0, m_Pixels.Length); }
         public void DiscardContents(bool discardColor, bool discardDepth) { DiscardContents(); }
-        public void MarkRestoreExpected() { }
-        public void GenerateMips() { }
 
         public static RenderTexture GetTemporary(int width, int height) { return GetTemporary(width, height, 0, RenderTextureFormat.Default); }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default); }
@@ -245,7 +209,6 @@ namespace UnityEngine
             return rt;
         }
         public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }
-        public static bool SupportsStencil(RenderTexture rt) { return rt != null && rt.depth >= 24; }
     }
 
     /// <summary>Minimal PNG writer/reader (RGBA 8-bit, zlib via System.IO.Compression).</summary>

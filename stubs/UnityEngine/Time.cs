@@ -7,30 +7,22 @@ namespace UnityEngine
     {
         static readonly Stopwatch clock = Stopwatch.StartNew();
         static float s_deltaTime = 1f / 30f;
-        static float s_unscaledDeltaTime = 1f / 30f;
         static float s_smoothDeltaTime = 1f / 30f;
 
         public static float deltaTime { get { return s_deltaTime; } }
-        public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
         public static float smoothDeltaTime { get { return s_smoothDeltaTime; } }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float timeSinceLevelLoad { get; private set; }
-        public static float fixedTime { get { return time; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static int renderedFrameCount { get { return frameCount; } }
-        public static int captureFramerate { get; set; }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
-        public static bool inFixedTimeStep { get { return false; } }
 
         /// <summary>Host: starts a new frame of <paramref name="dt"/> seconds (scaled by timeScale).</summary>
         internal static void Advance(float dt)
         {
             if (dt < 0f) dt = 0f;
-            s_unscaledDeltaTime = dt;
             float capped = dt > maximumDeltaTime ? maximumDeltaTime : dt;
             s_deltaTime = capped * timeScale;
             s_smoothDeltaTime = s_smoothDeltaTime * 0.8f + s_deltaTime * 0.2f;
@@ -47,7 +39,7 @@ namespace UnityEngine
         /// <summary>Host/tests: back to the start state.</summary>
         internal static void HostReset()
         {
-            s_deltaTime = s_unscaledDeltaTime = s_smoothDeltaTime = 1f / 30f;
+            s_deltaTime = s_smoothDeltaTime = 1f / 30f;
             time = 0f; unscaledTime = 0f; timeSinceLevelLoad = 0f; frameCount = 0; timeScale = 1f;
         }
     }
