@@ -66,12 +66,6 @@ namespace GameServer
 			requestedUdpPort = udpPort;
 		}
 
-		/// <summary>A server on the port GAME_SERVER_ADDRESS ("host:port") names; a free port when unset.</summary>
-		public static OnlineServer FromSetting()
-		{
-			return new OnlineServer(PortFromSetting(), 0);
-		}
-
 		public static int PortFromSetting()
 		{
 			string value = Environment.GetEnvironmentVariable(AddressVariable);
@@ -86,7 +80,6 @@ namespace GameServer
 		public int UdpPort { get; private set; }
 		/// <summary>"127.0.0.1:port", the value for GAME_SERVER_ADDRESS.</summary>
 		public string Address { get { return "127.0.0.1:" + TcpPort; } }
-		public bool IsRunning { get { return running; } }
 
 		/// <summary>Server clock in whole seconds (Unix time), as serverInfo.serverTime and the expiry times use it.</summary>
 		public int ServerTime { get { return (int)(serverTimeBase + clock.ElapsedMilliseconds / 1000); } }
@@ -734,7 +727,6 @@ namespace GameServer
 			}
 		}
 
-		public int ActiveRaces { get { lock (sync) return races.Count; } }
 		public int WaitingClaims { get { lock (sync) return lobby.Count; } }
 		#endregion
 

@@ -27,7 +27,6 @@ namespace GameServer
 		public double bestTime;	// the car's best 402 m time from its stats, seconds
 		public double vmax, a0;
 		public double distance, velocity;
-		public int topGearSeen;
 		public int lastGear;
 		public bool finished;
 		public double raceTime = -1, reaction = -1, rollout = -1, to100 = -1, finishSpeed = -1;

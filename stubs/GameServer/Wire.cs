@@ -260,15 +260,6 @@ namespace GameServer
 			return encoded;
 		}
 
-		public static float DecodeFixed(int value)
-		{
-			float tail = (value & 1023) * 0.001f;
-			int body = (value >> 10) & 4095;
-			return (value & (1 << 23)) != 0 ? -(body + tail) : body + tail;
-		}
-
-		public int Length { get { return data.Count; } }
-
 		public byte[] ToArray() { return data.ToArray(); }
 	}
 }

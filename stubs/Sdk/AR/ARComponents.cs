@@ -130,11 +130,6 @@ namespace UnityEngine.XR.ARFoundation
 
         public event Action<ARPlaneAddedEventArgs> planeAdded;
 
-        public int planeCount
-        {
-            get { return planes.Count; }
-        }
-
         public ARPlane TryGetPlane(TrackableId planeId)
         {
             ARPlane plane;

@@ -32,13 +32,11 @@ namespace UnityEngine.XR.ARFoundation
     /// CheckingAvailability, then Ready (or Unsupported: this machine has no AR device, unless a test
     /// says it has one), then
     /// SessionInitializing; there is no camera feed, so tracking (SessionTracking) starts only once
-    /// the device has been given a plane. Planes are given to the device by tests through
-    /// <see cref="AddPlane"/>, <see cref="UpdatePlane"/> and <see cref="RemovePlane"/>.
+    /// the device has been given a plane.
     /// </summary>
     public static class ARSubsystemManager
     {
         private static ARSystemState state = ARSystemState.None;
-        private static ulong nextPlaneId = 1;
         private static bool running;
 
         /// <summary>Whether the device supports AR: this machine has no AR device; a test may give it one.</summary>
@@ -115,28 +113,6 @@ namespace UnityEngine.XR.ARFoundation
         }
 
         #region the device's planes (test controls)
-        internal static TrackableId AddPlane(Vector3 center, Quaternion rotation, Vector2 size)
-        {
-            TrackableId id = new TrackableId(nextPlaneId++, 0x4152);
-            planes[id] = new BoundedPlane(id, new Pose(center, rotation), size);
-            planesVersion++;
-            return id;
-        }
-
-        internal static void UpdatePlane(TrackableId id, Vector3 center, Quaternion rotation, Vector2 size)
-        {
-            if (!planes.ContainsKey(id))
-                throw new ArgumentException("No plane " + id);
-            planes[id] = new BoundedPlane(id, new Pose(center, rotation), size);
-            planesVersion++;
-        }
-
-        internal static void RemovePlane(TrackableId id)
-        {
-            if (planes.Remove(id))
-                planesVersion++;
-        }
-
         internal static void Reset()
         {
             planes.Clear();

@@ -9,17 +9,6 @@ namespace UnityEngine.Experimental.XR
         private readonly ulong subId1;
         private readonly ulong subId2;
 
-        public TrackableId(ulong subId1, ulong subId2)
-        {
-            this.subId1 = subId1;
-            this.subId2 = subId2;
-        }
-
-        public static TrackableId InvalidId
-        {
-            get { return new TrackableId(0, 0); }
-        }
-
         public bool Equals(TrackableId other)
         {
             return subId1 == other.subId1 && subId2 == other.subId2;
@@ -33,16 +22,6 @@ namespace UnityEngine.Experimental.XR
         public override int GetHashCode()
         {
             return subId1.GetHashCode() ^ (subId2.GetHashCode() * 486187739);
-        }
-
-        public static bool operator ==(TrackableId a, TrackableId b)
-        {
-            return a.Equals(b);
-        }
-
-        public static bool operator !=(TrackableId a, TrackableId b)
-        {
-            return !a.Equals(b);
         }
 
         public override string ToString()
@@ -80,28 +59,11 @@ namespace UnityEngine.Experimental.XR
         {
             get { return rotation * Vector3.up; }
         }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
     }
 
     /// <summary>A detected plane: its pose (the centre), its size in its own x/z axes, and the infinite plane it lies in.</summary>
     public struct BoundedPlane
     {
-        public BoundedPlane(TrackableId id, Pose pose, Vector2 size)
-        {
-            Id = id;
-            Pose = pose;
-            Size = size;
-        }
-
         public TrackableId Id { get; private set; }
         public Pose Pose { get; private set; }
         public Vector2 Size { get; private set; }
@@ -114,16 +76,6 @@ namespace UnityEngine.Experimental.XR
         public Vector3 Normal
         {
             get { return Pose.up; }
-        }
-
-        public float Width
-        {
-            get { return Size.x; }
-        }
-
-        public float Height
-        {
-            get { return Size.y; }
         }
 
         public Plane Plane

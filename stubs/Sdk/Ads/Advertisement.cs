@@ -14,7 +14,6 @@ namespace UnityEngine.Advertisements
     public class ShowOptions
     {
         public Action<ShowResult> resultCallback { get; set; }
-        public string gamerSid { get; set; }
     }
 
     public static class Advertisement
@@ -39,11 +38,6 @@ namespace UnityEngine.Advertisements
         public static bool testMode { get; private set; }
         public static string gameId { get; private set; }
 
-        public static void Initialize(string gameId)
-        {
-            Initialize(gameId, false);
-        }
-
         public static void Initialize(string gameId, bool testMode)
         {
             if (string.IsNullOrEmpty(gameId))
@@ -51,11 +45,6 @@ namespace UnityEngine.Advertisements
             Advertisement.gameId = gameId;
             Advertisement.testMode = testMode;
             isInitialized = true;
-        }
-
-        public static bool IsReady()
-        {
-            return IsReady(null);
         }
 
         public static bool IsReady(string placementId)

@@ -116,7 +116,6 @@ public class YandexAppMetricaRevenue
     public string Currency { get; private set; }
     public int? Quantity { get; set; }
     public string ProductID { get; set; }
-    public string Payload { get; set; }
 }
 
 public class YandexAppMetricaUserProfile

@@ -31,26 +31,6 @@ namespace Firebase.Analytics
 {
     public class Parameter
     {
-        public Parameter(string name, string value)
-        {
-            Name = name;
-            Value = value;
-        }
-
-        public Parameter(string name, long value)
-        {
-            Name = name;
-            Value = value;
-        }
-
-        public Parameter(string name, double value)
-        {
-            Name = name;
-            Value = value;
-        }
-
-        public string Name { get; private set; }
-        public object Value { get; private set; }
     }
 
     public static class FirebaseAnalytics
@@ -90,11 +70,6 @@ namespace Firebase.Analytics
         public static void LogEvent(string name)
         {
             LogEvent(name, new Parameter[0]);
-        }
-
-        public static void LogEvent(string name, string parameterName, string parameterValue)
-        {
-            LogEvent(name, new Parameter(parameterName, parameterValue));
         }
 
         public static void LogEvent(string name, params Parameter[] parameters)

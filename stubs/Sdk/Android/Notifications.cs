@@ -51,14 +51,6 @@ namespace Assets.SimpleAndroidNotifications
             return notification.Id;
         }
 
-        public static void Cancel(int id)
-        {
-            foreach (var n in scheduled)
-                if (n.Id == id)
-                    Print("cancelled", n);
-            scheduled.RemoveAll(n => n.Id == id);
-        }
-
         public static void CancelAll()
         {
             foreach (var n in scheduled)

@@ -284,14 +284,5 @@ namespace GooglePlayGames
             written.IsOpen = false;
             callback(SavedGameRequestStatus.Success, written);
         }
-
-        public void Delete(ISavedGameMetadata metadata)
-        {
-            Metadata local = metadata as Metadata;
-            if (local == null || !platform.IsAuthenticated())
-                return;
-            Remove(local.Filename, Current);
-            Remove(local.Filename, Conflict);
-        }
     }
 }

@@ -18,7 +18,6 @@ namespace GooglePlayGames
         private readonly PlayGamesPlatform platform;
         private string playerId;
         private string playerName;
-        private Texture2D avatar;
 
         internal PlayGamesLocalUser(PlayGamesPlatform platform)
         {
@@ -72,26 +71,6 @@ namespace GooglePlayGames
             get { return authenticated ? playerName : string.Empty; }
         }
 
-        public bool isFriend
-        {
-            get { return false; }
-        }
-
-        public UserState state
-        {
-            get { return authenticated ? UserState.Online : UserState.Offline; }
-        }
-
-        public Texture2D image
-        {
-            get
-            {
-                if (avatar == null)
-                    avatar = new Texture2D(96, 96);
-                return avatar;
-            }
-        }
-
         /// <summary>No picture is published for the local player (nothing is downloaded).</summary>
         public string AvatarURL
         {
@@ -101,32 +80,6 @@ namespace GooglePlayGames
         public bool authenticated
         {
             get { return platform.IsAuthenticated(); }
-        }
-
-        public bool underage
-        {
-            get { return false; }
-        }
-
-        public IUserProfile[] friends
-        {
-            get { return new IUserProfile[0]; }
-        }
-
-        public void Authenticate(Action<bool> callback)
-        {
-            platform.Authenticate(callback, false);
-        }
-
-        public void Authenticate(Action<bool, string> callback)
-        {
-            platform.Authenticate(success => callback(success, success ? "success" : "not signed in"), false);
-        }
-
-        public void LoadFriends(Action<bool> callback)
-        {
-            if (callback != null)
-                callback(authenticated);
         }
 
         /// <summary>

@@ -88,11 +88,6 @@ namespace GooglePlayGames
                 callback(true);
         }
 
-        public void Authenticate(Action<bool> callback)
-        {
-            Authenticate(callback, false);
-        }
-
         public void SignOut()
         {
             signedIn = false;
@@ -145,8 +140,7 @@ namespace GooglePlayGames
                     long ticks = 0;
                     if (parts.Length > 1)
                         long.TryParse(parts[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out ticks);
-                    list.Add(new Achievement(entry.Key, ParsePercent(entry.Value), new DateTime(ticks, DateTimeKind.Utc),
-                        (achievement, cb) => ReportProgress(achievement.id, achievement.percentCompleted, cb)));
+                    list.Add(new Achievement(entry.Key, ParsePercent(entry.Value), false, new DateTime(ticks, DateTimeKind.Utc)));
                 }
             }
             if (callback != null)

@@ -7,13 +7,11 @@ namespace UnityEngine.Purchasing
     {
         private readonly List<Product> products = new List<Product>();
         private readonly Dictionary<string, Product> byId = new Dictionary<string, Product>();
-        private readonly Dictionary<string, Product> byStoreId = new Dictionary<string, Product>();
 
         internal void Add(Product product)
         {
             products.Add(product);
             byId[product.definition.id] = product;
-            byStoreId[product.definition.storeSpecificId] = product;
         }
 
         public Product[] all
@@ -26,12 +24,6 @@ namespace UnityEngine.Purchasing
         {
             Product product;
             return byId.TryGetValue(id, out product) ? product : null;
-        }
-
-        public Product WithStoreSpecificID(string id)
-        {
-            Product product;
-            return byStoreId.TryGetValue(id, out product) ? product : null;
         }
     }
 }

@@ -10,10 +10,6 @@ namespace UnityEngine.Purchasing
             this.type = type;
         }
 
-        public ProductDefinition(string id, ProductType type) : this(id, id, type)
-        {
-        }
-
         public string id { get; private set; }
         public string storeSpecificId { get; private set; }
         public ProductType type { get; private set; }

@@ -51,12 +51,6 @@ namespace UnityEngine.Purchasing
             approvedPurchases = count;
         }
 
-        /// <summary>Test-only: list a product at another price (takes effect for stores started afterwards).</summary>
-        internal static void SetPrice(string productId, decimal price)
-        {
-            prices[productId] = price;
-        }
-
         /// <summary>Public key of the store's receipt signatures (what the tangles hand to the validator).</summary>
         internal static byte[] PublicKey()
         {
@@ -76,18 +70,6 @@ namespace UnityEngine.Purchasing
         public ProductCollection products
         {
             get { return collection; }
-        }
-
-        public void InitiatePurchase(string productId)
-        {
-            Product product = collection.WithID(productId);
-            if (product == null)
-            {
-                purchaseLog.Add(productId + ": unavailable");
-                listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.Consumable), null), PurchaseFailureReason.ProductUnavailable);
-                return;
-            }
-            InitiatePurchase(product);
         }
 
         public void InitiatePurchase(Product product)

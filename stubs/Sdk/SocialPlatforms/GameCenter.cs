@@ -3,12 +3,5 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 {
     public class GameCenterPlatform
     {
-        /// <summary>Game Center shows no banners here; the setting is only kept.</summary>
-        public static void ShowDefaultAchievementCompletionBanner(bool value)
-        {
-            showBanner = value;
-        }
-
-        internal static bool showBanner;
     }
 }

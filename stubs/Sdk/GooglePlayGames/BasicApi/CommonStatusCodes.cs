@@ -20,10 +20,5 @@ namespace GooglePlayGames.BasicApi
 
     public class PlayerStats
     {
-        public bool Valid { get; set; }
-        public int NumberOfPurchases { get; set; }
-        public float AvgSessonLength { get; set; }
-        public int DaysSinceLastPlayed { get; set; }
-        public int NumberOfSessions { get; set; }
     }
 }

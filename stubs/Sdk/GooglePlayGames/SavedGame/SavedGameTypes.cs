@@ -21,10 +21,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public interface ISavedGameMetadata
     {
-        bool IsOpen { get; }
-        string Filename { get; }
         string Description { get; }
-        TimeSpan TotalTimePlayed { get; }
         DateTime LastModifiedTimestamp { get; }
     }
 
@@ -49,8 +46,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
         void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData,
             Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
-
-        void Delete(ISavedGameMetadata metadata);
     }
 
     public struct SavedGameMetadataUpdate

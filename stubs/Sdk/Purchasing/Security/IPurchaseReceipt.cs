@@ -6,8 +6,6 @@ namespace UnityEngine.Purchasing.Security
     public interface IPurchaseReceipt
     {
         string transactionID { get; }
-        string productID { get; }
-        DateTime purchaseDate { get; }
     }
 
     public enum GooglePurchaseState
@@ -39,10 +37,6 @@ namespace UnityEngine.Purchasing.Security
 
     public class AppleInAppPurchaseReceipt : IPurchaseReceipt
     {
-        public string productID { get; internal set; }
         public string transactionID { get; internal set; }
-        public string originalTransactionIdentifier { get; internal set; }
-        public DateTime purchaseDate { get; internal set; }
-        public int quantity { get; internal set; }
     }
 }
