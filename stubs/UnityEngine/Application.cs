@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application: data folders on this machine, platform facts, OpenURL (logged only), Quit and log events.
+// Stand-in for Unity's Application: data folders on this machine, platform facts, OpenURL (logged only) and Quit.
 using System;
 using System.IO;
 
@@ -6,10 +6,6 @@ namespace UnityEngine
 {
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-        public static event LogCallback logMessageReceived;
-
         /// <summary>Host: set once Quit() was called; the Player stops its loop.</summary>
         internal static bool QuitRequested { get; private set; }
         /// <summary>Host: every URL the game asked to open (nothing is opened).</summary>
@@ -59,13 +55,6 @@ namespace UnityEngine
         {
             if (QuitRequested) return;
             QuitRequested = true;
-        }
-        /// <summary>Host/tests: forget a previous Quit.</summary>
-        internal static void HostResetQuit() { QuitRequested = false; }
-
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
-        {
-            if (logMessageReceived != null) logMessageReceived(condition, stackTrace, type);
         }
     }
 }

@@ -137,16 +137,6 @@ namespace UnityEngine
         }
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
-        public static Camera main
-        {
-            get
-            {
-                Camera best = null;
-                foreach (Camera c in allCameras)
-                    if (c.CompareTag("MainCamera") && (best == null || c.depth < best.depth)) best = c;
-                return best;
-            }
-        }
         public static Camera[] allCameras
         {
             get
@@ -173,19 +163,6 @@ namespace UnityEngine
             {
                 Color[] px = targetTexture.EnsurePixels();
                 for (int i = 0; i < px.Length; i++) px[i] = backgroundColor;
-            }
-        }
-        public void CopyFrom(Camera other)
-        {
-            if (other == null) return;
-            fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
-            orthographic = other.orthographic; orthographicSize = other.orthographicSize; depth = other.depth;
-            cullingMask = other.cullingMask; clearFlags = other.clearFlags; backgroundColor = other.backgroundColor;
-            targetTexture = other.targetTexture; rect = other.rect; m_Aspect = other.m_Aspect;
-            if (transform != null && other.transform != null)
-            {
-                transform.position = other.transform.position;
-                transform.rotation = other.transform.rotation;
             }
         }
 

@@ -12,33 +12,24 @@ namespace UnityEngine
         public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
         public static void LogError(object message) { Write(LogType.Error, message, null); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception, null); }
-        public static void LogAssertion(object message) { Write(LogType.Assert, message, null); }
-
-        /// <summary>Host/tests: when false nothing is printed (messages still reach Application.logMessageReceived).</summary>
-        internal static bool HostEcho = true;
 
         internal static void Write(LogType type, object message, Object context)
         {
             string text = message == null ? "Null" : message.ToString();
-            string stack = message is Exception ? ((Exception)message).StackTrace ?? "" : "";
             if (message is Exception) text = message.GetType().Name + ": " + ((Exception)message).Message;
-            if (HostEcho)
+            switch (type)
             {
-                switch (type)
-                {
-                    case LogType.Log:
-                        Console.WriteLine(text);
-                        break;
-                    case LogType.Warning:
-                        Console.Error.WriteLine("Warning: " + text);
-                        break;
-                    default:
-                        Console.Error.WriteLine((type == LogType.Exception ? "Exception: " : type == LogType.Assert ? "Assert: " : "Error: ") + text);
-                        if (message is Exception) Console.Error.WriteLine(message.ToString());
-                        break;
-                }
+                case LogType.Log:
+                    Console.WriteLine(text);
+                    break;
+                case LogType.Warning:
+                    Console.Error.WriteLine("Warning: " + text);
+                    break;
+                default:
+                    Console.Error.WriteLine((type == LogType.Exception ? "Exception: " : type == LogType.Assert ? "Assert: " : "Error: ") + text);
+                    if (message is Exception) Console.Error.WriteLine(message.ToString());
+                    break;
             }
-            Application.RaiseLog(text, stack, type);
         }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         /// <summary>Host: every live (not destroyed) GameObject, in creation order.</summary>
         internal static readonly List<GameObject> s_All = new List<GameObject>();
-        internal static IReadOnlyList<GameObject> All { get { return s_All; } }
         /// <summary>Host: the same registry (the Player's name for it).</summary>
         internal static IReadOnlyList<GameObject> live { get { return s_All; } }
 
@@ -29,10 +28,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            if (components != null) foreach (Type t in components) AddComponent(t);
-        }
 
         GameObject(string name, bool register)
         {
@@ -44,7 +39,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_Transform; } }
-        public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
         public bool activeSelf { get { return m_ActiveSelf; } }
@@ -113,7 +107,7 @@ namespace UnityEngine
             if (componentType == typeof(Transform)) return m_Transform;
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                foreach (Type t in new[] { req.m_Type0 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -156,17 +150,6 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-                if (c.GetType().Name == type && !c.m_Destroyed) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -179,13 +162,6 @@ namespace UnityEngine
             foreach (Component c in m_Components)
                 if (c is T && !c.m_Destroyed) results.Add((T)(object)c);
         }
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (type.IsInstanceOfType(c) && !c.m_Destroyed) list.Add(c);
-            return list.ToArray();
-        }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -194,32 +170,11 @@ namespace UnityEngine
             GatherChildren(this, includeInactive, list, true);
             return list.Count > 0 ? list[0] : default(T);
         }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (Component c in GetComponentsInChildren<Component>(includeInactive))
-                if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
             GatherChildren(this, includeInactive, list, false);
-            return list.ToArray();
-        }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            GatherChildren(this, includeInactive, results, false);
-        }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in GetComponentsInChildren<Component>(includeInactive))
-                if (type.IsInstanceOfType(c)) list.Add(c);
             return list.ToArray();
         }
 
@@ -239,77 +194,6 @@ namespace UnityEngine
                 GatherChildren(child.gameObject, includeInactive, list, firstOnly);
                 if (firstOnly && list.Count > 0) return;
             }
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                list.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return list.ToArray();
-        }
-
-        // ---- messages ----
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (Component c in m_Components.ToArray())
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null && MonoBehaviour.Call(mb, methodName, value)) received = true;
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
-                MonoBehaviour.Call(mb, methodName, parameter);
-        }
-
-        // ---- find ----
-
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name)) return null;
-            foreach (GameObject go in s_All)
-            {
-                if (go.m_Destroyed || !go.activeInHierarchy) continue;
-                if (name.IndexOf('/') >= 0)
-                {
-                    string path = name.TrimStart('/');
-                    int slash = path.IndexOf('/');
-                    string first = slash < 0 ? path : path.Substring(0, slash);
-                    if (go.transform.parent != null || go.name != first) continue;
-                    if (slash < 0) return go;
-                    Transform t = go.transform.Find(path.Substring(slash + 1));
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                else if (go.name == name)
-                {
-                    return go;
-                }
-            }
-            return null;
         }
 
         // ---- destroy / clone ----

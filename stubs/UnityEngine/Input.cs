@@ -32,11 +32,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-        public static void ResetInputAxes()
-        {
-            s_held.Clear(); s_down.Clear(); s_up.Clear();
-        }
-
         // ---- host side ----
 
         /// <summary>Host: a finger event at a screen pixel. Also drives mouse button 0 and mousePosition.</summary>
@@ -68,12 +63,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Host: text typed this frame (read by the game as Input.inputString; cleared by EndFrame).</summary>
-        internal static void HostText(string text) { inputString += text ?? ""; }
-
-        /// <summary>Host: the mouse pointer moved (without a touch).</summary>
-        internal static void HostMouse(Vector2 pos) { s_mousePosition = new Vector3(pos.x, pos.y, 0f); }
-
         /// <summary>Host: a key (or mouse button KeyCode.Mouse0..6) went down or up.</summary>
         internal static void HostKey(KeyCode k, bool down)
         {
@@ -101,14 +90,6 @@ namespace UnityEngine
                 t.deltaPosition = Vector2.zero;
                 s_touches[i] = t;
             }
-        }
-
-        /// <summary>Host/tests: forget every touch and key.</summary>
-        internal static void HostReset()
-        {
-            s_touches.Clear();
-            ResetInputAxes();
-            s_mousePosition = Vector3.zero;
         }
     }
 

@@ -9,7 +9,6 @@ namespace UnityEngine
         public Mesh mesh { get; set; }
         public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
-        public Vector4 lightmapScaleOffset { get; set; }
     }
 
     public sealed class Mesh : Object
@@ -23,18 +22,7 @@ namespace UnityEngine
 
         public Mesh() { }
 
-        public bool isReadable { get { return true; } }
         public Bounds bounds { get; set; }
-        public int subMeshCount
-        {
-            get { return m_SubMeshes.Count; }
-            set
-            {
-                if (value < 1) value = 1;
-                while (m_SubMeshes.Count < value) { m_SubMeshes.Add(new int[0]); m_Topologies.Add(MeshTopology.Triangles); }
-                while (m_SubMeshes.Count > value) { m_SubMeshes.RemoveAt(m_SubMeshes.Count - 1); m_Topologies.RemoveAt(m_Topologies.Count - 1); }
-            }
-        }
 
         static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 
@@ -42,11 +30,6 @@ namespace UnityEngine
         public Vector3[] normals { get { return Copy(m_Normals); } set { m_Normals = Copy(value); } }
         public Vector2[] uv { get { return Copy(m_UV); } set { m_UV = Copy(value); } }
         public Color[] colors { get { return Copy(m_Colors); } set { m_Colors = Copy(value); } }
-        public Color32[] colors32
-        {
-            get { Color32[] r = new Color32[m_Colors.Length]; for (int i = 0; i < r.Length; i++) r[i] = m_Colors[i]; return r; }
-            set { m_Colors = new Color[value == null ? 0 : value.Length]; for (int i = 0; i < m_Colors.Length; i++) m_Colors[i] = value[i]; }
-        }
         public int[] triangles
         {
             get
@@ -61,26 +44,6 @@ namespace UnityEngine
                 m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
                 RecalculateBounds();
             }
-        }
-
-        public void SetColors(List<Color> inColors) { m_Colors = inColors.ToArray(); }
-        public void SetColors(List<Color32> inColors) { colors32 = inColors.ToArray(); }
-        public void SetTriangles(int[] triangles, int submesh) { SetTriangles(triangles, submesh, true); }
-        public void SetTriangles(int[] triangles, int submesh, bool calculateBounds)
-        {
-            if (submesh >= subMeshCount) subMeshCount = submesh + 1;
-            m_SubMeshes[submesh] = Copy(triangles);
-            m_Topologies[submesh] = MeshTopology.Triangles;
-            if (calculateBounds) RecalculateBounds();
-        }
-        public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh, true); }
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh) { SetIndices(indices, topology, submesh, true); }
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds)
-        {
-            if (submesh >= subMeshCount) subMeshCount = submesh + 1;
-            m_SubMeshes[submesh] = Copy(indices);
-            m_Topologies[submesh] = topology;
-            if (calculateBounds) RecalculateBounds();
         }
 
         public void Clear() { Clear(true); }
@@ -122,8 +85,6 @@ namespace UnityEngine
         public void MarkDynamic() { }
         public void UploadMeshData(bool markNoLongerReadable) { }
 
-        public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
             List<Vector3> verts = new List<Vector3>(), norms = new List<Vector3>();

@@ -23,8 +23,6 @@ namespace UnityEngine
         AssetBundle m_Bundle;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -59,7 +57,6 @@ namespace UnityEngine
             return true;
         }
 
-        public byte[] bytes { get { return m_Bytes; } }
         public string text
         {
             get
@@ -97,7 +94,6 @@ namespace UnityEngine
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
 
         public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
         public static string EscapeURL(string s, Encoding e) { return s == null ? null : WebUtility.UrlEncode(s); }
@@ -105,32 +101,10 @@ namespace UnityEngine
         public void Dispose() { m_Bytes = new byte[0]; }
     }
 
-    public class WWWForm
-    {
-        readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
-        public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public byte[] data
-        {
-            get
-            {
-                StringBuilder sb = new StringBuilder();
-                foreach (KeyValuePair<string, string> f in m_Fields)
-                {
-                    if (sb.Length > 0) sb.Append('&');
-                    sb.Append(WWW.EscapeURL(f.Key)).Append('=').Append(WWW.EscapeURL(f.Value));
-                }
-                return Encoding.UTF8.GetBytes(sb.ToString());
-            }
-        }
-    }
-
     /// <summary>A bundle read from a folder on disk: its data files are TextAssets; art is answered with placeholders named after the asset.</summary>
     public class AssetBundle : Object
     {
         string m_Folder;
-
-        public Object mainAsset { get { return null; } }
 
         public static AssetBundle LoadFromFile(string path)
         {
@@ -153,7 +127,6 @@ namespace UnityEngine
         }
 
         public bool Contains(string name) { return FindFile(name) != null; }
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object LoadAsset(string name, Type type)
         {

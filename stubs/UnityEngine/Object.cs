@@ -54,8 +54,6 @@ namespace UnityEngine
             }
             obj.DestroyNow();
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
         internal virtual void DestroyNow() { m_Destroyed = true; }
 
@@ -80,55 +78,13 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
         }
 
-        // ---- find ----
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> list = new List<T>();
-            foreach (Object o in FindAll(typeof(T), false)) list.Add((T)o);
-            return list.ToArray();
-        }
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            List<Object> list = new List<Object>();
-            foreach (Object o in FindAll(type, false)) list.Add(o);
-            return list.ToArray();
-        }
-
-        static IEnumerable<Object> FindAll(Type type, bool includeInactive)
-        {
-            foreach (GameObject go in GameObject.s_All.ToArray())
-            {
-                if (IsNull(go) || (!includeInactive && !go.activeInHierarchy)) continue;
-                if (type.IsInstanceOfType(go)) yield return go;
-                foreach (Component c in go.m_Components.ToArray())
-                    if (type.IsInstanceOfType(c)) yield return c;
-            }
-        }
-
         // ---- instantiate ----
 
         public static Object Instantiate(Object original) { return CloneAny(original, null, false, null); }
-        public static Object Instantiate(Object original, Transform parent) { return CloneAny(original, parent, false, null); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return CloneAny(original, parent, instantiateInWorldSpace, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return CloneAny(original, null, false, new KeyValuePair<Vector3, Quaternion>(position, rotation));
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return CloneAny(original, parent, false, new KeyValuePair<Vector3, Quaternion>(position, rotation));
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)CloneAny(original, null, false, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)CloneAny(original, parent, false, null); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)CloneAny(original, parent, worldPositionStays, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)CloneAny(original, null, false, new KeyValuePair<Vector3, Quaternion>(position, rotation));
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)CloneAny(original, parent, false, new KeyValuePair<Vector3, Quaternion>(position, rotation));
         }
 
         static Object CloneAny(Object original, Transform parent, bool worldStays, KeyValuePair<Vector3, Quaternion>? pose)

@@ -9,72 +9,36 @@ namespace UnityEngine
         internal readonly List<Particle> m_Particles = new List<Particle>();
         bool m_Playing, m_Paused;
         internal float m_StartSize = 1f, m_StartSpeed = 5f, m_StartLifetime = 5f, m_EmissionRate = 10f, m_PlaybackSpeed = 1f;
-        internal float m_Duration = 5f, m_StartRotation, m_StartDelay;
         internal Color m_StartColor = Color.white;
-        internal bool m_Loop = true, m_PlayOnAwake = true, m_EmissionEnabled = true;
         internal int m_MaxParticles = 1000;
         internal ParticleSystemSimulationSpace m_SimulationSpace;
         internal ParticleSystemScalingMode m_ScalingMode = ParticleSystemScalingMode.Local;
         internal MinMaxCurve m_RateOverTime = new MinMaxCurve(10f);
-        internal MinMaxCurve m_ForceX, m_ForceY, m_ForceZ, m_LimitSpeed = new MinMaxCurve(1f);
-        internal bool m_ForceEnabled, m_LimitEnabled;
+        internal MinMaxCurve m_ForceY, m_ForceZ, m_LimitSpeed = new MinMaxCurve(1f);
         internal MinMaxGradient m_StartColorGradient = new MinMaxGradient(Color.white);
         internal MinMaxCurve m_StartSizeCurve = new MinMaxCurve(1f), m_StartSpeedCurve = new MinMaxCurve(5f), m_StartLifetimeCurve = new MinMaxCurve(5f);
         internal float m_SimulationSpeed = 1f;
-
-        public bool isPlaying { get { return m_Playing && !m_Paused; } }
-        public float time { get; set; }
-        public uint randomSeed { get; set; }
 
         [Obsolete] public float startSize { get { return m_StartSize; } set { m_StartSize = value; m_StartSizeCurve = new MinMaxCurve(value); } }
         [Obsolete] public float startSpeed { get { return m_StartSpeed; } set { m_StartSpeed = value; m_StartSpeedCurve = new MinMaxCurve(value); } }
         [Obsolete] public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; m_StartLifetimeCurve = new MinMaxCurve(value); } }
         [Obsolete] public Color startColor { get { return m_StartColor; } set { m_StartColor = value; m_StartColorGradient = new MinMaxGradient(value); } }
-        [Obsolete] public float startRotation { get { return m_StartRotation; } set { m_StartRotation = value; } }
-        [Obsolete] public float startDelay { get { return m_StartDelay; } set { m_StartDelay = value; } }
         [Obsolete] public float emissionRate { get { return m_EmissionRate; } set { m_EmissionRate = value; m_RateOverTime = new MinMaxCurve(value); } }
         [Obsolete] public float playbackSpeed { get { return m_PlaybackSpeed; } set { m_PlaybackSpeed = value; } }
-        [Obsolete] public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        [Obsolete] public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        [Obsolete] public ParticleSystemScalingMode scalingMode { get { return m_ScalingMode; } set { m_ScalingMode = value; } }
-        public float duration { get { return m_Duration; } }
 
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
         public ForceOverLifetimeModule forceOverLifetime { get { return new ForceOverLifetimeModule(this); } }
         public LimitVelocityOverLifetimeModule limitVelocityOverLifetime { get { return new LimitVelocityOverLifetimeModule(this); } }
-        public ShapeModule shape { get { return new ShapeModule(this); } }
 
         public void Play() { Play(true); }
         public void Play(bool withChildren) { m_Playing = true; m_Paused = false; }
         public void Stop() { Stop(true, ParticleSystemStopBehavior.StopEmitting); }
-        public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
             m_Playing = false;
             m_Paused = false;
             if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) m_Particles.Clear();
-        }
-        public void Pause() { Pause(true); }
-        public void Pause(bool withChildren) { m_Paused = true; }
-        public void Clear() { Clear(true); }
-        public void Clear(bool withChildren) { m_Particles.Clear(); }
-        public void Simulate(float t) { Simulate(t, true, true); }
-        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
-        public void Simulate(float t, bool withChildren, bool restart) { Simulate(t, withChildren, restart, true); }
-        /// <summary>Moves the held particles along their velocity and drops those whose lifetime ran out.</summary>
-        public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep)
-        {
-            if (restart) time = 0f;
-            time += t;
-            for (int i = m_Particles.Count - 1; i >= 0; i--)
-            {
-                Particle p = m_Particles[i];
-                p.remainingLifetime -= t;
-                if (p.remainingLifetime <= 0f) { m_Particles.RemoveAt(i); continue; }
-                p.position += p.velocity * t;
-                m_Particles[i] = p;
-            }
         }
 
         /// <summary>Adds count particles with the system's start values at its position.</summary>
@@ -109,19 +73,12 @@ namespace UnityEngine
                 m_Particles.Add(p);
             }
         }
-        [Obsolete] public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color)
-        {
-            Particle p = new Particle { position = position, velocity = velocity, startSize = size, startLifetime = lifetime, remainingLifetime = lifetime, startColor = color };
-            m_Particles.Add(p);
-        }
         [Obsolete] public void Emit(Particle particle) { m_Particles.Add(particle); }
-
 
         public struct Particle
         {
             public Vector3 position { get; set; }
             public Vector3 velocity { get; set; }
-            public float angularVelocity { get; set; }
             public float rotation { get; set; }
             public float startSize { get; set; }
             public float size { get { return startSize; } set { startSize = value; } }
@@ -155,35 +112,10 @@ namespace UnityEngine
             public float constantMin { get; set; }
             public float constantMax { get; set; }
             public float curveMultiplier { get; set; }
-            public AnimationCurve curve { get; set; }
-            public AnimationCurve curveMin { get; set; }
-            public AnimationCurve curveMax { get; set; }
             public MinMaxCurve(float constant) : this()
             {
                 mode = ParticleSystemCurveMode.Constant;
                 this.constant = constant; constantMin = constant; constantMax = constant; curveMultiplier = 1f;
-            }
-            public MinMaxCurve(float min, float max) : this()
-            {
-                mode = ParticleSystemCurveMode.TwoConstants;
-                constant = max; constantMin = min; constantMax = max; curveMultiplier = 1f;
-            }
-            public MinMaxCurve(float multiplier, AnimationCurve curve) : this()
-            {
-                mode = ParticleSystemCurveMode.Curve;
-                curveMultiplier = multiplier; this.curve = curve; constant = multiplier;
-            }
-            public float Evaluate(float time) { return Evaluate(time, 1f); }
-            public float Evaluate(float time, float lerpFactor)
-            {
-                switch (mode)
-                {
-                    case ParticleSystemCurveMode.TwoConstants: return Mathf.Lerp(constantMin, constantMax, lerpFactor);
-                    case ParticleSystemCurveMode.Curve: return curve != null ? curve.Evaluate(time) * curveMultiplier : 0f;
-                    case ParticleSystemCurveMode.TwoCurves:
-                        return Mathf.Lerp(curveMin != null ? curveMin.Evaluate(time) : 0f, curveMax != null ? curveMax.Evaluate(time) : 0f, lerpFactor) * curveMultiplier;
-                    default: return constant;
-                }
             }
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
@@ -195,24 +127,13 @@ namespace UnityEngine
             public Color colorMin { get; set; }
             public Color colorMax { get; set; }
             public MinMaxGradient(Color color) : this() { mode = ParticleSystemGradientMode.Color; this.color = color; colorMin = color; colorMax = color; }
-            public MinMaxGradient(Color min, Color max) : this() { mode = ParticleSystemGradientMode.TwoColors; color = max; colorMin = min; colorMax = max; }
-            public Color Evaluate(float time) { return mode == ParticleSystemGradientMode.TwoColors ? Color.Lerp(colorMin, colorMax, time) : color; }
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
         }
 
         public struct MainModule
         {
             readonly ParticleSystem m_PS;
             internal MainModule(ParticleSystem ps) { m_PS = ps; }
-            public float duration { get { return m_PS.m_Duration; } set { m_PS.m_Duration = value; } }
-            public bool loop { get { return m_PS.m_Loop; } set { m_PS.m_Loop = value; } }
-            public bool playOnAwake { get { return m_PS.m_PlayOnAwake; } set { m_PS.m_PlayOnAwake = value; } }
-            public MinMaxCurve startLifetime { get { return m_PS.m_StartLifetimeCurve; } set { m_PS.m_StartLifetimeCurve = value; m_PS.m_StartLifetime = value.constant; } }
             public MinMaxCurve startSpeed { get { return m_PS.m_StartSpeedCurve; } set { m_PS.m_StartSpeedCurve = value; m_PS.m_StartSpeed = value.constant; } }
-            public MinMaxCurve startSize { get { return m_PS.m_StartSizeCurve; } set { m_PS.m_StartSizeCurve = value; m_PS.m_StartSize = value.constant; } }
-            public MinMaxGradient startColor { get { return m_PS.m_StartColorGradient; } set { m_PS.m_StartColorGradient = value; m_PS.m_StartColor = value.color; } }
-            public MinMaxCurve startRotation { get { return new MinMaxCurve(m_PS.m_StartRotation); } set { m_PS.m_StartRotation = value.constant; } }
-            public MinMaxCurve startDelay { get { return new MinMaxCurve(m_PS.m_StartDelay); } set { m_PS.m_StartDelay = value.constant; } }
             public float simulationSpeed { get { return m_PS.m_SimulationSpeed; } set { m_PS.m_SimulationSpeed = value; } }
             public ParticleSystemScalingMode scalingMode { get { return m_PS.m_ScalingMode; } set { m_PS.m_ScalingMode = value; } }
         }
@@ -221,39 +142,22 @@ namespace UnityEngine
         {
             readonly ParticleSystem m_PS;
             internal EmissionModule(ParticleSystem ps) { m_PS = ps; }
-            public bool enabled { get { return m_PS.m_EmissionEnabled; } set { m_PS.m_EmissionEnabled = value; } }
             public MinMaxCurve rateOverTime { get { return m_PS.m_RateOverTime; } set { m_PS.m_RateOverTime = value; m_PS.m_EmissionRate = value.constant; } }
-            [Obsolete] public MinMaxCurve rate { get { return rateOverTime; } set { rateOverTime = value; } }
         }
 
         public struct ForceOverLifetimeModule
         {
             readonly ParticleSystem m_PS;
             internal ForceOverLifetimeModule(ParticleSystem ps) : this() { m_PS = ps; }
-            public bool enabled { get { return m_PS.m_ForceEnabled; } set { m_PS.m_ForceEnabled = value; } }
-            public MinMaxCurve x { get { return m_PS.m_ForceX; } set { m_PS.m_ForceX = value; } }
-            public MinMaxCurve y { get { return m_PS.m_ForceY; } set { m_PS.m_ForceY = value; } }
-            public MinMaxCurve z { get { return m_PS.m_ForceZ; } set { m_PS.m_ForceZ = value; } }
             public float yMultiplier { get { return m_PS.m_ForceY.curveMultiplier; } set { MinMaxCurve c = m_PS.m_ForceY; c.curveMultiplier = value; if (c.mode == ParticleSystemCurveMode.Constant) c.constant = value; m_PS.m_ForceY = c; } }
             public float zMultiplier { get { return m_PS.m_ForceZ.curveMultiplier; } set { MinMaxCurve c = m_PS.m_ForceZ; c.curveMultiplier = value; if (c.mode == ParticleSystemCurveMode.Constant) c.constant = value; m_PS.m_ForceZ = c; } }
-            public ParticleSystemSimulationSpace space { get; set; }
         }
 
         public struct LimitVelocityOverLifetimeModule
         {
             readonly ParticleSystem m_PS;
             internal LimitVelocityOverLifetimeModule(ParticleSystem ps) { m_PS = ps; }
-            public bool enabled { get { return m_PS.m_LimitEnabled; } set { m_PS.m_LimitEnabled = value; } }
             public MinMaxCurve limit { get { return m_PS.m_LimitSpeed; } set { m_PS.m_LimitSpeed = value; } }
-        }
-
-        public struct ShapeModule
-        {
-            readonly ParticleSystem m_PS;
-            internal ShapeModule(ParticleSystem ps) : this() { m_PS = ps; }
-            public bool enabled { get; set; }
-            public float radius { get; set; }
-            public float angle { get; set; }
         }
 
         internal override Component CloneComponent()
@@ -267,7 +171,5 @@ namespace UnityEngine
 
     public class ParticleSystemRenderer : Renderer
     {
-        public ParticleSystemRenderMode renderMode { get; set; }
-        public Mesh mesh { get; set; }
     }
 }

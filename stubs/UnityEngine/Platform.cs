@@ -1,4 +1,4 @@
-// Stand-in for Unity's device and platform APIs: SystemInfo, AndroidJava* (no Java here), TouchScreenKeyboard, Handheld, Cursor, WebCamTexture.
+// Stand-in for Unity's device and platform APIs: SystemInfo, AndroidJava* (no Java here), TouchScreenKeyboard, Cursor, WebCamTexture.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -25,15 +25,10 @@ namespace UnityEngine
             }
         }
         public static string deviceModel { get { return "PC"; } }
-        public static string deviceName { get { return System.Environment.MachineName; } }
-        public static DeviceType deviceType { get { return DeviceType.Desktop; } }
         public static GraphicsDeviceType graphicsDeviceType { get { return GraphicsDeviceType.OpenGLCore; } }
         public static bool supportsAccelerometer { get { return false; } }
         public static bool supportsGyroscope { get { return false; } }
     }
-
-    public enum NPOTSupport { None = 0, Restricted = 1, Full = 2 }
-    public enum BatteryStatus { Unknown = 0, Charging = 1, Discharging = 2, NotCharging = 3, Full = 4 }
 
     /// <summary>
     /// There is no Java VM here: calls do nothing and answer default values, and a Java object asked
@@ -54,10 +49,7 @@ namespace UnityEngine
         }
         /// <summary>Test-only: the device has that app installed.</summary>
         internal static void HostInstallPackage(string packageName) { installedPackages.Add(packageName); }
-        public void CallStatic(string methodName, params object[] args) { }
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(methodName); }
-        public FieldType Get<FieldType>(string fieldName) { return Answer<FieldType>(fieldName); }
-        public void Set<FieldType>(string fieldName, FieldType val) { }
         public FieldType GetStatic<FieldType>(string fieldName) { return Answer<FieldType>(fieldName); }
         static T Answer<T>(string memberName)
         {
@@ -65,7 +57,6 @@ namespace UnityEngine
                 return (T)(object)new AndroidJavaObject(memberName);
             return default(T);
         }
-        public void SetStatic<FieldType>(string fieldName, FieldType val) { }
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject
@@ -73,15 +64,6 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className) { }
     }
     public delegate void AndroidJavaRunnable();
-    public class AndroidJavaProxy
-    {
-        public readonly string javaInterface;
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
-    }
-    public sealed class AndroidJavaException : Exception
-    {
-        public AndroidJavaException(string message) : base(message) { }
-    }
 
     /// <summary>The on-screen keyboard: opens with the given text; the host (or a test) can type, finish or cancel it.</summary>
     public class TouchScreenKeyboard
@@ -91,9 +73,7 @@ namespace UnityEngine
         public bool done { get; internal set; }
         public bool wasCanceled { get; internal set; }
         public bool active { get; set; } = true;
-        public Status status { get { return wasCanceled ? Status.Canceled : done ? Status.Done : Status.Visible; } }
         public static bool visible { get { return s_Current != null && !s_Current.done && !s_Current.wasCanceled; } }
-        public static bool isSupported { get { return true; } }
         /// <summary>While open, the keyboard covers the screen's lower 40%: touches there go to its keys, not the app.</summary>
         public static Rect area { get { return visible ? new Rect(0f, 0f, Screen.width, Screen.height * 0.4f) : new Rect(0f, 0f, 0f, 0f); } }
 
@@ -135,13 +115,8 @@ namespace UnityEngine
             return true;
         }
 
-        public enum Status { Visible = 0, Done = 1, Canceled = 2, LostFocus = 3 }
-
         public static TouchScreenKeyboard Open(string text) { return Open(text, TouchScreenKeyboardType.Default); }
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) { return Open(text, keyboardType, true, false, false, false, ""); }
-        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection) { return Open(text, keyboardType, autocorrection, false, false, false, ""); }
-        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline) { return Open(text, keyboardType, autocorrection, multiline, false, false, ""); }
-        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure) { return Open(text, keyboardType, autocorrection, multiline, secure, false, ""); }
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
         {
             s_Current = new TouchScreenKeyboard { text = text ?? "" };
@@ -159,17 +134,10 @@ namespace UnityEngine
         }
     }
 
-    public static class Handheld
-    {
-        public static void Vibrate() { }
-    }
-
     public static class Cursor
     {
-        public static bool visible { get; set; } = true;
         public static Vector2 position { get { return Input.mousePosition; } }
     }
-    public enum CursorMode { Auto = 0, ForceSoftware = 1 }
 
     public struct WebCamDevice
     {
@@ -187,25 +155,12 @@ namespace UnityEngine
         public int requestedWidth { get; set; }
         public int requestedHeight { get; set; }
 
-        public WebCamTexture() : this("", 16, 16, 30) { }
-        public WebCamTexture(string deviceName) : this(deviceName, 16, 16, 30) { }
-        public WebCamTexture(int requestedWidth, int requestedHeight) : this("", requestedWidth, requestedHeight, 30) { }
-        public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) : this(deviceName, requestedWidth, requestedHeight, 30) { }
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
         {
             this.deviceName = deviceName; this.requestedWidth = requestedWidth; this.requestedHeight = requestedHeight; this.requestedFPS = requestedFPS;
             m_Width = 16; m_Height = 16;
         }
         public void Play() { isPlaying = true; }
-        public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; }
-        public Color[] GetPixels() { return (Color[])EnsurePixels().Clone(); }
-        public Color32[] GetPixels32()
-        {
-            Color[] px = EnsurePixels();
-            Color32[] r = new Color32[px.Length];
-            for (int i = 0; i < px.Length; i++) r[i] = px[i];
-            return r;
-        }
     }
 }

@@ -7,11 +7,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public class PlayerPrefsException : Exception
-    {
-        public PlayerPrefsException(string error) : base(error) { }
-    }
-
     public static class PlayerPrefs
     {
         const string FileName = "PlayerPrefs.json";
@@ -67,20 +62,6 @@ namespace UnityEngine
 
         static void Touch() { string unused = FilePath; }
 
-        public static void SetInt(string key, int value)
-        {
-            Touch();
-            s_Floats.Remove(key); s_Strings.Remove(key);
-            s_Ints[key] = value;
-            Save();
-        }
-        public static void SetFloat(string key, float value)
-        {
-            Touch();
-            s_Ints.Remove(key); s_Strings.Remove(key);
-            s_Floats[key] = value;
-            Save();
-        }
         public static void SetString(string key, string value)
         {
             Touch();
@@ -88,21 +69,6 @@ namespace UnityEngine
             s_Strings[key] = value ?? "";
             Save();
         }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue)
-        {
-            Touch();
-            int v;
-            return s_Ints.TryGetValue(key, out v) ? v : defaultValue;
-        }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            Touch();
-            float v;
-            return s_Floats.TryGetValue(key, out v) ? v : defaultValue;
-        }
-        public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue)
         {
             Touch();

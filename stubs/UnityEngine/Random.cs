@@ -116,8 +116,6 @@ namespace UnityEngine
             }
         }
 
-        public static Quaternion rotation { get { return rotationUniform; } }
-
         public static Quaternion rotationUniform
         {
             get
@@ -130,20 +128,6 @@ namespace UnityEngine
                     s2 * Mathf.Sin(2f * Mathf.PI * u3),
                     s2 * Mathf.Cos(2f * Mathf.PI * u3));
             }
-        }
-
-        public static Color ColorHSV() { return ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f); }
-        public static Color ColorHSV(float hueMin, float hueMax) { return ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f); }
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax) { return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0f, 1f, 1f, 1f); }
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax) { return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, valueMin, valueMax, 1f, 1f); }
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
-        {
-            float h = Mathf.Lerp(hueMin, hueMax, NextFloat());
-            float s = Mathf.Lerp(saturationMin, saturationMax, NextFloat());
-            float v = Mathf.Lerp(valueMin, valueMax, NextFloat());
-            Color c = Color.HSVToRGB(h, s, v, true);
-            c.a = Mathf.Lerp(alphaMin, alphaMax, NextFloat());
-            return c;
         }
     }
 }

@@ -10,11 +10,6 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
 
-        public TextAsset() : this("") { }
-        public TextAsset(string text)
-        {
-            m_Bytes = Encoding.UTF8.GetBytes(text ?? "");
-        }
         internal TextAsset(byte[] bytes, string name)
         {
             m_Bytes = bytes ?? new byte[0];
@@ -28,14 +23,7 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
             }
         }
-        public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
         public override string ToString() { return text; }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset { get { return m_Asset; } }
     }
 
     public static class Resources
@@ -200,20 +188,10 @@ namespace UnityEngine
             return Placeholder(path, systemTypeInstance);
         }
 
-        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { m_Asset = Load(path) }; }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { m_Asset = Load<T>(path) }; }
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { m_Asset = Load(path, type) }; }
-
         /// <summary>Every data file of a folder as TextAssets (art folders hold nothing here).</summary>
         public static Object[] LoadAll(string path)
         {
             return LoadAllTexts(path).ToArray();
-        }
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            List<Object> list = new List<Object>();
-            if (systemTypeInstance == null || systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) list.AddRange(LoadAllTexts(path));
-            return list.ToArray();
         }
         public static T[] LoadAll<T>(string path) where T : Object
         {
@@ -250,8 +228,5 @@ namespace UnityEngine
             s_Placeholders.Clear();
             return new AsyncOperation();
         }
-        public static T GetBuiltinResource<T>(string path) where T : Object { return (T)Placeholder(path, typeof(T)); }
-        public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindObjectsOfType(type); }
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
     }
 }

@@ -10,9 +10,6 @@ namespace UnityEngine
         public static int height { get { return s_height; } }
         public static float dpi { get; internal set; } = 320f;
         public static Rect safeArea { get { return new Rect(0f, 0f, s_width, s_height); } }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static Resolution currentResolution { get { return new Resolution { width = s_width, height = s_height, refreshRate = 60 }; } }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
 
         /// <summary>Host: the size of the display in pixels.</summary>
         internal static void SetSize(int w, int h)
@@ -20,13 +17,5 @@ namespace UnityEngine
             s_width = w > 0 ? w : 1;
             s_height = h > 0 ? h : 1;
         }
-    }
-
-    public struct Resolution
-    {
-        public int width;
-        public int height;
-        public int refreshRate;
-        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 }

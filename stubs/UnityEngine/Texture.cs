@@ -11,8 +11,6 @@ namespace UnityEngine
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
         public virtual int height { get { return m_Height; } set { m_Height = value; } }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public static AnisotropicFiltering anisotropicFiltering { get; set; }
-        public static int masterTextureLimit { get; set; }
 
         /// <summary>Pixels, row 0 at the bottom (as Unity); null for textures nothing has drawn into.</summary>
         internal Color[] m_Pixels;
@@ -42,7 +40,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public TextureFormat format { get; private set; }
-        public bool isReadable { get { return true; } }
 
         static Texture2D s_White;
         public static Texture2D whiteTexture { get { return s_White ?? (s_White = Filled(Color.white, "UnityWhite")); } }
@@ -65,14 +62,6 @@ namespace UnityEngine
             EnsurePixels();
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            Color[] px = EnsurePixels();
-            if (m_Width == 0 || m_Height == 0) return Color.clear;
-            x = Mathf.Clamp(x, 0, m_Width - 1);
-            y = Mathf.Clamp(y, 0, m_Height - 1);
-            return px[y * m_Width + x];
-        }
         public void SetPixel(int x, int y, Color color)
         {
             Color[] px = EnsurePixels();
@@ -80,17 +69,7 @@ namespace UnityEngine
             px[y * m_Width + x] = color;
         }
         public Color[] GetPixels() { return (Color[])EnsurePixels().Clone(); }
-        public Color[] GetPixels(int miplevel) { return GetPixels(); }
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            Color[] result = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    result[j * blockWidth + i] = GetPixel(x + i, y + j);
-            return result;
-        }
         public void SetPixels(Color[] colors) { SetPixels(0, 0, m_Width, m_Height, colors); }
-        public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
             if (colors == null) throw new ArgumentNullException("colors");
@@ -106,29 +85,13 @@ namespace UnityEngine
             for (int i = 0; i < px.Length; i++) r[i] = px[i];
             return r;
         }
-        public Color32[] GetPixels32(int miplevel) { return GetPixels32(); }
         public void SetPixels32(Color32[] colors)
         {
             Color[] px = EnsurePixels();
             if (colors == null || colors.Length < px.Length) throw new ArgumentException("Array size must be at least width*height");
             for (int i = 0; i < px.Length; i++) px[i] = colors[i];
         }
-        public void SetPixels32(Color32[] colors, int miplevel) { SetPixels32(colors); }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public bool Resize(int width, int height)
-        {
-            m_Width = width; m_Height = height;
-            m_Pixels = null;
-            EnsurePixels();
-            return true;
-        }
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            this.format = format;
-            return Resize(width, height);
-        }
 
         /// <summary>Copies pixels of RenderTexture.active (its pixel buffer; black when nothing was drawn) into this texture.</summary>
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
@@ -184,13 +147,11 @@ namespace UnityEngine
         {
             m_Width = width; m_Height = height; this.depth = depth; this.format = format;
         }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }
         public RenderTexture(RenderTexture textureToCopy) : this(textureToCopy.width, textureToCopy.height, textureToCopy.depth, textureToCopy.format) { }
 
         public bool Create() { EnsurePixels(); return true; }
         public void Release() { m_Pixels = null; }
         public void DiscardContents() { if (m_Pixels != null) Array.Clear(m_Pixels, 0, m_Pixels.Length); }
-        public void DiscardContents(bool discardColor, bool discardDepth) { DiscardContents(); }
 
         public static RenderTexture GetTemporary(int width, int height) { return GetTemporary(width, height, 0, RenderTextureFormat.Default); }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default); }
@@ -199,13 +160,6 @@ namespace UnityEngine
             RenderTexture rt = new RenderTexture(width, height, depthBuffer, format);
             rt.name = "TempBuffer " + width + "x" + height;
             rt.Create();
-            return rt;
-        }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite) { return GetTemporary(width, height, depthBuffer, format); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite, int antiAliasing)
-        {
-            RenderTexture rt = GetTemporary(width, height, depthBuffer, format);
-            rt.antiAliasing = antiAliasing;
             return rt;
         }
         public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }

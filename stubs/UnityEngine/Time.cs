@@ -12,8 +12,6 @@ namespace UnityEngine
         public static float deltaTime { get { return s_deltaTime; } }
         public static float smoothDeltaTime { get { return s_smoothDeltaTime; } }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float timeSinceLevelLoad { get; private set; }
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
@@ -27,20 +25,8 @@ namespace UnityEngine
             s_deltaTime = capped * timeScale;
             s_smoothDeltaTime = s_smoothDeltaTime * 0.8f + s_deltaTime * 0.2f;
             time += s_deltaTime;
-            unscaledTime += dt;
-            timeSinceLevelLoad += s_deltaTime;
             frameCount++;
             Object.HostProcessDelayedDestroys();
-        }
-
-        /// <summary>Host: a scene was loaded.</summary>
-        internal static void ResetLevelTime() { timeSinceLevelLoad = 0f; }
-
-        /// <summary>Host/tests: back to the start state.</summary>
-        internal static void HostReset()
-        {
-            s_deltaTime = s_smoothDeltaTime = 1f / 30f;
-            time = 0f; unscaledTime = 0f; timeSinceLevelLoad = 0f; frameCount = 0; timeScale = 1f;
         }
     }
 }
