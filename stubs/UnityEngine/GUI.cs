@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (debug overlays): holds its settings; nothing is drawn, so buttons are never pressed.
+// Stand-in for Unity's immediate-mode GUI (debug overlays): the code names the type (an alias in StudioGUI) and calls none of it.
 namespace UnityEngine
 {
     public static class GUI
