@@ -8,12 +8,12 @@ namespace UnityEngine
         public static bool developerConsoleVisible { get; set; }
         public static bool isDebugBuild { get { return true; } }
 
-        public static void Log(object message) { Write(LogType.Log, message, null); }
-        public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
-        public static void LogError(object message) { Write(LogType.Error, message, null); }
-        public static void LogException(Exception exception) { Write(LogType.Exception, exception, null); }
+        public static void Log(object message) { Write(LogType.Log, message); }
+        public static void LogWarning(object message) { Write(LogType.Warning, message); }
+        public static void LogError(object message) { Write(LogType.Error, message); }
+        public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
 
-        internal static void Write(LogType type, object message, Object context)
+        internal static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
             if (message is Exception) text = message.GetType().Name + ": " + ((Exception)message).Message;
@@ -26,7 +26,7 @@ namespace UnityEngine
                     Console.Error.WriteLine("Warning: " + text);
                     break;
                 default:
-                    Console.Error.WriteLine((type == LogType.Exception ? "Exception: " : type == LogType.Assert ? "Assert: " : "Error: ") + text);
+                    Console.Error.WriteLine((type == LogType.Exception ? "Exception: " : "Error: ") + text);
                     if (message is Exception) Console.Error.WriteLine(message.ToString());
                     break;
             }

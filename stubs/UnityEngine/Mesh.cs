@@ -7,7 +7,6 @@ namespace UnityEngine
     public struct CombineInstance
     {
         public Mesh mesh { get; set; }
-        public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
     }
 
@@ -18,7 +17,6 @@ namespace UnityEngine
         Vector2[] m_UV = new Vector2[0];
         Color[] m_Colors = new Color[0];
         List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
-        List<MeshTopology> m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
 
         public Mesh() { }
 
@@ -35,13 +33,12 @@ namespace UnityEngine
             get
             {
                 List<int> all = new List<int>();
-                for (int i = 0; i < m_SubMeshes.Count; i++) if (m_Topologies[i] == MeshTopology.Triangles) all.AddRange(m_SubMeshes[i]);
+                foreach (int[] sub in m_SubMeshes) all.AddRange(sub);
                 return all.ToArray();
             }
             set
             {
                 m_SubMeshes = new List<int[]> { Copy(value) };
-                m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
                 RecalculateBounds();
             }
         }
@@ -53,7 +50,6 @@ namespace UnityEngine
             m_UV = new Vector2[0];
             m_Colors = new Color[0];
             m_SubMeshes = new List<int[]> { new int[0] };
-            m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
             bounds = new Bounds();
         }
 
@@ -112,8 +108,7 @@ namespace UnityEngine
                     if (anyUV) uvs.Add(i < m.m_UV.Length ? m.m_UV[i] : Vector2.zero);
                     if (anyColors) cols.Add(i < m.m_Colors.Length ? m.m_Colors[i] : Color.white);
                 }
-                int sub = Mathf.Clamp(ci.subMeshIndex, 0, m.m_SubMeshes.Count - 1);
-                int[] src = m.m_SubMeshes[sub];
+                int[] src = m.m_SubMeshes[0];
                 int[] shifted = new int[src.Length];
                 for (int i = 0; i < src.Length; i++) shifted[i] = src[i] + offset;
                 if (mergeSubMeshes) merged.AddRange(shifted);
@@ -127,8 +122,6 @@ namespace UnityEngine
             if (mergeSubMeshes) subs.Add(merged.ToArray());
             if (subs.Count == 0) subs.Add(new int[0]);
             m_SubMeshes = subs;
-            m_Topologies = new List<MeshTopology>();
-            for (int i = 0; i < subs.Count; i++) m_Topologies.Add(MeshTopology.Triangles);
             RecalculateBounds();
         }
 
@@ -140,7 +133,6 @@ namespace UnityEngine
             copy.m_Colors = Copy(m_Colors);
             copy.m_SubMeshes = new List<int[]>();
             foreach (int[] s in m_SubMeshes) copy.m_SubMeshes.Add(Copy(s));
-            copy.m_Topologies = new List<MeshTopology>(m_Topologies);
             copy.bounds = bounds;
             copy.name = name;
             return copy;
