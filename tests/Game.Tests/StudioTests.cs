@@ -21,10 +21,12 @@ namespace Game.Tests
 
 		/// <summary>
 		/// A new game's garage with its first car and the photo icon shown (the roulette flag the
-		/// training sets at its second ladder step), then the studio selector from the photo icon.
+		/// training sets at its second ladder step), then the studio selector from the photo icon; the
+		/// camera not yet permitted.
 		/// </summary>
 		static void StudioSelectorFromTheGarage()
 		{
+			UniAndroidPermission.granted.Clear();
 			host = GameRun.AtProfileSelect();
 			GameRun.NewProfile();
 			DB.Progress.GameProgress.SetFlag(DB.Progress.ProgressFlag.rouletteAvailable);
@@ -113,6 +115,44 @@ namespace Game.Tests
 				host.Back();
 			Assert.IsType<DB.Environments.OwnerGarage>(Environment.current);
 			Assert.True(holder == null);
+		}
+
+		/// <summary>
+		/// On an AR device (the stand-in's setting): the AR studio's session sees the floor, the car
+		/// follows it under the screen's centre, and the place button places it there: the place
+		/// button gives way to the capture button.
+		/// </summary>
+		[Fact]
+		public void ARStudioOnAnARDevicePlacesTheCarOnTheFloorItSees()
+		{
+			ARSubsystemManager.Reset();
+			System.Environment.SetEnvironmentVariable("AR_DEVICE", "1");
+			try
+			{
+				StudioSelectorFromTheGarage();
+				host.Tap(352, 360);
+				GameRun.FramesUntil(() => false, 30);
+				GameRun.Tap(OnScreen("NotificationButtonBlue"));
+				Assert.True(GameRun.FramesUntil(() => OnScreen("NotificationButtonGreen") != null, 90));
+				Assert.Null(OnScreen("PhotoCaptureButton"));
+				GameRun.Tap(OnScreen("NotificationButtonGreen"));
+				GameRun.FramesUntil(() => false, 30);
+
+				var origin = GameRun.Find("AR_SessionOriginHolder").GetComponent<ARSessionOrigin>();
+				// The studio's car is the newest holder (an earlier test's studio may leave its own).
+				var holders = GameRun.FindAll("carHolder");
+				Vector3 car = holders[holders.Count - 1].transform.position;
+				Assert.Equal(origin.GetComponentInChildren<ARPlane>().transform.position.y, car.y, 3);
+				Vector3 onScreen = origin.camera.WorldToScreenPoint(car);
+				Assert.Equal(640f, onScreen.x, 1);
+				Assert.Equal(360f, onScreen.y, 1);
+				Assert.Null(OnScreen("NotificationButtonGreen"));
+				Assert.NotNull(OnScreen("PhotoCaptureButton"));
+			}
+			finally
+			{
+				System.Environment.SetEnvironmentVariable("AR_DEVICE", null);
+			}
 		}
 
 		/// <summary>

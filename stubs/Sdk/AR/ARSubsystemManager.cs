@@ -1,4 +1,4 @@
-// Stand-in for AR Foundation 1.0's ARSubsystemManager and the AR device under it: a device with no camera feed that reports its state and the planes it is given.
+// Stand-in for AR Foundation 1.0's ARSubsystemManager and the AR device under it: a device with no camera feed that reports its state and, when the host setting AR_DEVICE gives it one, the floor ahead as a plane.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Experimental.XR;
@@ -29,18 +29,16 @@ namespace UnityEngine.XR.ARFoundation
 
     /// <summary>
     /// The AR subsystems. The state moves as a session runs (see <see cref="ARSession"/>):
-    /// CheckingAvailability, then Ready (or Unsupported: this machine has no AR device, unless a test
-    /// says it has one), then
-    /// SessionInitializing; there is no camera feed, so tracking (SessionTracking) starts only once
-    /// the device has been given a plane.
+    /// CheckingAvailability, then Ready (or Unsupported: this machine has no AR device, unless the
+    /// host setting AR_DEVICE is set), then SessionInitializing; once the session runs the device sees
+    /// the floor (one level plane ahead of its camera and below it) and tracking (SessionTracking)
+    /// starts.
     /// </summary>
     public static class ARSubsystemManager
     {
         private static ARSystemState state = ARSystemState.None;
         private static bool running;
 
-        /// <summary>Whether the device supports AR: this machine has no AR device; a test may give it one.</summary>
-        internal static bool deviceSupported = false;
         /// <summary>The planes the device currently sees.</summary>
         internal static readonly Dictionary<TrackableId, BoundedPlane> planes = new Dictionary<TrackableId, BoundedPlane>();
         /// <summary>Bumped whenever the planes change, so plane managers know to look again.</summary>
@@ -87,6 +85,8 @@ namespace UnityEngine.XR.ARFoundation
         public static void DestroySubsystems()
         {
             running = false;
+            planes.Clear();
+            planesVersion++;
             systemState = ARSystemState.None;
         }
 
@@ -99,16 +99,35 @@ namespace UnityEngine.XR.ARFoundation
                     CreateSubsystems();
                     break;
                 case ARSystemState.CheckingAvailability:
-                    systemState = deviceSupported ? ARSystemState.Ready : ARSystemState.Unsupported;
+                    // The host setting AR_DEVICE (any value) says this machine has an AR device.
+                    systemState = string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("AR_DEVICE")) ? ARSystemState.Unsupported : ARSystemState.Ready;
                     break;
                 case ARSystemState.Ready:
                     if (running)
                         systemState = ARSystemState.SessionInitializing;
                     break;
                 case ARSystemState.SessionInitializing:
+                    if (running && planes.Count == 0)
+                        SeeTheFloor();
                     if (running && planes.Count > 0)
                         systemState = ARSystemState.SessionTracking;
                     break;
+            }
+        }
+
+        /// <summary>
+        /// The device sees the floor: it is held 1.4 m above it and tilted 35 degrees down, so its
+        /// camera (the one its pose drives) looks at a level plane 3 m square, 2 m ahead of it.
+        /// </summary>
+        static void SeeTheFloor()
+        {
+            foreach (Camera camera in Camera.allCameras)
+            {
+                if (camera.GetComponent<SpatialTracking.TrackedPoseDriver>() == null)
+                    continue;
+                camera.transform.localRotation = Quaternion.Euler(35f, 0f, 0f);
+                planes[default(TrackableId)] = new BoundedPlane(new Pose(camera.transform.position + new Vector3(0f, -1.4f, 2f), Quaternion.identity), new Vector2(3f, 3f));
+                planesVersion++;
             }
         }
 
@@ -118,7 +137,6 @@ namespace UnityEngine.XR.ARFoundation
             planes.Clear();
             planesVersion++;
             running = false;
-            deviceSupported = false;
             state = ARSystemState.None;
         }
         #endregion

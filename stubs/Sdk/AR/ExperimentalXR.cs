@@ -64,6 +64,12 @@ namespace UnityEngine.Experimental.XR
     /// <summary>A detected plane: its pose (the centre), its size in its own x/z axes, and the infinite plane it lies in.</summary>
     public struct BoundedPlane
     {
+        internal BoundedPlane(Pose pose, Vector2 size) : this()
+        {
+            Pose = pose;
+            Size = size;
+        }
+
         public TrackableId Id { get; private set; }
         public Pose Pose { get; private set; }
         public Vector2 Size { get; private set; }

@@ -2,8 +2,8 @@
 namespace UnityEngine.SpatialTracking
 {
     /// <summary>
-    /// Holds which device and pose drive its transform. The stand-in device reports no pose (it has
-    /// no camera feed), so the transform keeps whatever the scene gives it.
+    /// Holds which device and pose drive its transform. The stand-in device reports no pose of its
+    /// own (it has no camera feed); an AR device (AR_DEVICE) tilts it down at the floor it sees.
     /// </summary>
     public class TrackedPoseDriver : MonoBehaviour
     {
