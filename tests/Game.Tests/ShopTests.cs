@@ -78,6 +78,22 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The first event's reward, the RegionC cars' half-price sale, running: the dealer halves
+		/// the cars it names (91 for silver, 40 for gold) and leaves the others at full price.
+		/// </summary>
+		[Fact]
+		public void AutosalonHalvesTheCarsARunningSaleNames()
+		{
+			Garage();
+			new DB.Progress.Rewards.SpecialOfferReward(DB.PremiumShop.Actions.ShopActionID.cars_sale_RegionC_50).ApplayReward();
+			var salon = new DB.Environments.Autosalon();
+			Environment.PushEnvironment(salon);
+			Assert.Equal(12000, salon.GetCarList(CarClass.A).Find(d => d.model == 91).carPrice.priceValue);
+			Assert.Equal(225, salon.GetCarList(CarClass.B).Find(d => d.model == 40).carPrice.priceValue);
+			Assert.Equal(15000, salon.GetCarList(CarClass.A).Find(d => d.model == 1).carPrice.priceValue);
+		}
+
+		/// <summary>
 		/// The shop's gold tab lists the store's gold sets with their prices; a tap on one asks the
 		/// store, which answers unpaid: no gold, and the lot can be tapped again.
 		/// </summary>

@@ -58,6 +58,13 @@ namespace DB.Environments
                 else
                     price = CarPrice.Silver(json.GetInt("silver", 0));
                 DealerInstanceData data = new DealerInstanceData(json.GetInt("model", 0), (CarClass)json.GetInt("class", 0), json.GetInt("rating", 0), price);
+                // The running dealer sale actions (as BottomBarLegacy_ finds them) that name the model give its sale.
+                foreach (var sale in DB.PremiumShop.Actions.ShopAction.GetActionsByType<DB.PremiumShop.Actions.Sales.Autodealer.IAutodealerSale>())
+                    if (sale.CheckCarModel(data.model) != PriceSale.none)
+                    {
+                        price.currentSale = sale.CheckCarModel(data.model);
+                        price.currentAction = sale as DB.PremiumShop.Actions.ShopAction;
+                    }
                 dealerCars.Add(data);
                 carPaths[data] = json.GetString("car", null);
             }
