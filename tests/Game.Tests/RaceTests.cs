@@ -330,6 +330,35 @@ namespace Game.Tests
 			Assert.True(cardOpened);
 		}
 
+		/// <summary>
+		/// The boosters job through its windows: the ladder window's car slot opens the booster
+		/// picker, a booster chosen there is confirmed by a tap at the middle of the OK button, the
+		/// slot shows its icon, and the race the window starts uses it (one of the three is spent).
+		/// </summary>
+		[Fact]
+		public void BoosterChosenInTheBeginWindowIsSpentByTheRace()
+		{
+			InGarage();
+			GameProgress.SetFlag(ProgressFlag.boostersUseAvailable);
+			DB.Boosters.Booster.AddBooster(DB.Boosters.BoosterId.car_sport_fuel_T1, 3);
+			var booster = DB.Boosters.Booster.GetBooster(DB.Boosters.BoosterId.car_sport_fuel_T1);
+			Environment.PushEnvironment(new DB.Environments.MapViewNew());
+			GameRun.FramesUntil(() => false, 120);
+			GameRun.Tap(GameRun.Find("LadderActivityIcon").transform.GetChild(0).gameObject);
+			GameRun.FramesUntil(() => false, 60);
+			GameRun.Tap(GameRun.Find("BoosterSlot"));
+			GameRun.FramesUntil(() => false, 30);
+			GameRun.Tap(DB.GUI.CityMap.BoosterSelectWindow.current.boostersIcons[1].gameObject);
+			GameRun.Tap(GameRun.Find("OkButton"));
+			GameRun.FramesUntil(() => false, 30);
+			// The slot shows the chosen booster's icon (its third child), sized in screen heights.
+			Assert.True(Player.Host.ScreenRect(GameRun.Find("BoosterSlot").transform.GetChild(2).gameObject).Value.width >= 1);
+			GameRun.Tap(GameRun.Find("BeginRaceButton startButton"));
+			// The race takes it as it begins, after its loading.
+			GameRun.FramesUntil(() => booster.count < 3, 300);
+			Assert.Equal(2, booster.count);
+		}
+
 		static Player.Host host;
 		static string profile;
 

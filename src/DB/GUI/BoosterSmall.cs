@@ -40,7 +40,7 @@ namespace DB.GUI
             this.booster = booster;
             this.onSelect = onSelect;
 
-            border = (new Border(new Unit(0.0157f))
+            border = (new Border(new ScreenHeight(0.0157f))
                 .Style("width:100%;height:100%;pixel-correction:-0.003#sh")
                 .SetOuter()
                 .AppendTo(this) as Border);
@@ -55,7 +55,7 @@ namespace DB.GUI
                 .Style("center:0px;middle:0px;z-index:4;")
                 .AppendTo(this) as TexturedRect;            
 
-            glow = (new Border(new Unit(0.0315f))
+            glow = (new Border(new ScreenHeight(0.0315f))
                 .SetSprite(boostersAtlas["slot.glow"], new Unit(24f))
                 .Style("width:100%;height:100%;pixel-correction:-0.02#sh;z-index:-2;")
                 .Hide()
@@ -99,8 +99,8 @@ namespace DB.GUI
 
                     Texture txt = bundle.GetObject<Texture>("booster_" + (int)booster.id);
 
-                    boosterIcon.width = new Unit((float)txt.width / 760f);
-                    boosterIcon.height = new Unit((float)txt.height / 760f);
+                    boosterIcon.width = new Unit((float)txt.width / 760f, SUnit.screenHeight);
+                    boosterIcon.height = new Unit((float)txt.height / 760f, SUnit.screenHeight);
 
                     boosterIcon.SetTexture(txt);
                 });
@@ -146,7 +146,7 @@ namespace DB.GUI
         {
             if(countLabel == null)
             {
-                countLabel = (new Label(new Unit(0.05f), Font.TextAlign.right, Font.TextVAlign.top)
+                countLabel = (new Label(new ScreenHeight(0.05f), Font.TextAlign.right, Font.TextVAlign.top)
                     .SDF_Effect_Stroke(Color.black, 0.5f, 0.4f)
                     .Style("width:0.09sh;height:0.062sh;right:0.004sh;bottom:0sh;z-index:20;")
                     .AppendTo(this) as Label);
@@ -165,7 +165,7 @@ namespace DB.GUI
         {
             if (countLabel == null)
             {
-                countLabel = (new Label(new Unit(0.05f), Font.TextAlign.right, Font.TextVAlign.top)
+                countLabel = (new Label(new ScreenHeight(0.05f), Font.TextAlign.right, Font.TextVAlign.top)
                     .SDF_Effect_Stroke(Color.black, 0.5f, 0.4f)
                     .Style("width:0.09sh;height:0.062sh;right:0.004sh;bottom:0sh;z-index:20;")
                     .AppendTo(this) as Label);

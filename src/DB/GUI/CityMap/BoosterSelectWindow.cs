@@ -79,7 +79,7 @@ namespace DB.GUI.CityMap
 
             boostersAtlas = Atlas.Get("boosters");
 
-            Label targetLabel = new Label(new Unit(0.055f), Font.TextAlign.center, Font.TextVAlign.top)
+            Label targetLabel = new Label(new ScreenHeight(0.055f), Font.TextAlign.center, Font.TextVAlign.top)
                 .SDF_SetThreshold(0.04f, 0.5f)
                 .Style("width:1.27sh;height:0.07sh;z-index:10;top:0.12sh;center:0px;")
                 .AppendTo(this) as Label;
@@ -94,11 +94,11 @@ namespace DB.GUI.CityMap
                     break;
             }
            
-            Element g2 = (new StretchHorizontal(new Unit(0.1302f)).SetSprite(boostersAtlas["select.header.back"], new Unit(99)) as StretchHorizontal)
+            Element g2 = (new StretchHorizontal(new ScreenHeight(0.1302f)).SetSprite(boostersAtlas["select.header.back"], new Unit(99)) as StretchHorizontal)
                 .Style("width:1.27sh;top:0.225sh;z-index:10;center:0px;height:0.217sh;")
                 .AppendTo(this);
 
-            (new StretchHorizontal(new Unit(0.1302f)).SetSprite(boostersAtlas["select.header.line"], new Unit(99)) as StretchHorizontal)
+            (new StretchHorizontal(new ScreenHeight(0.1302f)).SetSprite(boostersAtlas["select.header.line"], new Unit(99)) as StretchHorizontal)
                 .Style("width:100%;height:0.0039sh;")
                 .AppendTo(g2);
 
@@ -112,7 +112,7 @@ namespace DB.GUI.CityMap
 
             bigBooster.AppendTo(g2);
 
-            boosterTitle = (new Label(new Unit(0.06f), Font.TextAlign.left, Font.TextVAlign.top)
+            boosterTitle = (new Label(new ScreenHeight(0.06f), Font.TextAlign.left, Font.TextVAlign.top)
                 .SetText("НАЗВАНИЕ") as Label)
                 .SDF_Effect_Stroke(Color.black, 0.2f, 0.8f)
                 .SetColorFilling(Color.white, new Color(0.55f, 0.75f, 0.98f), Font.FontColorFilling.verticalGradient)
@@ -120,7 +120,7 @@ namespace DB.GUI.CityMap
                 .Style("width:100%;height:0.07sh;top:-0.004sh;left:0.04sh;")
                 .AppendTo(titleHolder) as Label;            
 
-            boosterDesc = (new Label(new Unit(0.046f), Font.TextAlign.left, Font.TextVAlign.top)
+            boosterDesc = (new Label(new ScreenHeight(0.046f), Font.TextAlign.left, Font.TextVAlign.top)
                 .SetText("Увеличивает эффективность закиси азота на <* c:0f0;>30%</>\nИ ещё одна строка") as Label)
                 .SDF_SetThreshold(0.13f, 0.5f)               
                 .SetColorFilling(Color.white, Font.FontColorFilling.solid)
@@ -128,7 +128,7 @@ namespace DB.GUI.CityMap
                 .Style("width:0.98sh;height:0.1118sh;top:0.0828sh;left:0.25sh;")
                 .AppendTo(g2) as Label;
 
-            reasonLabel = (new Label(new Unit(0.052f), Font.TextAlign.center, Font.TextVAlign.top)
+            reasonLabel = (new Label(new ScreenHeight(0.052f), Font.TextAlign.center, Font.TextVAlign.top)
                 .Style("width:100%;height:0.09sh;bottom:0.07sh;color:#777;z-index:30;")
                 .AppendTo(this)
                 .Hide() as Label);
@@ -344,7 +344,7 @@ namespace DB.GUI.CityMap
         
 
         /// <summary>
-        /// Confirm button with a localized caption and a fixed width of 0.4 units.
+        /// Confirm button with a localized caption and a fixed width of 0.4 screen heights.
         /// </summary>
         public class OkButton : ButtonShared
         {
@@ -352,10 +352,10 @@ namespace DB.GUI.CityMap
             {
                 SetLabelText(Localization.GetString("boosters.ok"));
                 label
-                    .SetFontSize(new Unit(0.045f))
+                    .SetFontSize(new ScreenHeight(0.045f))
                     .Style("top:0.016sh;");
 
-                width = new Unit(0.4f);
+                width = new ScreenHeight(0.4f);
             }
         }
 

@@ -59,7 +59,7 @@ namespace DB.GUI.CityMap
             width = sprite.width * slotScale;
             height = sprite.height * slotScale;
 
-            border = (new Border(new Unit(0.0157f))
+            border = (new Border(new ScreenHeight(0.0157f))
                 .Style("width:100%;height:100%;pixel-correction:-0.003#sh")
                 .SetOuter()
                 .AppendTo(this) as Border);
@@ -77,7 +77,7 @@ namespace DB.GUI.CityMap
 
             onTap += TapAction;
 
-            glow = (new Border(new Unit(0.0315f))
+            glow = (new Border(new ScreenHeight(0.0315f))
                 .SetSprite(boostersAtlas["slot.glow"], new Unit(24f))
                 .Style("width:100%;height:100%;pixel-correction:-0.02#sh;z-index:-2;")
                 .Hide()
@@ -168,9 +168,9 @@ namespace DB.GUI.CityMap
                     Texture txt = bundle.GetObject<Texture>("booster_" + (int)booster.id);
 
                     // Textures are sized relative to a 760-pixel base, then scaled by slotScale.
-                    // For example, a 380-pixel-wide texture gives 0.5 × 1.4 = 0.7 units.
-                    icon.width = new Unit((float)txt.width / 760f * slotScale);
-                    icon.height = new Unit((float)txt.height / 760f * slotScale);
+                    // For example, a 380-pixel-wide texture gives 0.5 × 1.4 = 0.7 screen heights.
+                    icon.width = new Unit((float)txt.width / 760f * slotScale, SUnit.screenHeight);
+                    icon.height = new Unit((float)txt.height / 760f * slotScale, SUnit.screenHeight);
 
                     icon.SetTexture(txt);
                 });

@@ -133,13 +133,13 @@ namespace DB.GUI.Rewards
                     str = Localization.GetFormatetString("race.ending.paintOpened", Localization.GetString("painting.anodized"));
                     break;
             }
-            textLabel = new Label(new Unit(0.1f), LanteTra.UI.Font.TextAlign.center, LanteTra.UI.Font.TextVAlign.top).
+            textLabel = new Label(new ScreenHeight(0.1f), LanteTra.UI.Font.TextAlign.center, LanteTra.UI.Font.TextVAlign.top).
                 SetText(str, false).
                 SetColorFilling().
                 Style("width:100%;height:0.0828sh;top:-0.014sh;color:#6dcff6;").
                 AppendTo(labelBack) as Label;
             
-            continueLabel = new Label(new Unit(0.05f), LanteTra.UI.Font.TextAlign.center, LanteTra.UI.Font.TextVAlign.top).
+            continueLabel = new Label(new ScreenHeight(0.05f), LanteTra.UI.Font.TextAlign.center, LanteTra.UI.Font.TextVAlign.top).
                 SetText(Localization.GetString("race.ending.tapToContinue"), false).
                 Style("width:100%;height:0.06sh;bottom:0.02sh;color:#777;z-index:10;").
                 Hide().

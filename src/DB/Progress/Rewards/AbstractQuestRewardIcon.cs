@@ -45,7 +45,7 @@ namespace DB.Progress.Rewards
 
         private void CreateLabel()
         {
-            this.label = new Label(new Unit(0.042f), LanteTra.UI.Font.TextAlign.center, LanteTra.UI.Font.TextVAlign.top);
+            this.label = new Label(new ScreenHeight(0.042f), LanteTra.UI.Font.TextAlign.center, LanteTra.UI.Font.TextVAlign.top);
             // Hidden until SetText supplies text, so an empty label never shows.
             this.label.SDF_Effect_Stroke(Color.black, 0.5f, 0.25f).
                 Style("width:100%;top:0.11sh;").
