@@ -77,6 +77,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EachLevelUpPaysItsSkillPoint()
+		{
+			GameRun.NewProfile();
+			// 100 exp leaves level 1, 740 level 2; each level pays one skill point.
+			PlayerState.AddExperiance(100);
+			Assert.Equal(2, PlayerState.level);
+			Assert.Equal(1, Perk.GetAvailablePoints());
+			PlayerState.AddExperiance(640);
+			Assert.Equal(3, PlayerState.level);
+			Assert.Equal(2, Perk.GetAvailablePoints());
+		}
+
+		[Fact]
 		public void APartIsRefusedWhenNeitherStockNorMaterialsCoverIt()
 		{
 			GameRun.NewProfile();

@@ -18,10 +18,10 @@ namespace DB.Progress.Rewards
 
 		public override void ApplayReward()
 		{
-			// Roulette grants go to the plain skill point pool. Any other source is recorded
+			// Roulette and level-up grants go to the plain skill point pool. Any other source is recorded
 			// through the addition path with that source, which lets IsAdditionSkillpointEarned
 			// track it.
-			if (source == AdditionSkillpointsSource.roulette)
+			if (source == AdditionSkillpointsSource.roulette || source == AdditionSkillpointsSource.levelup)
             {
 				Perk.AddSkillPoint(count);
             }
