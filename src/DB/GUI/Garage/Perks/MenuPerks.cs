@@ -49,11 +49,11 @@ namespace DB.GUI.Garage.Perks
 					Perk perk = perks[row];
 					TexturedRect tile = new TexturedRect()
 						.SetName("perk_" + perk.id)
-						.Style("width:100%;height:0.1sh;")
+						.Style("width:100%;height:0.05sh;")
 						.OnTap((s, e) => PerkTapped(perk))
 						.AppendTo(tierHolder) as TexturedRect;
-					tile.top = new ScreenHeight(row * 0.115f);
-					new Label(new ScreenHeight(0.032f), Font.TextAlign.center, Font.TextVAlign.middle)
+					tile.top = new ScreenHeight(row * 0.06f);
+					new Label(new ScreenHeight(0.028f), Font.TextAlign.center, Font.TextVAlign.middle)
 						.SetText(Localization.GetStringOrNull("perk." + perk.id + ".name") ?? perk.id.ToString())
 						.Style("width:95%;height:100%;center:0px;")
 						.IgnoreEvents(true)
