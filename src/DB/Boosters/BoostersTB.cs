@@ -30,7 +30,7 @@ namespace DB.Boosters
             int c = 0;
             foreach (Booster booster in boosters)
             {
-                BoosterSmall slot = new BoosterSmall(booster, null).AppendTo(scZone) as BoosterSmall;
+                BoosterSmall slot = new BoosterSmall(booster, null).SetCount(booster.count).AppendTo(scZone) as BoosterSmall;
                 slot.top = new ScreenHeight(firstTop + step * (c / slotsInline));
                 slot.left = new ScreenHeight(firstLeft + step * (c % slotsInline));
                 slots.Add(slot);
