@@ -341,6 +341,29 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// The first event's training from the map: the 5th ladder win (won while a race stands over
+		/// the map) adds it, and back on the map, its intro dialog closed, the event icon opens the
+		/// training's swap window.
+		/// </summary>
+		[Fact]
+		public void FifthLadderWinOffersTheFirstEventsSwapBackOnTheMap()
+		{
+			Region region = OpenMap();
+			DB.Progress.Quests.Quest.AddQuest(DB.Progress.Quests.QuestID.training_GlobalScript);
+			for (int i = 0; i < 4; i++)
+				region.ladderActivity.RaceEnded(true);
+			Environment.PushEnvironment(new Environment());
+			GameRun.FramesUntil(() => false, 2);
+			region.ladderActivity.RaceEnded(true);
+			Environment.PopEnvironment();
+			Assert.True(GameRun.FramesUntil(() => InMap("ActionButton") != null, 120));
+			GameRun.Tap(InMap("ActionButton"));
+			GameRun.FramesUntil(() => false, 30);
+			TapIcon<DB.GUI.CityMap.EventActivityIcon>();
+			GameObjectShown("SwapWindow");
+		}
+
 		[Fact]
 		public void StartWithoutFuelOpensTheFuelWindowAndNoRace()
 		{

@@ -60,9 +60,12 @@ namespace DB.Environments
         public override void Activation()
         {
             base.Activation();
-            // Back from a race (or another screen) the scene stands ready, as it stood when opened.
+            // Back from a race (or another screen) the region's icons stand as they were (an icon
+            // may animate what the race changed); its prepare event is raised for this showing, so
+            // a quest added during the race takes them, and the scene stands ready as when opened.
             if (regionShown)
             {
+                DB.Events.Manager.Map_RegionPrepareToShow(Region.Get(Region.currentRegion));
                 SceneReady();
                 return;
             }
