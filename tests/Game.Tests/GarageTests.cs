@@ -76,22 +76,29 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The tuning menu's first upgrade, selected by a tap on its icon: the install button of the
-		/// bottom bar (BottomMenu.InstallTap) installs it, spending its materials and its price.
+		/// The tuning menu's first upgrade (its bolt, belt and sheave), selected by a tap on its icon: the
+		/// bottom bar offers no install button without its parts; with them its install button
+		/// (BottomMenu.InstallTap) installs it, spending its parts and its price.
 		/// </summary>
 		[Fact]
-		public void TuningInstallsAnUpgradeForItsPrice()
+		public void TuningInstallsAnUpgradeOnlyWithItsPartsAndTakesThem()
 		{
 			UpgradeDesc upgrade = OpenFirstUpgrade();
 			PlayerState.AddSilver(upgrade.price + 100, CurrencyStream.unknown_In);
+			GameRun.FramesUntil(() => false, 10);
+			Assert.Null(GameRun.Find("UpgradeButton"));
 			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
 				if (need.resource != ResourceID.none)
 					Resource.GetResource(need.resource).AddCount(need.count);
+			GameRun.FramesUntil(() => false, 10);
 
 			GameRun.Tap(GameRun.Find("UpgradeButton"));
 			GameRun.FramesUntil(() => false, 10);
 			Assert.True(Car.selected.GetUpgradeState(upgrade.id));
 			Assert.Equal(100, PlayerState.silver);
+			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
+				if (need.resource != ResourceID.none)
+					Assert.Equal(0, Resource.GetResource(need.resource).count);
 		}
 
 		/// <summary>Without the silver the install opens NeedMoreSilver and leaves the car and the counts.</summary>
@@ -102,6 +109,7 @@ namespace Game.Tests
 			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
 				if (need.resource != ResourceID.none)
 					Resource.GetResource(need.resource).AddCount(need.count);
+			GameRun.FramesUntil(() => false, 10);
 			int silver = PlayerState.silver;
 			Assert.True(silver < upgrade.price);
 
@@ -121,7 +129,6 @@ namespace Game.Tests
 		{
 			GarageWithFirstCar();
 			DB.Progress.Quests.Quest.AddQuest(DB.Progress.Quests.QuestID.training_GlobalScript);
-			Car.selected.InstallUpgrade(1);
 			PlayerState.AddSilver(Car.selected.prefab.GetUpgrade(2).price, CurrencyStream.unknown_In);
 			GameRun.Tap(GameRun.Find("UpgradeButton"));
 			GameRun.FramesUntil(() => false, 30);
