@@ -76,6 +76,30 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The gearbox tool's graph, read from the garage car's settled wheels: each gear's arrow ends
+		/// at its own speed, and dragging the first gear's slider moves that gear's arrow.
+		/// </summary>
+		[Fact]
+		public void GearboxGraphArrowsAnswerARatioChange()
+		{
+			OpenCarTool("menu.car.settings.title");
+			TapTile("menu.car.settings.gearbox");
+			Assert.IsType<DB.GUI.Garage.Settings.Gearbox.GearboxTB>(shown);
+			// The graph's marks holder (its table's one Rect) holds the cutoff mark, then an arrow a gear.
+			Transform table = GameRun.Find("TransmissionGraph").transform.GetChild(0), marks = null;
+			for (int i = 0; i < table.childCount; i++)
+				if (table.GetChild(i).name == "Rect")
+					marks = table.GetChild(i);
+			Rect first = Player.Host.ScreenRect(marks.GetChild(1).gameObject).Value;
+			Assert.NotEqual(first.xMin, Player.Host.ScreenRect(marks.GetChild(2).gameObject).Value.xMin);
+
+			Rect handle = Player.Host.ScreenRect(GameRun.Find("GBXRatioSlider").transform.GetChild(0).GetChild(0).GetChild(1).gameObject).Value;
+			host.Swipe(handle.center, handle.center + new Vector2(100, 0));
+			GameRun.FramesUntil(() => false, 10);
+			Assert.NotEqual(first, Player.Host.ScreenRect(marks.GetChild(1).gameObject).Value);
+		}
+
+		/// <summary>
 		/// The tuning menu's first upgrade, selected by a tap on its icon: the install button of the
 		/// bottom bar (BottomMenu.InstallTap) installs it, spending its materials and its price.
 		/// </summary>

@@ -75,17 +75,18 @@ namespace DB.Environments
 
         /// <summary>
         /// Gives a car without a body one in the garage's world (a car bought or picked since the
-        /// last coming of the garage, or one just loaded from the save).
+        /// last coming of the garage, or one just loaded from the save), settled on its wheels.
         /// </summary>
         protected void ConnectPhysic(Car car)
         {
             if (car.physic == null)
-                new CarPhysic(car, world);
+                new CarPhysic(car, world).Prewarm(150);
         }
 
         public override void Update()
         {
             base.Update();
+            world.Update(Time.deltaTime);
         }
 
         public override void Remove()
