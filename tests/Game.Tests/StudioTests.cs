@@ -86,8 +86,9 @@ namespace Game.Tests
 			Assert.Equal("car DB.Cars.Car", car.name);
 			float settled = Pitch(car);
 
-			// The fourth tool (tilt), then its first slider near each end.
-			host.Tap(557, 26);
+			// The fourth tool (tilt), beside the Cars tab and the car's tab, then its first slider near
+			// each end.
+			host.Tap(845, 26);
 			GameRun.FramesUntil(() => false, 30);
 			Assert.NotNull(GameRun.Find("TurnTool"));
 			host.Tap(590, 195);

@@ -785,13 +785,22 @@ namespace LanteTra.UI
             }
         }
 
+        StyleRect pixelSizeCorrectGiven;
+
         /// <summary>
-        /// Inset of the drawn box from the laid-out box, per edge in pixels (negative grows it).
+        /// Inset of the drawn box from the laid-out box, per edge (negative grows it), in the unit
+        /// it was given in: one in screen heights counts in screen heights. The layout adds it in
+        /// pixels.
         /// </summary>
         public StyleRect pixelSizeCorrect
         {
-            get { return _pixelSizeCorrect; }
-            set { _pixelSizeCorrect = value; }
+            get { return pixelSizeCorrectGiven; }
+            set
+            {
+                pixelSizeCorrectGiven = value;
+                float k = new Unit(1f, value.unitType).ToPixels();
+                _pixelSizeCorrect = new StyleRect(value.left * k, value.top * k, value.right * k, value.bottom * k, SUnit.pixel);
+            }
         }
 
         /// <summary>
