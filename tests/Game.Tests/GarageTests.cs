@@ -155,7 +155,6 @@ namespace Game.Tests
 			GarageWithFirstCar();
 			DB.Progress.Quests.Quest.AddQuest(DB.Progress.Quests.QuestID.training_GlobalScript);
 			PlayerState.AddSilver(Car.selected.prefab.GetUpgrade(2).price, CurrencyStream.unknown_In);
-			Resource.GetResource(ResourceID.tank).AddCount(1);
 			GameRun.Tap(GameRun.Find("UpgradeButton"));
 			GameRun.FramesUntil(() => false, 30);
 			TapTile("menu.car.tuning.title");
