@@ -264,8 +264,7 @@ namespace DB.Progress.Quests.Training
     if ( tuningTree != null )
      tuningTree.onElementSelect -= TuningElementSelected;
 
-    // Completed after the update: Remove closes the resource window, which is still counting this craft.
-    LanteTra.Application.ExecuteAfterUpdate( Complite );
+    Complite();
    }
   }
 
@@ -296,10 +295,9 @@ namespace DB.Progress.Quests.Training
    if ( selectUpgradeInfo != null && !selectUpgradeInfo.removed )
     selectUpgradeInfo.Remove();
 
-   // Null when the quest goes before its tree and window came (a restart's or another profile's load).
-   currentResoutceWindow?.Remove();
+   currentResoutceWindow.Remove();
 
-   garageEnv?.PopEscapeAction();
+   garageEnv.PopEscapeAction();
 
    Manager.onEnvironmentStateChanged          -= EnvironmentStateChanged;
    Manager.onGarageToolkitChanged             -= ToolkitChanged;
