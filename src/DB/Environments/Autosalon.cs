@@ -47,6 +47,8 @@ namespace DB.Environments
             if (root == null)
                 return;
             List<object> list = root.GetArray("cars", 0);
+            // The running dealer sale actions (as BottomBarLegacy_ finds them): those that name a model give its sale.
+            var sales = DB.PremiumShop.Actions.ShopAction.GetActionsByType<DB.PremiumShop.Actions.Sales.Autodealer.IAutodealerSale>();
             for (int i = 0; i < list.Count; i++)
             {
                 Dictionary<string, object> json = list.GetJSON(i, "{}");
@@ -58,13 +60,15 @@ namespace DB.Environments
                 else
                     price = CarPrice.Silver(json.GetInt("silver", 0));
                 DealerInstanceData data = new DealerInstanceData(json.GetInt("model", 0), (CarClass)json.GetInt("class", 0), json.GetInt("rating", 0), price);
-                // The running dealer sale actions (as BottomBarLegacy_ finds them) that name the model give its sale.
-                foreach (var sale in DB.PremiumShop.Actions.ShopAction.GetActionsByType<DB.PremiumShop.Actions.Sales.Autodealer.IAutodealerSale>())
-                    if (sale.CheckCarModel(data.model) != PriceSale.none)
+                foreach (var sale in sales)
+                {
+                    var carSale = sale.CheckCarModel(data.model);
+                    if (carSale != PriceSale.none)
                     {
-                        price.currentSale = sale.CheckCarModel(data.model);
+                        price.currentSale = carSale;
                         price.currentAction = sale as DB.PremiumShop.Actions.ShopAction;
                     }
+                }
                 dealerCars.Add(data);
                 carPaths[data] = json.GetString("car", null);
             }
