@@ -147,6 +147,7 @@ namespace Game.Tests
 			DB.Progress.Quests.Quest.AddQuest(DB.Progress.Quests.QuestID.training_GlobalScript);
 			Car.selected.InstallUpgrade(1);
 			PlayerState.AddSilver(Car.selected.prefab.GetUpgrade(2).price, CurrencyStream.unknown_In);
+			Resource.GetResource(ResourceID.tank).AddCount(1);
 			GameRun.Tap(GameRun.Find("UpgradeButton"));
 			GameRun.FramesUntil(() => false, 30);
 			TapTile("menu.car.tuning.title");
