@@ -177,13 +177,13 @@ namespace Game.Tests
 			var car = LoadCar(Toyota);
 			int power = car.GetCarScores().power;
 			float maxTorque = new CarPhysic(car, new World()).engine.maxTorque;
-			// The exhaust (2) is linked to the intake (1), which is open from the start.
+			// The intake (1) and the exhaust (2) are open from the start; the camshaft (3) is linked to the exhaust.
 			Assert.True(car.CheckUpgradeAvailable(1));
-			Assert.False(car.CheckUpgradeAvailable(2));
+			Assert.True(car.CheckUpgradeAvailable(2));
+			Assert.False(car.CheckUpgradeAvailable(3));
 
 			car.InstallUpgrade(1);
 			Assert.True(car.GetUpgradeState(1));
-			Assert.True(car.CheckUpgradeAvailable(2));
 			// The intake's engine line in the car's data: +12 on the curve's top.
 			Assert.Equal(maxTorque + 12f, new CarPhysic(car, new World()).engine.maxTorque, 1);
 			Assert.True(car.GetCarScores().power > power);

@@ -2,6 +2,7 @@ using System;
 using DB;
 using DB.Cars;
 using DB.Progress;
+using DB.Progress.Quests;
 using DB.GUI.Garage;
 using LanteTra;
 using UnityEngine;
@@ -100,22 +101,29 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The tuning menu's first upgrade, selected by a tap on its icon: the install button of the
-		/// bottom bar (BottomMenu.InstallTap) installs it, spending its materials and its price.
+		/// The tuning menu's first upgrade (its bolt, belt and sheave), selected by a tap on its icon: the
+		/// bottom bar offers no install button without its parts; with them its install button
+		/// (BottomMenu.InstallTap) installs it, spending its parts and its price.
 		/// </summary>
 		[Fact]
-		public void TuningInstallsAnUpgradeForItsPrice()
+		public void TuningInstallsAnUpgradeOnlyWithItsPartsAndTakesThem()
 		{
 			UpgradeDesc upgrade = OpenFirstUpgrade();
 			PlayerState.AddSilver(upgrade.price + 100, CurrencyStream.unknown_In);
+			GameRun.FramesUntil(() => false, 10);
+			Assert.Null(GameRun.Find("UpgradeButton"));
 			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
 				if (need.resource != ResourceID.none)
 					Resource.GetResource(need.resource).AddCount(need.count);
+			GameRun.FramesUntil(() => false, 10);
 
 			GameRun.Tap(GameRun.Find("UpgradeButton"));
 			GameRun.FramesUntil(() => false, 10);
 			Assert.True(Car.selected.GetUpgradeState(upgrade.id));
 			Assert.Equal(100, PlayerState.silver);
+			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
+				if (need.resource != ResourceID.none)
+					Assert.Equal(0, Resource.GetResource(need.resource).count);
 		}
 
 		/// <summary>Without the silver the install opens NeedMoreSilver and leaves the car and the counts.</summary>
@@ -126,6 +134,7 @@ namespace Game.Tests
 			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
 				if (need.resource != ResourceID.none)
 					Resource.GetResource(need.resource).AddCount(need.count);
+			GameRun.FramesUntil(() => false, 10);
 			int silver = PlayerState.silver;
 			Assert.True(silver < upgrade.price);
 
@@ -145,7 +154,6 @@ namespace Game.Tests
 		{
 			GarageWithFirstCar();
 			DB.Progress.Quests.Quest.AddQuest(DB.Progress.Quests.QuestID.training_GlobalScript);
-			Car.selected.InstallUpgrade(1);
 			PlayerState.AddSilver(Car.selected.prefab.GetUpgrade(2).price, CurrencyStream.unknown_In);
 			Resource.GetResource(ResourceID.tank).AddCount(1);
 			GameRun.Tap(GameRun.Find("UpgradeButton"));
@@ -165,6 +173,47 @@ namespace Game.Tests
 			var earlier = new System.Collections.Generic.HashSet<GameObject>(GameRun.FindAll("ActionButton"));
 			GameRun.Tap(GameRun.Find("UpgradeButton"));
 			Assert.True(GameRun.FramesUntil(() => Car.selected.GetUpgradeState(2) && GameRun.FindAll("ActionButton").Exists(b => !earlier.Contains(b)), 300));
+		}
+
+		/// <summary>
+		/// The free chest's training done, the map its dialog opens and back: the crafting training opens
+		/// the tuning tree, its hints lead to the first upgrade, its bolt slot and the resource window's
+		/// create button, whose craft (of the chest's metal and silver) completes the training, opens
+		/// crafting and prints no error.
+		/// </summary>
+		[Fact]
+		public void CraftingTrainingCraftsABoltAfterTheFreeChest()
+		{
+			GarageWithFirstCar();
+			// What the free chest pays towards a bolt (FirstFreeChest.ChestOpening).
+			PlayerState.AddSilver(3500, CurrencyStream.unknown_In);
+			Resource.GetResource(ResourceID.metall).AddCount(3);
+			int bolts = Resource.GetResource(ResourceID.bolt).count;
+			// The chest's dialog closes as FirstFreeChest.ChestOpened binds it: the map, the training's end.
+			Quest.AddQuest(QuestID.training_FirstFreeChest);
+			Environment.PushEnvironment(new DB.Environments.MapViewNew());
+			Quest.GetExisting(QuestID.training_FirstFreeChest).Complite();
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.MapViewNew, 120));
+			Environment.PopEnvironment();
+			Assert.True(GameRun.FramesUntil(() => shown is DB.GUI.Garage.Tuning.MenuTuningTree && GameRun.Find("TuningIcon") != null, 300));
+			GameRun.FramesUntil(() => false, 30);
+
+			GameRun.Tap(GameRun.Find("TuningIcon").transform.GetChild(0).gameObject);
+			GameRun.FramesUntil(() => false, 30);
+			GameRun.Tap(GameRun.FindAll("ResourceSlot")[0]);
+			GameRun.FramesUntil(() => false, 30);
+			GameObject create = GameRun.Find("CreateButton createButton");
+			Assert.Contains(GameRun.FindAll("InfoWindow InfoWindow"), hint => hint.transform.parent.gameObject == create);
+			var errors = new System.IO.StringWriter();
+			var stderr = Console.Error;
+			Console.SetError(errors);
+			GameRun.Tap(create);
+			GameRun.FramesUntil(() => false, 10);
+			Console.SetError(stderr);
+			Assert.DoesNotContain("Error", errors.ToString());
+			Assert.True(Quest.GetComplited(QuestID.training_FirstCrafting));
+			Assert.True(GameProgress.GetFlag(ProgressFlag.craftingAvailable));
+			Assert.Equal(bolts + 1, Resource.GetResource(ResourceID.bolt).count);
 		}
 
 		/// <summary>The garage's tuning menu, its first upgrade selected by a tap on its icon.</summary>

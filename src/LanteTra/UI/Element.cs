@@ -279,16 +279,19 @@ namespace LanteTra.UI
         }
 
         /// <summary>
-        /// The child of that name (SetName), null when none.
+        /// The child of that name (SetName), null when none; a path of names separated by '/'
+        /// ("container/createButton") goes down a child a name.
         /// </summary>
         public Element this[string childName]
         {
             get
             {
+                int slash = childName.IndexOf('/');
+                string first = slash < 0 ? childName : childName.Substring(0, slash);
                 for (int i = 0; i < children.Count; i++)
                 {
-                    if (children[i]._name == childName)
-                        return children[i];
+                    if (children[i]._name == first)
+                        return slash < 0 ? children[i] : children[i][childName.Substring(slash + 1)];
                 }
 
                 return null;

@@ -264,7 +264,8 @@ namespace DB.Progress.Quests.Training
     if ( tuningTree != null )
      tuningTree.onElementSelect -= TuningElementSelected;
 
-    Complite();
+    // Completed after the update: Remove closes the resource window, which is still counting this craft.
+    LanteTra.Application.ExecuteAfterUpdate( Complite );
    }
   }
 
@@ -295,9 +296,10 @@ namespace DB.Progress.Quests.Training
    if ( selectUpgradeInfo != null && !selectUpgradeInfo.removed )
     selectUpgradeInfo.Remove();
 
-   currentResoutceWindow.Remove();
+   // Null when the quest goes before its tree and window came (a restart's or another profile's load).
+   currentResoutceWindow?.Remove();
 
-   garageEnv.PopEscapeAction();
+   garageEnv?.PopEscapeAction();
 
    Manager.onEnvironmentStateChanged          -= EnvironmentStateChanged;
    Manager.onGarageToolkitChanged             -= ToolkitChanged;
