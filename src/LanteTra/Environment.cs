@@ -388,8 +388,8 @@ namespace LanteTra
 
         protected bool _removed;
         /// <summary>
-        /// Marked removed first, so Update throws and SetScene is ignored from here on. Subscribers
-        /// are told before gui, camera and scene are removed.
+        /// Marked removed first, so Update throws and SetScene releases its bundle from here on.
+        /// Subscribers are told before gui, camera and scene are removed.
         /// </summary>
         public virtual void Remove()
         {
@@ -443,13 +443,17 @@ namespace LanteTra
         }
 
         /// <summary>
-        /// Instantiates the bundle's main asset as this environment's scene; ignored once removed.
-        /// Without SceneParams, sceneSettining keeps its earlier values.
+        /// Instantiates the bundle's main asset as this environment's scene. Once removed, the bundle
+        /// is released instead, as RemoveScene would have. Without SceneParams, sceneSettining keeps
+        /// its earlier values.
         /// </summary>
         public void SetScene(BundleDescriptor bundle)
         {
             if (_removed)
+            {
+                BundleManager.UnloadBundle(bundle);
                 return;
+            }
 
             GameObject mainAsset = bundle.mainAsset as GameObject;
             if (mainAsset == null)

@@ -50,5 +50,29 @@ namespace Game.Tests
 				"b.deactivation", "b.remove", "a.activation",
 				"a.deactivation", "a.remove", "c.activation" }, log);
 		}
+
+		/// <summary>
+		/// A scene that arrives after its environment was removed (a race left while its map loads) is
+		/// released, so the next load of that name gets its own scene.
+		/// </summary>
+		[Fact]
+		public void SceneArrivingAfterTheEnvironmentIsRemovedIsReleased()
+		{
+			GameRun.ClearScreens();
+			LanteTra.BundleManager.Init();
+			var log = new List<string>();
+			var race = new Recorded("race", log);
+			Environment.PushEnvironment(new Recorded("garage", log));
+			Environment.PushEnvironment(race);
+			Environment.UpdateCicle();
+
+			// The map asked for in the same frame as the race leaves, as a race's loading chain can.
+			Environment.ExecuteAfterUpdate(() => LanteTra.BundleManager.LoadBundle("maps/map_dragstrip", "currentMap", race.SetScene), "map load");
+			Environment.PopEnvironment();
+			Environment.UpdateCicle();
+			Environment.UpdateCicle();
+			Assert.True(race.removed);
+			Assert.False(LanteTra.BundleManager.BundleExists("currentMap"));
+		}
 	}
 }
