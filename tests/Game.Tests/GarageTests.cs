@@ -112,18 +112,16 @@ namespace Game.Tests
 			PlayerState.AddSilver(upgrade.price + 100, CurrencyStream.unknown_In);
 			GameRun.FramesUntil(() => false, 10);
 			Assert.Null(GameRun.Find("UpgradeButton"));
-			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
-				if (need.resource != ResourceID.none)
-					Resource.GetResource(need.resource).AddCount(need.count);
+			foreach (var need in PartsOf(upgrade))
+				Resource.GetResource(need.resource).AddCount(need.count);
 			GameRun.FramesUntil(() => false, 10);
 
 			GameRun.Tap(GameRun.Find("UpgradeButton"));
 			GameRun.FramesUntil(() => false, 10);
 			Assert.True(Car.selected.GetUpgradeState(upgrade.id));
 			Assert.Equal(100, PlayerState.silver);
-			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
-				if (need.resource != ResourceID.none)
-					Assert.Equal(0, Resource.GetResource(need.resource).count);
+			foreach (var need in PartsOf(upgrade))
+				Assert.Equal(0, Resource.GetResource(need.resource).count);
 		}
 
 		/// <summary>Without the silver the install opens NeedMoreSilver and leaves the car and the counts.</summary>
@@ -131,9 +129,8 @@ namespace Game.Tests
 		public void TuningRefusesAnUpgradeThePlayerCannotAfford()
 		{
 			UpgradeDesc upgrade = OpenFirstUpgrade();
-			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
-				if (need.resource != ResourceID.none)
-					Resource.GetResource(need.resource).AddCount(need.count);
+			foreach (var need in PartsOf(upgrade))
+				Resource.GetResource(need.resource).AddCount(need.count);
 			GameRun.FramesUntil(() => false, 10);
 			int silver = PlayerState.silver;
 			Assert.True(silver < upgrade.price);
@@ -214,6 +211,14 @@ namespace Game.Tests
 			Assert.True(Quest.GetComplited(QuestID.training_FirstCrafting));
 			Assert.True(GameProgress.GetFlag(ProgressFlag.craftingAvailable));
 			Assert.Equal(bolts + 1, Resource.GetResource(ResourceID.bolt).count);
+		}
+
+		/// <summary>The parts an upgrade needs: those of its resource_0..3 that name a resource.</summary>
+		static System.Collections.Generic.IEnumerable<ResourceNeed> PartsOf(UpgradeDesc upgrade)
+		{
+			foreach (var need in new[] { upgrade.resource_0, upgrade.resource_1, upgrade.resource_2, upgrade.resource_3 })
+				if (need.resource != ResourceID.none)
+					yield return need;
 		}
 
 		/// <summary>The garage's tuning menu, its first upgrade selected by a tap on its icon.</summary>
