@@ -91,6 +91,9 @@ namespace Game.Tests
 				gui.Update();
 				Assert.Equal(new Vector2(250f, 125f), panel.v2Position);
 				Assert.Equal(new Vector2(250f + 500f - 10f - 50f, 125f + 250f - 10f - 20f), child.v2Position);
+				// A style's scale is one number for both axes, or "x,y".
+				Assert.Equal(new Vector2(0.8f, 0.6f), child.Style("scale:0.8,0.6;").scale);
+				Assert.Equal(new Vector2(0.5f, 0.5f), child.Style("scale:0.5;").scale);
 				gui.Remove();
 			}
 			finally

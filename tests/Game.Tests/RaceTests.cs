@@ -332,8 +332,9 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The boosters job through its windows: the ladder window's car slot opens the booster
-		/// picker, a booster chosen there is confirmed by a tap at the middle of the OK button, the
-		/// slot shows its icon, and the race the window starts uses it (one of the three is spent).
+		/// picker, where a booster is chosen and then its neighbour, each by a tap at its tile's middle;
+		/// a tap at the middle of the OK button confirms, the slot shows its icon, and the race the
+		/// window starts uses the last chosen (one of its three is spent, the other booster none).
 		/// </summary>
 		[Fact]
 		public void BoosterChosenInTheBeginWindowIsSpentByTheRace()
@@ -341,14 +342,18 @@ namespace Game.Tests
 			InGarage();
 			GameProgress.SetFlag(ProgressFlag.boostersUseAvailable);
 			DB.Boosters.Booster.AddBooster(DB.Boosters.BoosterId.car_sport_fuel_T1, 3);
-			var booster = DB.Boosters.Booster.GetBooster(DB.Boosters.BoosterId.car_sport_fuel_T1);
+			DB.Boosters.Booster.AddBooster(DB.Boosters.BoosterId.car_nitro_capacity_T1, 3);
+			var booster = DB.Boosters.Booster.GetBooster(DB.Boosters.BoosterId.car_nitro_capacity_T1);
 			Environment.PushEnvironment(new DB.Environments.MapViewNew());
 			GameRun.FramesUntil(() => false, 120);
 			GameRun.Tap(GameRun.Find("LadderActivityIcon").transform.GetChild(0).gameObject);
 			GameRun.FramesUntil(() => false, 60);
 			GameRun.Tap(GameRun.Find("BoosterSlot"));
 			GameRun.FramesUntil(() => false, 30);
+			// The sport fuel (tile 1), then its neighbour, each tapped at its middle.
 			GameRun.Tap(DB.GUI.CityMap.BoosterSelectWindow.current.boostersIcons[1].gameObject);
+			GameRun.FramesUntil(() => false, 30);
+			GameRun.Tap(DB.GUI.CityMap.BoosterSelectWindow.current.boostersIcons[2].gameObject);
 			GameRun.Tap(GameRun.Find("OkButton"));
 			GameRun.FramesUntil(() => false, 30);
 			// The slot shows the chosen booster's icon (its third child), sized in screen heights.
@@ -357,6 +362,7 @@ namespace Game.Tests
 			// The race takes it as it begins, after its loading.
 			GameRun.FramesUntil(() => booster.count < 3, 300);
 			Assert.Equal(2, booster.count);
+			Assert.Equal(3, DB.Boosters.Booster.GetBooster(DB.Boosters.BoosterId.car_sport_fuel_T1).count);
 		}
 
 		static Player.Host host;

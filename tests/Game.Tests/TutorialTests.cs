@@ -73,7 +73,8 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The first-car training ends when a car joins the garage, and adds the ladder's training and
-		/// the script that unlocks the map's activities one by one.
+		/// the script that unlocks the map's activities one by one. The car is chosen on its screen:
+		/// after the intro dialog a tap on the dot of the car shown (car 0) brings the choose button.
 		/// </summary>
 		[Fact]
 		public void FirstCarEndsOnTheFirstOwnedCarAndAddsTheLadderTraining()
@@ -83,7 +84,23 @@ namespace Game.Tests
 			Quest.AddQuest(QuestID.training_FirstCar);
 			Assert.Null(Quest.GetExisting<Ladder>());
 
-			DB.Cars.Car.AddToOwning(new DB.Cars.Car(DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.cobalt", null, -1), null));
+			Environment.PushEnvironment(new DB.Environments.FirstCarSelect(false));
+			for (int i = 0; i < 10 && OnScreen("TexturedRect page0") == null; i++)
+			{
+				GameRun.FramesUntil(() => OnScreen("ActionButton") != null || OnScreen("TexturedRect page0") != null, 300);
+				if (OnScreen("ActionButton") != null)
+					GameRun.Tap(OnScreen("ActionButton"));
+			}
+			Assert.Null(OnScreen("ChooseCarButton"));
+			GameRun.Tap(OnScreen("TexturedRect page0"));
+			GameRun.Tap(OnScreen("ChooseCarButton"));
+			for (int i = 0; i < 10 && DB.Cars.Car.playerCars.Count == 0; i++)
+			{
+				GameRun.FramesUntil(() => OnScreen("ActionButton") != null, 300);
+				GameRun.Tap(OnScreen("ActionButton"));
+				GameRun.FramesUntil(() => DB.Cars.Car.playerCars.Count > 0, 60);
+			}
+			Assert.Equal(DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.cobalt", null, -1).model, DB.Cars.Car.playerCars[0].prefab.model);
 			Assert.Null(Quest.GetExisting<FirstCar>());
 			Assert.True(Quest.GetComplited(QuestID.training_FirstCar));
 			Assert.NotNull(Quest.GetExisting<Ladder>());

@@ -908,9 +908,12 @@ namespace LanteTra.UI
                 }
                 case "scale":
                 {
-                    float s;
-                    if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out s))
-                        scale = new Vector2(s, s);
+                    // One number for both axes, or "x,y".
+                    var parts = value.Split(',');
+                    float x, y = 0;
+                    if (float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                        && (parts.Length == 1 || float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)))
+                        scale = new Vector2(x, parts.Length == 1 ? x : y);
                     break;
                 }
                 case "pixel-correction":

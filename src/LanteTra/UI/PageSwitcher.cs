@@ -77,8 +77,6 @@ namespace LanteTra.UI
 
         void SelectPage(int page)
         {
-            if (page == currentPage)
-                return;
             SwitchPage(page);
             if (onSwitch != null)
                 onSwitch(currentPage);
