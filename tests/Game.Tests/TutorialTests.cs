@@ -26,6 +26,18 @@ namespace Game.Tests
 			return null;
 		}
 
+		/// <summary>Reads the dialogs shown until done: a tap on each ActionButton as it comes.</summary>
+		static void TapActionButtonsUntil(System.Func<bool> done)
+		{
+			for (int i = 0; i < 10 && !done(); i++)
+			{
+				GameRun.FramesUntil(() => done() || OnScreen("ActionButton") != null, 300);
+				if (!done() && OnScreen("ActionButton") != null)
+					GameRun.Tap(OnScreen("ActionButton"));
+				GameRun.FramesUntil(done, 60);
+			}
+		}
+
 		static Rect On(string name)
 		{
 			return Player.Host.ScreenRect(GameRun.Find(name)).Value;
@@ -85,21 +97,11 @@ namespace Game.Tests
 			Assert.Null(Quest.GetExisting<Ladder>());
 
 			Environment.PushEnvironment(new DB.Environments.FirstCarSelect(false));
-			for (int i = 0; i < 10 && OnScreen("TexturedRect page0") == null; i++)
-			{
-				GameRun.FramesUntil(() => OnScreen("ActionButton") != null || OnScreen("TexturedRect page0") != null, 300);
-				if (OnScreen("ActionButton") != null)
-					GameRun.Tap(OnScreen("ActionButton"));
-			}
+			TapActionButtonsUntil(() => OnScreen("TexturedRect page0") != null);
 			Assert.Null(OnScreen("ChooseCarButton"));
 			GameRun.Tap(OnScreen("TexturedRect page0"));
 			GameRun.Tap(OnScreen("ChooseCarButton"));
-			for (int i = 0; i < 10 && DB.Cars.Car.playerCars.Count == 0; i++)
-			{
-				GameRun.FramesUntil(() => OnScreen("ActionButton") != null, 300);
-				GameRun.Tap(OnScreen("ActionButton"));
-				GameRun.FramesUntil(() => DB.Cars.Car.playerCars.Count > 0, 60);
-			}
+			TapActionButtonsUntil(() => DB.Cars.Car.playerCars.Count > 0);
 			Assert.Equal(DB.Cars.CarDefenition.ParceInstanceDefinitionFromResource("carsInstance/dealer/a.cobalt", null, -1).model, DB.Cars.Car.playerCars[0].prefab.model);
 			Assert.Null(Quest.GetExisting<FirstCar>());
 			Assert.True(Quest.GetComplited(QuestID.training_FirstCar));
