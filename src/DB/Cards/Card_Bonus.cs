@@ -42,6 +42,7 @@ namespace DB.Cards
                 // icon becomes 0.1sh.
                 resourceIcon.width = new Unit((float)iconTexture.width / 760f, SUnit.screenHeight);
                 resourceIcon.height = new Unit((float)iconTexture.height / 760f, SUnit.screenHeight);
+                resourceIcon.Show();
 
                 new Label(new Unit(0.035f,SUnit.screenHeight), TextAlign.center, TextVAlign.top)
                     .SetText(Localization.GetString("painting.card.title." + paintLevel))
@@ -87,6 +88,7 @@ namespace DB.Cards
                 resourceIcon.SetTexture(iconTexture);
                 resourceIcon.width = new Unit((float)iconTexture.width / 760f, SUnit.screenHeight);
                 resourceIcon.height = new Unit((float)iconTexture.height / 760f, SUnit.screenHeight);
+                resourceIcon.Show();
 
                 new Label(new Unit(0.035f, SUnit.screenHeight), TextAlign.center, TextVAlign.top)
                     .SetText(Localization.GetString("styling.card.title.0"))
