@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using LanteTra.Common;
 using UnityEngine;
 using System.Text;
+using System.Globalization;
 
 namespace DB.Cars.Aero
 {
@@ -181,6 +182,9 @@ namespace DB.Cars.Aero
 		/// </summary>
 		public void Release()
 		{
+			if (!inited)
+				return;
+			inited = false;
 			ReleaseMesh(prefab.modelName);
 		}
 
@@ -214,13 +218,13 @@ namespace DB.Cars.Aero
 			stream.Append(",\"side\":").Append((int)side);
 			stream.Append(",\"id\":").Append(id);
 			Vector2 pos = position;
-			stream.Append(",\"posX\":").Append(pos.x);
-			stream.Append(",\"posY\":").Append(pos.y);
+			stream.Append(",\"posX\":").Append(pos.x.ToString(CultureInfo.InvariantCulture));
+			stream.Append(",\"posY\":").Append(pos.y.ToString(CultureInfo.InvariantCulture));
 			Vector2 size = this.size;
-			stream.Append(",\"sizeX\":").Append(size.x);
-			stream.Append(",\"sizeY\":").Append(size.y);
-			stream.Append(",\"morph\":").Append(morphing);
-			stream.Append(",\"rot\":").Append(rotation);
+			stream.Append(",\"sizeX\":").Append(size.x.ToString(CultureInfo.InvariantCulture));
+			stream.Append(",\"sizeY\":").Append(size.y.ToString(CultureInfo.InvariantCulture));
+			stream.Append(",\"morph\":").Append(morphing.ToString(CultureInfo.InvariantCulture));
+			stream.Append(",\"rot\":").Append(rotation.ToString(CultureInfo.InvariantCulture));
 			stream.Append(",\"fm\":").Append((int)flipMode);
 			stream.Append(",\"sm\":").Append((int)symmetry);
 			stream.Append(",\"c1\":").Append(ColorToInt(mainColor));
