@@ -496,6 +496,7 @@ namespace DB.Cars.Aero {
 			Manager.onCollection_ItemCountChange += CollectionItemsChanged;
 
 			var itemsCount = Storage.GetItems(CollectionItemID.vinyls).count;
+			openedPartitionIndex = openingSequence.Length;
 			// This finds the first step whose threshold is still above the current vinyl count.
 			// With 12 vinyls the loop stops at index 2, erase, because primitives (5) and geometry
 			// (10) are already reached. The scan relies on thresholds rising along
@@ -552,11 +553,12 @@ namespace DB.Cars.Aero {
 			// Progress is measured only within the current step, from the previous threshold to
 			// the next one. With index 2 (erase, threshold 15, previous 10), 12 vinyls and delta
 			// 2, max is 5 and the result is 0.4 to 0.8.
-			int prevCollectionCount = openedPartitionIndex == 0 ? 0 : openingSequence[openedPartitionIndex-1].collectionCount;
+			int stepIndex = openedPartitionIndex < openingSequence.Length ? openedPartitionIndex : openingSequence.Length - 1;
+			int prevCollectionCount = stepIndex == 0 ? 0 : openingSequence[stepIndex-1].collectionCount;
 			int countCur = delta + itemsCount;
 			// max is a float so that the division below gives a fraction instead of truncating to
 			// zero. Two equal consecutive thresholds would make max zero.
-			float max = openingSequence[openedPartitionIndex].collectionCount - prevCollectionCount;
+			float max = openingSequence[stepIndex].collectionCount - prevCollectionCount;
 
 			// Both ends of the range can exceed 1 when the delta crosses the next threshold. The
 			// returned range is not clamped.
