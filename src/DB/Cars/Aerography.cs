@@ -212,11 +212,12 @@ namespace DB.Cars
 
         /// <summary>
         /// Load must run before this because openingSequence is created there. If the collection
-        /// count already reaches every threshold, the index stays 0.
+        /// count already reaches every threshold, the index is set past the last partition.
         /// </summary>
         public static void Init() {
             Events.Manager.onCollection_ItemCountChange += CollectionItemsChanged;
             var collectionCount = Progress.Collections.Storage.GetItems(Progress.Collections.CollectionItemID.styling).count;
+            openedPartitionIndex = openingSequence.Length;
             for(int i=0;i<openingSequence.Length; i++) {
                 // The first threshold above the current count is the next partition to open. For
                 // example, with a count of 45 the index becomes 3 (needs 80).
@@ -264,14 +265,15 @@ namespace DB.Cars
 
         /// <summary>
         /// Progress fractions inside the current partition, before and after adding delta. For
-        /// example, with prev 40, next 80, total 50 and delta 10, the result is 0.25 to 0.5. The
-        /// index must be less than the sequence length.
+        /// example, with prev 40, next 80, total 50 and delta 10, the result is 0.25 to 0.5. Once
+        /// every partition is open, the last one is measured.
         /// </summary>
         public static Range GetProgressDelta(int delta) {
             var total = Progress.Collections.Storage.GetItems(Progress.Collections.CollectionItemID.styling).count;
-            var prev = openedPartitionIndex == 0 ? 0 : openingSequence[openedPartitionIndex-1].collectionCount;
+            var index = Mathf.Min(openedPartitionIndex, openingSequence.Length - 1);
+            var prev = index == 0 ? 0 : openingSequence[index-1].collectionCount;
             var target = delta + total;
-            var length = openingSequence[openedPartitionIndex].collectionCount - prev;
+            var length = openingSequence[index].collectionCount - prev;
 
             return new Range((total - prev) / (float)length, (target - prev) / (float)length);
         }
@@ -281,7 +283,7 @@ namespace DB.Cars
         /// </summary>
         public static Range GetCollectionCount(int delta) {
             var total = Progress.Collections.Storage.GetItems(Progress.Collections.CollectionItemID.styling).count;
-            return new Range(delta + total, openingSequence[openedPartitionIndex].collectionCount);
+            return new Range(delta + total, openingSequence[Mathf.Min(openedPartitionIndex, openingSequence.Length - 1)].collectionCount);
         }
 
         /// <summary>
