@@ -51,8 +51,8 @@ namespace DB.Cars
             stream.Append(",\"smooth\":").Append(smooth?1:0);
 
             stream.Append(",\"f\":").Append(frame);
-            stream.Append(",\"hI\":").Append(hermitIn);
-            stream.Append(",\"hO\":").Append(hermitOut);
+            stream.Append(",\"hI\":").Append(hermitIn.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            stream.Append(",\"hO\":").Append(hermitOut.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
             if(!String.IsNullOrEmpty(eventLabel))
                 stream.Append(",\"n\":\"").Append(eventLabel).Append("\"");
@@ -190,6 +190,7 @@ namespace DB.Cars
         CarAnimationFrame nextFrame;
 
         Vector3 pastPosition;
+        Vector3 pastForward = Vector3.forward;
 
         public void Sample(float dT = 1)
         {
@@ -215,6 +216,10 @@ namespace DB.Cars
             var car_rotation = carPhisic.rotation;
             var euler_car_rotation = car_rotation.eulerAngles;
 
+            if (sampledFrame.forward == Vector3.zero)
+                sampledFrame.forward = pastForward;
+            else
+                pastForward = sampledFrame.forward;
             var looknrotation = Quaternion.LookRotation(sampledFrame.forward, Vector3.up);
 
 
