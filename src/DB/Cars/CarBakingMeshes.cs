@@ -163,6 +163,8 @@ public class CarBackeMeshElement
 
         meshrenderer.sharedMaterial   = material;
 
+        objectProcess?.Invoke(bodyObj);
+
         foreach (var renderer in renderers)
         {
             // The source objects are destroyed, so Bake must run only once per group.
