@@ -288,7 +288,7 @@ namespace DB.Cars
                 {
                     if (i != 0)
                         stream.Append(',');
-                    stream.Append(historyDragTime[i]);
+                    stream.Append(historyDragTime[i].ToString(System.Globalization.CultureInfo.InvariantCulture));
                 }
                 stream.Append(']');
 

@@ -7,6 +7,7 @@ namespace DB.Cars
     using LanteTra;
     using LanteTra.Common;
     using System.Text;
+    using System.Globalization;
     using DB.Cars.Effects;
 
     public struct BlowoffParams
@@ -375,19 +376,18 @@ namespace DB.Cars
         public float final;
         
         /// <summary>
-        /// Numbers are added with the current culture, so on a culture with a comma decimal mark
-        /// the output is not valid JSON.
+        /// Numbers are written with the invariant culture, so the decimal mark is always a dot.
         /// </summary>
         public void ToJSON(StringBuilder stream)
         {
             stream.Append('{');
-            stream.Append("\"g1\":").Append(gear_1);
-            stream.Append(",\"g2\":").Append(gear_2);
-            stream.Append(",\"g3\":").Append(gear_3);
-            stream.Append(",\"g4\":").Append(gear_4);
-            stream.Append(",\"g5\":").Append(gear_5);
-            stream.Append(",\"g6\":").Append(gear_6);
-            stream.Append(",\"f\":").Append(final);
+            stream.Append("\"g1\":").Append(gear_1.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"g2\":").Append(gear_2.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"g3\":").Append(gear_3.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"g4\":").Append(gear_4.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"g5\":").Append(gear_5.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"g6\":").Append(gear_6.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"f\":").Append(final.ToString(CultureInfo.InvariantCulture));
 
             stream.Append('}');
         }
@@ -493,7 +493,7 @@ namespace DB.Cars
         public void ToJSON(StringBuilder stream)
         {
             stream.Append('{');
-            stream.Append("\"exp\":").Append(expenditure);
+            stream.Append("\"exp\":").Append(expenditure.ToString(CultureInfo.InvariantCulture));
             stream.Append('}');
         }
 
@@ -543,12 +543,12 @@ namespace DB.Cars
         public void ToJSON(StringBuilder stream)
         {
             stream.Append('{');
-            stream.Append("\"lb\":").Append(lengthBack);
-            stream.Append(",\"lf\":").Append(lengthFrwd);
-            stream.Append(",\"sb\":").Append(strokeBack);
-            stream.Append(",\"sf\":").Append(strokeFrwd);
-            stream.Append(",\"fb\":").Append(stiffnesBack);
-            stream.Append(",\"ff\":").Append(stiffnesFrwd);
+            stream.Append("\"lb\":").Append(lengthBack.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"lf\":").Append(lengthFrwd.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"sb\":").Append(strokeBack.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"sf\":").Append(strokeFrwd.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"fb\":").Append(stiffnesBack.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"ff\":").Append(stiffnesFrwd.ToString(CultureInfo.InvariantCulture));
 
             stream.Append('}');
         }
@@ -605,7 +605,7 @@ namespace DB.Cars
         public void ToJSON(StringBuilder stream)
         {
             stream.Append('{');
-            stream.Append("\"press\":").Append(pressure);
+            stream.Append("\"press\":").Append(pressure.ToString(CultureInfo.InvariantCulture));
             stream.Append('}');
         }
 
@@ -669,10 +669,10 @@ namespace DB.Cars
             if (currentArray != null)
             {
                 var count = currentArray.Count;
-                // At most seven entries are read, so slot 7 always stays 0 after parsing.
-                if (count > 7)
+                // At most eight entries are read, one for each slot.
+                if (count > result.currentStyling.Length)
                 {
-                    count = 7;
+                    count = result.currentStyling.Length;
                 }
 
                 for (var cn = 0; cn < count; ++cn)
