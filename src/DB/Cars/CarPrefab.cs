@@ -976,9 +976,8 @@ namespace DB.Cars
                         }
                         else
                         {
-                            // Lerp clamps t to 0..1, so a negative shapePeak gives t = 0 and
-                            // leaves the peak unchanged.
-                            curveShapePeak = Mathf.Lerp(curveShapePeak, 0, element.shapePeak);
+                            // A negative shapePeak pulls the peak toward 0 by its magnitude.
+                            curveShapePeak = Mathf.Lerp(curveShapePeak, 0, -element.shapePeak);
                         }
                         curveShapeLow += element.shapeLow;
                         curveShapeHigh += element.shapeHigh;
