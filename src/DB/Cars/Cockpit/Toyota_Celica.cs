@@ -128,12 +128,12 @@ namespace DB.Cars.Cockpit
             // Maps the ratio 0..1 onto a 200 degree sweep, from -100 to +100; a ratio of 0.5 gives
             // 0.
             angle = -100 + (200 * rpmRatio);
-            // The axis is rotated by the cockpit's world rotation each frame before use in a local
-            // rotation, so the needles tilt when the cockpit turns.
-            ratioArrow.localRotation = Quaternion.AngleAxis(angle, cocpitTransform.rotation * rotationAxis) * baseRotation;
+            // The axis stays in cockpit space for the local rotation, so the needles keep to their
+            // gauge plane when the cockpit turns.
+            ratioArrow.localRotation = Quaternion.AngleAxis(angle, rotationAxis) * baseRotation;
 
             angle = -100 + (200 * speedRatio);
-            speedArrow.localRotation = Quaternion.AngleAxis(angle, cocpitTransform.rotation * rotationAxis) * baseRotation;
+            speedArrow.localRotation = Quaternion.AngleAxis(angle, rotationAxis) * baseRotation;
         }
 
     }
