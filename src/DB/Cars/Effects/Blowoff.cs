@@ -119,8 +119,8 @@ namespace DB.Cars.Effects
 			float progress = (r - finalSample.pressureRange.min) / (finalSample.pressureRange.max - finalSample.pressureRange.min);
 			source.clip = finalSample.clip;
 			source.volume = valumeMul * Mathf.Lerp(finalSample.valume.min, finalSample.valume.max, progress);
-			// Pitch is scaled by the volume multiplier as well as volume.
-			source.pitch = valumeMul * Mathf.Lerp(finalSample.pitch.min, finalSample.pitch.max, progress);
+			// Only volume is scaled by the volume multiplier; pitch is not.
+			source.pitch = Mathf.Lerp(finalSample.pitch.min, finalSample.pitch.max, progress);
 			source.Play();
 		}
 
