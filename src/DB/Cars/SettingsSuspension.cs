@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using LanteTra.Common;
 
@@ -19,19 +20,19 @@ namespace DB.Cars
         public float stiffnesFrwd;
 
         /// <summary>
-        /// Writes the floats with the current culture; a culture with a decimal comma would produce
-        /// JSON that does not parse.
+        /// Writes the floats with the invariant culture, so the decimal separator is always a dot
+        /// and the JSON parses regardless of the system culture.
         /// </summary>
         public void ToJSON(StringBuilder stream)
         {
             stream.Append('{');
                
-            stream.Append("\"lb\":").Append(lengthBack);
-            stream.Append(",\"lf\":").Append(lengthFrwd);
-            stream.Append(",\"sb\":").Append(strokeBack);
-            stream.Append(",\"sf\":").Append(strokeFrwd);
-            stream.Append(",\"fb\":").Append(stiffnesBack);
-            stream.Append(",\"ff\":").Append(stiffnesFrwd);
+            stream.Append("\"lb\":").Append(lengthBack.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"lf\":").Append(lengthFrwd.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"sb\":").Append(strokeBack.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"sf\":").Append(strokeFrwd.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"fb\":").Append(stiffnesBack.ToString(CultureInfo.InvariantCulture));
+            stream.Append(",\"ff\":").Append(stiffnesFrwd.ToString(CultureInfo.InvariantCulture));
 
             stream.Append('}');
         }
