@@ -69,6 +69,8 @@ namespace DB.Cars
             this.width = wheelParam.width;
 
             UpdateWheelData();
+            if (blurMaterial != null)
+                blurMaterial.SetVector("db_wheelData", wheelData);
             if (tireMaterial != null)
                 UpdateTyreData();
         }
@@ -140,6 +142,7 @@ namespace DB.Cars
             var old = disk.ReleaseBody();
 
             disk.onReady = () => {
+                if (removed) return;
                 ProcessLoadedDisk();
                 onModelReady?.Invoke(this);
             };
@@ -244,6 +247,7 @@ namespace DB.Cars
         void LoadTireModel() {
             BundleManager.LoadBundle("tire/1_tire", "1_tire", (bundle) =>
             {
+                if (removed) return;
                 tire = UnityEngine.Object.Instantiate(bundle.mainAsset) as GameObject;
                 tire.layer = 14;
                 Renderer rend = tire.GetComponent<Renderer>();
