@@ -117,8 +117,9 @@ namespace DB.Cars
             // Subscribes on each call, so calling Init twice raises the unlock reward twice.
             Events.Manager.onCollection_ItemCountChange += CollectionItemsChanged;
             int itemCount = Progress.Collections.Storage.GetItems( CollectionItemID.wheels ).count;
-            // Finds the first tier not yet reached; if all are reached, openedPartitionIndex keeps
-            // its prior value.
+            // Finds the first tier not yet reached; if all are reached, openedPartitionIndex is
+            // set past the end.
+            openedPartitionIndex = openingSequence.Length;
             for ( int i = 0; i < openingSequence.Length; i++ )
             {
                 if ( openingSequence[ i ].collectionCount <= itemCount )
@@ -165,9 +166,8 @@ namespace DB.Cars
         public static Range GetCollectionCount( int delta )
         {
             int itemCount = Progress.Collections.Storage.GetItems( CollectionItemID.wheels ).count;
-            // Indexes openingSequence without the bounds check used in GetProgressDelta, so this
-            // throws once every tier is reached.
-            return new Range( delta + itemCount, openingSequence[ openedPartitionIndex ].collectionCount );
+            // Once every tier is reached, the last tier's count is used as the target.
+            return new Range( delta + itemCount, openingSequence[ System.Math.Min( openedPartitionIndex, openingSequence.Length - 1 ) ].collectionCount );
         }
         
         public static void Load( Dictionary<string, object> data )
