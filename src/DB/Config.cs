@@ -1,6 +1,7 @@
 using LanteTra.Common;
 using LanteTra.UI;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -75,11 +76,11 @@ namespace DB
             public void Save(StringBuilder stream)
             {
                 stream.Append('{');
-                // Append(float) formats with the current culture, so a comma decimal separator
-                // would produce invalid JSON.
-                stream.Append("\"music\":").Append(music);
-                stream.Append(",\"cars\":").Append(cars);
-                stream.Append(",\"env\":").Append(environment);
+                // Volumes are formatted with the invariant culture so the decimal separator is
+                // always a dot in the JSON.
+                stream.Append("\"music\":").Append(music.ToString(CultureInfo.InvariantCulture));
+                stream.Append(",\"cars\":").Append(cars.ToString(CultureInfo.InvariantCulture));
+                stream.Append(",\"env\":").Append(environment.ToString(CultureInfo.InvariantCulture));
                 stream.Append('}');
             }
         }

@@ -80,7 +80,7 @@ namespace DB.Progress.MetaData
         public void Save(System.Text.StringBuilder stream)
         {
             stream.Append('{');
-            stream.Append("\"value\":").Append(value);
+            stream.Append("\"value\":").Append(value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             stream.Append(",\"tier\":").Append((int)tier);
             stream.Append('}');
         }
