@@ -180,9 +180,10 @@ namespace DB.Environments
         {
             Debug.Log("Online Environment Removed");
             base.Remove();
-            // flatMirror is created only when the scene bundle loads; this call assumes the bundle
-            // finished loading before removal.
-            flatMirror.Remove();
+            // flatMirror is created only when the scene bundle loads, so it is null if the lobby is
+            // removed before the bundle finished loading.
+            if (flatMirror != null)
+                flatMirror.Remove();
             // Events are unbound here so static NetworkPlayer events do not keep calling into a
             // removed lobby.
             UnbindEvents();
