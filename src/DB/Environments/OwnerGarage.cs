@@ -33,6 +33,8 @@ namespace DB.Environments
 
         CloudSaveMetaData cloudMetadata;
 
+        bool revisionSelectorOpen;
+
         bool testinited;
 
         public OwnerGarage()
@@ -182,9 +184,10 @@ namespace DB.Environments
 
         void ShowRevisionSelector()
         {
-            // The state is reset before the selector opens, so a second activation cannot open
+            // Only one selector is open at a time, so a second activation cannot open
             // another selector for the same conflict.
-            _cloudState = CloudSincrinizationState.upToDate;
+            if (revisionSelectorOpen) return;
+            revisionSelectorOpen = true;
             new GameRevisionSelector(cloudMetadata, CloudConflictResolved);
         }
 
@@ -192,6 +195,7 @@ namespace DB.Environments
         {
             _cloudState = CloudSincrinizationState.upToDate;
             cloudMetadata = null;
+            revisionSelectorOpen = false;
         }
 
       
