@@ -156,10 +156,13 @@ namespace DB.Environments.PhotoStudio
             addButton.onTap += AddCarTap;
         }
 
+        StudioCarBinding editedCar;
+
         void CarTap(StudioCarBinding newCar)
         {
-            if(activeTool is EditCarTool == false)
+            if(activeTool is EditCarTool == false || editedCar != newCar)
             {
+                editedCar = newCar;
                 SetActiveTool(new EditCarTool(ownerMenu.toolkit.studio, newCar));
             }
         }
