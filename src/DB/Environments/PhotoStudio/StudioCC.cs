@@ -45,7 +45,7 @@ namespace DB.Environments.PhotoStudio
 			Transform target = Garage.current.cameraController.camera.unityCamera.transform;
 			Vector3 currentRotation = target.rotation.eulerAngles;
 			areaOffset = target.position;
-            pitch = currentRotation.x;
+            pitch = Mathf.DeltaAngle(0, currentRotation.x);
             yaw = currentRotation.y;
         }
 
@@ -70,8 +70,8 @@ namespace DB.Environments.PhotoStudio
         public void Translate(Vector2 translation)
         {
             // The camera axes are taken into area space so pans follow the view direction.
-            Vector3 rightDirection = areaTransform.TransformDirection(_camera.right);
-            Vector3 upDirection = areaTransform.TransformDirection(_camera.up);
+            Vector3 rightDirection = areaTransform.InverseTransformDirection(_camera.right);
+            Vector3 upDirection = areaTransform.InverseTransformDirection(_camera.up);
             // converts move direction from local space to world space
             areaOffset += rightDirection * translation.x + upDirection * translation.y;
             CheckPosition();
@@ -79,7 +79,7 @@ namespace DB.Environments.PhotoStudio
 
         internal void Dolly(float distance)
         {
-            Vector3 forwardDirection = areaTransform.TransformDirection(_camera.forward);
+            Vector3 forwardDirection = areaTransform.InverseTransformDirection(_camera.forward);
             areaOffset += forwardDirection * distance;
             CheckPosition();
         }
