@@ -51,7 +51,9 @@ namespace DB.GUI.Autosalon
 			}else{
 				// Tapping before the store has finished loading products leaves currentProduct
 				// unset.
-				currentProduct.BuyRequest(onBuyComplited);
+				if(currentProduct!=null){
+					currentProduct.BuyRequest(onBuyComplited);
+				}
 			}
 			
 		}
@@ -73,6 +75,7 @@ namespace DB.GUI.Autosalon
 			            SetLabelText(string.Format("{0} {1}", metadata.localizedPrice,
 			                metadata.isoCurrencyCode));
 			        } else {
+			            currentProductSale = null;
 			            currentProduct = IAP.StoreManager.GetProductByName(carPrice.storeProduct);
 			            var metadata = currentProduct.definition.metadata;
 			            SetLabelText(string.Format("{0} {1}", metadata.localizedPrice,

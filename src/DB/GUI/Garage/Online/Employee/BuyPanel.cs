@@ -212,7 +212,8 @@ namespace DB.GUI.Garage.Online.Employee
         /// </summary>
         private void BuyTapAction()
         {
-            currentProduct.BuyRequest(onBuyComplited);
+            if (currentProduct != null)
+                currentProduct.BuyRequest(onBuyComplited);
         }
         
         public BuyButtonStore SetProduct(string productName)
