@@ -70,8 +70,11 @@ namespace DB.GUI.Autosalon
 		{
 			base.Remove ();
 			
-			// Unlike the constructor, this does not check for a null camera.
-			environment.GetCamera().ContinueRendering();
+			// Like the constructor, this tolerates a missing camera.
+			MainGameCamera camera = environment.GetCamera();
+			if(camera!=null){
+				camera.ContinueRendering();
+			}
 		}
 
 	}
