@@ -56,10 +56,12 @@ namespace DB.GUI
 				switch ( textureType )
 				{
 						case TextureSprite.roundBig_Green:
+						if ( label != null )
 						label.color = new Color( 0.3f, 0.3f, 0.3f );
 						break;
 
 						default:
+						if ( label != null )
 						label.color = new Color( 0.5f, 0.5f, 0.5f );
 						break;
 				}
@@ -70,7 +72,8 @@ namespace DB.GUI
 			}
 			else
 			{
-				label.color = new Color( 1f, 1f, 1f );
+				if ( label != null )
+					label.color = new Color( 1f, 1f, 1f );
 				Render_Correction( RMode_Correction.disabled );
 			}
 			return this;
@@ -428,7 +431,7 @@ namespace DB.GUI
 
 		public FlatButton(String title, Action tapAction) : base( new Unit(0.0118f, SUnit.screenHeight) )
 		{
-			if ( atlas == null )
+			if ( atlas == null || atlas.unloaded )
 				atlas = Atlas.Get( "shared" );
 
 			// SetSprite returns the panel itself, so the height is set on this button.
