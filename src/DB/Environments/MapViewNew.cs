@@ -101,6 +101,8 @@ namespace DB.Environments
                 // unloads it when it is removed.
                 BundleManager.LoadBundle("textures/gui/bmp_boss_region_" + region, "boss_r_" + region, null, false);
                 mapViewCamera.SetAncher(Math.Min(region, 3));
+                // The icons below are placed under the camera's pose, so it takes the anchor first.
+                mapViewCamera.Update();
                 _map.SetRegionVisibility(1 << region);
                 mapGUI.ShowRegion(region);
             }

@@ -77,6 +77,7 @@ namespace DB.GUI.Cameras
 
             _scrollOffset = 0;
             _interpolation = 0;
+            inited = false;
         }
 
         /// <summary>
