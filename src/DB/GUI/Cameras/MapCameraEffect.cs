@@ -211,6 +211,7 @@ namespace DB.GUI.Cameras
             Graphics.Blit(null, tmp, bloomBlurPass, 0);
             bloomBlurPass.SetTexture("_blendText", tmp);
             Graphics.Blit(null, blumTexture, bloomBlurPass, 1);
+            bloomBlurPass.SetTexture("_blendText", blumTexture);
             }
             // The temporary must be released every frame, or one would leak on each call.
             RenderTexture.ReleaseTemporary(tmp);
