@@ -35,7 +35,8 @@ namespace DB.GUI.Chests
         public static void ReleasePrefab()
         {
             // Releases the loaded asset; instances created before this keep their own copies.
-            Resources.UnloadAsset(prefab);
+            prefab = null;
+            Resources.UnloadUnusedAssets();
         }
     }
 }
