@@ -79,7 +79,12 @@ namespace DB.GUI.Chests
 
 				CreateCardGUI ();
 				RewardAction.EnableRewards ();
-			} catch {
+			} catch (Exception e) {
+				Debug.LogException (e);
+				// The rewards still apply below; the flip shows the cards that were made.
+				if (rewards == null)
+					rewards = new List<ProgressReward> ();
+				cardsGUI = Array.FindAll (cardsGUI ?? new BigCard [0], card => card != null);
 			}
 
 			// Rewards are reported and applied as the chest opens, not when the closing tap
@@ -262,7 +267,7 @@ namespace DB.GUI.Chests
 				// flips may still run.
 				float localProgress = Interpolation.HermiteCubicSimple (0, 0, Mathf.Clamp (progress * 1.3f, 0, 1));
 
-				for (int i = 0, lenght = rewards.Count; i < lenght; i++) {
+				for (int i = 0, lenght = cardsGUI.Length; i < lenght; i++) {
 					BigCard card = cardsGUI [i];
 					float left = Mathf.Lerp (0.1973f, 0.05f + i * (0.24f + 0.05f), localProgress);
 					card.left = new ScreenHeight (left);
