@@ -263,7 +263,10 @@ namespace DB.GUI.CityMap
 
 			//0.2.117 - Запуск рендера до удаления любого базового объекта окна.
 			MainGameCamera cam = Environment.current.GetCamera();
-			cam.ContinueRendering();
+			if (cam != null)
+			{
+				cam.ContinueRendering();
+			}
 
 			base.Remove();
 		}
