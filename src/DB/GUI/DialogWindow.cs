@@ -256,7 +256,7 @@ namespace DB.GUI
 				// Copied into a loop-local variable so each button keeps its own target state.
 				Int32 targetState = action.GetInt( "state" );
 				new ActionButton( Localization.GetString( action.GetString( "text" ) ), () => { SetState( targetState ); } ).
-					Style( "width:0.3421sh;right:" + (0.42f * i)+ "sh;" ).AppendTo( actionHolder );
+					Style( "width:0.3421sh;right:" + (0.42f * i).ToString( System.Globalization.CultureInfo.InvariantCulture ) + "sh;" ).AppendTo( actionHolder );
 
 			}
 

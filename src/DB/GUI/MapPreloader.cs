@@ -26,7 +26,7 @@ namespace DB.GUI
 
             // The picture height is 0.25666666 of the screen width, which keeps a fixed aspect
             // ratio across the full screen width.
-            Element treed = new TexturedRect().SetTexture(pictureTexture = Resources.Load("texture/LoaderMap") as Texture).Style("top:0.1sh;center:0px;width:" + Screen.width + "px;height:" + Screen.width * 0.25666666f + "px;").AppendTo(this);
+            Element treed = new TexturedRect().SetTexture(pictureTexture = Resources.Load("texture/LoaderMap") as Texture).Style("top:0.1sh;center:0px;width:" + Screen.width + "px;height:" + (Screen.width * 0.25666666f).ToString(System.Globalization.CultureInfo.InvariantCulture) + "px;").AppendTo(this);
             Element offset = new Rect().Style("width:0.223sh;height:0.1644sh;center:0.02sh;bottom:0.02sh;color:#333;").AppendTo(this);
 
             hexogones = new TexturedRect[6];

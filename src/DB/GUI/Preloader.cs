@@ -67,13 +67,13 @@ namespace DB.GUI
 			case PreloaderType.game:
 				this.pictureHolder  = new TexturedRect()
 					.SetTexture(this.pictureTexture = Resources.Load("texture/LoaderBG") as Texture)
-					.Style("top:0.1sh;center:0px;width:" + Screen.width + "px;height:" + Screen.width * 0.25666666f + "px;")
+					.Style("top:0.1sh;center:0px;width:" + Screen.width + "px;height:" + (Screen.width * 0.25666666f).ToString(System.Globalization.CultureInfo.InvariantCulture) + "px;")
 					.AppendTo(this) as TexturedRect;
 				break;
 			case PreloaderType.race:
 				this.pictureHolder  = new TexturedRect()
 					.SetTexture(this.pictureTexture = Resources.Load("texture/LoaderMap") as Texture)
-					.Style("top:0.1sh;center:0px;width:" + Screen.width + "px;height:" + Screen.width * 0.25666666f + "px;")
+					.Style("top:0.1sh;center:0px;width:" + Screen.width + "px;height:" + (Screen.width * 0.25666666f).ToString(System.Globalization.CultureInfo.InvariantCulture) + "px;")
 					.AppendTo(this) as TexturedRect;
 
 				// The advice index comes from Range(0,15) with an int upper bound, so it is 0..14

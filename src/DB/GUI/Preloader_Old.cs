@@ -38,7 +38,7 @@ namespace DB.GUI
 				.Style("top:0.1sh;" +
 				"center:0px;" +
 				"width:" + Screen.width + "px;" +
-				"height:" + (Screen.width * 0.25666666f) + "px;")
+				"height:" + (Screen.width * 0.25666666f).ToString(System.Globalization.CultureInfo.InvariantCulture) + "px;")
 				.AppendTo( this );
 
 

@@ -28,7 +28,7 @@ namespace DB.GUI {
 			// aspect ratio while spanning the full width.
 			Element picture = new TexturedRect().
 				SetTexture(pictureTexture = Resources.Load("texture/LoaderSalon") as Texture).
-				Style("top:0.1sh;center:0px;width:" + Screen.width + "px;height:" + Screen.width * 0.25666666f + "px;").
+				Style("top:0.1sh;center:0px;width:" + Screen.width + "px;height:" + (Screen.width * 0.25666666f).ToString(System.Globalization.CultureInfo.InvariantCulture) + "px;").
 				AppendTo(this);
 
 			Element background = new Rect().

@@ -78,7 +78,7 @@ namespace DB.GUI.Premium
 
             closeButton = new TexturedRect()
                 .SetSprite(this.sharedAtlas["notification.close"], SpriteSetMode.textureAndSize)
-                .Style("center:" + closiHoldX + "sh;top:" + closeHoldY + "sh;z-index:30;")
+                .Style("center:" + closiHoldX.ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;top:" + closeHoldY.ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;z-index:30;")
                 .OnTap(((element, e) => garageGui.PopToolkit()))
                 .AppendTo(background)
                 as TexturedRect;

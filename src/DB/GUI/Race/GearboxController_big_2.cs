@@ -74,23 +74,23 @@ public class GearboxController_big_2 : Rect
 		// Each ghost sits one step of 0.025 screen heights above the previous one, starting from
 		// the arrow's top of 0.42sh, so the fifth is at 0.295sh.
 		TexturedRect ghost_1 = new TexturedRect(ghostMaterial).SetSprite(s, SpriteSetMode.textureAndSize)
-			.Style("top:" + (0.42f - 1 * step).ToString() + "sh;right:0.0275sh;color:#5f0;").Hide().
+			.Style("top:" + (0.42f - 1 * step).ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;right:0.0275sh;color:#5f0;").Hide().
 			AppendTo(this) as TexturedRect;
 		
 		TexturedRect ghost_2 = new TexturedRect(ghostMaterial).SetSprite(s, SpriteSetMode.textureAndSize)
-			.Style("top:" + (0.42f - 2 * step).ToString() + "sh;right:0.0275sh;color:#5f0;").Hide().
+			.Style("top:" + (0.42f - 2 * step).ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;right:0.0275sh;color:#5f0;").Hide().
 			AppendTo(this) as TexturedRect;
 		
 		TexturedRect ghost_3 = new TexturedRect(ghostMaterial).SetSprite(s, SpriteSetMode.textureAndSize)
-			.Style("top:" + (0.42f - 3 * step).ToString() + "sh;right:0.0275sh;color:#5f0;").Hide().
+			.Style("top:" + (0.42f - 3 * step).ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;right:0.0275sh;color:#5f0;").Hide().
 			AppendTo(this) as TexturedRect;
 		
 		TexturedRect ghost_4 = new TexturedRect(ghostMaterial).SetSprite(s, SpriteSetMode.textureAndSize)
-			.Style("top:" + (0.42f - 4 * step).ToString() + "sh;right:0.0275sh;color:#5f0;").Hide().
+			.Style("top:" + (0.42f - 4 * step).ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;right:0.0275sh;color:#5f0;").Hide().
 			AppendTo(this) as TexturedRect;
 		
 		TexturedRect ghost_5 = new TexturedRect(ghostMaterial).SetSprite(s, SpriteSetMode.textureAndSize)
-			.Style("top:" + (0.42f - 5 * step).ToString() + "sh;right:0.0275sh;color:#5f0;").Hide().
+			.Style("top:" + (0.42f - 5 * step).ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;right:0.0275sh;color:#5f0;").Hide().
 			AppendTo(this) as TexturedRect;
 		
 		
@@ -123,23 +123,23 @@ public class GearboxController_big_2 : Rect
 		
 		// Downshift ghosts stack below the arrow instead, from 0.748sh down to 0.873sh.
 		TexturedRect ghost_1 = new TexturedRect(ghostMaterial).SetSprite(s, SpriteSetMode.textureAndSize)
-			.Style("top:" + (0.748f + 1 * step).ToString() + "sh;right:0.0275sh;color:#f00;").Hide().
+			.Style("top:" + (0.748f + 1 * step).ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;right:0.0275sh;color:#f00;").Hide().
 			AppendTo(this) as TexturedRect;
 		
 		TexturedRect ghost_2 = new TexturedRect(ghostMaterial).SetSprite(s, SpriteSetMode.textureAndSize)
-			.Style("top:" + (0.748f + 2 * step).ToString() + "sh;right:0.0275sh;color:#f00;").Hide().
+			.Style("top:" + (0.748f + 2 * step).ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;right:0.0275sh;color:#f00;").Hide().
 			AppendTo(this) as TexturedRect;
 		
 		TexturedRect ghost_3 = new TexturedRect(ghostMaterial).SetSprite(s, SpriteSetMode.textureAndSize)
-			.Style("top:" + (0.748f + 3 * step).ToString() + "sh;right:0.0275sh;color:#f00;").Hide().
+			.Style("top:" + (0.748f + 3 * step).ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;right:0.0275sh;color:#f00;").Hide().
 			AppendTo(this) as TexturedRect;
 		
 		TexturedRect ghost_4 = new TexturedRect(ghostMaterial).SetSprite(s, SpriteSetMode.textureAndSize)
-			.Style("top:" + (0.748f + 4 * step).ToString() + "sh;right:0.0275sh;color:#f00;").Hide().
+			.Style("top:" + (0.748f + 4 * step).ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;right:0.0275sh;color:#f00;").Hide().
 			AppendTo(this) as TexturedRect;
 		
 		TexturedRect ghost_5 = new TexturedRect(ghostMaterial).SetSprite(s, SpriteSetMode.textureAndSize)
-			.Style("top:" + (0.748f + 5 * step).ToString() + "sh;right:0.0275sh;color:#f00;").Hide().
+			.Style("top:" + (0.748f + 5 * step).ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;right:0.0275sh;color:#f00;").Hide().
 			AppendTo(this) as TexturedRect;
 		
 		

@@ -59,7 +59,7 @@ namespace DB.GUI.CityMap.Special
             float koeff = LanteTra.UI.GUI.aspectRation < 1.4f ? .6421f : .7421f;
             var progress_back = new StretchHorizontal(new ScreenHeight(.0092f))
                .SetSprite(atlasMap["window.phased.progress.back"], 7)
-               .Style($"width:{koeff}sh;bottom:.0289sh;left:.0276sh;color:#fff0;")
+               .Style($"width:{koeff.ToString(System.Globalization.CultureInfo.InvariantCulture)}sh;bottom:.0289sh;left:.0276sh;color:#fff0;")
                 .AppendTo(parent)
                 .Animate(.2f)
                 .Animate(.3f, new Animations.Color(Color.white));
@@ -77,7 +77,7 @@ namespace DB.GUI.CityMap.Special
             // part inside the animated width shows as the fill.
             new StretchHorizontal(new ScreenHeight(.0092f))
                 .SetSprite(atlasMap["window.phased.progress.front"], 7)
-                .Style($"width:{koeff}sh;color:#fff0;")
+                .Style($"width:{koeff.ToString(System.Globalization.CultureInfo.InvariantCulture)}sh;color:#fff0;")
                 .AppendTo(phaseProgress)
                 .Animate(.3f)
                 .Animate(.3f, new Animations.Color(Color.white));

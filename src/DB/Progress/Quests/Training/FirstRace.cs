@@ -179,7 +179,7 @@ namespace DB.Progress.Quests.Training
       if ( infoWindow != null && !infoWindow.removed )
         infoWindow.Remove();
       infoWindow = new InfoWindow();
-      infoWindow.Style( "bottom:0.25sh;center:" + x + "sh;" );
+      infoWindow.Style( "bottom:0.25sh;center:" + x.ToString( System.Globalization.CultureInfo.InvariantCulture ) + "sh;" );
       infoWindow.SetText( Localization.GetString( "training.firstRace.tapBottomIcon" ), 0.7f );
       infoWindow.SetArrow( ArrowSide.bottom, position ).StartArrawAnimation();
 

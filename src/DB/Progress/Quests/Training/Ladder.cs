@@ -151,7 +151,7 @@ namespace DB.Progress.Quests.Training{
 				infoWindow.Remove();
 
 			infoWindow = new InfoWindow();
-			infoWindow.Style("bottom:0.25sh;center:" + mid + "sh;");
+			infoWindow.Style("bottom:0.25sh;center:" + mid.ToString(System.Globalization.CultureInfo.InvariantCulture) + "sh;");
 			infoWindow.SetText(Localization.GetString("training.firstRace.tapBottomIcon"), 0.7f);
 			infoWindow.SetArrow(ArrowSide.bottom, align).StartArrawAnimation();
 			

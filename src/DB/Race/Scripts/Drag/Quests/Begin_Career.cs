@@ -406,7 +406,7 @@ namespace DB.Race.Scripts.Drag.Quests
 
 						window.Style ("right:0.151sh;bottom:0.41sh;");
 
-						tapIcon = new Action_Tap ().Style ("bottom:0.29sh;right:"+horOffset+"sh;").AppendToRoot () as Action_Tap;
+						tapIcon = new Action_Tap ().Style ("bottom:0.29sh;right:"+horOffset.ToString (System.Globalization.CultureInfo.InvariantCulture)+"sh;").AppendToRoot () as Action_Tap;
 
 						dragInterface.ShowGearbox ();
 					}
@@ -437,7 +437,7 @@ namespace DB.Race.Scripts.Drag.Quests
 
 						window.Style ("right:0.151sh;bottom:0.41sh;");
 
-						tapIcon = new Action_Tap ().Style ("bottom:0.29sh;right:"+horOffset+"sh;").AppendToRoot () as Action_Tap;
+						tapIcon = new Action_Tap ().Style ("bottom:0.29sh;right:"+horOffset.ToString (System.Globalization.CultureInfo.InvariantCulture)+"sh;").AppendToRoot () as Action_Tap;
 
 						dragInterface.ShowGearbox ();
 					}
