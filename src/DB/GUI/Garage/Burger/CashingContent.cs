@@ -85,6 +85,7 @@ namespace DB.GUI.Garage.Burger
 				Application.PrepareToRestert(() =>
 				{
 					GameProgress.ImmediatelySave();
+					UnityEngine.Caching.ClearCache();
 					Application.Close();
 				});
 			});
