@@ -258,6 +258,7 @@ namespace DB.GUI.Garage.Online {
 		public LeaguesSegment (OnlineTB onlineTB) {
 			this.onlineTB = onlineTB;
 			BaseInit ();
+			BindEvents ();
 		}
 
 		private void BaseInit () {
@@ -326,6 +327,11 @@ namespace DB.GUI.Garage.Online {
 			// Rating changes can arrive before the first fade-in has built the slots.
 			if (slots == null) return;
 			foreach (var slot in slots) slot.UpdateCurrentState ();
+		}
+
+		public override void Remove () {
+			UnbindEvents ();
+			base.Remove ();
 		}
 
     }
