@@ -73,8 +73,8 @@ namespace DB.GUI.Garage.Quests.Thumbs
 			if(quest == null)
 				return;
 			Thumb thumb = new Thumb(quest, this);
-			// New thumbs go after the last one and slide in; scrollingZoneSize is not enlarged
-			// here.
+			// New thumbs go after the last one and slide in; scrollingZoneSize is enlarged
+			// to match.
 			thumb.top = new Unit(step * thumbsList.Count + topOffset);
 			UnityEngine.Debug.Log($"Quest added {evnt.quest.id}   {thumb.top.value}");
 
@@ -85,6 +85,7 @@ namespace DB.GUI.Garage.Quests.Thumbs
 			thumb.Activation();
 
 			thumbsList.Add(thumb);
+			scrollingZoneSize = thumbsList.Count * step + topOffset + LanteTra.UI.GUI.screenHeight * 0.0223f;
 		}
 
 		public void RemoveThumb(Thumb thumb)		// complited thumb removed
