@@ -322,6 +322,7 @@ namespace DB.GUI.Garage.Storage.Chests_Old
 		private void ShowChestIcon()
 		{
 			Chest.Chest chest = slot.chest;
+			chestHolder.Show();
 			BundleManager.GetBundle("bmp_chests", (BundleDescriptor bundle) => {
 				// The card may have been removed while the bundle was loading.
 				if (removed)
