@@ -89,6 +89,7 @@ namespace DB.GUI.Garage.Storage
         /// </summary>
         public override void Remove()
         {
+            base.Remove();
             Atlas.UnlockTemporary("storage");
             BundleManager.UnloadBundle("icon_big");
             BundleManager.UnloadBundle("icon_small");
