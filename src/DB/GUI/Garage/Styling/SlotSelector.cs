@@ -78,7 +78,7 @@ namespace DB.GUI.Garage.Styling
 					workingTypeCount++;
 				}
 			}
-			// If no slot qualifies the count is zero and the modulo in RebuildLables will throw.
+			// If no slot qualifies the count is zero and RebuildLables leaves the labels unset.
 			paintNames = new string[workingTypeCount];
 			for (int i = 0; i < workingTypeCount; i++)
 				paintNames[i] = LanteTra.Localization.GetString(Cars.StylingVariantDescription.GetSlotName(slotIndexes[i]));
@@ -159,6 +159,8 @@ namespace DB.GUI.Garage.Styling
 			typesHolder[4].firstChild.color = new Color(sideColor, sideColor, sideColor);
 
 			int typeCount = paintNames.Length;
+			if (typeCount == 0)
+				return;
 			// Adding typeCount keeps the index non-negative; it only covers offsets down to -2
 			// when typeCount is at least 2, otherwise the modulo of a negative is negative.
 			for (int i = 0; i < 5; i++)
@@ -203,6 +205,8 @@ namespace DB.GUI.Garage.Styling
 		/// </summary>
 		void FingerDown(Element sender, Event evnt)
 		{
+			if (paintNames.Length == 0)
+				return;
 			var touchEvent = evnt.addParams as FingerTouchState;
 			bool releaseFinger = false;
 			touchEvent.onUpdate += (f) =>
