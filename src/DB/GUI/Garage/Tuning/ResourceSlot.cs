@@ -80,8 +80,12 @@ namespace DB.GUI.Garage.Tuning {
         }
 
         public ResourceSlot SetResource(ResourceNeed resource) {
-            // Setting the same resource again skips the count refresh and icon reload.
+            // Setting the same resource again skips the icon reload.
             if (resource.resource == _resource.resource) {
+                _resource = resource;
+                if (resource.resource != ResourceID.null_res) {
+                    UpdateResourceCounts();
+                }
                 return this;
             }
 
