@@ -158,7 +158,7 @@ namespace DB.GUI.Popup
 				Vector2 targetPosition = new Vector2(scW + 0.12f * scH, -0.04f * scH);
 				// Each icon's target moves left by this offset, for example 1080 * 0.16 / 3 = 57.6
 				// px.
-				float offset = scH * 0.16f / quest.rewards.Length;
+				float offset = quest.rewards != null ? scH * 0.16f / quest.rewards.Length : 0f;
 
 				ActionSequence seq = new ActionSequence(10);
 				this.rewardContainer.EachChildren((elem) =>
