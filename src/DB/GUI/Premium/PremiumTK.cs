@@ -204,7 +204,7 @@ namespace DB.GUI.Premium
                     }
                 }, productName);
             
-            if(loading)
+            if(loading || product == null)
                 buyButton.Disable(true).SetLabelText(Localization.GetString("actions.common.loadShopData"));
         }
 

@@ -111,7 +111,7 @@ namespace DB.GUI.PremiumShop.Offers
                     buyButton.SetStoreData(pd.localizedPrice, pd.isoCurrencyCode);
                 }
             });
-            if(loading) buyButton.Disable(true).SetLabelText(Localization.GetString("actions.common.loadShopData"));
+            if(loading || storeProductAction.product == null) buyButton.Disable(true).SetLabelText(Localization.GetString("actions.common.loadShopData"));
         }
         private void CreatePreviewButton()
         {
