@@ -93,27 +93,26 @@ namespace DB.GUI.PremiumShop.Season
 
 			ShopAction tile;
 			tile = ShopAction.GetExisted<Bag_Small>();
-			// Only a log line is written when an offer is absent; the call on the next line still
-			// dereferences tile.
-			if(tile == null){ Debug.Log("Alarma!"); }
+			// Only a log line is written when an offer is absent, and its tile is skipped.
+			if(tile == null){ Debug.Log("Alarma!"); } else
 			tile.CreateTile ()
 				.Style("top:0px;left:0px;")
 				.AppendTo(sec1);
 
 			tile = ShopAction.GetExisted<Chests_Legend>();
-			if(tile == null){ Debug.Log("Alarma!"); }
+			if(tile == null){ Debug.Log("Alarma!"); } else
 			tile.CreateTile ()
 				.Style("bottom:0px;left:0px;")
 				.AppendTo(sec1);
 
 			tile = ShopAction.GetExisted<Chests_Epic>();
-			if(tile == null){ Debug.Log("Alarma!"); }
+			if(tile == null){ Debug.Log("Alarma!"); } else
 			tile.CreateTile ()
 				.Style("bottom:0px;right:0px;")
 				.AppendTo(sec1);
 
 			tile = ShopAction.GetExisted<Bag_Medium>();
-			if(tile == null){ Debug.Log("Alarma!"); }
+			if(tile == null){ Debug.Log("Alarma!"); } else
 			tile.CreateTile ()
 				.Style("top:0px;left:1.0sh;")
 				.AppendTo(zone);
@@ -123,25 +122,25 @@ namespace DB.GUI.PremiumShop.Season
 				.AppendTo(zone);
 
 			tile = ShopAction.GetExisted<Currency_Silver>();
-			if(tile == null){ Debug.Log("Alarma!"); }
+			if(tile == null){ Debug.Log("Alarma!"); } else
 			tile.CreateTile ()
 				.Style("top:0px;")
 				.AppendTo(sec1);
 
 			tile = ShopAction.GetExisted<Currency_Gold>();
-			if(tile == null){ Debug.Log("Alarma!"); }
+			if(tile == null){ Debug.Log("Alarma!"); } else
 			tile.CreateTile ()
 				.Style("bottom:0px;")
 				.AppendTo(sec1);
 
 			tile = ShopAction.GetExisted<Bag_Huge>();
-			if(tile == null){ Debug.Log("Alarma!"); }
+			if(tile == null){ Debug.Log("Alarma!"); } else
 			tile.CreateTile ()
 				.Style("top:0px;left:2.353sh;")
 				.AppendTo(zone);
 
 			tile = ShopAction.GetExisted<ArtistPack>();
-			if(tile == null){ Debug.Log("Alarma!"); }
+			if(tile == null){ Debug.Log("Alarma!"); } else
 			tile.CreateTile ()
 				.Style("top:0px;left:3.256sh;")
 				.AppendTo(zone);
