@@ -189,6 +189,10 @@ namespace DB.GUI.Race.Notification
 
 		protected virtual void Appear()
 		{
+			if (disapeared)
+			{
+				return;
+			}
 			CreateTitle();
 			CreateBonus();
 			CreateParticles();
@@ -204,6 +208,11 @@ namespace DB.GUI.Race.Notification
 				return;
 			}
 			disapeared = true;
+
+			if (titleLabel == null)
+			{
+				return;
+			}
 
 			bonusIcon.FadeOut(0.35f);
 			bonusLabel.Animate(0.35f, new LanteTra.UI.Animations.Color(new Color(1, 1, 1, 0)),
