@@ -80,7 +80,7 @@ namespace DB.GUI.Race {
                 index = (int)(x * 100);
             } else if (x < 10) {
                 index = 100 + (int)(x * 10);
-            } else if (x < 40) {
+            } else if (x < 100) {
                 index = 200 + (int)x;
             }
 
