@@ -70,8 +70,8 @@ namespace DB.GUI.Race.RaceEnded
         public LevelUp(Element parent)
         {
             // Only one level-up screen exists at a time; opening a new one tears down the previous
-            // one, which also completes its action.
-            if (current != null)
+            // one if it has been shown, which also completes its action.
+            if (current != null && current.upObject != null)
             {
                 current.Remove();
             }
