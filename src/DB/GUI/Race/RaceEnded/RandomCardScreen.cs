@@ -382,9 +382,13 @@ namespace DB.GUI.Race.RaceEnded {
 					}
 					else
 					{
+						int openedBefore = openedCardsCount;
 						OpenCard(card);
-						PlayerState.AddGold(-40);
-						Metrics.LogEvent("gold.spend", new MetricEventParam("race.openCard"));
+						if (openedCardsCount > openedBefore)
+						{
+							PlayerState.AddGold(-40);
+							Metrics.LogEvent("gold.spend", new MetricEventParam("race.openCard"));
+						}
 					}
 					
 					break;
