@@ -58,8 +58,8 @@ namespace DB.GUI.Roulette
 
         /// <summary>
         /// Weighted pick that removes the chosen entry from the list. Weights 3 and 1 give a roll
-        /// of 0..3; rolls 0 to 3 land on the first entry, since it is taken when the running value
-        /// reaches zero.
+        /// of 0..3; rolls 0 to 2 land on the first entry and roll 3 on the second, since an entry
+        /// is taken when the running value drops below zero.
         /// </summary>
         public RandomStruct RandomItem(List<RandomStruct> rewardList)
         {
@@ -76,7 +76,7 @@ namespace DB.GUI.Roulette
                 RandomStruct currentReward = rewardList[i];
                 randomIndex -= currentReward.weightOccurrence;
 
-                if (randomIndex <= 0)
+                if (randomIndex < 0)
                 {
                     rewardList.RemoveAt(i);
                     return currentReward;
