@@ -243,6 +243,7 @@ namespace DB.GUI.TopBar
 			unlimitedIcon.Hide();
 			fuelIcon.Show();
 			fuelLimited = true;
+			fuelLabel.Show();
 			fuelLabel.SetText(string.Format("{0}/{1}", PlayerState.fuel, PlayerState.maxFuel));
 		}
 
