@@ -33,7 +33,7 @@ namespace DB.GUI.TopBar
         private readonly CenterSegment centerSegment;
 
         /// <summary>
-        /// The desableShop argument is not read here; the right segment always gets false.
+        /// The desableShop argument is passed on to the right segment.
         /// </summary>
         public TopBar(Environment environment, bool desableShop = false)
         {
@@ -44,7 +44,7 @@ namespace DB.GUI.TopBar
             BaseInit();
 
             leftSegment = new LeftSegment(this);
-            rightSegment = new RightSegment(this, false);
+            rightSegment = new RightSegment(this, desableShop);
             centerSegment = new CenterSegment(this);
 
             BindEvents();
