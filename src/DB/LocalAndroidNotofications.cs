@@ -19,7 +19,7 @@ namespace DB
 
         private void ApplicationClosed()
         {
-            InitNotoficationTimers();
+            if (currentFocusState) InitNotoficationTimers();
         }
 
         private void FocusChanged(bool focus)
