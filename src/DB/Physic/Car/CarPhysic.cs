@@ -498,6 +498,7 @@ namespace DB.Physic.Car
             // 0.4 m/s.
             float maxSlideSlow = velocityRight / 0.2f;
             if (maxSlideSlow > 2) maxSlideSlow = 2;
+            if (maxSlideSlow < -2) maxSlideSlow = -2;
 
             forwarMaqn *= maxSlideSlow;
             ApplayForce(right * -forwarMaqn);
