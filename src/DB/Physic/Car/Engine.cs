@@ -125,7 +125,7 @@ namespace DB.Physic.Car {
         /// <summary>
         /// Current engine RPM value
         /// </summary>
-        public float currentRPM => (smoothRatio + aditionRatio * clutchTime) * Utils.ratioToRPM;
+        public float currentRPM => (smoothRatio + aditionRatio * (clutchTime / baseClutchTime)) * Utils.ratioToRPM;
 
         /// <summary>
         /// Applies an RPM offset in ratio units, then clamps the result to the max ratio. A NaN
