@@ -285,7 +285,7 @@ namespace DB.Physic.Car {
 				myData.optimalZone = 28.274334f;
 				myData.goodZone = 68.06784f;
 			}else
-				if(index >= car.optimalRatios.Length) {
+				if(index < 0 || index >= car.optimalRatios.Length) {
 				myData.type = ShiftingType.nothing;
 				myData.optimalRatios = car.optimalRatios[0] * car.engine.maxRatios;
 			}else {
@@ -316,7 +316,7 @@ namespace DB.Physic.Car {
 			/**·calculate shifting phase*/
 			switchingComplited = false;
 			if(_clutch) {
-				if(gearIndex < gearCount) {
+				if(gearIndex >= 0 && gearIndex < gearCount) {
 					var ratiosForGear = car.optimalRatios[gearIndex] * car.engine.maxRatios;
 
 					var localRatios = car.engine.currentRatio;
