@@ -44,7 +44,7 @@ namespace DB.ProfileSelect
             }
             /// <summary>
             /// The object is created in the bundle callback, so the slot stays empty until the
-            /// bundle is delivered and Offset skips it meanwhile.
+            /// bundle is delivered while Offset keeps moving its position meanwhile.
             /// </summary>
             public void SetSegment(Segment segment, double offset)
             {
@@ -53,16 +53,16 @@ namespace DB.ProfileSelect
                 {
                     gameObject = GameObject.Instantiate(bundle.GetObject<GameObject>("semgent_"+(int)segment.id));
                     transform = gameObject.transform;
-                    transform.position = new Vector3(0, 0, (float)offset);
+                    transform.position = new Vector3(0, 0, (float)this.offset);
                 });                
             }
 
             public void Offset(float move)
             {
+                offset -= move;
                 if (transform == null)
                     return;
 
-                offset -= move;
                 transform.position = new Vector3(0, 0, (float)offset);
 
                 // Segments more than 100 units behind the origin are destroyed so the slot can be
