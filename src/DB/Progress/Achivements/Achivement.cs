@@ -51,7 +51,6 @@ namespace DB.Progress.Achivements
         protected virtual void ParceJSON(Dictionary<string, object> root)
         {
             reached = root.GetInt("reached", 0) != 0;
-            reached = false;
             if (reached)
             {
                 Debug.Log("распарсили, и уже готово!");
@@ -93,7 +92,6 @@ namespace DB.Progress.Achivements
 
             DevTools.Report("Created", string.Empty, ReportLevel.log);
             List<object> list = root.GetArray("list", 10);
-            list = new List<object>();
 
             for (int i = 0; i < list.Count; i++)
             {
