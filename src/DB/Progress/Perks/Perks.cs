@@ -154,9 +154,8 @@ namespace DB.Progress.Perks
 
             if (playerWheel.lastContactPoint.z < opponentWheel.lastContactPoint.z)
             {
-                // The rate is fixed at 0.05 per second, and the restorePerSecond passed in (0.075)
-                // is not used here.
-                targetCar.engine.RestoreNitro(dTime * 0.05f);
+                // The rate is the restorePerSecond passed in (0.075 for adrenaline).
+                targetCar.engine.RestoreNitro(dTime * restore);
             }
         }
     }
