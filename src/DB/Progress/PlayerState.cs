@@ -112,7 +112,7 @@ namespace DB.Progress{
 		/// </summary>
 		static void RiseChangeEvent(State state, int delta = 0){
 			try{
-				onStateChange(state, 0);
+				onStateChange(state, delta);
 			}catch(System.Exception e){
 				var message = string.Concat("Player state `", state, "` uptate event exception.", e.Message);
 				DevTools.Report(message, e.StackTrace, ReportLevel.error);
