@@ -11,7 +11,7 @@ namespace DB.Progress.Quests.Steps.Race
 
         public LoseExpert(Quest quest, int needCount, int skipPrice) : base(quest, needCount, skipPrice)
         {
-            className = "WinExpert";
+            className = "LoseExpert";
             name = LanteTra.Localization.GetFormatetString("quest.step.name.loseExpert", needCount); ;
 
         }
