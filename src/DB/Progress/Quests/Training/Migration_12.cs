@@ -38,6 +38,7 @@ namespace DB.Progress.Quests.Training
                 fcs.BlockStandartAction();
                 this.environment = fcs;
                 // The screen is kept so the popup's close action can start its dialog later.
+                fcs.onResourceLoaded -= ResourcesLoaded;
                 fcs.onResourceLoaded += ResourcesLoaded;
             }
         }
