@@ -253,10 +253,13 @@ namespace DB.Progress.Quests.Training
 		}
 
 		void OnCarUpgradeIntalled(Cars_UpgradeInstalled evnt) {
-			// Each upgrade-installed event pops the escape action and removes the overlay.
-			Environment.current.PopEscapeAction();
+			// An upgrade-installed event pops the escape action and removes the overlay when the overlay exists.
+			if(blockBackground != null) {
+				Environment.current.PopEscapeAction();
 
-			blockBackground.Remove();
+				blockBackground.Remove();
+				blockBackground = null;
+			}
 
 			// Phase 10 stops the tree and upgrade hints and switches the main menu to the ending
 			// dialog.
