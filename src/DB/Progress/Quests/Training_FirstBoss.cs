@@ -147,7 +147,11 @@ namespace DB.Progress.Quests
 				if(needShowDialog && !bossDialogInitiated)
 				{
 					// Waits 1.2 s after the map loads before the boss dialog opens.
-					new Timer (1.2f,ShowBossDialog,"Training_FirstBoss.Dialog.Show");
+					new Timer (1.2f,() =>
+						{
+							if(!bossDialogInitiated)
+								ShowBossDialog();
+						},"Training_FirstBoss.Dialog.Show");
 				}
 			}
 		}
