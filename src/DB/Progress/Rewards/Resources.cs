@@ -103,8 +103,8 @@ namespace DB.Progress.Rewards
             weight = СonditionResources(ResourceID.rubber, 3, 6, 90, 70, 50);
             listWeight.Add(new ResourcesWeight(ResourceID.rubber, weight, new Range(1, 1), new Range(2, 3)));
 
-            // Carbone enters the pool only when exactly three regions are open.
-            if (Region.regionsOpened == 3)
+            // Carbone enters the pool once three or more regions are open.
+            if (Region.regionsOpened >= 3)
             {
                 weight = СonditionResources(ResourceID.carbone, 3, 6, 110, 100, 80);
                 listWeight.Add(new ResourcesWeight(ResourceID.carbone, weight, new Range(1, 2), new Range(3, 4)));
