@@ -134,6 +134,8 @@ namespace DB.Race
 			for (var i = 0; i < this.members.Length; i++)
 			{
 				var member = this.members[i];
+				if (member == null)
+					continue;
 				member.physic.Reset();
 				member.physic.RestoreConsumables();
 				member.progress.Reset();
