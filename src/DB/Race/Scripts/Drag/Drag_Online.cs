@@ -708,6 +708,7 @@ namespace DB.Race.Scripts.Drag
 						phys.gearBox.ChangeDown();
 						break;
 				}
+				gearState = GearboxStateCorrection.noChange;
 			}
 		}
 		
