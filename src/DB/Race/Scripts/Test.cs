@@ -272,12 +272,12 @@ namespace DB.Race.Scripts
 					// infinity, and the player wins.
 					if (this.race.members[0].progress.raceEnded)
 					{
-						if (!this.race.members[1].progress.raceEnded)
+						if (this.race.members[1] != null && !this.race.members[1].progress.raceEnded)
 						{
 							var t = (402.25f - this.race.members[1].physic.position.z) / this.race.members[1].physic.velocity.z;
 							this.race.members[1].progress.raceTime = this.stateTime + t;
 						}
-						if (this.race.members[0].progress.raceTime < this.race.members[1].progress.raceTime)
+						if (this.race.members[1] == null || this.race.members[0].progress.raceTime < this.race.members[1].progress.raceTime)
 						{
 							SoundManager.PlayIntarface("race.race_win", 0.7f, false);
 							this.race.members[0].progress.winner = true;
