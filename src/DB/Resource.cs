@@ -341,9 +341,9 @@ namespace DB
         public static bool CheckResourcesWithCraft(ResourceNeed needs1, ResourceNeed needs2, ResourceNeed needs3, ResourceNeed needs4)
         {
 
-            // Reset the pool to the current stock before each check. Titanium is not reset here,
-            // so its slot keeps whatever earlier calls left in it.
+            // Reset the pool to the current stock before each check.
             baseResourceNeed[(int)ResourceID.metall] = GetResource(ResourceID.metall).count;
+            baseResourceNeed[(int)ResourceID.titanium] = GetResource(ResourceID.titanium).count;
             baseResourceNeed[(int)ResourceID.aluminium] = GetResource(ResourceID.aluminium).count;
             baseResourceNeed[(int)ResourceID.plastic] = GetResource(ResourceID.plastic).count;
             baseResourceNeed[(int)ResourceID.lubricate] = GetResource(ResourceID.lubricate).count;
@@ -378,10 +378,15 @@ namespace DB
         private static bool CheckResourceWithCraft(ResourceID needId, int count)
         {
             var res = GetResource(needId);
+            int index = (int)res.id;
+            if (res.materials == null)
+            {
+                baseResourceNeed[index] -= count;
+                return baseResourceNeed[index] >= 0;
+            }
             // A part with 3 in stock that needs 5 has a shortfall of 2. Each recipe material is
             // then needed times 2.
             int needCount = count - res.count;
-            int index = (int)res.id;
             if (needCount > 0)
             {
                 if(!res._opened)
