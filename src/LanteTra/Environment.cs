@@ -477,7 +477,7 @@ namespace LanteTra
                 {
                     sceneSettining.lmData[i] = new LightmapData();
                     sceneSettining.lmData[i].lightmapColor = sceneParams.lightmapLight[i];
-                    sceneSettining.lmData[i].lightmapDir = sceneParams.lightmapLight[i];
+                    sceneSettining.lmData[i].lightmapDir = (sceneParams.lightmapDir != null && i < sceneParams.lightmapDir.Length) ? sceneParams.lightmapDir[i] : null;
                 }
 
                 sceneSettining.ambientColor = sceneParams.ambientLight;
