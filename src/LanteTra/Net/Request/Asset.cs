@@ -114,7 +114,7 @@ namespace LanteTra.Net.Request
                                 "Exception: " + e.Message + "\nstack" + e.StackTrace, ReportLevel.warning);
                     }
 
-                    if (cashing)
+                    if (cashing && player != null)
                     {
                         cashedAsset[url] = player;
                     }
