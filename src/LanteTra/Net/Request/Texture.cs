@@ -24,6 +24,8 @@ namespace LanteTra.Net.Request
                     Texture2D texture = null;
                     try
                     {
+                        if (!string.IsNullOrEmpty(www.error))
+                            throw new Exception(www.error);
                         texture = www.texture;
                     }
                     catch (Exception e)

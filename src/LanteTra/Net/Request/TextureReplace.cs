@@ -27,6 +27,8 @@ namespace LanteTra.Net.Request
 
                     try
                     {
+                        if (!string.IsNullOrEmpty(www.error))
+                            throw new Exception(www.error);
                         www.LoadImageIntoTexture(targetTexture);
                         bestStatus = true;
                     }
