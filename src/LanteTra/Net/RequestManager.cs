@@ -150,8 +150,10 @@ namespace LanteTra.Net
                 }
                 catch (Exception e)
                 {
-                    DevTools.Report("Request update exception" + e.Message, "Request URL: " + activeRequests[index].url + "\n Stack: " + e.StackTrace, ReportLevel.warning);
-                    activeRequests[index].Close();
+                    DevTools.Report("Request update exception" + e.Message, "Request URL: " + _processedRequest.url + "\n Stack: " + e.StackTrace, ReportLevel.warning);
+                    // A request that closed itself before throwing is out of the list already.
+                    if (activeRequests.Contains(_processedRequest))
+                        _processedRequest.Close();
                 }
 
                 _processedRequest = null;
