@@ -43,6 +43,25 @@ namespace LanteTra.Network.ServerApi
             return new RequestParams(name, ParamsType.jsonString, jsonString);
         }
 
+        private static void AppendEscaped(StringBuilder builder, string text)
+        {
+            foreach (char c in text)
+            {
+                if (c == '"' || c == '\\')
+                {
+                    builder.Append('\\').Append(c);
+                }
+                else if (c < ' ')
+                {
+                    builder.Append("\\u").Append(((int)c).ToString("x4"));
+                }
+                else
+                {
+                    builder.Append(c);
+                }
+            }
+        }
+
 
         public void ToJSON(StringBuilder builder)
         {
@@ -53,7 +72,9 @@ namespace LanteTra.Network.ServerApi
                 case ParamsType.other:
                     // Values are always written as JSON strings via ToString. For example, the
                     // number 5 becomes "5", and a null value throws.
-                    builder.Append('"').Append(value.ToString()).Append('"');
+                    builder.Append('"');
+                    AppendEscaped(builder, value.ToString());
+                    builder.Append('"');
                     break;
 
                 case ParamsType.jsonString:
