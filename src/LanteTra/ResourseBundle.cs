@@ -77,8 +77,8 @@ namespace LanteTra
             var assets = Resources.LoadAll("bundles/" + path + "/");
             foreach (var item in assets)
             {
-                // Add throws if an asset with the same name was already cached.
-                assetsList.Add(item.name, item);
+                // An asset with the same name already cached is replaced.
+                assetsList[item.name] = item;
             }
         }
 
@@ -136,8 +136,8 @@ namespace LanteTra
 
             foreach (T item in result)
             {
-                // Add throws on names already cached by earlier loads.
-                assetsList.Add(item.name, item);
+                // Names already cached by earlier loads are replaced.
+                assetsList[item.name] = item;
             }
 
             return result;
