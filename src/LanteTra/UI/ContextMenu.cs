@@ -133,7 +133,9 @@ namespace LanteTra.UI {
 
 		private void ElementOnBody(Element sender, Event evnt) {
 			Debug.Log("this.menuElement " + (this.menuElement != null));
-			CloseMenu();
+			if (this.menuElement != null) {
+				CloseMenu();
+			}
 		}
 	}
 }
