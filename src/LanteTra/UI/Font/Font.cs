@@ -22,6 +22,8 @@ namespace LanteTra.UI.Font
 		private float kerning;
 		private int wordLength;
 		private float wordStart;
+		private int wordCharStart;
+		private int wordCharEnd;
 
 		private string originalText;
 
@@ -134,6 +136,7 @@ namespace LanteTra.UI.Font
 						// shifts only the glyphs counted on the current line.
 						ApplayCurrentLineTextAlign();
 						NewlineAndCorretReturn();
+						ProcessNotWordChar();
 						WritePositionMap(i);
 						break;
 					case '\r':
@@ -157,6 +160,9 @@ namespace LanteTra.UI.Font
 						if (currentGlyph != null)
 						{
 							ProcessWordChar(character);
+							if (wordLength == 1)
+								wordCharStart = i;
+							wordCharEnd = i;
 							// Quad slots follow print order: glyph n owns vertices 4n..4n+3 and
 							// indices 6n..6n+5.
 							int currentVertIndex = printedCount * 4;
@@ -349,8 +355,8 @@ namespace LanteTra.UI.Font
 
 		private void WritePositionMap(int charIndex, Vector2 offset)
 		{
-			// Adds the wrap shift to a stored position; charIndex here is a glyph index, as passed
-			// by the wrap code.
+			// Adds the wrap shift to a stored position; charIndex here is a character index, as
+			// passed by the wrap code.
 			if (currentTextParams.generatePositionMap)
 				currentTextParams.charPosition[charIndex] += offset;
 		}
@@ -1084,8 +1090,10 @@ namespace LanteTra.UI.Font
 					meshVert[verIndex + 1] += wrapOffsetPos;
 					meshVert[verIndex + 2] += wrapOffsetPos;
 					meshVert[verIndex + 3] += wrapOffsetPos;
-					WritePositionMap(i, wrapOffsetPos);
 				}
+
+				for (int c = wordCharStart; c <= wordCharEnd; c++)
+					WritePositionMap(c, wrapOffsetPos);
 				
 				float offset = totalOffsetX - wordStart;
 				int charModif = wordLength;
@@ -1140,8 +1148,10 @@ namespace LanteTra.UI.Font
 					meshVert[verIndex + 1] += wrapOffsetPos;
 					meshVert[verIndex + 2] += wrapOffsetPos;
 					meshVert[verIndex + 3] += wrapOffsetPos;
-					WritePositionMap(i, wrapOffsetPos);
 				}
+
+				for (int c = wordCharStart; c <= wordCharEnd; c++)
+					WritePositionMap(c, wrapOffsetPos);
 				
 				float offset = wordStart - totalOffsetX;
 				int charModif = wordLength;
