@@ -91,7 +91,14 @@ namespace LanteTra.UI{
 				v2W.y /= pTex.height;
 			}
 
-			// Only SUnit.uv writes the UV grid; any other unit keeps whatever sUV last held.
+			// Pixel coordinates (top-left origin) are turned into UV units as Panel does; then
+			// only SUnit.uv writes the UV grid.
+			if(unit == SUnit.defaultUnit){
+				v2P0 = new Vector2(v2P0.x / pTex.width, 1f - v2P0.y / pTex.height);
+				v2P1 = new Vector2(v2P1.x / pTex.width, 1f - v2P1.y / pTex.height);
+				unit = SUnit.uv;
+			}
+
 			switch(unit){
 				case SUnit.uv :
 				{

@@ -127,8 +127,17 @@ namespace LanteTra.UI {
                 v2Border.y /= pTex.height;
             }
 
-            // UVs are filled only for the uv unit; for other units the mesh gets whatever the
-            // shared array last held.
+            // Pixel coordinates (top-left origin) are divided by the texture size into UV units,
+            // as the border is, with v counted from the bottom.
+            if (unit == SUnit.pixel)
+            {
+                v2P0 = new Vector2(v2P0.x / pTex.width, 1f - v2P0.y / pTex.height);
+                v2P1 = new Vector2(v2P1.x / pTex.width, 1f - v2P1.y / pTex.height);
+                unit = SUnit.uv;
+            }
+
+            // UVs are filled only for the uv unit (pixel units are converted above); for other
+            // units the mesh gets whatever the shared array last held.
             if (unit == SUnit.uv)
             {
                 sUV[0] = new Vector2(v2P0.x, v2P0.y);
