@@ -306,7 +306,7 @@ public class Social_GooglePlayServices : Social_Controller
 		{
 			resolver.ChooseMetadata(original);
 		} else if (unmerged.Description == lastSavedDescription) {
-			resolver.ChooseMetadata(original);
+			resolver.ChooseMetadata(unmerged);
 		} else if (originalParam >= unmergedParam) {
 			LanteTra.Develop.DevTools.Report("Original " + original.Description, string.Empty, LanteTra.Develop.ReportLevel.log);
 			resolver.ChooseMetadata(original);
