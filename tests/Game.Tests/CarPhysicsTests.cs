@@ -215,6 +215,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ShiftDownFromNeutralEngagesReverse()
+		{
+			var car = LoadCar(Toyota);
+			var world = new World();
+			var physic = new CarPhysic(car, world);
+			physic.Prewarm();
+			physic.control.throttle = 1;
+
+			physic.gearBox.ChangeDown();
+			Frames(physic, world, 30, false);
+
+			// Reverse is first gear turned the other way, with the clutch in.
+			Assert.Equal(-1, physic.gearBox.gearIndex);
+			Assert.True(physic.gearBox.clutch);
+			Assert.True(physic.gearBox.gear < 0, "gear " + physic.gearBox.gear);
+		}
+
+		[Fact]
 		public void StylingIsSavedAndLoaded()
 		{
 			// As the garage's paint and vinyl tools do: a temporary paint and layer, then applied.
@@ -243,6 +261,40 @@ namespace Game.Tests
 			Assert.Equal(1, layer.id);
 			Assert.Equal(0.25f, layer.position.x, 3);
 			Assert.Equal(200, layer.mainColor.r);
+		}
+
+		[Fact]
+		public void CarIsSavedAndLoadedWhereTheDecimalMarkIsAComma()
+		{
+			// A device whose language writes a quarter as 0,25.
+			var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+			comma.NumberFormat.NumberDecimalSeparator = ",";
+			var culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = comma;
+			try
+			{
+				// A final drive set in the garage, a vinyl layer, and the drag history an owned car keeps.
+				var car = LoadCar(Toyota, 3.75f);
+				car.InitBlankHistory();
+				car.GetTemporaryAerography().CreateLayer(DB.Cars.Aero.Side.left)
+					.SetParams(DB.Cars.Aero.VinylPartition.primitives, 1)
+					.SetPosition(new UnityEngine.Vector2(0.25f, 0.5f));
+				car.ApplayAerograophy();
+
+				var json = new StringBuilder();
+				car.ToJSON(json);
+				var loaded = CarDefenition.Parce(LanteTra.DataProcess.Json.Parse(json.ToString()) as System.Collections.Generic.Dictionary<string, object>);
+				Assert.Equal(3.75f, loaded.settings[0].gearbox.final, 3);
+				Assert.Equal(car.historyDragTime, loaded.historyDrag402);
+
+				var clone = new Car(loaded, null);
+				var layer = Assert.Single(clone.GetTemporaryAerography().GetLayers());
+				Assert.Equal(0.25f, layer.position.x, 3);
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 }

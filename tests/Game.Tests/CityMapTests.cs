@@ -262,6 +262,31 @@ namespace Game.Tests
 			Assert.Equal(0, Region.currentRegion);
 		}
 
+		/// <summary>
+		/// The map left on region D opens there again: its camera stands at region D's place, so its
+		/// activities' icons are on the screen.
+		/// </summary>
+		[Fact]
+		public void MapReopensOnTheRegionLeftUnderItsCamera()
+		{
+			OpenMap();
+			Region.OpenRegion(4);
+			host.Swipe(new UnityEngine.Vector2(1100, 300), new UnityEngine.Vector2(700, 300));
+			GameRun.FramesUntil(() => false, 40);
+			Assert.Equal(3, Region.currentRegion);
+			host.Back();
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage, 30));
+			GameRun.FramesUntil(() => false, 30);
+
+			GameRun.Tap(GameRun.Find("RaceButton"));
+			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.MapViewNew && DB.GUI.Controllers.MapView.current.currentIconList.Count > 0, 90));
+			GameRun.FramesUntil(() => false, 30);
+			var icons = DB.GUI.Controllers.MapView.current.currentIconList;
+			Assert.Contains(icons, i => i.activity == Region.Get(3).ladderActivity);
+			foreach (var icon in icons)
+				Assert.True(icon.v2Position.x > 0 && icon.v2Position.x < Player.Host.ScreenWidth, icon + " at " + icon.v2Position);
+		}
+
 		[Fact]
 		public void LadderIconOpensItsRaceWindowWithRewardAndFuelCost()
 		{

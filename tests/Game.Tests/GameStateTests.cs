@@ -55,6 +55,83 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void StylingCardsOfAProfileWithEveryTierOpenCountToTheLastTier()
+		{
+			// 270 styling cards pass the last tier (260); the profile is saved and loaded back.
+			string profile = GameRun.NewProfile();
+			try
+			{
+				new DB.Progress.Rewards.CollectionItemCardReward(DB.Progress.Collections.CollectionItemID.styling, 270).ApplayReward();
+				GameProgress.ImmediatelySave();
+				GameRun.NewProfile();
+				GameRun.ActivateProfile(profile);
+
+				// A styling card of 5 shows 275/260 and a full progress bar, as CollectionItemCardPrize reads them.
+				var count = DB.Cars.Styling.GetCollectionCount(5);
+				Assert.Equal(275f, count.min);
+				Assert.Equal(260f, count.max);
+				Assert.True(DB.Cars.Styling.GetProgressDelta(5).min >= 1f);
+			}
+			finally
+			{
+				// The cards' tier announcements wait in the reward queue; a race's start clears it so.
+				DB.Activty.RewardAction.DesableRewards();
+			}
+		}
+
+		[Fact]
+		public void SavedProgressLoadsBackOnADeviceWithADecimalComma()
+		{
+			var deviceCulture = System.Globalization.CultureInfo.CurrentCulture;
+			var decimalComma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+			decimalComma.NumberFormat.NumberDecimalSeparator = ",";
+			try
+			{
+				System.Globalization.CultureInfo.CurrentCulture = decimalComma;
+				string profile = GameRun.NewProfile();
+				PlayerState.AddSilver(2500, LanteTra.CurrencyStream.unknown_In);
+				Config.audio.music = 0.5f;
+				GameProgress.ImmediatelySave();
+
+				GameRun.NewProfile();
+				GameRun.ActivateProfile(profile);
+				Assert.Equal(2500, PlayerState.silver);
+				Assert.Equal(0.5f, Config.audio.music);
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = deviceCulture;
+			}
+		}
+
+		[Fact]
+		public void AWheelCardPastTheLastTierShowsItsCount()
+		{
+			GameRun.NewProfile();
+			var wheels = DB.Progress.Collections.CollectionItemID.wheels;
+			// The card's icons, as the chest and race screens load them for their prizes.
+			LanteTra.BundleManager.LoadBundle("textures/gui/bmp_icons_big", "icon_big");
+			try
+			{
+				// Cards paid one by one open the three wheel tiers (5, 40 and 80 cards).
+				new DB.Progress.Rewards.CollectionItemCardReward(wheels, 5).ApplayReward();
+				new DB.Progress.Rewards.CollectionItemCardReward(wheels, 35).ApplayReward();
+				new DB.Progress.Rewards.CollectionItemCardReward(wheels, 45).ApplayReward();
+
+				var card = new DB.Progress.Rewards.CollectionItemCardReward(wheels, 2);
+				var prize = new DB.Progress.Rewards.CollectionItemCardPrize(card);
+				prize.Remove();
+				Assert.Equal(87f, DB.Cars.Wheels.GetCollectionCount(2).min);
+			}
+			finally
+			{
+				// The tiers' reward screens wait for a race's end; no other test is to see them.
+				DB.Activty.RewardAction.DesableRewards();
+				LanteTra.BundleManager.UnloadBundle("icon_big");
+			}
+		}
+
+		[Fact]
 		public void AResourceRewardRaisesResourceCountChanging()
 		{
 			GameRun.NewProfile();
@@ -103,6 +180,39 @@ namespace Game.Tests
 
 			Resource.GetResource(ResourceID.metall).AddCount(1);
 			Assert.True(Resource.CheckResourcesWithCraft(bolts, none, none, none));
+		}
+
+		[Fact]
+		public void TwoPartsMadeOfTheSameMetallAreRefusedWhenItCoversOnlyOne()
+		{
+			GameRun.NewProfile();
+			var bolts = new ResourceNeed(ResourceID.bolt, 2);
+			var spring = new ResourceNeed(ResourceID.spring, 1);
+			var none = new ResourceNeed(ResourceID.none, 0);
+
+			// Two bolts take two metall and a spring two more: three metall cover either, not both.
+			Resource.GetResource(ResourceID.bolt).OpenRecipe();
+			Resource.GetResource(ResourceID.spring).OpenRecipe();
+			Resource.GetResource(ResourceID.metall).AddCount(3);
+			Assert.False(Resource.CheckResourcesWithCraft(bolts, spring, none, none));
+
+			Resource.GetResource(ResourceID.metall).AddCount(1);
+			Assert.True(Resource.CheckResourcesWithCraft(bolts, spring, none, none));
+		}
+
+		[Fact]
+		public void SpentGoldCompletesTheSpendGoldQuest()
+		{
+			GameRun.NewProfile();
+			Quest.AddQuest(QuestID.region_4_quest_412);
+			Quest quest = Quest.GetExisting(QuestID.region_4_quest_412);
+
+			// Its step counts the gold spent, 20 of it; gold earned does not count.
+			PlayerState.AddGold(50);
+			PlayerState.AddGold(-15);
+			Assert.Equal(0.75f, quest.progress, 3);
+			PlayerState.AddGold(-5);
+			Assert.Equal(QuestState.complited, quest.state);
 		}
 
 		[Fact]

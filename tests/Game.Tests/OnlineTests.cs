@@ -323,6 +323,21 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>A player name with quotes and a backslash goes out in the request's JSON as the same text.</summary>
+		[Fact]
+		public void ParamTextWithQuotesAndBackslashIsSentAsValidJson()
+		{
+			const string name = "Max \"Turbo\" \\o/";
+			var request = new Request("lobby.join", 0, 1, new[] { new RequestParams("player", new RequestParams("name", name)) });
+			var json = new System.Text.StringBuilder("{");
+			request.CreateJSON(json);
+			json.Append('}');
+
+			var root = System.Text.Json.Nodes.JsonNode.Parse(json.ToString());
+			Assert.Equal(name, (string)root["params"]["player"]["name"]);
+			Assert.Equal("lobby.join", (string)root["method"]);
+		}
+
 		/// <summary>
 		/// The other player, a bare client of the server API speaking its protocol (framed JSON,
 		/// requests signed with the session key), that records the messages it gets.

@@ -187,6 +187,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WinsCountedBeforeASaveCountOnAfterItIsLoaded()
+		{
+			SignInWithGooglePlay();
+			DB.Events.Manager.Unlock();
+			System.IO.File.Delete(LocalStore.PathOf("achievements.json"));
+			try
+			{
+				Achivement.Load(new Dictionary<string, object>());
+				Achivement.Init();
+				var win = new DB.Race.ProgressState { winner = true };
+				for (int i = 0; i < 99; i++)
+					DB.Events.Manager.Race_Ended(null, win);
+				var saved = new System.Text.StringBuilder();
+				Achivement.Save(saved);
+
+				// The next start reads the profile's save back.
+				Achivement.Load((Dictionary<string, object>)LanteTra.DataProcess.Json.Parse(saved.ToString()));
+				Achivement.Init();
+				PlayGamesPlatform.reported.Clear();
+				DB.Events.Manager.Race_Ended(null, win);
+
+				var winner = PlayGamesPlatform.reported.Where(r => r.Key == "ACHIEVEMENT_ID_WINNER").ToList();
+				Assert.Single(winner);
+				Assert.Equal(100.0, winner[0].Value);
+			}
+			finally
+			{
+				System.IO.File.Delete(LocalStore.PathOf("achievements.json"));
+			}
+		}
+
+		[Fact]
 		public void AnAchievementTheServiceHoldsAsUnlockedIsNotReportedAgain()
 		{
 			SignInWithGooglePlay();

@@ -148,6 +148,35 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The race screen's gap to the opponent (ProgressDefference) shows its whole metres while the
+		/// bot, in a race the player never shifts, pulls 40 m and more ahead.
+		/// </summary>
+		[Fact]
+		public void RaceGapShowsWholeMetresPastForty()
+		{
+			Region region = InGarage();
+			var race = StartLadder(region);
+			var shown = new List<string>();
+
+			Play(race, false, () =>
+			{
+				if (race.state != RaceState.inProgress)
+					return;
+				float gap = Mathf.Abs(race.playerControllMember.physic.position.z - race.opponentMember.physic.position.z);
+				if (gap < 41f || gap > 98f)
+					return;
+				Environment.current.gui.rootNode.EachChildren(e =>
+				{
+					if (e is LanteTra.UI.Label l && e.parentNode is DB.GUI.Race.ProgressDefference)
+						shown.Add(l.text);
+				}, true);
+			});
+
+			Assert.NotEmpty(shown);
+			Assert.All(shown, text => Assert.Matches("^(4[0-9]|[5-9][0-9])м$", text));
+		}
+
+		/// <summary>
 		/// Expert start: the launch button held through the lights and let go on green starts the
 		/// race: the player's car waits in neutral while held, then takes first gear and leaves.
 		/// </summary>
