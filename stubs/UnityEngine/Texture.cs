@@ -125,8 +125,7 @@ namespace UnityEngine
 
         internal override Object CloneAsset()
         {
-            Texture2D copy = (Texture2D)base.CloneAsset();
-            return copy;
+            return base.CloneAsset();
         }
     }
 

@@ -45,7 +45,7 @@ namespace DB.Cars
         /// </summary>
         public void RegisterEmitter(GameObject dummy)
         {
-            GameObject flash = flashPrefab != null ? Object.Instantiate(flashPrefab) as GameObject : null;
+            GameObject flash = flashPrefab != null ? Object.Instantiate(flashPrefab) : null;
             if (flash == null)
                 flash = new GameObject("bang flash");
             var flashTransform = flash.transform;

@@ -42,7 +42,7 @@ namespace DB.Cars
             }
 
             GameObject template = bundle.GetObjectOrNull<GameObject>(name);
-            GameObject obj = template != null ? UnityEngine.Object.Instantiate(template) as GameObject : null;
+            GameObject obj = template != null ? UnityEngine.Object.Instantiate(template) : null;
             if (obj == null)
                 obj = new GameObject(name);
             obj.name = name;

@@ -160,7 +160,7 @@ namespace UnityEngine.XR.ARFoundation
                         plane.SetPlane(bounded);
                     continue;
                 }
-                GameObject go = planePrefab != null ? (GameObject)Instantiate(planePrefab) : new GameObject();
+                GameObject go = planePrefab != null ? Instantiate(planePrefab) : new GameObject();
                 go.name = "ARPlane " + bounded.Id;
                 go.transform.parent = transform;
                 plane = go.GetComponent<ARPlane>();

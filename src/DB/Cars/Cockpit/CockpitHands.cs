@@ -34,7 +34,7 @@ namespace DB.Cars.Cockpit
             GameObject hand = null;
             var template = Resources.Load<GameObject>("models/hands/" + side);
             if (template != null)
-                hand = Object.Instantiate(template) as GameObject;
+                hand = Object.Instantiate(template);
             if (hand == null)
                 hand = new GameObject("hand " + side);
             hand.name = "hand " + side;

@@ -41,7 +41,7 @@ namespace LanteTra.UI.Advanced
             if (track != null)
                 track.Remove();
             trackHeight = height;
-            track = new StretchHorizontal(capSize).SetSprite(sprite, spriteBorder) as StretchHorizontal;
+            track = new StretchHorizontal(capSize).SetSprite(sprite, spriteBorder);
             track.IgnoreEvents(true);
             track.width = new Unit(100f, SUnit.percent);
             track.height = height;
