@@ -78,7 +78,7 @@ namespace DB.Progress.Rewards
 		/// come up more often. For example, with thresholds 4 and 6, a count of 2 gives bestWeight,
 		/// 5 gives middleWeight and 6 or more gives lowWeight.
 		/// </summary>
-		public static int СonditionResources(ResourceID id, int lowThreshold, int hightThreshold, int bestWeight, int middleWeight, int lowWeight)
+		public static int ConditionResources(ResourceID id, int lowThreshold, int hightThreshold, int bestWeight, int middleWeight, int lowWeight)
 		{
 			return Resource.GetResource(id).count >= hightThreshold ? lowWeight : Resource.GetResource(id).count >= lowThreshold ? middleWeight : bestWeight;
 		}
@@ -91,47 +91,47 @@ namespace DB.Progress.Rewards
 		public static void AddToRouletteList(List<RandomStruct> resultList)
 		{
 			var listWeight = new List<ResourcesWeight>();
-			int weight = СonditionResources(ResourceID.aluminium, 4, 6, 300, 250, 200);
+			int weight = ConditionResources(ResourceID.aluminium, 4, 6, 300, 250, 200);
 			listWeight.Add(new ResourcesWeight(ResourceID.aluminium, weight, new Range(1, 3), new Range(4, 8)));
 
-            weight = СonditionResources(ResourceID.metall, 4, 6, 300, 250, 200);
+            weight = ConditionResources(ResourceID.metall, 4, 6, 300, 250, 200);
             listWeight.Add(new ResourcesWeight(ResourceID.metall, weight, new Range(1, 3), new Range(4, 8)));
 
-            weight = СonditionResources(ResourceID.plastic, 3, 6, 110, 100, 80);
+            weight = ConditionResources(ResourceID.plastic, 3, 6, 110, 100, 80);
             listWeight.Add(new ResourcesWeight(ResourceID.plastic, weight, new Range(1, 2), new Range(3, 4)));
 
-            weight = СonditionResources(ResourceID.rubber, 3, 6, 90, 70, 50);
+            weight = ConditionResources(ResourceID.rubber, 3, 6, 90, 70, 50);
             listWeight.Add(new ResourcesWeight(ResourceID.rubber, weight, new Range(1, 1), new Range(2, 3)));
 
             // Carbone enters the pool once three or more regions are open.
             if (Region.regionsOpened >= 3)
             {
-                weight = СonditionResources(ResourceID.carbone, 3, 6, 110, 100, 80);
+                weight = ConditionResources(ResourceID.carbone, 3, 6, 110, 100, 80);
                 listWeight.Add(new ResourcesWeight(ResourceID.carbone, weight, new Range(1, 2), new Range(3, 4)));
             }
 
-            weight = СonditionResources(ResourceID.lubricate, 3, 6, 90, 70, 50);
+            weight = ConditionResources(ResourceID.lubricate, 3, 6, 90, 70, 50);
             listWeight.Add(new ResourcesWeight(ResourceID.lubricate, weight, new Range(1, 1), new Range(2, 3)));
 
-            weight = СonditionResources(ResourceID.chip, 3, 6, 60, 40, 30);
+            weight = ConditionResources(ResourceID.chip, 3, 6, 60, 40, 30);
             listWeight.Add(new ResourcesWeight(ResourceID.chip, weight, new Range(1, 1), new Range(2, 3)));
 
 			// Bolt, wire and spring join the pool only after that resource is opened.
 			if (Resource.GetResource(ResourceID.bolt).opened)
 			{
-				weight = СonditionResources(ResourceID.bolt, 3, 6, 110, 100, 80);
+				weight = ConditionResources(ResourceID.bolt, 3, 6, 110, 100, 80);
 				listWeight.Add(new ResourcesWeight(ResourceID.bolt, weight, new Range(1, 2), new Range(3, 4)));
 			}
 
             if (Resource.GetResource(ResourceID.wire).opened)
             {
-                weight = СonditionResources(ResourceID.wire, 3, 6, 90, 70, 50);
+                weight = ConditionResources(ResourceID.wire, 3, 6, 90, 70, 50);
                 listWeight.Add(new ResourcesWeight(ResourceID.wire, weight, new Range(1, 2), new Range(3, 4)));
             }
 
             if (Resource.GetResource(ResourceID.spring).opened)
             {
-                weight = СonditionResources(ResourceID.spring, 3, 6, 100, 90, 70);
+                weight = ConditionResources(ResourceID.spring, 3, 6, 100, 90, 70);
                 listWeight.Add(new ResourcesWeight(ResourceID.spring, weight, new Range(1, 1), new Range(2, 3)));
             }
 
