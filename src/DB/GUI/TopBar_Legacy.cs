@@ -22,7 +22,6 @@ using Animations = LanteTra.UI.Animations;
 
 namespace DB.GUI
 {
-    using Unity = LanteTra.UI;
     using UI = LanteTra.UI;
     using Rect = LanteTra.UI.Rect;
     using Font = LanteTra.UI.Font.Font;
@@ -30,9 +29,9 @@ namespace DB.GUI
 
     public class TopBar_Legacy : Rect
     {
-        Unity.TexturedRect backButton;
-        Unity.TexturedRect carRatingHolder;
-        Unity.TexturedRect fuelHolder;
+        UI.TexturedRect backButton;
+        UI.TexturedRect carRatingHolder;
+        UI.TexturedRect fuelHolder;
         Environment environment;
 
         /// <summary>
@@ -43,20 +42,20 @@ namespace DB.GUI
         static Incrementor silverIncrement = new Incrementor(0.5f);
         static Incrementor goldIncrement = new Incrementor(0.5f);
 
-        static Unity.SpriteClip expaClip = new Unity.SpriteClip(0, 4, 0.25f, Resources.Load<Texture>("texture/animTest"), new Vector2(32,16), new Unit(0.0421f, SUnit.screenHeight), new Unit(0.021f, SUnit.screenHeight));
+        static UI.SpriteClip expaClip = new UI.SpriteClip(0, 4, 0.25f, Resources.Load<Texture>("texture/animTest"), new Vector2(32,16), new Unit(0.0421f, SUnit.screenHeight), new Unit(0.021f, SUnit.screenHeight));
         int lastSilver;
         int lastGold;
 
-        Unity.Label silverLabel;
-        Unity.Label goldLabel;
-        Unity.Label fuelLabel;
-        Unity.Label levelLabel;
-        Unity.Label carNameLabel;
-        Unity.Label carRating;
+        UI.Label silverLabel;
+        UI.Label goldLabel;
+        UI.Label fuelLabel;
+        UI.Label levelLabel;
+        UI.Label carNameLabel;
+        UI.Label carRating;
 
-        Unity.StretchHorizontal levelProgress;
+        UI.StretchHorizontal levelProgress;
         LevelProgress lastLevelProgress;
-        Unity.SpriteAnimator animator;
+        UI.SpriteAnimator animator;
         UI.Element middleHolder;
 
         UI.Element premiumIcon;
@@ -83,18 +82,18 @@ namespace DB.GUI
             #endregion
             Style("width:100%;height:0.11sh;z-index:100;top:0sh;").AppendToRoot().SetName("topBar");
 
-            backLight = new Unity.TexturedRect()
+            backLight = new UI.TexturedRect()
                 .SetSprite(LanteTra.UI.Atlas.Get("shared")["topbar.light"])
                 .Style("z-index:1;width:100%;top:0.0sh;")
                 .AppendTo(this)
                 .SetName("background");
             var backLightMaterial = backLight.GetMaterial();
 
-            backButton = new Unity.TexturedRect()
+            backButton = new UI.TexturedRect()
                 .SetSprite(atlas["topbar.backButton"])
                 .Style("z-index:10;left:0px;")
                 .AppendTo(this)
-                .SetName("backButton") as Unity.TexturedRect;
+                .SetName("backButton") as UI.TexturedRect;
             // A transparent hit area, one bar-height wide, sits above the back button sprite at
             // z-index 11, so taps anywhere on it count.
             new Rect().Style("z-index:11;left:0px;width:0.11sh;height:100%;")
@@ -106,42 +105,42 @@ namespace DB.GUI
                     }
                 );
 
-            var levelHolder = new Unity.TexturedRect(backLightMaterial)
+            var levelHolder = new UI.TexturedRect(backLightMaterial)
                 .SetSprite(atlas["topbar.level"])
                 .Style("z-index:10;left:0.082sh;")
                 .AppendTo(this)
                 .SetName("level");
-            new Unity.Label(fontRegular, new Unit(0.026f, SUnit.screenHeight), Unity.Font.TextAlign.right, Unity.Font.TextVAlign.top)
+            new UI.Label(fontRegular, new Unit(0.026f, SUnit.screenHeight), UI.Font.TextAlign.right, UI.Font.TextVAlign.top)
                 .SetLineHeight(1f)
                 .SDF_SetThreshold(0.21f, 0.5f)
                 .SetText(Localization.GetString("topBar.label.level"))
                 .Style("width:0.12sh;height:0.0315sh;top:0.0224sh;left:0sh;z-index:10;")
                 .AppendTo(levelHolder);
-            levelLabel = new Unity.Label(fontRegular, new Unit(0.032f, SUnit.screenHeight), Unity.Font.TextAlign.left, Unity.Font.TextVAlign.top)
+            levelLabel = new UI.Label(fontRegular, new Unit(0.032f, SUnit.screenHeight), UI.Font.TextAlign.left, UI.Font.TextVAlign.top)
                 .SetLineHeight(1f)
                 .SDF_SetThreshold(0.15f, 0.45f)
                 .SetText(PlayerState.level.ToString())
                 .Style("width:0.12sh;height:0.0315sh;top:0.017sh;left:0.13sh;z-index:10;")
                 .AppendTo(levelHolder)
-                .SetName("levelNumber") as Unity.Label;
+                .SetName("levelNumber") as UI.Label;
 
             lastLevelProgress = PlayerState.GetLevelProgress();
 
-            var expaHolder = new Unity.StretchHorizontal(new Unit(0.0026f, SUnit.screenHeight))
+            var expaHolder = new UI.StretchHorizontal(new Unit(0.0026f, SUnit.screenHeight))
                 .SetSprite(atlas["topbar.expa.back"], new Unit(2f))
                 .Style("left:0.028sh;top:0.0618sh;width:0.164sh;")
                 .Render_VertexProcessing(RMode_VetrexProcess.morphMatrix)
                 .SetMatrixMeshModif(new Vector4(0f, 0f, 0.4f, 0f))
                 .AppendTo(levelHolder);
-            levelProgress = new Unity.StretchHorizontal(new Unit(0.0026f, SUnit.screenHeight))
+            levelProgress = new UI.StretchHorizontal(new Unit(0.0026f, SUnit.screenHeight))
                 .SetSprite(atlas["topbar.expa.current"], new Unit(2f))
                 .Render_VertexProcessing(RMode_VetrexProcess.morphMatrix)
                 .SetMatrixMeshModif(new Vector4(0f, 0f, 0.4f, 0f))
-                .AppendTo(expaHolder) as Unity.StretchHorizontal;
+                .AppendTo(expaHolder) as UI.StretchHorizontal;
             // Progress is a 0 to 1 fraction, converted to a percentage of the holder width.
             levelProgress.width = new Unit((lastLevelProgress.progress*100)  , SUnit.percent);
 
-            new Unity.TexturedRect()
+            new UI.TexturedRect()
                 .PrepareAnimator(out animator)
                 .Style("right:-0.012sh;middle:0px;")
                 .AppendTo(levelProgress)
@@ -149,54 +148,54 @@ namespace DB.GUI
 
             // The animator scales the marker at the tip of the progress bar. It plays ping-pong
             // twice when experience changes.
-            animator.SetAffect(Unity.ApriteAnimatorAffect.size).clip = expaClip;
-            animator.SetLoopMode(Unity.SpriteAnimatorLoopMode.pingPong);
+            animator.SetAffect(UI.ApriteAnimatorAffect.size).clip = expaClip;
+            animator.SetLoopMode(UI.SpriteAnimatorLoopMode.pingPong);
             // Sampling applies the first frame now, so the marker has its size before any
             // playback.
             animator.Sample();
             animator.loopCount = 2;
 
-            var currencyHolder = new Unity.TexturedRect(backLightMaterial)
+            var currencyHolder = new UI.TexturedRect(backLightMaterial)
                 .SetSprite(atlas["topbar.currency"])
                 .Style("z-index:10;right:0.0px;")
                 .AppendTo(this)
                 .SetName("currency");
 
 
-            new Unity.TexturedRect()
+            new UI.TexturedRect()
                .SetSprite(atlas["icon.silver.16"])
                .Style("z-index:3;left:0.0486sh;top:0.0118sh;")
                .AppendTo(currencyHolder);
-            new Unity.TexturedRect()
+            new UI.TexturedRect()
                 .SetSprite(atlas["icon.gold.16"])
                 .Style("z-index:3;left:0.0486sh;top:0.0447sh;")
                 .AppendTo(currencyHolder);
 
-            silverLabel = new Unity.Label(fontRegular, new Unit(0.027f, SUnit.screenHeight), Unity.Font.TextAlign.right, Unity.Font.TextVAlign.top)
+            silverLabel = new UI.Label(fontRegular, new Unit(0.027f, SUnit.screenHeight), UI.Font.TextAlign.right, UI.Font.TextVAlign.top)
                 .MakeDynamic()
                 .SetLineHeight(1.0f)
                 .SDF_SetThreshold(0.13f, 0.5f)
                 .SetText(PlayerState.silver.ToString("N", nfi))
                 .Style("width:0.1052sh;height:0.0315sh;top:0.005sh;right:0.09sh;z-index:5;")
                 .AppendTo(currencyHolder)
-                .SetName("silver") as Unity.Label;
+                .SetName("silver") as UI.Label;
             // Seeds the incrementor without animation, so the first smooth change starts from the
             // balance that is actually displayed.
             silverIncrement.SetValue(lastSilver = PlayerState.silver);
 
-            goldLabel = new Unity.Label(fontRegular, new Unit(0.027f, SUnit.screenHeight), Unity.Font.TextAlign.right, Unity.Font.TextVAlign.top)
+            goldLabel = new UI.Label(fontRegular, new Unit(0.027f, SUnit.screenHeight), UI.Font.TextAlign.right, UI.Font.TextVAlign.top)
                 .MakeDynamic()
                 .SetLineHeight(1.0f)
                 .SDF_SetThreshold(0.13f, 0.5f)
                 .SetText(PlayerState.gold.ToString("N", nfi))
                 .Style("width:0.1052sh;height:0.0315sh;top:0.037sh;right:0.09sh;z-index:5;color:#f8cb43;")
                 .AppendTo(currencyHolder)
-                .SetName("gold") as Unity.Label;
+                .SetName("gold") as UI.Label;
             // Seeds gold the same way as silver, so the smooth count starts from the shown
             // balance.
             goldIncrement.SetValue(lastGold = PlayerState.gold);
 
-            var currencyShopButton = new Unity.TexturedRect()
+            var currencyShopButton = new UI.TexturedRect()
                 .SetSprite(atlas["topbar.bank"])
                 .Style("z-index:3;right:0.0078sh;top:0.0039sh;")
                 .AppendTo(currencyHolder);
@@ -211,13 +210,13 @@ namespace DB.GUI
                 Shop.OpenShop(ShopPartition.auto);
             };
             #region MIDDLE
-            middleHolder = new Unity.TexturedRect(backLightMaterial)
+            middleHolder = new UI.TexturedRect(backLightMaterial)
                 .SetSprite(atlas["topbar.middle.body"])
                 .Style("z-index:10;center:0px;width:0.3092sh;top:0sh;")
                 .AppendTo(this)
                 .SetName("middle");
 
-            var leftEar = new Unity.TexturedRect(backLightMaterial)
+            var leftEar = new UI.TexturedRect(backLightMaterial)
                 .SetSprite(atlas["topbar.middle.left"])
                 .Style("z-index:0;right:100%;")
                 .AppendTo(middleHolder)
@@ -225,48 +224,48 @@ namespace DB.GUI
                 .SetOuter();
             // The red sprite marks low fuel when the bar is built. UpdateFuelContainer chooses it
             // later.
-            var rightEar = new Unity.TexturedRect(backLightMaterial)
+            var rightEar = new UI.TexturedRect(backLightMaterial)
                 .SetSprite((PlayerState.fuel <= 4)?atlas["topbar.middle.right.red"]: atlas["topbar.middle.right"])
                 .Style("z-index:0;left:100%;")
                 .AppendTo(middleHolder)
                 .SetName("earRight")
                 .SetOuter();
 
-            carRatingHolder = new Unity.TexturedRect()
+            carRatingHolder = new UI.TexturedRect()
                 .SetSprite(atlas["car.class.a"])
                 .Style("z-index:3;left:0.031sh;top:0.022sh;")
                 .AppendTo(leftEar)
-                .SetName("pointsHolder") as Unity.TexturedRect;
-            carRating = new Unity.Label(fontRegular, new Unit(0.027f, SUnit.screenHeight), Unity.Font.TextAlign.center, Unity.Font.TextVAlign.top)
+                .SetName("pointsHolder") as UI.TexturedRect;
+            carRating = new UI.Label(fontRegular, new Unit(0.027f, SUnit.screenHeight), UI.Font.TextAlign.center, UI.Font.TextVAlign.top)
                 .MakeDynamic()
                 .SetLineHeight(1.0f)
                 .SDF_SetThreshold(0.13f, 0.5f)
                 .Style("width:0.0618sh;height:0.0315sh;top:0.019sh;left:0.061sh;z-index:5;")
                 .AppendTo(leftEar)
-                .SetName("pointsNumber") as Unity.Label;
+                .SetName("pointsNumber") as UI.Label;
 
-            fuelHolder = rightEar as Unity.TexturedRect;
-            fuelIcon = new Unity.TexturedRect()
+            fuelHolder = rightEar as UI.TexturedRect;
+            fuelIcon = new UI.TexturedRect()
                 .SetSprite(atlas["icon.fuel"])
                 .Style("z-index:3;left:0.035sh;top:0.025sh;")
                 .AppendTo(rightEar);
-            fuelLabel = new Unity.Label(fontRegular, new Unit(0.027f, SUnit.screenHeight), Unity.Font.TextAlign.left, Unity.Font.TextVAlign.top)
+            fuelLabel = new UI.Label(fontRegular, new Unit(0.027f, SUnit.screenHeight), UI.Font.TextAlign.left, UI.Font.TextVAlign.top)
                 .MakeDynamic()
                 .SetLineHeight(1.0f)
                 .SDF_SetThreshold(0.13f, 0.5f)
                 .SetText(PlayerState.fuel + "/" + PlayerState.maxFuel)
                 .Style("width:0.0618sh;height:0.0315sh;top:0.02sh;left:0.07sh;z-index:5;")
                 .AppendTo(rightEar)
-                .SetName("fuelNumber") as Unity.Label;
+                .SetName("fuelNumber") as UI.Label;
 
             // Keeps "fuel/max" on one line inside its narrow box.
             fuelLabel.fontParams.multyline = false;
 
-            premiumIcon = new Unity.TexturedRect()
+            premiumIcon = new UI.TexturedRect()
                 .SetSprite(atlas["topbar.middle.premium"])
                 .Style("z-index:3;left:0.047sh;top:0.013sh;")
                 .AppendTo(rightEar);
-            unlimitedIcon = new Unity.TexturedRect()
+            unlimitedIcon = new UI.TexturedRect()
                 .SetSprite(atlas["topbar.middle.unlim"])
                 .Style("z-index:3;left:0.047sh;top:0.013sh;")
                 .AppendTo(rightEar);
@@ -287,14 +286,14 @@ namespace DB.GUI
                 }
             );
 
-            carNameLabel = new Unity.Label(fontRegular, new Unit(0.036f, SUnit.screenHeight), Unity.Font.TextAlign.center, Unity.Font.TextVAlign.top)
+            carNameLabel = new UI.Label(fontRegular, new Unit(0.036f, SUnit.screenHeight), UI.Font.TextAlign.center, UI.Font.TextVAlign.top)
                 .MakeDynamic()
                 .SetLineHeight(1.0f)
                 .SDF_SetThreshold(0.13f, 0.5f)
                 .SetText(Localization.GetString("topBar.car.haveNo"))
                 .Style("width:100%;height:0.0315sh;top:0.018sh;center:0.0px;z-index:5;")
                 .AppendTo(middleHolder)
-                .SetName("carName") as Unity.Label;
+                .SetName("carName") as UI.Label;
             #endregion MIDDLE
 
             // Subscribed here and removed in Remove.
