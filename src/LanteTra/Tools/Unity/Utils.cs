@@ -7,9 +7,9 @@ namespace LanteTra.Tools.Unity
 	public static class Utils
 	{
 		/// <summary>Multiply a ratio (rad/s) by this to get RPM: 60 / 2π.</summary>
-		public const float ratioToRPM = 60f / (2f * 3.14159265358979f);
+		public const float ratioToRPM = 60f / (2f * UnityEngine.Mathf.PI);
 
 		/// <summary>Multiply RPM by this to get a ratio (rad/s): 2π / 60.</summary>
-		public const float RPMToRatios = (2f * 3.14159265358979f) / 60f;
+		public const float RPMToRatios = (2f * UnityEngine.Mathf.PI) / 60f;
 	}
 }
