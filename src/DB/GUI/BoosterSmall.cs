@@ -51,7 +51,7 @@ namespace DB.GUI
                 .Style("center:0px;middle:0px;z-index:2;")
                 .AppendTo(this) as TexturedRect;
 
-            TexturedRect boosterIcon = (new TexturedRect() as TexturedRect)
+            TexturedRect boosterIcon = new TexturedRect()
                 .Style("center:0px;middle:0px;z-index:4;")
                 .AppendTo(this) as TexturedRect;            
 

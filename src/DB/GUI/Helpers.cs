@@ -119,7 +119,7 @@ namespace DB.GUI
         /// </summary>
         public static void DescIconDrow_Base ( TextEmbed embed, float scale )
         {
-            Label currentLabel = ( Label ) Label.currentRebuilding;
+            Label currentLabel = Label.currentRebuilding;
             TexturedRect textIcon = (currentLabel[embed.name] as TexturedRect) ?? new TexturedRect().AppendTo(currentLabel).SetName(embed.name) as TexturedRect;
             // An embed name with no case below keeps this empty sprite.
             AtlasSprite sprite = new AtlasSprite();

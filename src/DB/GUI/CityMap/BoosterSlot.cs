@@ -71,7 +71,7 @@ namespace DB.GUI.CityMap
                 .AppendTo(this)
                 .Hide() as TexturedRect;
 
-            icon = (new TexturedRect() as TexturedRect)
+            icon = new TexturedRect()
                 .Style("center:0px;middle:0px;z-index:5;")
                 .AppendTo(this) as TexturedRect;
 

@@ -9,8 +9,7 @@ namespace DB.Race.Scripts.Drag
         protected DB.Race.Drag.Drag_Base quest_race;
         public Drag_Quest( DB.Race.Drag.Drag_Quest race ) : base(race)
         {
-            // The constructor's parameter type makes this cast always succeed for non-null input.
-            this.quest_race = race as DB.Race.Drag.Drag_Quest;
+            this.quest_race = race;
 
         }
     }
