@@ -183,9 +183,9 @@ namespace DB.Race.Drag
                                     member.progress.shiftingGood++;
                                     // A good shift earns half of the best bonus above 1, e.g. 1.1
                                     // becomes 1.05.
-                                    float num = 1f + ((optimalShiftingData.bonusPower - 1f) * 0.5f);
-                                    member.car.physic.AddModificator(new PowerAndGripBonus(num, optimalShiftingData.bonusTime));
-                                    new Shifting(Shifting.Tier.good, num);
+                                    float halfBonusPower = 1f + ((optimalShiftingData.bonusPower - 1f) * 0.5f);
+                                    member.car.physic.AddModificator(new PowerAndGripBonus(halfBonusPower, optimalShiftingData.bonusTime));
+                                    new Shifting(Shifting.Tier.good, halfBonusPower);
                                     break;
                                 }
                                 case ShiftingState.late:
@@ -241,7 +241,7 @@ namespace DB.Race.Drag
             base.semophoreState = SemophoreState.stady;
             float vol = 1f;
             // Volume for member 0 and for the others; expert mode quiets both to 0.6 and 0.2.
-            float num2 = 0.5f;
+            float othersVolume = 0.5f;
             switch (this.mode)
             {
                 case DragRaceMode.classic:
@@ -254,7 +254,7 @@ namespace DB.Race.Drag
 
                 case DragRaceMode.expert:
                     vol = 0.6f;
-                    num2 = 0.2f;
+                    othersVolume = 0.2f;
                     // Expert uses the classic start state, but only classic adds ThrottleTorque
                     // and rates the launch on StateChanged.
                     this.SetState(RaceState.classicStartProcess);
@@ -265,7 +265,7 @@ namespace DB.Race.Drag
                 RaceMember member2 = this.members[i];
                 if (member2 != null)
                 {
-                    member2.car.effectSystem.SetVolume((i == 0) ? vol : num2);
+                    member2.car.effectSystem.SetVolume((i == 0) ? vol : othersVolume);
                 }
             }
         }

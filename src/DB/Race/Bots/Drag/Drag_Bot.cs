@@ -49,24 +49,24 @@ namespace DB.Race.Bots.Drag
 
         public static void GearChanged(RaceMember member)
         {
-            float num2;
+            float halfBonusPower;
             float value = UnityEngine.Random.value;
             // Chance of a full shift bonus grows with skill, from 0.1 to 0.7.
-            float num3 = Mathf.Lerp(0.1f, 0.7f, member.botSkill);
+            float fullBonusChance = Mathf.Lerp(0.1f, 0.7f, member.botSkill);
             // Upper bound of the half-bonus band; at skill 0 rolls in [0.1, 0.3) get half, and at
             // skill 1 every roll gives a bonus because 1.2 exceeds any roll.
-            float num4 = num3 + Mathf.Lerp(0.2f, 0.5f, member.botSkill);
+            float halfBonusBound = fullBonusChance + Mathf.Lerp(0.2f, 0.5f, member.botSkill);
             OptimalShiftingData optimalShiftingData = member.physic.gearBox.optimalShiftingData;
-            if (value < num3)
+            if (value < fullBonusChance)
             {
                 member.physic.AddModificator(new PowerAndGripBonus(optimalShiftingData.bonusPower, optimalShiftingData.bonusTime));
                 return;
             }
-            if (value < num4)
+            if (value < halfBonusBound)
             {
                 // Half of the bonus above 1, e.g. bonusPower 1.1 gives 1.05.
-                num2 = 1f + ((optimalShiftingData.bonusPower - 1f) * 0.5f);
-                member.physic.AddModificator(new PowerAndGripBonus(num2, optimalShiftingData.bonusTime));
+                halfBonusPower = 1f + ((optimalShiftingData.bonusPower - 1f) * 0.5f);
+                member.physic.AddModificator(new PowerAndGripBonus(halfBonusPower, optimalShiftingData.bonusTime));
             }
         }
 
@@ -74,38 +74,38 @@ namespace DB.Race.Bots.Drag
         {
             // Only a speed advantage counts; falling behind in speed adds nothing to the lead
             // estimate.
-            float num = base.raceMember.physic.velocity.z - base.race.playerControllMember.physic.velocity.z;
-            if (num < 0f)
+            float closingSpeed = base.raceMember.physic.velocity.z - base.race.playerControllMember.physic.velocity.z;
+            if (closingSpeed < 0f)
             {
-                num = 0f;
+                closingSpeed = 0f;
             }
             // Lead is the gap in z plus the closing speed, so a faster bot is treated as further
             // ahead.
-            float num2 = (base.raceMember.physic.position.z - base.race.playerControllMember.physic.position.z) + num;
-            float num3 = Mathf.Lerp(this.torqueKoefLow.Evaluate(num2), this.torqueKoefHigh.Evaluate(num2), this.skill);
+            float lead = (base.raceMember.physic.position.z - base.race.playerControllMember.physic.position.z) + closingSpeed;
+            float torqueFactor = Mathf.Lerp(this.torqueKoefLow.Evaluate(lead), this.torqueKoefHigh.Evaluate(lead), this.skill);
             // Only positive torque is scaled, so engine braking is left untouched.
             if (dataStream.fullTorque > 0f)
             {
-                dataStream.fullTorque *= num3;
+                dataStream.fullTorque *= torqueFactor;
             }
         }
 
         public static void PrepareCarPhisyc(RaceMember member)
         {
             // Mean of three uniform values leans towards 0.5, so extreme heat values are rarer.
-            float num = (UnityEngine.Random.value + UnityEngine.Random.value + UnityEngine.Random.value) / 3f;
+            float roll = (UnityEngine.Random.value + UnityEngine.Random.value + UnityEngine.Random.value) / 3f;
             // Range runs from [-0.2, 0.4] at skill 0 to [0.75, 1.15] at skill 1, then is clamped
             // to [0, 1].
-            float num2 = Mathf.Lerp(Mathf.Lerp(-0.2f, 0.75f, member.botSkill), Mathf.Lerp(0.4f, 1.15f, member.botSkill), num);
-            if (num2 < 0f)
+            float heating = Mathf.Lerp(Mathf.Lerp(-0.2f, 0.75f, member.botSkill), Mathf.Lerp(0.4f, 1.15f, member.botSkill), roll);
+            if (heating < 0f)
             {
-                num2 = 0f;
+                heating = 0f;
             }
-            if (num2 > 1f)
+            if (heating > 1f)
             {
-                num2 = 1f;
+                heating = 1f;
             }
-            member.physic.SetHeatingProgress(num2);
+            member.physic.SetHeatingProgress(heating);
             member.physic.gearBox.SetSkillsLevel(member.botSkill);
             // Start timing is multiplied by 1 at skill 0 down to 0.5 at skill 1.
             float startTimengValue = Mathf.Lerp(1f, 0.5f, member.botSkill);
@@ -146,8 +146,8 @@ namespace DB.Race.Bots.Drag
                     {
                         if (base.raceMember.physic.gearBox.clutch && (base.raceMember.physic.gearBox.gearIndex < base.raceMember.physic.gearBox.gearCount))
                         {
-                            float num = base.raceMember.physic.engine.currentRatio / base.raceMember.physic.engine.maxRatios;
-                            if ((num > (base.raceMember.physic.optimalRatios[base.raceMember.physic.gearBox.gearIndex] + 0.025f)) || (num > 0.97f))
+                            float ratioShare = base.raceMember.physic.engine.currentRatio / base.raceMember.physic.engine.maxRatios;
+                            if ((ratioShare > (base.raceMember.physic.optimalRatios[base.raceMember.physic.gearBox.gearIndex] + 0.025f)) || (ratioShare > 0.97f))
                             {
                                 // Nitro fires on the shift out of gear 2, only if the car has
                                 // nitro.

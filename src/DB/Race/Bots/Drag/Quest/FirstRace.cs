@@ -35,10 +35,10 @@ namespace DB.Race.Bots.Drag.Quest
                         // Upshifts only while the clutch allows it and never beyond the last gear.
                         if (base.raceMember.physic.gearBox.clutch && (base.raceMember.physic.gearBox.gearIndex < base.raceMember.physic.gearBox.gearCount))
                         {
-                            float num = base.raceMember.physic.engine.currentRatio / base.raceMember.physic.engine.maxRatios;
+                            float ratioShare = base.raceMember.physic.engine.currentRatio / base.raceMember.physic.engine.maxRatios;
                             // Shifts once the ratio passes this gear's optimal value by 0.025, or
                             // above 0.97 regardless, e.g. optimal 0.8 means a shift above 0.825.
-                            if ((num > (base.raceMember.physic.optimalRatios[base.raceMember.physic.gearBox.gearIndex] + 0.025f)) || (num > 0.97f))
+                            if ((ratioShare > (base.raceMember.physic.optimalRatios[base.raceMember.physic.gearBox.gearIndex] + 0.025f)) || (ratioShare > 0.97f))
                             {
                                 base.raceMember.physic.gearBox.ChangeUp(false);
                             }

@@ -32,10 +32,10 @@ namespace DB.Race.Bots.Drag.Quest
                         // Upshifts only while the clutch allows it and never beyond the last gear.
                         if (base.raceMember.physic.gearBox.clutch && (base.raceMember.physic.gearBox.gearIndex < base.raceMember.physic.gearBox.gearCount))
                         {
-                            float num = base.raceMember.physic.engine.currentRatio / base.raceMember.physic.engine.maxRatios;
+                            float ratioShare = base.raceMember.physic.engine.currentRatio / base.raceMember.physic.engine.maxRatios;
                             // Shifts at 0.025 above this gear's optimal ratio, or above 0.97 as an
                             // overall cap.
-                            if ((num > (base.raceMember.physic.optimalRatios[base.raceMember.physic.gearBox.gearIndex] + 0.025f)) || (num > 0.97f))
+                            if ((ratioShare > (base.raceMember.physic.optimalRatios[base.raceMember.physic.gearBox.gearIndex] + 0.025f)) || (ratioShare > 0.97f))
                             {
                                 base.raceMember.physic.gearBox.ChangeUp(false);
                             }
