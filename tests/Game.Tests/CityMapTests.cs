@@ -245,17 +245,12 @@ namespace Game.Tests
 		[Fact]
 		public void SwipeReachesRegionDAndBack()
 		{
-			OpenMap();
-			Region.OpenRegion(4);
-			host.Swipe(new UnityEngine.Vector2(1100, 300), new UnityEngine.Vector2(700, 300));
-			GameRun.FramesUntil(() => false, 40);
-			Assert.Equal(3, Region.currentRegion);
+			SwipeToRegionD();
 			Region regionD = Region.Get(3);
 			var icons = DB.GUI.Controllers.MapView.current.currentIconList;
 			Assert.Contains(icons, i => i.activity == regionD.ladderActivity);
 			Assert.Equal(3, icons.FindAll(i => i is DB.GUI.CityMap.RandomActivityIcon).Count);
-			foreach (var icon in icons)
-				Assert.True(icon.v2Position.x > 0 && icon.v2Position.x < Player.Host.ScreenWidth, icon + " at " + icon.v2Position);
+			AssertIconsOnScreen(icons);
 
 			host.Swipe(new UnityEngine.Vector2(300, 300), new UnityEngine.Vector2(700, 300));
 			GameRun.FramesUntil(() => false, 40);
@@ -269,11 +264,7 @@ namespace Game.Tests
 		[Fact]
 		public void MapReopensOnTheRegionLeftUnderItsCamera()
 		{
-			OpenMap();
-			Region.OpenRegion(4);
-			host.Swipe(new UnityEngine.Vector2(1100, 300), new UnityEngine.Vector2(700, 300));
-			GameRun.FramesUntil(() => false, 40);
-			Assert.Equal(3, Region.currentRegion);
+			SwipeToRegionD();
 			host.Back();
 			Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage, 30));
 			GameRun.FramesUntil(() => false, 30);
@@ -283,6 +274,22 @@ namespace Game.Tests
 			GameRun.FramesUntil(() => false, 30);
 			var icons = DB.GUI.Controllers.MapView.current.currentIconList;
 			Assert.Contains(icons, i => i.activity == Region.Get(3).ladderActivity);
+			AssertIconsOnScreen(icons);
+		}
+
+		/// <summary>The map opened with region D open, swiped from region A to region D.</summary>
+		static void SwipeToRegionD()
+		{
+			OpenMap();
+			Region.OpenRegion(4);
+			host.Swipe(new UnityEngine.Vector2(1100, 300), new UnityEngine.Vector2(700, 300));
+			GameRun.FramesUntil(() => false, 40);
+			Assert.Equal(3, Region.currentRegion);
+		}
+
+		/// <summary>Each of the map's icons stands within the screen's width.</summary>
+		static void AssertIconsOnScreen(List<DB.GUI.CityMap.ActivitiIcon> icons)
+		{
 			foreach (var icon in icons)
 				Assert.True(icon.v2Position.x > 0 && icon.v2Position.x < Player.Host.ScreenWidth, icon + " at " + icon.v2Position);
 		}
