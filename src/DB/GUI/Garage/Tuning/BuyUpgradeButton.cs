@@ -98,7 +98,7 @@ namespace DB.GUI.Garage.Tuning
 
             if(PlayerState.gold < buyUpgradePrice) {
                 // Passes the gold shortfall. For example, a 1200 price with 500 gold passes 700.
-                new NeedMoreSilver(buyUpgradePrice - PlayerState.gold);
+                new NeedMoreGold(buyUpgradePrice - PlayerState.gold);
                 return;
             }
 
