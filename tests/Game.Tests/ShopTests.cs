@@ -402,5 +402,22 @@ namespace Game.Tests
 			Frames(5);
 			Assert.Equal(fuel + 1, PlayerState.fuel);
 		}
+
+		/// <summary>The fuel the station holds is saved with it and can be taken after a load.</summary>
+		[Fact]
+		public void GasStationKeepsItsStoredFuelThroughASaveAndLoad()
+		{
+			Garage();
+			PlayerState.DecrementFuel(2, null);
+			int fuel = PlayerState.fuel;
+			DB.Immovables.Immovable.Load((System.Collections.Generic.Dictionary<string, object>)LanteTra.DataProcess.Json.Parse(
+				"{\"state\":[{\"level\":1,\"nextReward\":" + (LanteTra.Application.localTime - 1) + "}]}"));
+			Assert.True(RealTimeUntil(() => DB.Immovables.Immovable.list[0].ready));
+			var saved = new System.Text.StringBuilder();
+			DB.Immovables.Immovable.Save(saved);
+			DB.Immovables.Immovable.Load((System.Collections.Generic.Dictionary<string, object>)LanteTra.DataProcess.Json.Parse(saved.ToString()));
+			DB.Immovables.Immovable.list[0].TakeReward();
+			Assert.Equal(fuel + 1, PlayerState.fuel);
+		}
 	}
 }

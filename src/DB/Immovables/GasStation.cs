@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using DB.GUI.Immovables;
 using LanteTra;
@@ -82,6 +83,22 @@ namespace DB.Immovables
 					}
 				}
 			}
+		}
+
+		public override void ParceJSON(Dictionary<string, object> root)
+		{
+			base.ParceJSON(root);
+			// The stored fuel is saved with the station; a save without it holds none.
+			fuelCount = root.GetInt("fuel", 0);
+			_ready = fuelCount > 0;
+		}
+
+		public override void ToJSON(StringBuilder stream)
+		{
+			base.ToJSON(stream);
+			// The stored fuel goes inside the object the base has closed.
+			stream.Length--;
+			stream.Append(",\"fuel\":").Append(fuelCount).Append('}');
 		}
 	}
 }

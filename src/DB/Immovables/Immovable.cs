@@ -153,7 +153,8 @@ namespace DB.Immovables
 
 		public virtual void ParceJSON(Dictionary<string, object> root)
 		{
-			// Only level and nextReward are saved; _ready is recomputed by Update from nextReward.
+			// Only level and nextReward are saved here (the gas station adds its fuel); _ready is
+			// recomputed by Update from nextReward.
 			_currentLevel = root.GetInt("level");
 			_nextReward = root.GetInt("nextReward");
 		}
