@@ -144,6 +144,11 @@ namespace DB.GUI.CityMap
 
 		private void BossComplited(Region_Boss_Complited param)
 		{
+			// The event is raised for every region's boss; this icon follows its own region's.
+			if (param.region.id != region.id)
+			{
+				return;
+			}
 			UnityEngine.Debug.Log("Boss activity complited " + Time.frameCount);
 			// The state change only starts a 1.5 s wait. The visual switch then happens in
 			// ChangeIcon.
