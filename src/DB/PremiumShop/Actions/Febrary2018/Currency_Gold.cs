@@ -13,7 +13,7 @@ namespace DB.PremiumShop.Actions.Febrary2018
     public class Currency_Gold : StoreProductAction
     {
 
-    	public Currency_Gold() : base(ShopActionID.feb2018_Currency_Gold, "Package.NY.Currency.Gold", ShopActionCollection.newYear_2019,
+    	public Currency_Gold() : base(ShopActionID.feb2018_Currency_Gold, "Package.NY.Currency.Gold", ShopActionCollection.febrary_2018,
             false, BoughtType.multiplyTimeBuy, Sale.sale_65)
     	{
     	}
