@@ -13,6 +13,6 @@ namespace DB.PremiumShop.Actions
         /// </summary>
         newYear_2019 = 10,
         febrary_2018 = 11,
-        easter_2018 = 11
+        easter_2018 = 12
     }
 }

@@ -7,14 +7,14 @@ using DB.Chest;
 namespace DB.PremiumShop.Actions.Seasoned.Easter2018
 {
     /// <summary>
-    /// Its collection is febrary_2018, which Load does not restore. It is also flagged dontSave.
+    /// Its collection is easter_2018, which Load does not restore. It is also flagged dontSave.
     /// </summary>
     public class IngameSales : ShopAction, Sales.Autodealer.IAutodealerSale, 
         Sales.Resources.IResourcesSale, Sales.Chests.IChestsSale, Sales.Gold.IGoldlotSale
     {
         private int endingTime;
 
-        public IngameSales() : base(ShopActionID.easter2018_Ingame, ShopActionCollection.febrary_2018, true,
+        public IngameSales() : base(ShopActionID.easter2018_Ingame, ShopActionCollection.easter_2018, true,
                     BoughtType.multiplyTimeBuy, Sale.fullPrice)
         {            
             // Since it is never saved, this action has to be created again after each Load.
