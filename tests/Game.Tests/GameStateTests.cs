@@ -132,6 +132,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AVinylCardShowsTheCountTheNextVinylStepNeeds()
+		{
+			GameRun.NewProfile();
+			LanteTra.BundleManager.LoadBundle("textures/gui/bmp_icons_big", "icon_big");
+			try
+			{
+				var card = new DB.Progress.Rewards.CollectionItemCardReward(DB.Progress.Collections.CollectionItemID.vinyls, 2);
+				var prize = new DB.Progress.Rewards.CollectionItemCardPrize(card);
+				var texts = new System.Collections.Generic.List<string>();
+				prize.EachChildren(e => { if (e is LanteTra.UI.Label label) texts.Add(label.text); }, true);
+				prize.Remove();
+				Assert.Contains("2/5", texts);
+			}
+			finally
+			{
+				LanteTra.BundleManager.UnloadBundle("icon_big");
+			}
+		}
+
+		[Fact]
 		public void AResourceRewardRaisesResourceCountChanging()
 		{
 			GameRun.NewProfile();

@@ -564,6 +564,15 @@ namespace DB.Cars.Aero {
 			// returned range is not clamped.
 			return new Range((itemsCount - prevCollectionCount) / max, (countCur - prevCollectionCount) / max);
 		}
+
+		/// <summary>
+		/// The vinyl count after adding delta, and the count the current step needs.
+		/// </summary>
+		public static Range GetCollectionCount(int delta)
+		{
+			int stepIndex = openedPartitionIndex < openingSequence.Length ? openedPartitionIndex : openingSequence.Length - 1;
+			return new Range(Storage.GetItems(CollectionItemID.vinyls).count + delta, openingSequence[stepIndex].collectionCount);
+		}
 		#endregion
 
 

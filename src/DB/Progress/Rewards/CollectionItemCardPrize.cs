@@ -53,7 +53,7 @@ namespace DB.Progress.Rewards {
 				.Style( "z-index:1;" )
 				.AppendTo( progressHolder ) as TexturedRect;
 
-			// An item outside the three cases leaves collectionCount at its default and
+			// An item outside the four cases leaves collectionCount at its default and
 			// progressRange unset.
 			var collectionCount = new Range();
 			switch ( ( (CollectionItemCardReward) reward ).item ) {
@@ -71,6 +71,11 @@ namespace DB.Progress.Rewards {
 
 					progressRange = Cars.Wheels.GetProgressDelta( ( (CollectionItemCardReward) reward ).count );
 					collectionCount = Cars.Wheels.GetCollectionCount( ( (CollectionItemCardReward) reward ).count );
+					break;
+				case Collections.CollectionItemID.vinyls:
+
+					progressRange = Cars.Aero.LayerPrefab.GetProgressDelta( ( (CollectionItemCardReward) reward ).count );
+					collectionCount = Cars.Aero.LayerPrefab.GetCollectionCount( ( (CollectionItemCardReward) reward ).count );
 					break;
 			}
 
