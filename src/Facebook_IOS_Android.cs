@@ -32,6 +32,11 @@ public class Facebook_IOS_Android : Metrics
                 });
             }, delegate (bool b) {}, null);
         }
+        else
+        {
+            // On a restart of the game the SDK is initialised already, so level events go out at once.
+            facebookInited = true;
+        }
     }
 
     void InitCallback()
@@ -53,6 +58,7 @@ public class Facebook_IOS_Android : Metrics
     protected override void BindEvents()
     {
         LanteTra.Application.applicationFocusChanged += ApplicationFOcusChanged;
+        DB.Events.Manager.onMetadataChanged += MetadataChanged;
     }
 
     /// <summary>
@@ -73,6 +79,7 @@ public class Facebook_IOS_Android : Metrics
     protected override void UnbindEvents()
     {
         LanteTra.Application.applicationFocusChanged -= ApplicationFOcusChanged;
+        DB.Events.Manager.onMetadataChanged -= MetadataChanged;
     }
 
     void MetadataChanged(DB.Events.Common_MetadataChanged evnt)

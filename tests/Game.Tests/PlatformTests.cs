@@ -266,5 +266,17 @@ namespace Game.Tests
 			Assert.Equal("TrainRace.RaceEnded", AppMetrica.profileAttributes["LastMilestone"]);
 			Assert.Equal(countBefore + 1, events.counts["YOUR_EVENT_ID_TRAIN_RACE_RACE_ENDED"]);
 		}
+
+		[Fact]
+		public void ALifetimeValueTierReachedIsSentToFacebookAsALevel()
+		{
+			GameRun.NewProfile();
+			Facebook.Unity.FB.events.Clear();
+
+			GameMetaData.liveTimeValue.AddValue(3f);
+
+			var level = Assert.Single(Facebook.Unity.FB.events, e => e.Key == "fb_mobile_level_achieved");
+			Assert.Equal(1, ((Dictionary<string, object>)level.Value[1])["fb_level"]);
+		}
 	}
 }
