@@ -189,6 +189,40 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>A stored session that a new server does not know: its check code is refused, and a new session begins.</summary>
+		[Fact]
+		public void UnknownStoredSessionBeginsANewOne()
+		{
+			ActivateNewLocalProfile();
+			int ready = 0;
+			Action<Dictionary<string, object>> onInit = data => ready++;
+			var sessions = new List<SessionRequestResult>();
+			Action<SessionRequestResult, SessionData> onSession = (result, data) => sessions.Add(result);
+			ServerConnection.onInitDataReady += onInit;
+			ServerConnection.onSessionDataReady += onSession;
+			try
+			{
+				using (OnlineServer first = StartServer())
+				{
+					Connect();
+					Assert.True(Pump(() => ready == 1));
+					Disconnect(first);
+				}
+				using (OnlineServer second = StartServer())
+				{
+					Connect();
+					Assert.True(Pump(() => ready == 2), "init data in a new session");
+					Assert.Equal(new[] { SessionRequestResult.ok, SessionRequestResult.userNotExists, SessionRequestResult.ok }, sessions);
+					Disconnect(second);
+				}
+			}
+			finally
+			{
+				ServerConnection.onInitDataReady -= onInit;
+				ServerConnection.onSessionDataReady -= onSession;
+			}
+		}
+
 		/// <summary>
 		/// With no server (a port nothing listens on) the garage's online toolkit is refused: the
 		/// connection error popup opens, and its OK takes the toolkit off the garage.

@@ -373,6 +373,13 @@ namespace LanteTra.Network.ServerApi
 
                 auth_request.callback += UpddeteSessionData_Callback;
             }
+            else
+            {
+                if (onSessionDataReady != null)
+                {
+                    onSessionDataReady((SessionRequestResult)responce.stateCode, new SessionData());
+                }
+            }
         }
 
 
