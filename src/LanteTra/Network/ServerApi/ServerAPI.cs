@@ -97,6 +97,8 @@ namespace LanteTra.Network.ServerApi
 			{
 				if (!isBinded)
 				{
+					// The socket this one replaces (after RefreshSocket or a failed Bind) is closed.
+					if (socket != null) socket.Close();
 					socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 					socket.Bind(localEndPoint);
 					isBinded = true;
@@ -149,6 +151,8 @@ namespace LanteTra.Network.ServerApi
 
 				if (!isBinded)
 				{
+					// The socket this one replaces (after RefreshSocket or a failed Bind) is closed.
+					if (socket != null) socket.Close();
 					socket = new Socket(AddressFamily.InterNetworkV6, SocketType.Stream, ProtocolType.Tcp);
 					socket.Bind(localEndPoint);
 					isBinded = true;
