@@ -126,6 +126,27 @@ namespace Game.Tests
 			Assert.NotNull(hit);
 		}
 
+		/// <summary>
+		/// The level-up training, its intro read on a first garage load: a second load points at the
+		/// character button again, and that button's tap opens the character menu.
+		/// </summary>
+		[Fact]
+		public void LevelUpTrainingLeavesTheCharacterButtonOnASecondGarageLoad()
+		{
+			GameRun.GarageWithFirstCar();
+			Quest.AddQuest(QuestID.training_LevelUp);
+			for (int load = 0; load < 2; load++)
+			{
+				DB.Environments.OwnerGarage.LoadGarage(null);
+				GameRun.FramesUntil(() => false, 60);
+				Assert.True(GameRun.FramesUntil(() => Environment.current is DB.Environments.OwnerGarage && GameRun.Find("CharacterButton") != null, 600));
+				TapActionButtonsUntil(() => OnScreen("InfoWindow InfoWindow") != null);
+				Assert.NotNull(OnScreen("InfoWindow InfoWindow"));
+			}
+			GameRun.Tap(GameRun.Find("CharacterButton"));
+			Assert.True(GameRun.FramesUntil(() => GameRun.Find("TexturedRect menu.char.statistic.title") != null, 60));
+		}
+
 		/// <summary>The toast on screen: one drawn by the current screen's camera.</summary>
 		static GameObject ShownToast()
 		{

@@ -112,13 +112,13 @@ namespace DB.Progress.Quests.Training
 						new LanteTra.Timer(1, ShowRevardWindow, "Training_LevelUp.OnEnvironmentStateChanged");
 					});
 				else {
+					// All seven main-menu buttons are disabled here. The help methods re-enable
+					// only the first one.
+					GUI.Garage.GarageMainMenu.current.EnableButtons(false, false, false, false, false, false, false);
 					// Dialogs are built once. Later garage loads only show the hint again.
 					if(!dialogsInited) {
 						InitDialogs();
 					} else ShowCharacterHelp();
-					// All seven main-menu buttons are disabled here. The help methods re-enable
-					// only the first one.
-					GUI.Garage.GarageMainMenu.current.EnableButtons(false, false, false, false, false, false, false);
 				}
 			}
 		}
@@ -173,8 +173,9 @@ namespace DB.Progress.Quests.Training
 			// the start.
 			float centerOffset = LanteTra.UI.GUI.aspectRation < 1.4f ? -0.475f : -0.565f;
 			ArrowPosition arrowPos = LanteTra.UI.GUI.aspectRation < 1.4f ? ArrowPosition.begin : ArrowPosition.middle;
-			// An existing hint is animated to its new place over 0.33 s rather than created again.
-			if(infoWindow != null)
+			// An existing hint is animated to its new place over 0.33 s rather than created again; one
+			// removed with an earlier garage's screen is created again.
+			if(infoWindow != null && !infoWindow.removed)
 				infoWindow.Animate(0.33f, new Bottom(0.25f), new Center(centerOffset));
 			else infoWindow = new InfoWindow();
 			infoWindow.SetText(LanteTra.Localization.GetString("training.levelup.tapBottomIcon"), 0.7f);
