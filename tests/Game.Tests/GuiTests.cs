@@ -205,6 +205,27 @@ namespace Game.Tests
 			PopScreen(env);
 		}
 
+		/// <summary>A window that binds Escape to its closing, closed another way, leaves Escape to the action under it.</summary>
+		[Fact]
+		public void ClosedWindowLeavesEscapeToTheActionUnderIt()
+		{
+			var env = PushScreen();
+			int under = 0;
+			env.PushEscapeAction(() => { under++; return true; });
+			new EscapeClosingWindow().Close();
+			Input.HostKey(KeyCode.Escape, true);
+			Frame();
+			Input.HostKey(KeyCode.Escape, false);
+			Frame();
+			Assert.Equal(1, under);
+			PopScreen(env);
+		}
+
+		class EscapeClosingWindow : DB.GUI.WindowSimple
+		{
+			public EscapeClosingWindow() { BindEscapeClosing(); }
+		}
+
 		[Fact]
 		public void CurveSavedAndReadBackKeepsItsKeys()
 		{

@@ -133,16 +133,12 @@ namespace DB.GUI
         }
 
         /// <summary>
-        /// Pushes a second escape action that is not tracked by escapeEventBinded, so Close and
-        /// Remove never pop it.
+        /// Lets the escape action pushed in the constructor close the window, so Close and Remove
+        /// pop it as usual.
         /// </summary>
         protected void BindEscapeClosing()
         {
-            Environment.current.PushEscapeAction(() =>
-            {
-                Close();
-                return true;
-            });
+            allowExcapeClose = true;
         }
 
         /// <summary>
