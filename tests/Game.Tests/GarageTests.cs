@@ -213,6 +213,18 @@ namespace Game.Tests
 			Assert.Equal(bolts + 1, Resource.GetResource(ResourceID.bolt).count);
 		}
 
+		/// <summary>The quest-completed window freezes the garage's camera on its shot; closed (its root popped), the camera renders again.</summary>
+		[Fact]
+		public void QuestCompletedWindowClosedLetsTheCameraRenderAgain()
+		{
+			GarageWithFirstCar();
+			var camera = Environment.current.GetCamera().unityCamera;
+			DB.GUI.Garage.Quests.QuestComplitedWindow.Open(new DB.Progress.Quests.Region_1.DragTime());
+			Assert.False(camera.enabled);
+			LanteTra.UI.GUI.active.PopRoot();
+			Assert.True(camera.enabled);
+		}
+
 		/// <summary>The parts an upgrade needs: those of its resource_0..3 that name a resource.</summary>
 		static System.Collections.Generic.IEnumerable<ResourceNeed> PartsOf(UpgradeDesc upgrade)
 		{

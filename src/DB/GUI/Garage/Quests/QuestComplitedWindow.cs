@@ -60,6 +60,7 @@ namespace DB.GUI.Garage.Quests
 		public override void Remove()
 		{
 			base.Remove();
+			camera.ContinueRendering();
 			Atlas.UnlockTemporary("quests");
 			BundleManager.UnloadBundle("bmp_quests");
 			BundleManager.UnloadBundle("icon_small");
