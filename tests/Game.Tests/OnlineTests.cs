@@ -725,6 +725,48 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The race server never answers (the race's address leads to a socket that reads nothing):
+		/// after its tries the lobby's status shows the failure, not the connecting text, and the lobby
+		/// goes back to the garage by itself.
+		/// </summary>
+		[Fact]
+		public void RaceServerThatNeverAnswersShowsTheFailure()
+		{
+			Player.Host host = GarageWithOnline();
+			using (var silent = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+			using (OnlineServer server = StartServer(10))
+			using (Peer peer = new Peer(server.TcpPort))
+			{
+				Action<RaceBeginData> nowhere = race => race.liveConnection.SetConnectionData(IPAddress.Loopback, ((IPEndPoint)silent.Client.LocalEndPoint).Port);
+				NetworkPlayer.onRaceBeginned += nowhere;
+				string shown = null;
+				try
+				{
+					OpenOnlineToolkit();
+					GameRun.Tap(GameRun.Find("BeginOnlineRaceButton"));
+					Assert.True(FramesUntil(() => LanteTra.Environment.current is DB.Environments.OnlineLobby, 10), "the claim opens the lobby");
+					var status = ((DB.GUI.Controllers.OnlineLobbyGUI)LanteTra.Environment.current.gui).connectionStatus;
+					peer.BeginSession();
+					peer.Call("lobby.join", "{\"carDef\":{\"model\":1,\"stats\":{\"drag\":[12]}},\"player\":{\"name\":\"Rival\"}}");
+					Assert.True(FramesUntil(() =>
+					{
+						status.EachChildren(e => { if (e is LanteTra.UI.Label label) shown = label.text; }, true);
+						return shown == Localization.GetString("popup.connectionError.text") || status.removed;
+					}, 30), "the failure or the lobby's end");
+					Assert.Equal(Localization.GetString("popup.connectionError.text"), shown);
+					Assert.True(GameRun.FramesUntil(() => LanteTra.Environment.current is DB.Environments.OwnerGarage, 150), "back in the garage");
+				}
+				finally
+				{
+					NetworkPlayer.onRaceBeginned -= nowhere;
+					LeaveOnlineToolkit(host);
+				}
+				Disconnect(server);
+			}
+			GameRun.ClearScreens();
+		}
+
+		/// <summary>
 		/// The rival's race client on a thread of its own: it joins the race server the race event
 		/// names, sends its controls with each snapshot (or 50 ms without one) as the stages go by
 		/// (WriteControls), and keeps the winner flags of the end.

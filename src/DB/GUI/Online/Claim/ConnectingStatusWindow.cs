@@ -78,10 +78,13 @@ namespace DB.GUI.Online.Claim
             cancellButton.Hide();
         }
 
+        /// <summary>
+        /// Cancel stays hidden: the lobby leaves by itself three seconds after the failure.
+        /// </summary>
         public void ShowUDP_FAILED()
         {
             Show();
-            waitLabel.SetText(Localization.GetString("online.claimWindow.raceConnect"));
+            waitLabel.SetText(Localization.GetString("popup.connectionError.text"));
             cancellButton.Hide();
         }
 
