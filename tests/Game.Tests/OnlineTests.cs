@@ -194,31 +194,27 @@ namespace Game.Tests
 		public void UnknownStoredSessionBeginsANewOne()
 		{
 			ActivateNewLocalProfile();
-			int ready = 0;
-			Action<Dictionary<string, object>> onInit = data => ready++;
 			var sessions = new List<SessionRequestResult>();
 			Action<SessionRequestResult, SessionData> onSession = (result, data) => sessions.Add(result);
-			ServerConnection.onInitDataReady += onInit;
 			ServerConnection.onSessionDataReady += onSession;
 			try
 			{
 				using (OnlineServer first = StartServer())
 				{
 					Connect();
-					Assert.True(Pump(() => ready == 1));
+					Assert.True(Pump(() => sessions.Count == 1));
 					Disconnect(first);
 				}
 				using (OnlineServer second = StartServer())
 				{
 					Connect();
-					Assert.True(Pump(() => ready == 2), "init data in a new session");
+					Assert.True(Pump(() => sessions.Count == 3), "a new session after the refused one");
 					Assert.Equal(new[] { SessionRequestResult.ok, SessionRequestResult.userNotExists, SessionRequestResult.ok }, sessions);
 					Disconnect(second);
 				}
 			}
 			finally
 			{
-				ServerConnection.onInitDataReady -= onInit;
 				ServerConnection.onSessionDataReady -= onSession;
 			}
 		}
