@@ -29,6 +29,12 @@ namespace Game.Tests
 			host = GameRun.GarageWithFirstCar();
 		}
 
+		/// <summary>Loads the buildings from their saved state, as the progress's load does.</summary>
+		static void LoadImmovables(string json)
+		{
+			DB.Immovables.Immovable.Load((System.Collections.Generic.Dictionary<string, object>)LanteTra.DataProcess.Json.Parse(json));
+		}
+
 		/// <summary>Frames until done, at most 3 s of the clock.</summary>
 		static bool RealTimeUntil(Func<bool> done)
 		{
@@ -386,8 +392,7 @@ namespace Game.Tests
 			PlayerState.DecrementFuel(2, null);
 			int fuel = PlayerState.fuel;
 			// The station as saved, its next unit due a moment ago.
-			DB.Immovables.Immovable.Load((System.Collections.Generic.Dictionary<string, object>)LanteTra.DataProcess.Json.Parse(
-				"{\"state\":[{\"level\":0,\"nextReward\":" + (LanteTra.Application.localTime - 1) + "}]}"));
+			LoadImmovables("{\"state\":[{\"level\":0,\"nextReward\":" + (LanteTra.Application.localTime - 1) + "}]}");
 			var station = DB.Immovables.Immovable.list[0];
 			Environment.PushEnvironment(new DB.Environments.Immovable());
 			Assert.True(GameRun.FramesUntil(() => GameRun.Find("FlatButton") != null, 60));
@@ -410,12 +415,11 @@ namespace Game.Tests
 			Garage();
 			PlayerState.DecrementFuel(2, null);
 			int fuel = PlayerState.fuel;
-			DB.Immovables.Immovable.Load((System.Collections.Generic.Dictionary<string, object>)LanteTra.DataProcess.Json.Parse(
-				"{\"state\":[{\"level\":1,\"nextReward\":" + (LanteTra.Application.localTime - 1) + "}]}"));
+			LoadImmovables("{\"state\":[{\"level\":1,\"nextReward\":" + (LanteTra.Application.localTime - 1) + "}]}");
 			Assert.True(RealTimeUntil(() => DB.Immovables.Immovable.list[0].ready));
 			var saved = new System.Text.StringBuilder();
 			DB.Immovables.Immovable.Save(saved);
-			DB.Immovables.Immovable.Load((System.Collections.Generic.Dictionary<string, object>)LanteTra.DataProcess.Json.Parse(saved.ToString()));
+			LoadImmovables(saved.ToString());
 			DB.Immovables.Immovable.list[0].TakeReward();
 			Assert.Equal(fuel + 1, PlayerState.fuel);
 		}
